@@ -1,0 +1,290 @@
+namespace SelreVik
+{
+    partial class MainForm
+    {
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        private DevExpress.XtraBars.Ribbon.RibbonControl ribbonControl1;
+        private DevExpress.XtraBars.Ribbon.RibbonPage rbpMain;
+        private DevExpress.XtraBars.Ribbon.RibbonPageGroup rbgFile;
+        private DevExpress.XtraBars.BarButtonItem btnMinimized;
+        private DevExpress.XtraBars.BarButtonItem btnSetupConnection;
+        private DevExpress.XtraBars.BarButtonItem btnStartConnection;
+        private DevExpress.XtraBars.BarButtonItem btnStopConnection;
+        private DevExpress.XtraBars.BarButtonItem btnRestartConnection;
+        private DevExpress.XtraBars.Ribbon.RibbonPageGroup rbgConnection;
+        private DevExpress.XtraBars.Ribbon.RibbonPageGroup rbgApplication;
+        private DevExpress.XtraBars.Ribbon.RibbonPageGroup rbgLicenseInformation;
+        private DevExpress.XtraBars.BarButtonItem btnCheckUpdate;
+        private DevExpress.XtraBars.BarButtonItem btnOpenAPIUrl;
+        private DevExpress.XtraBars.BarButtonItem btnUserManagement;
+        internal System.Windows.Forms.NotifyIcon nfiMain;
+        internal System.Windows.Forms.ContextMenuStrip mnuSystemTray;
+        internal System.Windows.Forms.ToolStripMenuItem MinimizeToTrayToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem PropertiesToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripSeparator ToolStripSeparator1;
+        internal System.Windows.Forms.ToolStripMenuItem CloseApplicationToolStripMenuItem;
+        private DevExpress.XtraTabbedMdi.XtraTabbedMdiManager xtraTabbedMdiManager1;
+
+        #region Windows Form Designer generated code
+
+        /// <summary>
+        /// Required method for Designer support - do not modify
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm));
+            this.ribbonControl1 = new DevExpress.XtraBars.Ribbon.RibbonControl();
+            this.btnMinimized = new DevExpress.XtraBars.BarButtonItem();
+            this.btnSetupConnection = new DevExpress.XtraBars.BarButtonItem();
+            this.btnStartConnection = new DevExpress.XtraBars.BarButtonItem();
+            this.btnStopConnection = new DevExpress.XtraBars.BarButtonItem();
+            this.btnRestartConnection = new DevExpress.XtraBars.BarButtonItem();
+            this.btnCheckUpdate = new DevExpress.XtraBars.BarButtonItem();
+            this.btnOpenAPIUrl = new DevExpress.XtraBars.BarButtonItem();
+            this.btnUserManagement = new DevExpress.XtraBars.BarButtonItem();
+            this.rbpMain = new DevExpress.XtraBars.Ribbon.RibbonPage();
+            this.rbgFile = new DevExpress.XtraBars.Ribbon.RibbonPageGroup();
+            this.rbgConnection = new DevExpress.XtraBars.Ribbon.RibbonPageGroup();
+            this.rbgApplication = new DevExpress.XtraBars.Ribbon.RibbonPageGroup();
+            this.rbgLicenseInformation = new DevExpress.XtraBars.Ribbon.RibbonPageGroup();
+            this.nfiMain = new System.Windows.Forms.NotifyIcon(this.components);
+            this.mnuSystemTray = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.MinimizeToTrayToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.PropertiesToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.ToolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
+            this.CloseApplicationToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.xtraTabbedMdiManager1 = new DevExpress.XtraTabbedMdi.XtraTabbedMdiManager(this.components);
+            ((System.ComponentModel.ISupportInitialize)(this.ribbonControl1)).BeginInit();
+            this.mnuSystemTray.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.xtraTabbedMdiManager1)).BeginInit();
+            this.SuspendLayout();
+            // 
+            // ribbonControl1
+            // 
+            this.ribbonControl1.AllowMinimizeRibbon = false;
+            this.ribbonControl1.ExpandCollapseItem.Id = 0;
+            this.ribbonControl1.Items.AddRange(new DevExpress.XtraBars.BarItem[] {
+            this.ribbonControl1.ExpandCollapseItem,
+            this.btnMinimized,
+            this.btnSetupConnection,
+            this.btnStartConnection,
+            this.btnStopConnection,
+            this.btnRestartConnection,
+            this.btnCheckUpdate,
+            this.btnOpenAPIUrl,
+            this.btnUserManagement,
+            this.ribbonControl1.SearchEditItem});
+            this.ribbonControl1.Location = new System.Drawing.Point(0, 0);
+            this.ribbonControl1.MaxItemId = 9;
+            this.ribbonControl1.Name = "ribbonControl1";
+            this.ribbonControl1.OptionsMenuMinWidth = 283;
+            this.ribbonControl1.Pages.AddRange(new DevExpress.XtraBars.Ribbon.RibbonPage[] {
+            this.rbpMain});
+            this.ribbonControl1.ShowApplicationButton = DevExpress.Utils.DefaultBoolean.True;
+            this.ribbonControl1.ShowDisplayOptionsMenuButton = DevExpress.Utils.DefaultBoolean.True;
+            this.ribbonControl1.ShowExpandCollapseButton = DevExpress.Utils.DefaultBoolean.True;
+            this.ribbonControl1.ShowPageHeadersInFormCaption = DevExpress.Utils.DefaultBoolean.True;
+            this.ribbonControl1.ShowQatLocationSelector = false;
+            this.ribbonControl1.ShowToolbarCustomizeItem = false;
+            this.ribbonControl1.Size = new System.Drawing.Size(830, 126);
+            this.ribbonControl1.Toolbar.ShowCustomizeItem = false;
+            this.ribbonControl1.ToolbarLocation = DevExpress.XtraBars.Ribbon.RibbonQuickAccessToolbarLocation.Below;
+            // 
+            // btnMinimized
+            // 
+            this.btnMinimized.Caption = "Minimize";
+            this.btnMinimized.Id = 1;
+            this.btnMinimized.ImageOptions.Image = ((System.Drawing.Image)(resources.GetObject("btnMinimized.ImageOptions.Image")));
+            this.btnMinimized.ImageOptions.LargeImage = ((System.Drawing.Image)(resources.GetObject("btnMinimized.ImageOptions.LargeImage")));
+            this.btnMinimized.Name = "btnMinimized";
+            this.btnMinimized.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.btnMinimized_ItemClick);
+            // 
+            // btnSetupConnection
+            // 
+            this.btnSetupConnection.Caption = "Setup";
+            this.btnSetupConnection.Id = 2;
+            this.btnSetupConnection.ImageOptions.Image = ((System.Drawing.Image)(resources.GetObject("btnSetupConnection.ImageOptions.Image")));
+            this.btnSetupConnection.ImageOptions.LargeImage = ((System.Drawing.Image)(resources.GetObject("btnSetupConnection.ImageOptions.LargeImage")));
+            this.btnSetupConnection.Name = "btnSetupConnection";
+            this.btnSetupConnection.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.btnSetupConnection_ItemClick);
+            // 
+            // btnStartConnection
+            // 
+            this.btnStartConnection.Caption = "Start";
+            this.btnStartConnection.Id = 3;
+            this.btnStartConnection.ImageOptions.Image = ((System.Drawing.Image)(resources.GetObject("btnStartConnection.ImageOptions.Image")));
+            this.btnStartConnection.ImageOptions.LargeImage = ((System.Drawing.Image)(resources.GetObject("btnStartConnection.ImageOptions.LargeImage")));
+            this.btnStartConnection.Name = "btnStartConnection";
+            this.btnStartConnection.Visibility = DevExpress.XtraBars.BarItemVisibility.Always;
+            this.btnStartConnection.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.btnStartConnection_ItemClick);
+            // 
+            // btnStopConnection
+            // 
+            this.btnStopConnection.Caption = "Stop";
+            this.btnStopConnection.Id = 4;
+            this.btnStopConnection.ImageOptions.Image = ((System.Drawing.Image)(resources.GetObject("btnStopConnection.ImageOptions.Image")));
+            this.btnStopConnection.ImageOptions.LargeImage = ((System.Drawing.Image)(resources.GetObject("btnStopConnection.ImageOptions.LargeImage")));
+            this.btnStopConnection.Name = "btnStopConnection";
+            this.btnStopConnection.Visibility = DevExpress.XtraBars.BarItemVisibility.Always;
+            this.btnStopConnection.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.btnStopConnection_ItemClick);
+            // 
+            // btnRestartConnection
+            // 
+            this.btnRestartConnection.Caption = "Restart";
+            this.btnRestartConnection.Id = 5;
+            this.btnRestartConnection.ImageOptions.Image = ((System.Drawing.Image)(resources.GetObject("btnRestartConnection.ImageOptions.Image")));
+            this.btnRestartConnection.ImageOptions.LargeImage = ((System.Drawing.Image)(resources.GetObject("btnRestartConnection.ImageOptions.LargeImage")));
+            this.btnRestartConnection.Name = "btnRestartConnection";
+            this.btnRestartConnection.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.btnRestartConnection_ItemClick);
+            // 
+            // btnCheckUpdate
+            // 
+            this.btnCheckUpdate.Caption = "Check Updates";
+            this.btnCheckUpdate.Id = 6;
+            this.btnCheckUpdate.ImageOptions.Image = ((System.Drawing.Image)(resources.GetObject("btnCheckUpdate.ImageOptions.Image")));
+            this.btnCheckUpdate.ImageOptions.LargeImage = ((System.Drawing.Image)(resources.GetObject("btnCheckUpdate.ImageOptions.LargeImage")));
+            this.btnCheckUpdate.Name = "btnCheckUpdate";
+            this.btnCheckUpdate.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.btnCheckUpdate_ItemClick);
+            // 
+            // btnOpenAPIUrl
+            // 
+            this.btnOpenAPIUrl.Caption = "Open API Url";
+            this.btnOpenAPIUrl.Id = 7;
+            this.btnOpenAPIUrl.ImageOptions.Image = ((System.Drawing.Image)(resources.GetObject("btnOpenAPIUrl.ImageOptions.Image")));
+            this.btnOpenAPIUrl.ImageOptions.LargeImage = ((System.Drawing.Image)(resources.GetObject("btnOpenAPIUrl.ImageOptions.LargeImage")));
+            this.btnOpenAPIUrl.Name = "btnOpenAPIUrl";
+            this.btnOpenAPIUrl.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.btnOpenAPIUrl_ItemClick);
+            // 
+            // btnUserManagement
+            // 
+            this.btnUserManagement.Caption = "User Management";
+            this.btnUserManagement.Id = 8;
+            this.btnUserManagement.ImageOptions.Image = ((System.Drawing.Image)(resources.GetObject("btnUserManagement.ImageOptions.Image")));
+            this.btnUserManagement.ImageOptions.LargeImage = ((System.Drawing.Image)(resources.GetObject("btnUserManagement.ImageOptions.LargeImage")));
+            this.btnUserManagement.Name = "btnUserManagement";
+            this.btnUserManagement.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.btnUserManagement_ItemClick);
+            // 
+            // rbpMain
+            // 
+            this.rbpMain.Groups.AddRange(new DevExpress.XtraBars.Ribbon.RibbonPageGroup[] {
+            this.rbgFile,
+            this.rbgConnection,
+            this.rbgApplication,
+            this.rbgLicenseInformation});
+            this.rbpMain.Name = "rbpMain";
+            this.rbpMain.Text = "Main";
+            // 
+            // rbgFile
+            // 
+            this.rbgFile.ItemLinks.Add(this.btnMinimized);
+            this.rbgFile.Name = "rbgFile";
+            this.rbgFile.Text = "File";
+            // 
+            // rbgConnection
+            // 
+            this.rbgConnection.ItemLinks.Add(this.btnSetupConnection);
+            this.rbgConnection.ItemLinks.Add(this.btnStartConnection);
+            this.rbgConnection.ItemLinks.Add(this.btnStopConnection);
+            this.rbgConnection.ItemLinks.Add(this.btnRestartConnection);
+            this.rbgConnection.Name = "rbgConnection";
+            this.rbgConnection.Text = "Connection";
+            // 
+            // rbgApplication
+            // 
+            this.rbgApplication.ItemLinks.Add(this.btnUserManagement);
+            this.rbgApplication.ItemLinks.Add(this.btnOpenAPIUrl);
+            this.rbgApplication.ItemLinks.Add(this.btnCheckUpdate, true);
+            this.rbgApplication.Name = "rbgApplication";
+            this.rbgApplication.Text = "Application";
+            // 
+            // rbgLicenseInformation
+            // 
+            this.rbgLicenseInformation.Name = "rbgLicenseInformation";
+            this.rbgLicenseInformation.Text = "License Information";
+            this.rbgLicenseInformation.Visible = false;
+            // 
+            // nfiMain
+            // 
+            this.nfiMain.ContextMenuStrip = this.mnuSystemTray;
+            this.nfiMain.Icon = ((System.Drawing.Icon)(resources.GetObject("nfiMain.Icon")));
+            this.nfiMain.Text = "Smart GalsaRo Web API";
+            this.nfiMain.DoubleClick += new System.EventHandler(this.nfiMain_DoubleClick);
+            // 
+            // mnuSystemTray
+            // 
+            this.mnuSystemTray.ImageScalingSize = new System.Drawing.Size(20, 20);
+            this.mnuSystemTray.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.MinimizeToTrayToolStripMenuItem,
+            this.PropertiesToolStripMenuItem,
+            this.ToolStripSeparator1,
+            this.CloseApplicationToolStripMenuItem});
+            this.mnuSystemTray.Name = "mnuSystemTray";
+            this.mnuSystemTray.Size = new System.Drawing.Size(168, 76);
+            // 
+            // MinimizeToTrayToolStripMenuItem
+            // 
+            this.MinimizeToTrayToolStripMenuItem.Name = "MinimizeToTrayToolStripMenuItem";
+            this.MinimizeToTrayToolStripMenuItem.Size = new System.Drawing.Size(167, 22);
+            this.MinimizeToTrayToolStripMenuItem.Text = "Minimize to Tray";
+            this.MinimizeToTrayToolStripMenuItem.Click += new System.EventHandler(this.MinimizeToTrayToolStripMenuItem_Click);
+            // 
+            // PropertiesToolStripMenuItem
+            // 
+            this.PropertiesToolStripMenuItem.Name = "PropertiesToolStripMenuItem";
+            this.PropertiesToolStripMenuItem.Size = new System.Drawing.Size(167, 22);
+            this.PropertiesToolStripMenuItem.Text = "Show";
+            this.PropertiesToolStripMenuItem.Click += new System.EventHandler(this.PropertiesToolStripMenuItem_Click);
+            // 
+            // ToolStripSeparator1
+            // 
+            this.ToolStripSeparator1.Name = "ToolStripSeparator1";
+            this.ToolStripSeparator1.Size = new System.Drawing.Size(164, 6);
+            // 
+            // CloseApplicationToolStripMenuItem
+            // 
+            this.CloseApplicationToolStripMenuItem.Name = "CloseApplicationToolStripMenuItem";
+            this.CloseApplicationToolStripMenuItem.Size = new System.Drawing.Size(167, 22);
+            this.CloseApplicationToolStripMenuItem.Text = "Close Application";
+            this.CloseApplicationToolStripMenuItem.Click += new System.EventHandler(this.CloseApplicationToolStripMenuItem_Click);
+            // 
+            // xtraTabbedMdiManager1
+            // 
+            this.xtraTabbedMdiManager1.MdiParent = this;
+            // 
+            // MainForm
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(830, 607);
+            this.ControlBox = false;
+            this.Controls.Add(this.ribbonControl1);
+            this.DoubleBuffered = true;
+            this.IconOptions.Icon = ((System.Drawing.Icon)(resources.GetObject("dwa00000.IconOptions.Icon")));
+            this.IsMdiContainer = true;
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = "MainForm";
+            this.ShowInTaskbar = false;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+            this.Text = "SmartAcc GalsaRo Web API";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainForm_FormClosing);
+            this.Load += new System.EventHandler(this.MainForm_Load);
+            this.Shown += new System.EventHandler(this.MainForm_Shown);
+            ((System.ComponentModel.ISupportInitialize)(this.ribbonControl1)).EndInit();
+            this.mnuSystemTray.ResumeLayout(false);
+            ((System.ComponentModel.ISupportInitialize)(this.xtraTabbedMdiManager1)).EndInit();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+
+        }
+
+        #endregion
+
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Runtime.Serialization;
+using ServiceStack;
+using ServiceStack.DataAnnotations;
+
+namespace SelreVik.ServiceModel.Types
+{
+  /// <summary>
+  /// Lookup table for AcCustomer.AcMemberIncomeID. The audit fields are serialized but have no API
+  /// docs.
+  /// </summary>
+  [DataContract]
+  public class AcMemberIncome
+  {
+    [PrimaryKey]
+    [ApiMember(Description = "Member Income ID", IsRequired = true)]
+    [DataMember]
+    public string AcMemberIncomeID { get; set; }
+
+    [ApiMember(Description = "Description", IsRequired = true)]
+    [DataMember]
+    public string AcMemberIncomeDesc { get; set; }
+
+    [DataMember]
+    public string CreateBy { get; set; }
+
+    [DataMember]
+    public DateTime CreateDate { get; set; }
+
+    [DataMember]
+    public string EditBy { get; set; }
+
+    [DataMember]
+    public DateTime EditDate { get; set; }
+
+    /// <summary>
+    /// The record stamp is an int and defaults to 0 when it is not supplied.
+    /// </summary>
+    [DataMember]
+    public int Stamp { get; set; }
+  }
+  
+}

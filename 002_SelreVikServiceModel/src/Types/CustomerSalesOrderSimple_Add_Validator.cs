@@ -1,0 +1,67 @@
+using ServiceStack.FluentValidation;
+ 
+namespace SelreVik.ServiceModel.Types
+{
+	/// <summary>
+	/// Validates an order before it is added: required header fields, plus text lengths for the
+	/// header and each line.
+	/// </summary>
+	public class CustomerSalesOrderSimple_Add_Validator : AbstractValidator<CustomerSalesOrderSimple>
+	{
+		
+		public CustomerSalesOrderSimple_Add_Validator()
+		{   
+                       
+            // NotEmpty rejects null, empty or whitespace-only strings and a value type's default
+            // value.
+            RuleFor(f => f.DocumentHeader.AcCusSalesOrderMID).NotEmpty();
+            RuleFor(f => f.DocumentHeader.AcCustomerID).NotEmpty();
+            RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
+            RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
+            RuleFor(f => f.DocumentHeader.DeliveryDate).NotEmpty();
+            // Length is read only when the field is non-null, so a missing optional text passes
+            // instead of throwing. Each limit matches its column length.
+            RuleFor(f => f.DocumentHeader.AcCusSalesOrderMID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcCusSalesOrderMID != null);
+            RuleFor(f => f.DocumentHeader.AcCustomerID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcCustomerID != null);
+            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcLocationID != null);
+            RuleFor(f => f.DocumentHeader.RefDocumentNo.Length).LessThanOrEqualTo(50).When(x => x.DocumentHeader.RefDocumentNo != null);
+            RuleFor(f => f.DocumentHeader.DocumentRemark.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.DocumentRemark != null);
+            RuleFor(f => f.DocumentHeader.ExtraRemark1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark1 != null);
+            RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
+            RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
+            RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+            RuleFor(f => f.DocumentHeader.ShipToShipVia.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.ShipToShipVia != null);
+            RuleFor(f => f.DocumentHeader.ShipToRemark.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToRemark != null);
+            // This limit is far larger than the other address lines; change it only together with
+            // its column.
+            RuleFor(f => f.DocumentHeader.ShipToAddress1.Length).LessThanOrEqualTo(4086).When(x => x.DocumentHeader.ShipToAddress1 != null);
+            RuleFor(f => f.DocumentHeader.ShipToAddress2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToAddress2 != null);
+            RuleFor(f => f.DocumentHeader.ShipToAddress3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToAddress3 != null);
+            RuleFor(f => f.DocumentHeader.ShipToAddress4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToAddress4 != null);
+            RuleFor(f => f.DocumentHeader.ShipToPhone1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToPhone1 != null);
+            RuleFor(f => f.DocumentHeader.ShipToPhone2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToPhone2 != null);
+            RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
+            RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
+            RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+			
+			
+			// Child rules run on each line. An empty list adds no errors, and failures name the
+			// line index, e.g. DocumentDetails[0].AcStockID.
+			RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails=> {
+                      
+            // Each line needs its own order number; it is not compared with the header's.
+            DocumentDetails.RuleFor(x => x.AcCusSalesOrderMID).NotEmpty();
+            DocumentDetails.RuleFor(x => x.AcCusSalesOrderMID.Length).LessThanOrEqualTo(20).When(x => x.AcCusSalesOrderMID != null);
+            // Stock and unit IDs are optional here; only their length is bounded.
+            DocumentDetails.RuleFor(x => x.AcStockID.Length).LessThanOrEqualTo(40).When(x => x.AcStockID != null);
+            DocumentDetails.RuleFor(x => x.AcStockUOMID.Length).LessThanOrEqualTo(20).When(x => x.AcStockUOMID != null);
+			
+
+
+			//-------------- end rule ForEach -------------------
+			});    
+			
+           
+		}
+	}
+}

@@ -1,0 +1,139 @@
+using ServiceStack.FluentValidation;
+
+namespace SelreVik.ServiceModel.Types
+{
+    /// <summary>
+    /// Validates a Customer request for update: required fields, non-negative amounts, length
+    /// limits and Y/N flags, all read through CustomerRecord. Every rule dereferences
+    /// CustomerRecord, so a request without one fails when the rules run rather than giving a
+    /// validation message.
+    /// </summary>
+    public class Customer_Update_Validator : AbstractValidator<Customer>
+    {
+        /// <summary>
+        /// Kept as a settable interface property so the Y/N check can be swapped after
+        /// construction. The lambdas below read the property each time a rule runs, so a
+        /// replacement takes effect on later validations.
+        /// </summary>
+        public IYesNoValidator YNValidator { get; set; }
+
+        public Customer_Update_Validator()
+        {
+            // Set before the rules are declared so the Y/N Must rules always have a checker when
+            // validation runs.
+            YNValidator = new YNValidator();
+
+            // Key identifiers and lookup codes that the update needs are required here; NotEmpty
+            // rejects null, empty and whitespace-only strings.
+            RuleFor(f => f.CustomerRecord.AcCustomerID).NotEmpty();
+            RuleFor(f => f.CustomerRecord.AcCustomerName).NotEmpty();
+            RuleFor(f => f.CustomerRecord.AcTermID).NotEmpty();
+            RuleFor(f => f.CustomerRecord.AcAreaID).NotEmpty();
+            RuleFor(f => f.CustomerRecord.AcCusGroupID).NotEmpty();
+            RuleFor(f => f.CustomerRecord.AcCusUDGroupID).NotEmpty();
+            RuleFor(f => f.CustomerRecord.IsActive).NotEmpty();
+            // Stamp must be zero or more; zero itself is allowed.
+            RuleFor(f => f.CustomerRecord.Stamp).GreaterThanOrEqualTo(0);
+
+            RuleFor(f => f.CustomerRecord.IsMember).NotEmpty();
+            RuleFor(f => f.CustomerRecord.Gender).NotEmpty();
+            RuleFor(f => f.CustomerRecord.AcMemberEthnicID).NotEmpty();
+            RuleFor(f => f.CustomerRecord.AcMemberIncomeID).NotEmpty();
+            RuleFor(f => f.CustomerRecord.AcMemberOccupationID).NotEmpty();
+            // Point balances and totals may be zero but not negative; for example -1 fails and 0
+            // passes.
+            RuleFor(f => f.CustomerRecord.MemberPointBalance).GreaterThanOrEqualTo(0);
+            RuleFor(f => f.CustomerRecord.MemberPointAccumulated).GreaterThanOrEqualTo(0);
+
+            RuleFor(f => f.CustomerRecord.PriceCode).NotEmpty();
+            RuleFor(f => f.CustomerRecord.AcSalesmanID).NotEmpty();
+            RuleFor(f => f.CustomerRecord.IsGSTRegister).NotEmpty();
+            RuleFor(f => f.CustomerRecord.AcCurrencyID).NotEmpty();
+            RuleFor(f => f.CustomerRecord.IsAllowPrintStatement).NotEmpty();
+            RuleFor(f => f.CustomerRecord.IsAllowExceedCreditTerm).NotEmpty();
+            RuleFor(f => f.CustomerRecord.IsAllowExceedCreditLimit).NotEmpty();
+            // Credit limit and balance amount may be zero but never negative.
+            RuleFor(f => f.CustomerRecord.LocalCreditLimit).GreaterThanOrEqualTo(0);
+            RuleFor(f => f.CustomerRecord.LocalBalanceAmount).GreaterThanOrEqualTo(0);
+
+            RuleFor(f => f.CustomerRecord.IsAllowCreditSalesForPOS).NotEmpty();
+            RuleFor(f => f.CustomerRecord.AcCustomerIDParentID).NotEmpty();
+            
+
+            // Start Section DD
+            RuleFor(f => f.CustomerRecord.AcCustomerID.Length).LessThanOrEqualTo(20);
+            // Length rules on fields with no NotEmpty rule, such as the billing address, contact,
+            // tax and audit fields, carry no null guard, so those fields must arrive as strings,
+            // even empty ones, for the rules to run.
+            RuleFor(f => f.CustomerRecord.AcCustomerName.Length).LessThanOrEqualTo(100);
+            RuleFor(f => f.CustomerRecord.AcTermID.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.CustomerRecord.AcAreaID.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.CustomerRecord.AcCusGroupID.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.CustomerRecord.AcCusUDGroupID.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.CustomerRecord.BillingAddress1.Length).LessThanOrEqualTo(100);
+            RuleFor(f => f.CustomerRecord.BillingAddress2.Length).LessThanOrEqualTo(100);
+            RuleFor(f => f.CustomerRecord.BillingAddress3.Length).LessThanOrEqualTo(100);
+            RuleFor(f => f.CustomerRecord.BillingAddress4.Length).LessThanOrEqualTo(100);
+            RuleFor(f => f.CustomerRecord.BillingTel1.Length).LessThanOrEqualTo(100);
+            RuleFor(f => f.CustomerRecord.BillingTel2.Length).LessThanOrEqualTo(100);
+            RuleFor(f => f.CustomerRecord.BillingFax1.Length).LessThanOrEqualTo(100);
+            RuleFor(f => f.CustomerRecord.BillingFax2.Length).LessThanOrEqualTo(100);
+            RuleFor(f => f.CustomerRecord.BillingPostalCode.Length).LessThanOrEqualTo(10);
+            RuleFor(f => f.CustomerRecord.BillingContact1.Length).LessThanOrEqualTo(100);
+            RuleFor(f => f.CustomerRecord.BillingContact2.Length).LessThanOrEqualTo(100);
+            RuleFor(f => f.CustomerRecord.BillingEmail.Length).LessThanOrEqualTo(100);
+            RuleFor(f => f.CustomerRecord.BillingHomePage.Length).LessThanOrEqualTo(100);
+            // Flag fields are limited to one character, so a longer value such as a whole word
+            // fails here as well as at the Y/N rule.
+            RuleFor(f => f.CustomerRecord.IsActive.Length).LessThanOrEqualTo(1);
+
+            RuleFor(f => f.CustomerRecord.CreateBy.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.CustomerRecord.EditBy.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.CustomerRecord.AcCustomerNickName.Length).LessThanOrEqualTo(100);
+            RuleFor(f => f.CustomerRecord.IsMember.Length).LessThanOrEqualTo(1);
+            RuleFor(f => f.CustomerRecord.Gender.Length).LessThanOrEqualTo(1);
+            RuleFor(f => f.CustomerRecord.MemberNo.Length).LessThanOrEqualTo(100);
+            RuleFor(f => f.CustomerRecord.MobileNo.Length).LessThanOrEqualTo(100);
+            // IdentityNo is the only optional text field besides AcINCardPackageID; the When guard
+            // skips the length check when it is null, because reading Length on a null string
+            // would throw instead of failing validation.
+            RuleFor(f => f.CustomerRecord.IdentityNo.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.IdentityNo != null);
+            RuleFor(f => f.CustomerRecord.AcMemberEthnicID.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.CustomerRecord.AcMemberIncomeID.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.CustomerRecord.AcMemberOccupationID.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.CustomerRecord.PriceCode.Length).LessThanOrEqualTo(1);
+
+            RuleFor(f => f.CustomerRecord.AcSalesmanID.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.CustomerRecord.IsGSTRegister.Length).LessThanOrEqualTo(1);
+            RuleFor(f => f.CustomerRecord.GSTRegisterNumber.Length).LessThanOrEqualTo(30);
+            RuleFor(f => f.CustomerRecord.BusinessRegisterNumber.Length).LessThanOrEqualTo(30);
+            // Currency codes may be up to 5 characters.
+            RuleFor(f => f.CustomerRecord.AcCurrencyID.Length).LessThanOrEqualTo(5);
+            RuleFor(f => f.CustomerRecord.IsAllowPrintStatement.Length).LessThanOrEqualTo(1);
+            RuleFor(f => f.CustomerRecord.IsAllowExceedCreditTerm.Length).LessThanOrEqualTo(1);
+            RuleFor(f => f.CustomerRecord.IsAllowExceedCreditLimit.Length).LessThanOrEqualTo(1);
+            RuleFor(f => f.CustomerRecord.AcTaxID.Length).LessThanOrEqualTo(20);
+
+            RuleFor(f => f.CustomerRecord.IsAllowCreditSalesForPOS.Length).LessThanOrEqualTo(1);
+            // AcINCardPackageID is optional, so its length is checked only when a value is
+            // present.
+            RuleFor(f => f.CustomerRecord.AcINCardPackageID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcINCardPackageID != null);
+            RuleFor(f => f.CustomerRecord.AcCustomerIDParentID.Length).LessThanOrEqualTo(20);
+
+            RuleFor(f => f.CustomerRecord.TaxSLTRegistrationNo.Length).LessThanOrEqualTo(40);
+            RuleFor(f => f.CustomerRecord.TaxSVTRegistrationNo.Length).LessThanOrEqualTo(40);
+            RuleFor(f => f.CustomerRecord.AcTaxIDSST.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.CustomerRecord.SSTExemptionCertNumber.Length).LessThanOrEqualTo(30);
+            // End Section DD
+
+            RuleFor(x => x.CustomerRecord.IsActive).Must(v => YNValidator.ValidYesOrNo(v)).WithMessage("Value must be Y or N only");
+            // Each flag also has a NotEmpty rule and a one-character length rule, so an empty or
+            // long value can report more than one failure.
+            RuleFor(x => x.CustomerRecord.IsMember).Must(v => YNValidator.ValidYesOrNo(v)).WithMessage("Value must be Y or N only");
+            RuleFor(x => x.CustomerRecord.IsGSTRegister).Must(v => YNValidator.ValidYesOrNo(v)).WithMessage("Value must be Y or N only");
+            RuleFor(x => x.CustomerRecord.IsAllowPrintStatement).Must(v => YNValidator.ValidYesOrNo(v)).WithMessage("Value must be Y or N only");
+            RuleFor(x => x.CustomerRecord.IsAllowExceedCreditTerm).Must(v => YNValidator.ValidYesOrNo(v)).WithMessage("Value must be Y or N only");
+            RuleFor(x => x.CustomerRecord.IsAllowExceedCreditLimit).Must(v => YNValidator.ValidYesOrNo(v)).WithMessage("Value must be Y or N only");
+        }
+    }
+}

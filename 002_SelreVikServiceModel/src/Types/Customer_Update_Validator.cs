@@ -1,0 +1,186 @@
+using ServiceStack;
+using ServiceStack.DataAnnotations;
+using ServiceStack.FluentValidation;
+using System.Web;
+
+namespace SelreVik.ServiceModel.Types
+{
+    /// <summary>
+    /// Validates a Customer update. Every rule reaches its field through CustomerRecord, and each
+    /// RuleFor chain runs on its own, so one bad field can report several errors.
+    /// </summary>
+    public class Customer_Update_Validator : AbstractValidator<Customer>
+    {
+        /// <summary>
+        /// The Y/N rules at the end read this property each time validation runs, not when they are
+        /// built, so replacing it after construction changes which checker they use.
+        /// </summary>
+        public IYesNoValidator YNValidator { get; set; }
+
+        /// <summary>
+        /// Rules are registered once here, and their order is the order errors are reported in.
+        /// </summary>
+        public Customer_Update_Validator()
+        {
+            // This default is assigned so the Y/N rules have a checker even when none is supplied.
+            YNValidator = new YNValidator();
+
+            //---- Validation rules -------------
+            RuleFor(p => p.CustomerRecord.AcCustomerID).NotEmpty();
+            // Required here and capped at 100 characters further down, so it must hold 1 to 100
+            // characters.
+            RuleFor(p => p.CustomerRecord.AcCustomerName).NotEmpty();
+            RuleFor(p => p.CustomerRecord.AcTermID).NotEmpty();
+            RuleFor(p => p.CustomerRecord.AcAreaID).NotEmpty();
+            RuleFor(p => p.CustomerRecord.AcCusGroupID).NotEmpty();
+            RuleFor(p => p.CustomerRecord.AcCusUDGroupID).NotEmpty();
+            // NotEmpty rejects null, "" and whitespace, and the length rule below caps it at 1, so
+            // exactly one non-blank character passes. For example, " " and "YY" both fail.
+            RuleFor(p => p.CustomerRecord.IsActive).NotEmpty();
+            // Zero passes, so only negative stamps are rejected.
+            RuleFor(p => p.CustomerRecord.Stamp).GreaterThanOrEqualTo(0);
+            RuleFor(p => p.CustomerRecord.IsMember).NotEmpty();
+            // Only presence and a one-character limit apply here. No Y/N or other value-set check
+            // covers this field.
+            RuleFor(p => p.CustomerRecord.Gender).NotEmpty();
+            RuleFor(p => p.CustomerRecord.AcMemberEthnicID).NotEmpty();
+            RuleFor(p => p.CustomerRecord.AcMemberIncomeID).NotEmpty();
+            RuleFor(p => p.CustomerRecord.AcMemberOccupationID).NotEmpty();
+            // 0.00 passes and -0.01 fails. The same rule applies to accumulated points.
+            RuleFor(p => p.CustomerRecord.MemberPointBalance).GreaterThanOrEqualTo(0.00M);
+            RuleFor(p => p.CustomerRecord.MemberPointAccumulated).GreaterThanOrEqualTo(0.00M);
+            // Like Gender, this must be a single non-blank character, with no check on which one.
+            RuleFor(p => p.CustomerRecord.PriceCode).NotEmpty();
+            RuleFor(p => p.CustomerRecord.AcSalesmanID).NotEmpty();
+            RuleFor(p => p.CustomerRecord.IsGSTRegister).NotEmpty();
+            RuleFor(p => p.CustomerRecord.AcCurrencyID).NotEmpty();
+            RuleFor(p => p.CustomerRecord.IsAllowPrintStatement).NotEmpty();
+            RuleFor(p => p.CustomerRecord.IsAllowExceedCreditTerm).NotEmpty();
+            RuleFor(p => p.CustomerRecord.IsAllowExceedCreditLimit).NotEmpty();
+            // A credit limit of 0.00 is accepted.
+            RuleFor(p => p.CustomerRecord.LocalCreditLimit).GreaterThanOrEqualTo(0.00M);
+            // A negative balance, such as -0.01, is rejected even when it would mean the customer
+            // is in credit.
+            RuleFor(p => p.CustomerRecord.LocalBalanceAmount).GreaterThanOrEqualTo(0.00M);
+            // Required and limited to one character, but not among the Y/N checks at the end, so
+            // any single character passes.
+            RuleFor(p => p.CustomerRecord.IsAllowCreditSalesForPOS).NotEmpty();
+            // Required on every update, up to 20 characters.
+            RuleFor(p => p.CustomerRecord.AcCustomerIDParentID).NotEmpty();
+
+            // ac_customerid --varchar(20)
+            RuleFor(p => p.CustomerRecord.AcCustomerID.Length).LessThanOrEqualTo(20);
+            // ac_customername --varchar(100)
+            RuleFor(p => p.CustomerRecord.AcCustomerName.Length).LessThanOrEqualTo(100);
+            // ac_termid -- varchar(20)
+            RuleFor(p => p.CustomerRecord.AcTermID.Length).LessThanOrEqualTo(20);
+            // ac_areaid -- varchar(20)
+            RuleFor(p => p.CustomerRecord.AcAreaID.Length).LessThanOrEqualTo(20);
+            // ac_cusgroupid -- varchar(20)
+            RuleFor(p => p.CustomerRecord.AcCusGroupID.Length).LessThanOrEqualTo(20);
+            // ac_cusudgroupid -- varchar(20)
+            RuleFor(p => p.CustomerRecord.AcCusUDGroupID.Length).LessThanOrEqualTo(20);
+            // billingaddress1 -- varchar(100)
+            RuleFor(p => p.CustomerRecord.BillingAddress1.Length).LessThanOrEqualTo(100);
+            // billingaddress2 -- varchar(100)
+            RuleFor(p => p.CustomerRecord.BillingAddress2.Length).LessThanOrEqualTo(100);
+            // billingaddress3 -- varchar(100)
+            RuleFor(p => p.CustomerRecord.BillingAddress3.Length).LessThanOrEqualTo(100);
+            // billingaddress4 -- varchar(100)
+            RuleFor(p => p.CustomerRecord.BillingAddress4.Length).LessThanOrEqualTo(100);
+            // billingtel1 -- varchar(100)
+            RuleFor(p => p.CustomerRecord.BillingTel1.Length).LessThanOrEqualTo(100);
+            // billingtel2 -- varchar(100)
+            RuleFor(p => p.CustomerRecord.BillingTel2.Length).LessThanOrEqualTo(100);
+            // billingfax1 -- varchar(100)
+            RuleFor(p => p.CustomerRecord.BillingFax1.Length).LessThanOrEqualTo(100);
+            // billingfax2 -- varchar(100)
+            RuleFor(p => p.CustomerRecord.BillingFax2.Length).LessThanOrEqualTo(100);
+            // billingpostalcode -- varchar(10)
+            RuleFor(p => p.CustomerRecord.BillingPostalCode.Length).LessThanOrEqualTo(10);
+            // billingcontact1 -- varchar(100)
+            RuleFor(p => p.CustomerRecord.BillingContact1.Length).LessThanOrEqualTo(100);
+            // billingcontact2 -- varchar(100)
+            RuleFor(p => p.CustomerRecord.BillingContact2.Length).LessThanOrEqualTo(100);
+            // billingemail -- varchar(100)
+            RuleFor(p => p.CustomerRecord.BillingEmail.Length).LessThanOrEqualTo(100);
+            // billinghomepage -- varchar(100)
+            RuleFor(p => p.CustomerRecord.BillingHomePage.Length).LessThanOrEqualTo(100);
+            // isactive -- char(1)
+            RuleFor(p => p.CustomerRecord.IsActive.Length).LessThanOrEqualTo(1);
+            // createby -- char(20)
+            RuleFor(p => p.CustomerRecord.CreateBy.Length).LessThanOrEqualTo(20);
+            // editby -- char(20)
+            RuleFor(p => p.CustomerRecord.EditBy.Length).LessThanOrEqualTo(20);
+            // ac_customer.ac_customernickname	-- varchar(100)
+            RuleFor(p => p.CustomerRecord.AcCustomerNickName.Length).LessThanOrEqualTo(100);
+            //ac_customer.ismember --char(1)
+            RuleFor(p => p.CustomerRecord.IsMember.Length).LessThanOrEqualTo(1);
+            // ac_customer.gender -- char(1)
+            RuleFor(p => p.CustomerRecord.Gender.Length).LessThanOrEqualTo(1);
+            //ac_customer.memberno -- varchar(100)
+            RuleFor(p => p.CustomerRecord.MemberNo.Length).LessThanOrEqualTo(100);
+            //ac_customer.mobileno -- varchar(100)
+            RuleFor(p => p.CustomerRecord.MobileNo.Length).LessThanOrEqualTo(100);
+            //ac_customer.identityno -- varchar(100) Can Empty
+            RuleFor(p => p.CustomerRecord.IdentityNo.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.IdentityNo != null);
+            //ac_customer.ac_memberethnicid -- char(20)
+            RuleFor(p => p.CustomerRecord.AcMemberEthnicID.Length).LessThanOrEqualTo(20);
+            //ac_customer.ac_memberincome -- varchar(20)
+            RuleFor(p => p.CustomerRecord.AcMemberIncomeID.Length).LessThanOrEqualTo(20);
+            //ac_customer.ac_memberoccupation -- char(20)
+            RuleFor(p => p.CustomerRecord.AcMemberOccupationID.Length).LessThanOrEqualTo(20);
+            //ac_customer.pricecode -- char(1)
+            RuleFor(p => p.CustomerRecord.PriceCode.Length).LessThanOrEqualTo(1);
+            //ac_customer.ac_salesmanid -- char(20)
+            RuleFor(p => p.CustomerRecord.AcSalesmanID.Length).LessThanOrEqualTo(20);
+            //ac_customer.isgstregister -- char(1)
+            RuleFor(p => p.CustomerRecord.IsGSTRegister.Length).LessThanOrEqualTo(1);
+            //ac_customer.gstregisternumber -- varchar(30)
+            RuleFor(p => p.CustomerRecord.GSTRegisterNumber.Length).LessThanOrEqualTo(30);
+            //ac_customer.businessregisternumber -- varchar(30)
+            RuleFor(p => p.CustomerRecord.BusinessRegisterNumber.Length).LessThanOrEqualTo(30);
+            //ac_customer.ac_currencyid -- nvarchar(5)
+            RuleFor(p => p.CustomerRecord.AcCurrencyID.Length).LessThanOrEqualTo(5);
+            //ac_customer.isallowprintstatement -- char(1)
+            RuleFor(p => p.CustomerRecord.IsAllowPrintStatement.Length).LessThanOrEqualTo(1);
+            //ac_customer.isallowexceedcreditterm -- char(1)
+            RuleFor(p => p.CustomerRecord.IsAllowExceedCreditTerm.Length).LessThanOrEqualTo(1);
+            //ac_customer.isallowexceedcreditlimit -- char(1)
+            RuleFor(p => p.CustomerRecord.IsAllowExceedCreditLimit.Length).LessThanOrEqualTo(1);
+            //ac_customer.ac_taxid -- varchar(20)
+            RuleFor(p => p.CustomerRecord.AcTaxID.Length).LessThanOrEqualTo(20);
+            //ac_customer.isallowcreditsalesforpos -- char(1)
+            RuleFor(p => p.CustomerRecord.IsAllowCreditSalesForPOS.Length).LessThanOrEqualTo(1);
+            //ac_customer.ac_inCardPackageID -- char(20)   Can Be Empty
+            RuleFor(p => p.CustomerRecord.AcINCardPackageID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcINCardPackageID != null);
+            //ac_customer.ac_customeridparentid -- char(20)
+            RuleFor(p => p.CustomerRecord.AcCustomerIDParentID.Length).LessThanOrEqualTo(20);
+            //ac_customer.taxsltregistrationno -- nvarchar(40)
+            RuleFor(p => p.CustomerRecord.TaxSLTRegistrationNo.Length).LessThanOrEqualTo(40);
+            //ac_customer.TaxSVTRegistrationNo -- varchar(40)
+            RuleFor(p => p.CustomerRecord.TaxSVTRegistrationNo.Length).LessThanOrEqualTo(40);
+            //ac_customer.taxidsst -- char(20)
+            RuleFor(p => p.CustomerRecord.AcTaxIDSST.Length).LessThanOrEqualTo(20);
+            //ac_customer.sstexemptioncertnumber -- nvarchar(30)
+            RuleFor(p => p.CustomerRecord.SSTExemptionCertNumber.Length).LessThanOrEqualTo(30);
+
+            //---- For Service Fields Validation -------------
+            RuleFor(x => x.CustomerRecord.IsActive).Must(v => YNValidator.ValidYesOrNo(v)).WithMessage("Value must be Y or N only");
+            // A flag that fails NotEmpty above is still passed to this check, since separate
+            // chains do not stop each other.
+            RuleFor(x => x.CustomerRecord.IsMember).Must(v => YNValidator.ValidYesOrNo(v)).WithMessage("Value must be Y or N only");
+            // Must be Y or N, on top of being required and one character long.
+            RuleFor(x => x.CustomerRecord.IsGSTRegister).Must(v => YNValidator.ValidYesOrNo(v)).WithMessage("Value must be Y or N only");
+            // Same Y/N rule, with the same message, so a client cannot tell which flag failed from
+            // the text alone.
+            RuleFor(x => x.CustomerRecord.IsAllowPrintStatement).Must(v => YNValidator.ValidYesOrNo(v)).WithMessage("Value must be Y or N only");
+            // Same Y/N rule as the flags above.
+            RuleFor(x => x.CustomerRecord.IsAllowExceedCreditTerm).Must(v => YNValidator.ValidYesOrNo(v)).WithMessage("Value must be Y or N only");
+            // Last of the six Y/N flags. Gender, PriceCode and IsAllowCreditSalesForPOS are not in
+            // this group.
+            RuleFor(x => x.CustomerRecord.IsAllowExceedCreditLimit).Must(v => YNValidator.ValidYesOrNo(v)).WithMessage("Value must be Y or N only");
+
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Linq;
+using ServiceStack;
+using ServiceStack.OrmLite;
+using SelreVik.ServiceModel;
+using SelreVik.ServiceModel.ResultTypes;
+using SelreVik.ServiceModel.Types;
+
+namespace SelreVik.ServiceInterface
+{
+    /// <summary>
+    /// 国内納入先受注サービス
+    /// </summary>
+    [Authenticate]
+    public class CustomerSalesOrdersService : Service
+    {
+        /// <summary>
+        /// 最大返却件数
+        /// </summary>
+        private const int PageCount = 20;
+
+        /// <summary>
+        /// 国内納入先受注取得リクエスト
+        /// </summary>
+        /// <param name="request">リクエストオブジェクト</param>
+        /// <returns>レスポンス</returns>
+        public object Get(CustomerSalesOrders request)
+        {
+            // A missing bound becomes MinValue or MaxValue, leaving that side open. Both ends are
+            // inclusive.
+            var fromDocumentDate = request.FromDocumentDate ?? DateTime.MinValue;
+            var toDocumentDate = request.ToDocumentDate ?? DateTime.MaxValue;
+            var fromEditDate = request.FromEditDate ?? DateTime.MinValue;
+            var toEditDate = request.ToEditDate ?? DateTime.MaxValue;
+            // An empty Key accepts any order with a non-empty SortKey. Otherwise only SortKeys
+            // strictly greater than Key are returned.
+            var orders = Db.Select<AcCusSalesOrderM>(o =>
+                                                    (string.IsNullOrEmpty(request.Key)
+                                                        ? o.SortKey.Length > 0
+                                                        : request.Key.CompareTo(o.SortKey) < 0) &&
+                                                    o.DocumentDate >= fromDocumentDate &&
+                                                    o.DocumentDate <= toDocumentDate &&
+                                                    o.EditorDate >= fromEditDate &&
+                                                    o.EditorDate <= toEditDate);
+            // ToLookup yields an empty sequence for a header with no detail rows, so the indexer
+            // below never throws.
+            var orderDetailsLookup = Db.Select<AcCusSalesOrderD>(q => q.Where(o => orders.Select(p => p.AcCusSalesOrderMID).Contains(o.AcCusSalesOrderMID))).ToLookup(o => o.AcCusSalesOrderMID);
+
+            // Key is the highest SortKey returned, so sending it back continues after this batch.
+            // It is null when nothing matched. Days truncates: the 1st to the 31st gives 30.
+            return new CustomerSalesOrdersResponse
+            {
+                Key = orders.OrderByDescending(o => o.SortKey).Select(o => o.SortKey).FirstOrDefault(),
+                Days = (int)(toDocumentDate - fromDocumentDate).TotalDays,
+                RecordCounts = orders.Count,
+                Contents = orders.Select(o => new CustomerSalesOrder
+                {
+                    DocumentHeader = o,
+                    DocumentDetails = orderDetailsLookup[o.AcCusSalesOrderMID].ToList(),
+                }).ToList()
+            };
+        }
+    }
+}

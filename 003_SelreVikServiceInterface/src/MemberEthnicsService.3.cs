@@ -1,0 +1,38 @@
+using ServiceStack;
+using System;
+using System.Linq;
+using SelreVik.ServiceInterface;
+using SelreVik.ServiceModel;
+using SelreVik.ServiceModel.Types;
+using ServiceStack.OrmLite;
+
+namespace SelreVik.ServiceInterface
+{
+    public class MemberEthnicsService : Service
+    {
+        public object Get(MemberEthnics request)
+        {
+            return new MemberEthnicsResponse
+            {
+                MemberEthnics = Db.Select<AcMemberEthnic>().OrderBy(o => o.AcMemberEthnicID).ToList()
+            };
+        }
+
+        public object Post(CreateMemberEthnic request)
+        {
+            // The incoming model is mapped onto the table type before Save, which inserts or
+            // updates by primary key.
+            var memberEthnic = request.MemberEthnic.ConvertTo<AcMemberEthnic>();
+            Db.Save(memberEthnic);
+
+            // The row is read back by the id from the request. Without a client-supplied id the
+            // lookup can return null.
+            var newMemberEthnic = Db.Single<AcMemberEthnic>(x => x.AcMemberEthnicID == request.MemberEthnic.AcMemberEthnicID);
+            var response = new CreateMemberEthnicResponse
+            {
+                MemberEthnic = newMemberEthnic.ConvertTo<ServiceModel.Types.AcMemberEthnic>()
+            };
+            return response;
+        }
+    }
+}

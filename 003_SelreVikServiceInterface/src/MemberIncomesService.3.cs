@@ -1,0 +1,38 @@
+using ServiceStack;
+using System;
+using System.Linq;
+using SelreVik.ServiceInterface;
+using SelreVik.ServiceModel;
+using SelreVik.ServiceModel.Types;
+using ServiceStack.OrmLite;
+
+namespace SelreVik.ServiceInterface
+{
+    public class MemberIncomesService : Service
+    {
+        public object Get(MemberIncomes request)
+        {
+            return new MemberIncomesResponse
+            {
+                MemberIncomes = Db.Select<AcMemberIncome>().OrderBy(o => o.AcMemberIncomeID).ToList()
+            };
+        }
+
+        public object Post(CreateMemberIncome request)
+        {
+            // The request model is converted to the table type, and Save inserts or updates it by
+            // primary key.
+            var memberIncome = request.MemberIncome.ConvertTo<AcMemberIncome>();
+            Db.Save(memberIncome);
+
+            // The row is looked up again by the request's id. A missing or absent id makes Single
+            // return null.
+            var newMemberIncome = Db.Single<AcMemberIncome>(x => x.AcMemberIncomeID == request.MemberIncome.AcMemberIncomeID);
+            var response = new CreateMemberIncomeResponse
+            {
+                MemberIncome = newMemberIncome.ConvertTo<ServiceModel.Types.AcMemberIncome>()
+            };
+            return response;
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using ServiceStack;
+using System;
+using System.Linq;
+using SelreVik.ServiceInterface;
+using SelreVik.ServiceModel;
+using SelreVik.ServiceModel.Types;
+using ServiceStack.OrmLite;
+
+namespace SelreVik.ServiceInterface
+{
+    public class MemberOccupationsService : Service
+    {
+        public object Get(MemberOccupations request)
+        {
+            return new MemberOccupationsResponse
+            {
+                MemberOccupations = Db.Select<AcMemberOccupation>().OrderBy(o => o.AcMemberOccupationID).ToList()
+            };
+        }
+
+        public object Post(CreateMemberOccupation request)
+        {
+            // The request model is converted to the table row type. Save then writes it as an
+            // insert or update depending on the primary key.
+            var memberOccupation = request.MemberOccupation.ConvertTo<AcMemberOccupation>();
+            Db.Save(memberOccupation);
+
+            // Reading back uses the id the client supplied, so the response holds null when no row
+            // has that id.
+            var newMemberOccupation = Db.Single<AcMemberOccupation>(x => x.AcMemberOccupationID == request.MemberOccupation.AcMemberOccupationID);
+            var response = new CreateMemberOccupationResponse
+            {
+                MemberOccupation = newMemberOccupation.ConvertTo<ServiceModel.Types.AcMemberOccupation>()
+            };
+            return response;
+        }
+    }
+}
