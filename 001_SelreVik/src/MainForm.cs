@@ -1,6 +1,5 @@
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
-using SelreVik.Utils;
 using System;
 using System.Diagnostics;
 using System.Text.RegularExpressions;

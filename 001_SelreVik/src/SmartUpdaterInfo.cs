@@ -40,7 +40,7 @@ namespace SelreVik
         // Dialog owner: an owned dialog closes with its owner, so no dialog appears after the window behind it.
         static System.Windows.Forms.IWin32Window GetDialogOwner()
         {
-            var form = System.Windows.Forms.Application.OpenForms.OfType<D00000_SmartModernForm>()
+            var form = System.Windows.Forms.Application.OpenForms.OfType<dwa00000>()
                 .FirstOrDefault(f => !f.IsDisposed);
             if (form != null) form.PrepareForOwnedDialog();
             return form;
@@ -727,7 +727,7 @@ namespace SelreVik
                 IWin32Window dialogOwner = GetDialogOwner();
                 Form ownerForm = dialogOwner as Form;
                 bool ownerWasEnabled = ownerForm != null && ownerForm.Enabled;
-                using (D00010_UpdateProgress progress = new D00010_UpdateProgress())
+                using (dwa00010UpdateProgress progress = new dwa00010UpdateProgress())
                 {
                     try
                     {
