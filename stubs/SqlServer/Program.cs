@@ -1,11 +1,37 @@
 // Stand-in for Microsoft SQL Server: a TDS server on 127.0.0.1 executing T-SQL on SQLite.
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
+
 namespace SqlServerStandIn;
 
 public static class Program
 {
 	public static int Main(string[] args)
 	{
-		Console.WriteLine(Procedures.All.Count);
+		if (args.Length < 2 || !int.TryParse(args[0], out var port))
+		{
+			Console.Error.WriteLine("usage: SqlServer <port> <dbfile>");
+			return 2;
+		}
+		SQLitePCL.Batteries_V2.Init();
+		try { Catalog.Init(args[1]); }
+		catch (Exception e) { Console.Error.WriteLine("database setup failed: " + e.Message); return 1; }
+		var listener = new TcpListener(IPAddress.Loopback, port);
+		listener.Start();
+		bool stopping = false;
+		void Stop(PosixSignalContext c) { c.Cancel = true; stopping = true; listener.Stop(); }
+		using var term = PosixSignalRegistration.Create(PosixSignal.SIGTERM, Stop);
+		using var intr = PosixSignalRegistration.Create(PosixSignal.SIGINT, Stop);
+		Console.WriteLine($"SQL Server stand-in listening on 127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}, database {Catalog.DbFile}, {Procedures.All.Count} procedures");
+		while (!stopping)
+		{
+			TcpClient client;
+			try { client = listener.AcceptTcpClient(); }
+			catch (Exception) when (stopping) { break; }
+			client.NoDelay = true;
+			new Thread(new Session(client).Run) { IsBackground = true }.Start();
+		}
 		return 0;
 	}
 }

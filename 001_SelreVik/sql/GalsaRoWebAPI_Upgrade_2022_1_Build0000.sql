@@ -1,0 +1,3 @@
+-- GalsaRo Web API database upgrade to 2022.1 Build 0000.
+-- Run by SmartUpdaterInfo.RunUpdateScript: batches split on lines starting with GO.
+UPDATE AcSystemWebAPI SET SystemVersion = N'2022.1', SystemBuildNumber = N'0000', EditDate = GETDATE() WHERE AcSystemID = N'GalsaRoWebAPI'

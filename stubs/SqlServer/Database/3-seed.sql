@@ -1,0 +1,163 @@
+-- Stand-in for the accounting database's own data: what the host database already holds before the Web API touches it.
+-- Company GALSARO with locations HQ and OUTLET1; currency MYR (SGD as a foreign currency); tax codes; AcSystem at 2026.2.
+
+INSERT INTO AcSystem (AcSystemID, SystemVersion, SystemBuildNumber) VALUES ('GalsaRo', '2026.2', '0000');
+
+INSERT INTO AcCompany (AcCompanyID, AcCompanyName, AcCurrencyID, Address1, Address2, Address3, RegistrationNo, EInvoiceRegName, EInvoiceRegTIN, EInvoiceRegNumber, EInvoiceIsMalaysian, EInvoiceRegType, EInvoiceRegEmail, EInvoiceAddressLine0, EInvoiceAddressPostalZone, EInvoiceAddressCityName, AcEInvoiceAddressStateID, AcEInvoiceAddressCountryID, EditDate)
+VALUES ('GALSARO', 'GalsaRo Trading Sdn Bhd', 'MYR', '1 Jalan Satu', 'Taman Dua', 'Kuala Lumpur', '202601000001', 'GalsaRo Trading Sdn Bhd', 'C20000000010', '202601000001', 'Y', 'BRN', 'accounts@galsaro.example', '1 Jalan Satu', '50000', 'Kuala Lumpur', '14', 'MYS', '2026-01-01 00:00:00.000');
+
+INSERT INTO AcLocation (AcLocationId, AcLocationDesc, AcCompanyID, Address1, Address2, Address3, Phone1, Contact1, IsActive) VALUES
+ ('HQ', 'Headquarters', 'GALSARO', '1 Jalan Satu', 'Taman Dua', 'Kuala Lumpur', '03-1111 1111', 'Store Manager', 'Y'),
+ ('OUTLET1', 'Outlet 1', 'GALSARO', '8 Jalan Lapan', 'Taman Tiga', 'Petaling Jaya', '03-2222 2222', 'Outlet Manager', 'Y');
+
+INSERT INTO AcAccountChart (AcAccountChartID, AcCompanyID, AccountNo, AccountDesc, ParentAccountNo, AcAccountTypeID, AcCurrencyID, CreateBy, CreateDate) VALUES
+ ('GALSARO-300-000', 'GALSARO', '300-000', 'Trade Debtors', '', 'CA', 'MYR', 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-400-000', 'GALSARO', '400-000', 'Trade Creditors', '', 'CL', 'MYR', 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-500-000', 'GALSARO', '500-000', 'Sales', '', 'SL', 'MYR', 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-510-000', 'GALSARO', '510-000', 'Sales Return', '', 'SL', 'MYR', 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-520-000', 'GALSARO', '520-000', 'Sales Discount', '', 'SL', 'MYR', 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-600-000', 'GALSARO', '600-000', 'Purchase', '', 'CO', 'MYR', 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-610-000', 'GALSARO', '610-000', 'Purchase Return', '', 'CO', 'MYR', 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-620-000', 'GALSARO', '620-000', 'Purchase Discount', '', 'CO', 'MYR', 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-310-000', 'GALSARO', '310-000', 'Cash In Hand', '', 'CA', 'MYR', 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-320-000', 'GALSARO', '320-000', 'Bank', '', 'CA', 'MYR', 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-410-000', 'GALSARO', '410-000', 'Tax Output', '', 'CL', 'MYR', 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-420-000', 'GALSARO', '420-000', 'Tax Input', '', 'CA', 'MYR', 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-900-000', 'GALSARO', '900-000', 'Bank Charges', '', 'EX', 'MYR', 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-910-000', 'GALSARO', '910-000', 'Rounding', '', 'EX', 'MYR', 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-920-000', 'GALSARO', '920-000', 'Service Charge', '', 'IN', 'MYR', 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-930-000', 'GALSARO', '930-000', 'Bad Debt', '', 'EX', 'MYR', 'SMART', '2026-01-01 00:00:00.000');
+
+INSERT INTO AcAccountDepartment (AcAccountDepartmentID, AcAccountDepartmentDesc, AcCompanyID) VALUES ('GEN', 'General', 'GALSARO');
+INSERT INTO AcAccountJob (AcAccountJobID, AcAccountJobDesc, AcCompanyID) VALUES ('GEN', 'General', 'GALSARO');
+
+INSERT INTO AcSystemTax (AcSystemTaxID, AcCountryID, AcSystemTaxDesc) VALUES
+ ('MYS-SST', 'MYS', 'Malaysia Sales and Service Tax'),
+ ('SGP-GST', 'SGP', 'Singapore Goods and Services Tax');
+
+INSERT INTO AcTax (AcTaxID, AcTaxDesc, TaxOption, TaxPercent, TaxRemark, AcSystemTaxID, IsActive, TaxType, CreateBy, CreateDate) VALUES
+ ('SLT10', 'Sales Tax 10%', 'SUPPLY', 10, '', 'MYS-SST', 'Y', 'SLT', 'SMART', '2026-01-01 00:00:00.000'),
+ ('SVT8', 'Service Tax 8%', 'SUPPLY', 8, '', 'MYS-SST', 'Y', 'SVT', 'SMART', '2026-01-01 00:00:00.000'),
+ ('PSLT10', 'Purchase Sales Tax 10%', 'PURCHASE', 10, '', 'MYS-SST', 'Y', 'SLT', 'SMART', '2026-01-01 00:00:00.000'),
+ ('SR', 'GST Standard Rated Supply 9%', 'SUPPLY', 9, '', 'SGP-GST', 'Y', 'GST', 'SMART', '2026-01-01 00:00:00.000'),
+ ('ZR', 'GST Zero Rated Supply', 'SUPPLY', 0, '', 'SGP-GST', 'Y', 'GST', 'SMART', '2026-01-01 00:00:00.000'),
+ ('TX', 'GST Standard Rated Purchase 9%', 'PURCHASE', 9, '', 'SGP-GST', 'Y', 'GST', 'SMART', '2026-01-01 00:00:00.000'),
+ ('NT', 'No Tax', 'SUPPLY', 0, '', 'MYS-SST', 'Y', 'NT', 'SMART', '2026-01-01 00:00:00.000');
+
+INSERT INTO AcTaxEffectiveAs (AcTaxEffectiveAsID, AcTaxID, EffectiveFrom, EffectiveTo, TaxPercent, AcSystemTaxID, CreateBy, CreateDate) VALUES
+ ('SLT10-1', 'SLT10', '2018-09-01 00:00:00.000', '2099-12-31 00:00:00.000', 10, 'MYS-SST', 'SMART', '2026-01-01 00:00:00.000'),
+ ('SVT8-1', 'SVT8', '2024-03-01 00:00:00.000', '2099-12-31 00:00:00.000', 8, 'MYS-SST', 'SMART', '2026-01-01 00:00:00.000'),
+ ('PSLT10-1', 'PSLT10', '2018-09-01 00:00:00.000', '2099-12-31 00:00:00.000', 10, 'MYS-SST', 'SMART', '2026-01-01 00:00:00.000'),
+ ('SR-1', 'SR', '2024-01-01 00:00:00.000', '2099-12-31 00:00:00.000', 9, 'SGP-GST', 'SMART', '2026-01-01 00:00:00.000'),
+ ('ZR-1', 'ZR', '2000-01-01 00:00:00.000', '2099-12-31 00:00:00.000', 0, 'SGP-GST', 'SMART', '2026-01-01 00:00:00.000'),
+ ('TX-1', 'TX', '2024-01-01 00:00:00.000', '2099-12-31 00:00:00.000', 9, 'SGP-GST', 'SMART', '2026-01-01 00:00:00.000'),
+ ('NT-1', 'NT', '2000-01-01 00:00:00.000', '2099-12-31 00:00:00.000', 0, 'MYS-SST', 'SMART', '2026-01-01 00:00:00.000');
+
+INSERT INTO AcCompanyTaxAs (AcCompanyTaxAsID, AcCompanyID, AcTaxID, AccountNo, MSICCode, CreateBy, CreateDate) VALUES
+ ('GALSARO-SLT10', 'GALSARO', 'SLT10', '410-000', '46900', 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-SVT8', 'GALSARO', 'SVT8', '410-000', '46900', 'SMART', '2026-01-01 00:00:00.000');
+
+INSERT INTO AcCompanySystemSetting (AcCompanyID, AccountNoTradeDebtorControl, AccountNoSales, AccountNoSalesReturn, AccountNoSalesTax, AccountNoSalesDiscount, AccountNoGSTOutputControl, AccountNoGSTInputControl, AccountNoBankCharge, AccountNoServiceCharge, AccountNoRoundCent, AccountNoOtherBalance, AccountNoSalesCashCollect, AccountNoServiceChargeGST, AcAccountDepartmentID, AcAccountJobID, AccountNoPurchase, AccountNoPurchaseReturn, AccountNoPurchaseTax, AccountNoPurchaseDiscount, AccountNoTradeDebtorBadDebtControl, AcTaxIDSupplyStandardRate, AcTaxIDRealizedGainLoss, AccountNoTradeCreditorBadDebtControl, AccountNoTradeCreditorControl, IsEnableEInvoiceMYS, EInvoiceMYSProcessFrequency, EInvoiceMYSConsolidateByDaysAfterMonth, AcTaxIDSupplySST, CentRoundOptionCusInvoice, CentRoundOptionCusCreditNote, CentRoundOptionCusDebitNote, CentRoundOptionCusRefundNote, IsEnableMRAPINotification)
+VALUES ('GALSARO', '300-000', '500-000', '510-000', '410-000', '520-000', '410-000', '420-000', '900-000', '920-000', '910-000', '910-000', '310-000', '410-000', 'GEN', 'GEN', '600-000', '610-000', '420-000', '620-000', '930-000', 'SR', '', '930-000', '400-000', 'N', 0, 7, 'SLT10', 'N', 'N', 'N', 'N', 'N');
+
+INSERT INTO AcCurrencyUOM (UnitOfMeasureID, Description) VALUES ('CENT', 'Cent');
+INSERT INTO AcCurrency (AcCurrencyID, AcCurrencyDesc, CurrencySymbol, DecimalInExchAmt, DecimalInExchTrans, DecimalInQty, DecimalInUnitCost, DefaultEntry, LocalExchRate, UnitOfMeasureId, BankBuyRate, BankSellRate, EditDate) VALUES
+ ('MYR', 'Malaysian Ringgit', 'RM', '2', '6', 2, 4, 'Y', 1, 'CENT', 1, 1, '2026-01-01 00:00:00.000'),
+ ('SGD', 'Singapore Dollar', 'S$', '2', '6', 2, 4, 'N', 3.3, 'CENT', 3.28, 3.32, '2026-01-01 00:00:00.000');
+
+INSERT INTO AcTerm (AcTermID, AcTermDesc, TermDays, CreateBy, CreateDate) VALUES
+ ('C.O.D.', 'Cash On Delivery', 0, 'SMART', '2026-01-01 00:00:00.000'),
+ ('30DAYS', '30 Days', 30, 'SMART', '2026-01-01 00:00:00.000');
+
+INSERT INTO AcSalesman (AcSalesmanID, AcSalesmanName, SmCountry, Active) VALUES ('S01', 'Sales Person One', 'MYS', 'Y');
+
+INSERT INTO AcPayment (AcPaymentCode, AcPaymentDesc, PaymentType, Active, PaymentValue) VALUES
+ ('CASH', 'Cash', 'CASH', 'Y', 1),
+ ('CARD', 'Credit Card', 'CARD', 'Y', 1),
+ ('EWALLET', 'E-Wallet', 'EWALLET', 'Y', 1);
+INSERT INTO AcPersonal (Code, Name, Active) VALUES ('CASHIER1', 'Cashier One', 'Y');
+
+INSERT INTO AcBillPaymentMethod (AcBillPaymentMethodID, AcBillPaymentMethodDesc, AcBillPaymentTypeID, IsActive, IsForceReferenceNumber, AccountNoPayment, AccountNoBankCharge) VALUES
+ ('CASH', 'Cash', 'CASH', 'Y', 'N', '310-000', '900-000'),
+ ('BANK', 'Bank Transfer', 'BANK', 'Y', 'N', '320-000', '900-000');
+
+INSERT INTO AcEInvoiceItemClassification (AcEInvoiceItemClassificationID, AcEInvoiceItemClassificationDesc) VALUES ('022', 'Others');
+INSERT INTO AcEInvoiceItemTaxType (AcEInvoiceItemTaxTypeID, AcEInvoiceItemTaxTypeDesc) VALUES ('01', 'Sales Tax'), ('02', 'Service Tax'), ('06', 'Not Applicable');
+
+INSERT INTO AcCusGroup (AcCusGroupID, AcCusGroupDesc, CreateBy, CreateDate) VALUES ('RETAIL', 'Retail', 'SMART', '2026-01-01 00:00:00.000');
+INSERT INTO AcSupGroup (AcSupGroupID, AcSupGroupDesc, CreateBy, CreateDate) VALUES ('LOCAL', 'Local Supplier', 'SMART', '2026-01-01 00:00:00.000');
+
+INSERT INTO AcCustomer (AcCustomerID, AcCustomerName, AcTermID, AcCusGroupID, BillingAddress1, BillingAddress2, BillingTel1, BillingFax1, BillingEmail, IsActive, IsMember, AcSalesmanID, AcCurrencyID, IsAllowExceedCreditTerm, IsAllowExceedCreditLimit, LocalCreditLimit, LocalBalanceAmount, AcTaxID, AcTaxIDSST, EInvoiceIsNotApplicable, EInvoiceRegName, EInvoiceRegTIN, EInvoiceIsMalaysian, EInvoiceRegType, CreateBy, CreateDate, EditBy, EditDate) VALUES
+ ('300-C0001', 'Customer One Sdn Bhd', '30DAYS', 'RETAIL', '10 Jalan Pelanggan', 'Kuala Lumpur', '012-1111111', 'SITE01', 'one@customer.example', 'Y', 'N', 'S01', 'MYR', 'Y', 'Y', 10000, 0, 'SR', 'SLT10', 'N', 'Customer One Sdn Bhd', 'C10000000010', 'Y', 'BRN', 'SMART', '2026-01-01 00:00:00.000', 'SMART', '2026-01-01 00:00:00.000'),
+ ('300-C0002', 'Customer Two', 'C.O.D.', 'RETAIL', '20 Jalan Pelanggan', 'Petaling Jaya', '012-2222222', 'SITE02', 'two@customer.example', 'Y', 'Y', 'S01', 'MYR', 'Y', 'Y', 5000, 0, 'SR', 'SLT10', 'N', 'Customer Two', 'IG10000000020', 'Y', 'NRIC', 'SMART', '2026-01-01 00:00:00.000', 'SMART', '2026-01-01 00:00:00.000');
+
+INSERT INTO AcSupplier (AcSupplierID, AcSupplierName, AcCurrencyID, AcTermID, AcSupGroupID, BillingAddress1, BillingAddress2, BillingTel1, BillingEmail, IsActive, AcTaxID, AcTaxIDSST, IsAllowExceedCreditTerm, IsAllowExceedCreditLimit, LocalCreditLimit, LocalBalanceAmount, PurchasePriceIsGSTInclusive, EInvoiceRegName, EInvoiceRegTIN, EInvoiceIsMalaysian, EInvoiceRegType, EInvoiceIsSelfBilledSupplier, CreateBy, CreateDate, EditBy, EditDate) VALUES
+ ('400-S0001', 'Supplier One Sdn Bhd', 'MYR', '30DAYS', 'LOCAL', '1 Jalan Pembekal', 'Shah Alam', '03-3333 3333', 'one@supplier.example', 'Y', 'TX', 'PSLT10', 'Y', 'Y', 50000, 0, 'N', 'Supplier One Sdn Bhd', 'C30000000010', 'Y', 'BRN', 'N', 'SMART', '2026-01-01 00:00:00.000', 'SMART', '2026-01-01 00:00:00.000'),
+ ('400-S0002', 'Supplier Two Pte Ltd', 'SGD', '30DAYS', 'LOCAL', '2 Supplier Road', 'Singapore', '+65 6333 3333', 'two@supplier.example', 'Y', 'TX', 'PSLT10', 'Y', 'Y', 50000, 0, 'N', 'Supplier Two Pte Ltd', 'EI00000000030', 'N', 'BRN', 'N', 'SMART', '2026-01-01 00:00:00.000', 'SMART', '2026-01-01 00:00:00.000');
+
+INSERT INTO AcStockBrand (AcStockBrandID, AcStockBrandDesc) VALUES ('GENERIC', 'Generic');
+INSERT INTO AcStockGroup (AcStockGroupID, AcStockGroupDesc) VALUES ('FOOD', 'Food');
+INSERT INTO AcStockCategory (AcStockCategoryID, AcStockCategoryDesc) VALUES ('DRINK', 'Drinks');
+INSERT INTO AcStockColor (AcStockColorID, AcStockColorDesc) VALUES ('NA', 'Not Applicable');
+INSERT INTO AcStockSize (AcStockSizeID, AcStockSizeDesc) VALUES ('REG', 'Regular');
+
+INSERT INTO AcStockCompany (AcStockCompanyID, AcCompanyID, AcStockID, AcStockUOMID, StockDescription1, StockDescription2, StockCost, StockPrice1, StockPrice2, StockPrice3, StockPrice4, StockPrice5, StockPosPrice, StockBarcode, StockArticleNo, AcStockBrandID, AcStockCategoryID, AcStockGroupID, AcStockColorID, AcStockSizeID, AcStockUDGroup2ID, StockIsActive, StockIsGSTInclusive, StockIsSerialNumber, StockIsMeterReading, IsStockNotesAddToSales, IsStockNotesAddToPurchase, StockNotes, AcStockUOMIDBaseID, StockRootUomCost, AcStockTypeID, QuantityMinimumLevel, AccountNoSales, AccountNoSalesReturn, AccountNoSalesDiscount, AccountNoPurchase, AccountNoPurchaseReturn, AccountNoPurchaseDiscount, AcEInvoiceItemClassificationID, AcEInvoiceItemTaxTypeID, AcTaxIDSupply, AcTaxIDPurchase, AcTaxIDSupplySST, AcTaxIDPurchaseSST, AcTariffID, Stamp, EditDate) VALUES
+ ('GALSARO-STK0001-UNIT', 'GALSARO', 'STK0001', 'UNIT', 'Coffee Beans 1kg', 'Arabica', 30, 50, 48, 46, 45, 44, 50, '9555000000011', 'ART-0001', 'GENERIC', 'DRINK', 'FOOD', 'NA', 'REG', 'OMS', 'Y', 'N', 'N', 'N', 'N', 'N', '', 'UNIT', 30, 'STOCK', 0, '500-000', '510-000', '520-000', '600-000', '610-000', '620-000', '022', '01', 'SR', 'TX', 'SLT10', 'PSLT10', '0901.21.000', 1, '2026-01-01 00:00:00.000'),
+ ('GALSARO-STK0002-UNIT', 'GALSARO', 'STK0002', 'UNIT', 'Green Tea 100 bags', 'Sencha', 10, 18, 17, 16, 15, 14, 18, '9555000000028', 'ART-0002', 'GENERIC', 'DRINK', 'FOOD', 'NA', 'REG', 'OMS', 'Y', 'N', 'N', 'N', 'N', 'N', '', 'UNIT', 10, 'STOCK', 0, '500-000', '510-000', '520-000', '600-000', '610-000', '620-000', '022', '01', 'SR', 'TX', 'SLT10', 'PSLT10', '0902.10.000', 1, '2026-01-01 00:00:00.000');
+
+INSERT INTO AcStockBarcode (AcCompanyID, AcStockID, AcStockUOMID, Barcode) VALUES
+ ('GALSARO', 'STK0001', 'UNIT', '9555000000011'),
+ ('GALSARO', 'STK0002', 'UNIT', '9555000000028');
+
+INSERT INTO AcStockLocation (AcStockLocationID, AcCompanyID, AcLocationID, AcStockID, AcStockUOMID, StockPosPrice, StockIsActiveAtPOS, EditDate) VALUES
+ ('HQ-STK0001-UNIT', 'GALSARO', 'HQ', 'STK0001', 'UNIT', '50', 'Y', '2026-01-01 00:00:00.000'),
+ ('HQ-STK0002-UNIT', 'GALSARO', 'HQ', 'STK0002', 'UNIT', '18', 'Y', '2026-01-01 00:00:00.000'),
+ ('OUTLET1-STK0001-UNIT', 'GALSARO', 'OUTLET1', 'STK0001', 'UNIT', '52', 'Y', '2026-01-01 00:00:00.000'),
+ ('OUTLET1-STK0002-UNIT', 'GALSARO', 'OUTLET1', 'STK0002', 'UNIT', '19', 'Y', '2026-01-01 00:00:00.000');
+
+INSERT INTO AcStockBalanceLocation (AcStockID, AcStockUOMID, AcLocationID, AcCompanyID, BalanceQuantity) VALUES
+ ('STK0001', 'UNIT', 'HQ', 'GALSARO', 100),
+ ('STK0002', 'UNIT', 'HQ', 'GALSARO', 200),
+ ('STK0001', 'UNIT', 'OUTLET1', 'GALSARO', 20),
+ ('STK0002', 'UNIT', 'OUTLET1', 'GALSARO', 40);
+
+INSERT INTO AcStockIssueType (AcStockIssueTypeID, AcStockIssueTypeDesc) VALUES ('ISSUE', 'General Issue');
+INSERT INTO AcStockReceiveType (AcStockReceiveTypeID, AcStockReceiveTypeDesc) VALUES ('RECEIVE', 'General Receive');
+INSERT INTO AcStockWriteOffType (AcStockWriteOffTypeID, AcStockWriteOffTypeDesc) VALUES ('DAMAGE', 'Damaged Goods');
+INSERT INTO AcStockAdjustmentType (AcStockAdjustmentTypeID, AcStockAdjustmentTypeDesc, PlusMinus, AdjustmentFactor) VALUES
+ ('ADJIN', 'Adjust In', '+', 1),
+ ('ADJOUT', 'Adjust Out', '-', -1);
+
+-- Document numbering read by pfGetSystemDocument and advanced by pfSetSystemDocumentNextNumber.
+INSERT INTO AcDocumentAs (AcDocumentAsID, AcCompanyID, AcDocumentDID, AcDocumentAsDesc, Prefix, NextNumber, NumberLength, CreateBy, EditDate) VALUES
+ ('GALSARO-1100', 'GALSARO', '1100', 'Stock Issue', 'SI', 1, 6, 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-2020', 'GALSARO', '2020', 'Customer Sales Order', 'SO', 1, 6, 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-2060', 'GALSARO', '2060', 'Customer Invoice', 'IV', 1, 6, 'SMART', '2026-01-01 00:00:00.000'),
+ ('GALSARO-2070', 'GALSARO', '2070', 'Customer Credit Note', 'CN', 1, 6, 'SMART', '2026-01-01 00:00:00.000');
+
+-- Partner stores: orders are pushed to the store POS stand-in on 127.0.0.1:5077 with the bearer key below.
+INSERT INTO AcJallaFenStore2LocationAs (AcJallaFenStoreLocationAsID, AcJallaFenStoreID, AcLocationID, AcCompanyID, IsActive, JallaFenStoreID, JallaFenStoreName, JallaFenTaxPercent, JallaFenOrderAcceptanceTypeID, JallaFenOrderDeliveredBy, JallaFenOrderDeliveryFee, POSApiUrl, POSApiUserID, POSApiUserPassword, POSApiKey, CreateBy, CreateDate, Stamp) VALUES
+ ('JF-HQ', 'JF-HQ', 'HQ', 'GALSARO', 'Y', 'JF-STORE-HQ', 'GalsaRo HQ', 0, 'AUTO', 'PARTNER', 0, 'http://127.0.0.1:5077', 'pos', 'pos', 'pos-standin-key', 'SMART', '2026-01-01 00:00:00.000', 1),
+ ('JF-OUTLET1', 'JF-OUTLET1', 'OUTLET1', 'GALSARO', 'Y', 'JF-STORE-OUTLET1', 'GalsaRo Outlet 1', 0, 'AUTO', 'PARTNER', 0, 'http://127.0.0.1:5077', 'pos', 'pos', 'pos-standin-key', 'SMART', '2026-01-01 00:00:00.000', 1);
+INSERT INTO AcVelriNixStore2LocationAs (AcVelriNixStoreLocationAsID, AcVelriNixStoreID, AcLocationID, AcCompanyID, IsActive, IsTemperoryPause, VelriNixStoreID, VelriNixStoreName, VelriNixTaxPercent, VelriNixOrderAcceptanceTypeID, VelriNixOrderDeliveredBy, VelriNixOrderDeliveryFee, POSApiUrl, POSApiUserID, POSApiUserPassword, POSApiKey, CreateBy, CreateDate, Stamp) VALUES
+ ('VN-HQ', 'VN-HQ', 'HQ', 'GALSARO', 'Y', 'N', 'VN-STORE-HQ', 'GalsaRo HQ', 0, 'AUTO', 'PARTNER', 0, 'http://127.0.0.1:5077', 'pos', 'pos', 'pos-standin-key', 'SMART', '2026-01-01 00:00:00.000', 1),
+ ('VN-OUTLET1', 'VN-OUTLET1', 'OUTLET1', 'GALSARO', 'Y', 'N', 'VN-STORE-OUTLET1', 'GalsaRo Outlet 1', 0, 'AUTO', 'PARTNER', 0, 'http://127.0.0.1:5077', 'pos', 'pos', 'pos-standin-key', 'SMART', '2026-01-01 00:00:00.000', 1);
+
+-- POS menu of the outlets (also the source of the partner menus): one menu, one category, the two stocks, one modifier group.
+INSERT INTO AcPOSMenu (AcPOSMenuID, AcPOSMenuDesc) VALUES ('MAIN', 'Main Menu');
+INSERT INTO AcPOSMenuCategoryAs (AcPOSMenuCategoryAsID, AcPOSMenuID, AcPOSMenuCategoryID, MenuPageNumber, PositionInPage, AcPOSMenuDesc, AcPOSMenuCategoryDesc, EditDate)
+VALUES ('MAIN-DRINKS', 'MAIN', 'DRINKS', 1, 1, 'Main Menu', 'Drinks', '2026-01-01 00:00:00.000');
+INSERT INTO AcPOSModifierGroupCompany (AcPOSModifierGroupCompanyID, AcPOSModifierGroupID, AcPOSModifierGroupDesc) VALUES ('GALSARO-SUGAR', 'SUGAR', 'Sugar Level');
+INSERT INTO AcPOSModifierGroupCompanyItem (AcPOSModifierGroupCompanyItemID, AcPOSModifierGroupID, StockBarcode, ModifierItemIsStock, ModifierItemDesc, ModifierItemPrice, AcPOSModifierGroupDesc, EditDate) VALUES
+ ('SUGAR-LESS', 'SUGAR', 'SUGAR-LESS', 'N', 'Less Sugar', 0, 'Sugar Level', '2026-01-01 00:00:00.000'),
+ ('SUGAR-EXTRA', 'SUGAR', 'SUGAR-EXTRA', 'N', 'Extra Sugar', 0.5, 'Sugar Level', '2026-01-01 00:00:00.000');
+INSERT INTO AcPOSMenuCategoryItemAs (AcPOSMenuCategoryItemAsID, AcPOSMenuCategoryAsID, AcPOSMenuID, AcPOSMenuDesc, AcPOSMenuCategoryID, AcPOSMenuCategoryDesc, ItemPageNumber, ItemPositionInPage,
+  StockBarcode, AcStockID, AcStockUOMID, StockDescription1, StockDescription2, StockPosPrice, IsModifierItemFlow, AcPOSModifierGroupID01, AcPOSModifierGroupDesc01, ModifierGroupQty01) VALUES
+ ('MAIN-DRINKS-1', 'MAIN-DRINKS', 'MAIN', 'Main Menu', 'DRINKS', 'Drinks', 1, 1, '9555000000011', 'STK0001', 'UNIT', 'Coffee Beans 1kg', 'Arabica', 50, 'Y', 'SUGAR', 'Sugar Level', '1'),
+ ('MAIN-DRINKS-2', 'MAIN-DRINKS', 'MAIN', 'Main Menu', 'DRINKS', 'Drinks', 1, 2, '9555000000028', 'STK0002', 'UNIT', 'Green Tea 100 bags', 'Sencha', 18, 'N', NULL, NULL, NULL);
+
+-- Integration settings: SDS purchase orders enabled for the company; the Quavilor OMS store served from HQ.
+INSERT INTO AcQuavilorSDSParam (AcQuavilorSDSParamID, AcCompanyID, IsStaging, IsEnableSDSIntegration, CreateBy, CreateDate) VALUES ('GALSARO', 'GALSARO', 'N', 'Y', 'SMART', '2026-01-01 00:00:00.000');
+INSERT INTO AcQuavilorOMSStore (AcQuavilorOMSStoreID, AcQuavilorOMSStoreDesc, AcCompanyID, AcLocationID, IsActive, OMSPlant, OMSBufferStock, AcStockIssueTypeID, AcUserID, AcStockUDGroup2ID)
+VALUES ('OMS1', 'Quavilor OMS', 'GALSARO', 'HQ', 'Y', 'HQ', '0', 'ISSUE', 'SMART', 'OMS');
+INSERT INTO AcQuavilorOMSLocationAs (AcLocationID, AcQuavilorOMSStoreID, OMSLocation) VALUES ('HQ', 'OMS1', 'HQ');
