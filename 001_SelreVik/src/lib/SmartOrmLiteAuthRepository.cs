@@ -117,6 +117,7 @@ namespace SelreVik.lib
 		//Action
 		private void CreateSmartUserAuthTableIfNotExist()
 		{
+			InitSchema();
 			if (Exec(db => db.CreateTableIfNotExists<SmartUserAuth>()))
 			{
 				//Eneter existing login details to current table.
