@@ -359,6 +359,7 @@ namespace SelreVik.ServiceModel
 
         public string SubmitToPosStatus { get; set; }
 
+        public string POSResponseMessage { get; set; }
     }
 
     [Alias("AcVelriNixOrderItem")]

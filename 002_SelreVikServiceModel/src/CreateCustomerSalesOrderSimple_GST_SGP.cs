@@ -20,23 +20,4 @@ namespace SelreVik.ServiceModel
         public CustomerSalesOrderSimple_GST_SGP CustomerSalesOrder { get; set; }
 
     }
-
-    public class CreateCustomerSalesOrderSimple_GST_SGP_Response
-    {
-        /// <summary>
-        /// Members start non-null so an error response still carries an empty order and a status to
-        /// fill in.
-        /// </summary>
-        public CreateCustomerSalesOrderSimple_GST_SGP_Response()
-        {
-            CustomerSalesOrder = new CustomerSalesOrderSimple_GST_SGP();
-            ResponseStatus = new ResponseStatus();
-        }
-
-        [DataMember]
-        public CustomerSalesOrderSimple_GST_SGP CustomerSalesOrder { set; get; }
-
-        [DataMember]
-        public ResponseStatus ResponseStatus { get; set; }
-    }
 }

@@ -4,30 +4,6 @@ using SelreVik.ServiceModel.Types;
 
 namespace SelreVik.ServiceModel
 {
-    /// <summary>
-    /// Parameterless GET; it takes no filter, and filtering uses the AutoQuery endpoint below.
-    /// </summary>
-    [Api("Customer Groups API")]
-    [Tag("Customer Module")]
-    [Route("/CustomerGroups", "GET")]
-    public class CustomerGroups : IReturn<CustomerGroupsResponse>
-    { }
-
-    [DataContract]
-    public class CustomerGroupsResponse : IHasResponseStatus
-    {
-        public CustomerGroupsResponse()
-        {
-            // Non-null defaults keep an empty result as an empty list instead of a null field.
-            ResponseStatus = new ResponseStatus();
-            CustomerGroups = new System.Collections.Generic.List<AcCusGroup>();
-        }
-        [DataMember]
-        public System.Collections.Generic.List<AcCusGroup> CustomerGroups { get; set; }
-
-        [DataMember]
-        public ResponseStatus ResponseStatus { get; set; }
-    }
 
     /// <summary>
     /// POST on the same path as the list GET; ServiceStack dispatches by verb.

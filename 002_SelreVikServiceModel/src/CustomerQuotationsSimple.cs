@@ -33,6 +33,8 @@ namespace SelreVik.ServiceModel
 
         public List<CustomerQuotationSimple> Quotations { get; set; }
         public ResponseStatus ResponseStatus { get; set; }
+        public List<CustomerQuotationSimple> Results { get; set; }
+        public long Total { get; set; }
     }
 
     #endregion

@@ -1,3 +1,4 @@
+using System;
 using ServiceStack;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
@@ -23,6 +24,129 @@ namespace SelreVik.ServiceModel
         /// </summary>
         public int? Page { get; set; }
         public string AcCusSalesOrderMID { get; set; }
+        public string AcAccountDepartmentID { get; set; }
+        public string AcAccountJobID { get; set; }
+        public string AcCompanyID { get; set; }
+        public string AcCurrencyID { get; set; }
+        public string AcCustomerID { get; set; }
+        public string AcLocationID { get; set; }
+        public string AcSalesmanID { get; set; }
+        public string AcTermID { get; set; }
+        public string AccountNoDiscount { get; set; }
+        public string AccountNoGST { get; set; }
+        public string AccountNoTax { get; set; }
+        public string AccountNoTrade { get; set; }
+        public string ClosedByUser { get; set; }
+        public DateTime? ClosedDateFrom { get; set; }
+        public DateTime? ClosedDateTo { get; set; }
+        public string ClosedIsActive { get; set; }
+        public string CountryID { get; set; }
+        public string CreateBy { get; set; }
+        public DateTime? CreateDateFrom { get; set; }
+        public DateTime? CreateDateTo { get; set; }
+        public decimal? CurrencyRate { get; set; }
+        public DateTime? DeliveryDate { get; set; }
+        public decimal? DocumentCentBalance { get; set; }
+        public DateTime? DocumentDateFrom { get; set; }
+        public DateTime? DocumentDateTo { get; set; }
+        public decimal? DocumentDiscountAmount { get; set; }
+        public string DocumentDiscountType { get; set; }
+        public decimal? DocumentFinalAmountFrom { get; set; }
+        public decimal? DocumentFinalAmountTo { get; set; }
+        public decimal? DocumentItemDiscountAmountWithGST { get; set; }
+        public decimal? DocumentItemDiscountAmountWithoutGST { get; set; }
+        public decimal? DocumentItemDiscountAmountWithoutGSTFrom { get; set; }
+        public decimal? DocumentItemDiscountAmountWithoutGSTTo { get; set; }
+        public decimal? DocumentItemDiscountTotalFrom { get; set; }
+        public decimal? DocumentItemDiscountTotalTo { get; set; }
+        public decimal? DocumentItemGSTAmount { get; set; }
+        public decimal? DocumentItemGSTAmountFrom { get; set; }
+        public decimal? DocumentItemGSTAmountTo { get; set; }
+        public decimal? DocumentItemGrossTotalFrom { get; set; }
+        public decimal? DocumentItemGrossTotalTo { get; set; }
+        public decimal? DocumentItemGrossTotalWithGST { get; set; }
+        public decimal? DocumentItemGrossTotalWithoutGST { get; set; }
+        public decimal? DocumentItemGrossTotalWithoutGSTFrom { get; set; }
+        public decimal? DocumentItemGrossTotalWithoutGSTTo { get; set; }
+        public decimal? DocumentItemLocalGSTAmount { get; set; }
+        public decimal? DocumentItemTotalPriceFrom { get; set; }
+        public decimal? DocumentItemTotalPriceTo { get; set; }
+        public decimal? DocumentItemTotalPriceWithGST { get; set; }
+        public decimal? DocumentItemTotalPriceWithoutGST { get; set; }
+        public decimal? DocumentItemTotalPriceWithoutGSTFrom { get; set; }
+        public decimal? DocumentItemTotalPriceWithoutGSTTo { get; set; }
+        public decimal? DocumentLocalCentBalance { get; set; }
+        public decimal? DocumentLocalDiscountAmount { get; set; }
+        public decimal? DocumentLocalFinalAmountFrom { get; set; }
+        public decimal? DocumentLocalFinalAmountTo { get; set; }
+        public decimal? DocumentLocalItemDiscountTotalFrom { get; set; }
+        public decimal? DocumentLocalItemDiscountTotalTo { get; set; }
+        public decimal? DocumentLocalItemDiscountTotalWithGST { get; set; }
+        public decimal? DocumentLocalItemDiscountTotalWithoutGST { get; set; }
+        public decimal? DocumentLocalItemDiscountTotalWithoutGSTFrom { get; set; }
+        public decimal? DocumentLocalItemDiscountTotalWithoutGSTTo { get; set; }
+        public decimal? DocumentLocalItemGrossTotalFrom { get; set; }
+        public decimal? DocumentLocalItemGrossTotalTo { get; set; }
+        public decimal? DocumentLocalItemGrossTotalWithGST { get; set; }
+        public decimal? DocumentLocalItemGrossTotalWithoutGST { get; set; }
+        public decimal? DocumentLocalItemGrossTotalWithoutGSTFrom { get; set; }
+        public decimal? DocumentLocalItemGrossTotalWithoutGSTTo { get; set; }
+        public decimal? DocumentLocalItemTotalPriceFrom { get; set; }
+        public decimal? DocumentLocalItemTotalPriceTo { get; set; }
+        public decimal? DocumentLocalItemTotalPriceWithoutGSTFrom { get; set; }
+        public decimal? DocumentLocalItemTotalPriceWithoutGSTTo { get; set; }
+        public decimal? DocumentLocalNetAmountFrom { get; set; }
+        public decimal? DocumentLocalNetAmountTo { get; set; }
+        public decimal? DocumentNetAmountFrom { get; set; }
+        public decimal? DocumentNetAmountTo { get; set; }
+        public string DocumentNote { get; set; }
+        public string DocumentYourReference { get; set; }
+        public string EditBy { get; set; }
+        public DateTime? EditDateFrom { get; set; }
+        public DateTime? EditDateTo { get; set; }
+        public string ExportDeclarationNumber { get; set; }
+        public string ExtraRemark1 { get; set; }
+        public string ExtraRemark2 { get; set; }
+        public string ExtraRemark3 { get; set; }
+        public string ExtraRemark4 { get; set; }
+        public DateTime? FromDocumentDateFrom { get; set; }
+        public DateTime? FromDocumentDateTo { get; set; }
+        public string IsCancel { get; set; }
+        public string IsDepositTransaction { get; set; }
+        public string IsEnableGST { get; set; }
+        public string IsEnableSLT { get; set; }
+        public string IsEnableSVT { get; set; }
+        public string IsRoundCent { get; set; }
+        public decimal? ItemGrossTotalWithoutGSTFrom { get; set; }
+        public decimal? ItemGrossTotalWithoutGSTTo { get; set; }
+        public decimal? ItemLocalGSTAmountFrom { get; set; }
+        public decimal? ItemLocalGSTAmountTo { get; set; }
+        public DateTime? LSTExemptionDateFrom { get; set; }
+        public DateTime? LSTExemptionDateTo { get; set; }
+        public string ReCalculate { get; set; }
+        public DateTime? ReCalculateIncludeDate { get; set; }
+        public string RefDocumentNo { get; set; }
+        public string SSTExemptionCertNumber { get; set; }
+        public string ShipToAddress1 { get; set; }
+        public string ShipToAddress2 { get; set; }
+        public string ShipToAddress3 { get; set; }
+        public string ShipToAddress4 { get; set; }
+        public string ShipToAttention { get; set; }
+        public string ShipToContact1 { get; set; }
+        public string ShipToContact2 { get; set; }
+        public string ShipToFax { get; set; }
+        public string ShipToPhone1 { get; set; }
+        public string ShipToPhone2 { get; set; }
+        public string ShipToRemark { get; set; }
+        public string ShipToShipVia { get; set; }
+        public string ShowCusItemCode { get; set; }
+        public string ShowCusItemDescription { get; set; }
+        public int? Stamp { get; set; }
+        public string StatusFlag { get; set; }
+        public decimal? TotalMatchAmountFrom { get; set; }
+        public decimal? TotalMatchAmountTo { get; set; }
+        public decimal? TotalMatchQuantityFrom { get; set; }
+        public decimal? TotalMatchQuantityTo { get; set; }
     }
 
     public class CustomerSalesOrdersSimple_GST_SGP_Currency_Response : IHasResponseStatus
@@ -38,6 +162,7 @@ namespace SelreVik.ServiceModel
 
         public List<CustomerSalesOrderSimple_GST_SGP_Currency> SalesOrders { get; set; }
         public ResponseStatus ResponseStatus { get; set; }
+        public List<CustomerSalesOrderSimple_GST_SGP_Currency> CustomerSalesOrders { get; set; }
     }
 
     /// <summary>

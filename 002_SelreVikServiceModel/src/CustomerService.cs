@@ -173,49 +173,6 @@ namespace SelreVik.ServiceModel
         public ResponseStatus ResponseStatus { get; set; }
     }
     #endregion
-
     #region Customer Sales Order (GST/SGP) (Currency)
-    /// <summary>
-    /// Only paging and a document-number lookup are offered, with no date filters.
-    /// </summary>
-    [Api("Customer Sales Order API")]
-    [Tag("Customer Module - Transaction (GST/SGP)")]
-    [Route("/CustomerSalesOrders/GST/SGP/Currency/simple", "GET")]
-    [Route("/CustomerSalesOrders/GST/SGP/Currency/simple/page/{Page}", "GET", Summary = "Get records by given a page number", Notes = "Each page consists of 20 records")]
-    [Route("/CustomerSalesOrders/GST/SGP/Currency/simple/SalesOrder/{AcCusSalesOrderMID}", "GET", Summary = "Get a record by given a Document Number", Notes = "Header and Detail record would be return if found.")]
-    public class CustomerSalesOrdersSimple_GST_SGP_Currency : IReturn<CustomerSalesOrdersSimple_GST_SGP_Currency_Response>
-    {
-        public int? Page { get; set; }
-        public string AcCusSalesOrderMID { get; set; }
-    }
-
-    /// <summary>
-    /// The list starts empty, so no match gives an empty array.
-    /// </summary>
-    public class CustomerSalesOrdersSimple_GST_SGP_Currency_Response : IHasResponseStatus
-    {
-        public CustomerSalesOrdersSimple_GST_SGP_Currency_Response()
-        {
-            this.ResponseStatus = new ResponseStatus();
-            this.SalesOrders = new List<Types.CustomerSalesOrderSimple_GST_SGP_Currency>();
-        }
-        public List<Types.CustomerSalesOrderSimple_GST_SGP_Currency> SalesOrders { get; set; }
-
-        public ResponseStatus ResponseStatus { get; set; }
-    }
-
-    /// <summary>
-    /// This create request has no IReturn marker, and no create response type for it appears here.
-    /// </summary>
-    [Api("Customer Sales Order API")]
-    [Tag("Customer Module - Transaction (GST/SGP)")]
-    [Route("/CustomerSalesOrders/GST/SGP/Currency/simple", Verbs = "POST", Summary = "Create a record for Customer SalesOrder (GST/SGP)", Notes = "AcCusSalesOrderMID is a primary key")]
-    public class CreateCustomerSalesOrderSimple_GST_SGP_Currency
-    {
-        /// <summary>
-        /// AcCusSalesOrderMID inside the posted order is the primary key.
-        /// </summary>
-        public Types.CustomerSalesOrderSimple_GST_SGP_Currency CustomerSalesOrder { get; set; }
-    }
     #endregion
 }

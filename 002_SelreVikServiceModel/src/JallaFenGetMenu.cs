@@ -182,6 +182,8 @@ namespace SelreVik.ServiceModel
         public string AcStockID { get; set; }
         public string AcStockUOMID { get; set; }
 
+        public string AcJallaFenItemBalanceLocationID { get; set; }
+        public int QuantityToJallaFen { get; set; }
     }
 
     public class ModifierGroupResult

@@ -22,5 +22,6 @@ namespace SelreVik.ServiceModel
         public decimal Price { get; set; }
         public decimal Tax { get; set; }
         public string Specifications { get; set; }
+        public string ItemStatus { get; set; }
     }
 }

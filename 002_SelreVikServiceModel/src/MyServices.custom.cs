@@ -116,16 +116,6 @@ namespace SelreVik.ServiceModel
 
 namespace SelreVik.ServiceModel
 {
-    //Customer
-
-    //Create Customer 
-    [Api("Customers API")]
-    [Tag("Customer Module")]
-    [Route("/Customers/simple/create", "POST", Summary = "Create a customer record", Notes = "AcCustomerID is primary key")]
-    public class CreateCustomerSimple
-    {
-        public CustomerSimple Customer { get; set; }
-    }
 
     public class CreateCustomerSimpleResponse
     {
@@ -145,87 +135,18 @@ namespace SelreVik.ServiceModel
         [DataMember]
         public ResponseStatus ResponseStatus { get; set; } //Where Exceptions get auto-serialized
     }
-
-    //Update Customer
-    [Api("Customers API")]
-    [Tag("Customer Module")]
-    [Route("/Customers/simple/update", "POST", Summary = "Update a customer record", Notes = "AcCustomerID is primary key")]
-    public class UpdateCustomerSimple
-    {
-        public CustomerSimple Customer { get; set; }
-    }
-
-    public class UpdateCustomerSimpleResponse
-    {
-        public UpdateCustomerSimpleResponse()
-        {
-            Customer = new CustomerSimple();
-            ResponseStatus = new ResponseStatus();
-        }
-
-        [DataMember]
-        public CustomerSimple Customer { get; set; }
-
-        [DataMember]
-        public ResponseStatus ResponseStatus { get; set; } //Where Exceptions get auto-serialized
-    }
 }
 #endregion
 
 #region Customer UD Groups
 namespace SelreVik.ServiceModel
 {
-    //Customer UD Group
-    [Api("Customer User Define Groups API")]
-    [Tag("Customer Module")]
-    [Route("/CustomerUDGroups", "GET")]
-    public class CustomerUDGroups : IReturn<CustomerUDGroupsResponse>
-    {
-    }
-
-    [DataContract]
-    public class CustomerUDGroupsResponse : IHasResponseStatus
-    {
-        public CustomerUDGroupsResponse()
-        {
-            ResponseStatus = new ResponseStatus();
-            CustomerUDGroups = new List<AcCusUDGroup>();
-
-        }
-
-        [DataMember]
-        public List<AcCusUDGroup> CustomerUDGroups { get; set; }
-
-        [DataMember]
-        public ResponseStatus ResponseStatus { get; set; } //Where Exceptions get auto-serialized
-    }
 }
 #endregion
 
 #region Customer UD Groups Create
 namespace SelreVik.ServiceModel
 {
-    //Create Customer UD Group
-    [Api("Customer User Define Groups API")]
-    [Tag("Customer Module")]
-    [Route("/CustomerUDGroups", "POST")]
-    public class CreateCustomerUDGroup
-    {
-        public AcCusUDGroup CustomerUDGroup { get; set; }
-    }
-
-    /// <summary>
-    /// No constructor, so both properties are null until the handler sets them, unlike the list
-    /// responses that pre-create ResponseStatus.
-    /// </summary>
-    public class CreateCustomerUDGroupResponse
-    {
-        [DataMember]
-        public AcCusUDGroup CustomerUDGroup { get; set; }
-
-        [DataMember]
-        public ResponseStatus ResponseStatus { get; set; } //Where Exceptions get auto-serialized
-    }
 }
 #endregion
 
@@ -436,239 +357,48 @@ namespace SelreVik.ServiceModel
 #region Location
 namespace SelreVik.ServiceModel
 {
-    [Api("Locations API")]
-    [Tag("Common Module")]
-    [Route("/Locations", "GET", Summary = "Location (Outlets) records", Notes = "List of location available")]
-    public class Locations : IReturn<LocationsResponse>
-    {
-    }
-
-    [DataContract]
-    public class LocationsResponse : IHasResponseStatus
-    {
-        public LocationsResponse()
-        {
-            ResponseStatus = new ResponseStatus();
-            Locations = new List<AcLocation>();
-
-        }
-
-        [DataMember]
-        public List<AcLocation> Locations { get; set; }
-
-        [DataMember]
-        public ResponseStatus ResponseStatus { get; set; } //Where Exceptions get auto-serialized
-    }
 }
 #endregion
 
 #region Member Ethnic
 namespace SelreVik.ServiceModel
 {
-    //Member Ethnic
-    [Api("Member Ethnics API")]
-    [Tag("Customer Module")]
-    [Route("/MemberEthnics", "GET")]
-    public class MemberEthnics : IReturn<MemberEthnicsResponse>
-    {
-    }
-
-    [DataContract]
-    public class MemberEthnicsResponse : IHasResponseStatus
-    {
-        public MemberEthnicsResponse()
-        {
-            ResponseStatus = new ResponseStatus();
-            MemberEthnics = new List<AcMemberEthnic>();
-
-        }
-
-        [DataMember]
-        public List<AcMemberEthnic> MemberEthnics { get; set; }
-
-        [DataMember]
-        public ResponseStatus ResponseStatus { get; set; } //Where Exceptions get auto-serialized
-    }
 }
 #endregion
 
 #region Member Ethnic Create
 namespace SelreVik.ServiceModel
 {
-    //Create Member Ethnic
-    [Api("Member Ethnics API")]
-    [Tag("Customer Module")]
-    [Route("/MemberEthnics", "POST")]
-    public class CreateMemberEthnic
-    {
-        public AcMemberEthnic MemberEthnic { get; set; }
-    }
-
-    /// <summary>
-    /// No constructor, so MemberEthnic and ResponseStatus stay null until the handler sets them.
-    /// </summary>
-    public class CreateMemberEthnicResponse
-    {
-        [DataMember]
-        public AcMemberEthnic MemberEthnic { get; set; }
-
-        [DataMember]
-        public ResponseStatus ResponseStatus { get; set; } //Where Exceptions get auto-serialized
-    }
 }
 #endregion
 
 #region Member Income
 namespace SelreVik.ServiceModel
 {
-    //Member Income
-    [Api("Member Incomes API")]
-    [Tag("Customer Module")]
-    [Route("/MemberIncomes", "GET")]
-    public class MemberIncomes : IReturn<MemberIncomesResponse>
-    {
-    }
-
-    [DataContract]
-    public class MemberIncomesResponse : IHasResponseStatus
-    {
-        public MemberIncomesResponse()
-        {
-            ResponseStatus = new ResponseStatus();
-            MemberIncomes = new List<AcMemberIncome>();
-
-        }
-
-        [DataMember]
-        public List<AcMemberIncome> MemberIncomes { get; set; }
-
-        [DataMember]
-        public ResponseStatus ResponseStatus { get; set; } //Where Exceptions get auto-serialized
-    }
 }
 #endregion
 
 #region Member Income Create
 namespace SelreVik.ServiceModel
 {
-    //Create Member Income
-    [Api("Member Incomes API")]
-    [Tag("Customer Module")]
-    [Route("/MemberIncomes", "POST")]
-    public class CreateMemberIncome
-    {
-        public AcMemberIncome MemberIncome { get; set; }
-    }
-
-    /// <summary>
-    /// No constructor, so MemberIncome and ResponseStatus stay null until the handler sets them.
-    /// </summary>
-    public class CreateMemberIncomeResponse
-    {
-        [DataMember]
-        public AcMemberIncome MemberIncome { get; set; }
-
-        [DataMember]
-        public ResponseStatus ResponseStatus { get; set; } //Where Exceptions get auto-serialized
-    }
 }
 #endregion
 
 #region Member Occupation
 namespace SelreVik.ServiceModel
 {
-    //Member Occupation
-    [Api("Member Occupations API")]
-    [Tag("Customer Module")]
-    [Route("/MemberOccupations", "GET")]
-    public class MemberOccupations : IReturn<MemberOccupationsResponse>
-    {
-    }
-
-    [DataContract]
-    public class MemberOccupationsResponse : IHasResponseStatus
-    {
-        public MemberOccupationsResponse()
-        {
-            ResponseStatus = new ResponseStatus();
-            MemberOccupations = new List<AcMemberOccupation>();
-
-        }
-
-        [DataMember]
-        public List<AcMemberOccupation> MemberOccupations { get; set; }
-
-        [DataMember]
-        public ResponseStatus ResponseStatus { get; set; } //Where Exceptions get auto-serialized
-    }
 }
 #endregion
 
 #region Member Occupation Create
 namespace SelreVik.ServiceModel
 {
-    //Create Member Occupation
-    [Api("Member Occupations API")]
-    [Tag("Customer Module")]
-    [Route("/MemberOccupations", "POST")]
-    public class CreateMemberOccupation
-    {
-        public AcMemberOccupation MemberOccupation { get; set; }
-    }
-
-    /// <summary>
-    /// No constructor, so MemberOccupation and ResponseStatus stay null until the handler sets
-    /// them.
-    /// </summary>
-    public class CreateMemberOccupationResponse
-    {
-        [DataMember]
-        public AcMemberOccupation MemberOccupation { get; set; }
-
-        [DataMember]
-        public ResponseStatus ResponseStatus { get; set; } //Where Exceptions get auto-serialized
-    }
 }
 #endregion
 
 #region POS Menu
 namespace SelreVik.ServiceModel
 {
-    //POS Menus (Simple)
-    [Api("POS Menu API")]
-    [Tag("POS Management Module - Enquiry")]
-    [Route("/POSMenus", "GET")]
-    [Route("/POSMenus/page/{Page}", "GET", Summary = "Get records by given a page number", Notes = "Each page consists of 20 records")]
-    [Route("/POSMenus/AcPOSMenuID/{AcPOSMenuID}", "GET", Summary = "Get record for given POS Menu ID", Notes = "")]
-    [Route("/POSMenus/AcLocationID/{AcLocationID}", "GET", Summary = "Get all menus for given Location ID", Notes = "")]
-    public class POSMenus : IReturn<POSMenusResponse>
-    {
-        /// <summary>
-        /// Nullable so an absent value can be told apart from zero. Nothing in this type applies
-        /// the stated default, so the handler must.
-        /// </summary>
-        [ApiMember(Description = "Page Number. Default 1.")]
-        public int? Page { get; set; }
-
-        [ApiMember(Description = "Records Per Page. Default 20 Records.")]
-        public int? RecordsPerPage { get; set; }
-
-        [ApiMember(Description = "POS Menu ID")]
-        public String AcPOSMenuID { get; set; }
-
-        [ApiMember(Description = "Location ID to retrieve POS Menu. Return all menus included unassigned location menus if not specified.")]
-        public String AcLocationID { get; set; }
-
-        [ApiMember(Description = "Company ID to retrieve POS Menu. Return all menus if AcCompanyID is not specified.")]
-        public String AcCompanyID { get; set; }
-
-        /// <summary>
-        /// Non-nullable, so an omitted value binds as false, which matches the stated default.
-        /// </summary>
-        [ApiMember(Description = "Indicate whether to return image. Default: False")]
-        public Boolean IsReturnImage { get; set; }
-
-    }
 
     /// <summary>
     /// This class has no [DataContract], so every public property is serialized and the
@@ -711,23 +441,6 @@ namespace SelreVik.ServiceModel
 #region POS Modifier Group
 namespace SelreVik.ServiceModel
 {
-    //POS Modifier Group (Simple)
-    [Api("POS Modifier Group API")]
-    [Tag("POS Management Module - Enquiry")]
-    [Route("/POSModifierGroups", "GET")]
-    [Route("/POSModifierGroups/page/{Page}", "GET", Summary = "Get records by given a page number", Notes = "Each page consists of 20 records")]
-    [Route("/POSModifierGroups/AcPOSModifierGroupID/{AcPOSModifierGroupID}", "GET", Summary = "Get record for given POS Modifier Group ID", Notes = "")]
-    public class POSModifierGroups : IReturn<POSModifierGroupsResponse>
-    {
-        [ApiMember(Description = "Page Number. Default 1.")]
-        public int? Page { get; set; }
-
-        [ApiMember(Description = "Records Per Page. Default 20 Records.")]
-        public int? RecordsPerPage { get; set; }
-
-        [ApiMember(Description = "POS Modifier Group ID")]
-        public String AcPOSModifierGroupID { get; set; }
-    }
 
     public class POSModifierGroupsResponse : IHasResponseStatus
     {

@@ -21,6 +21,7 @@ namespace SelreVik.ServiceModel
         /// </summary>
         public int? Page { get; set; }
         public string AcSalesmanID { get; set; }
+        public int? RecordsPerPage { get; set; }
     }
 
     [DataContract]
@@ -41,5 +42,9 @@ namespace SelreVik.ServiceModel
 
         [DataMember]
         public ResponseStatus ResponseStatus { get; set; }
+        [DataMember]
+        public int TotalRecords { get; set; }
+        [DataMember]
+        public int TotalRecordsInPage { get; set; }
     }
 }

@@ -225,6 +225,20 @@ namespace SelreVik.ServiceModel
         public string fromEditDate { get; set; }
         public string toEditDate { get; set; }
 
+        public string DocumentDateFrom { get; set; }
+        public string DocumentDateTo { get; set; }
+        public string DocumentNumber { get; set; }
+        public string DocumentRemark { get; set; }
+        public string DriverID { get; set; }
+        public string EditDateFrom { get; set; }
+        public string EditDateTo { get; set; }
+        public string IsCancel { get; set; }
+        public string LocationIDFrom { get; set; }
+        public string LocationIDTo { get; set; }
+        public int? PageNumber { get; set; }
+        public int? RecordCount { get; set; }
+        public string RefDocumentNo { get; set; }
+        public string VehicleID { get; set; }
     }
     public class StockTransfersSimpleResponse : IHasResponseStatus
     {
@@ -441,64 +455,6 @@ namespace SelreVik.ServiceModel
 
 namespace SelreVik.ServiceModel
 {
-    /// <summary>
-    /// Unlike transfers and transits, credit notes can be filtered by edit date only, not by
-    /// document date.
-    /// </summary>
-    [Api("Supplier Credit Note API")]
-    [Tag("Supplier Module - Transaction")]
-    [Route("/SupplierCreditNotes/simple", "GET")]
-    [Route("/SupplierCreditNotes/simple/page/{Page}", "GET", Summary = "Get records by given a page number",
-        Notes = "Each page consists of 20 records")]
-    [Route("/SupplierCreditNotes/simple/CreditNote/{AcSupCreditNoteMID}", "GET",
-        Summary = "Get a record by given a Document Number",
-        Notes = "Header and Detail record would be return if found.")]
-    [Route("/SupplierCreditNotes/simple/EditDate/{fromEditDate}/{toEditDate}", "GET",
-        Summary = "Get a record by given a Edit Date",
-        Notes = "Date format yyyy-MM-dd ")]
-    public class SupplierCreditNotesSimple : IReturn<SupplierCreditNotesSimpleResponse>
-    {
-        public int? Page { get; set; }
-        public string AcSupCreditNoteMID { get; set; }
-        public string fromEditDate { get; set; }
-        public string toEditDate { get; set; }
-
-    }
-    public class SupplierCreditNotesSimpleResponse : IHasResponseStatus
-    {
-        public SupplierCreditNotesSimpleResponse()
-        {
-            ResponseStatus = new ResponseStatus();
-            CreditNotes = new List<SupplierCreditNoteSimple>();
-        }
-        public List<SupplierCreditNoteSimple> CreditNotes { get; set; }
-        public ResponseStatus ResponseStatus { get; set; }
-    }
-    /// <summary>
-    /// As with the other create requests, there is no IReturn here, so typed clients must name the
-    /// response type themselves.
-    /// </summary>
-    [Api("Supplier Credit Note API")]
-    [Tag("Supplier Module - Transaction")]
-    [Route("/SupplierCreditNotes/simple", Verbs = "POST",
-                   Summary = "Create a record for Supplier Credit Note",
-                   Notes = "AcCusCreditNoteMID is a primary key")]
-    public class CreateSupplierCreditNoteSimple
-    {
-        public SupplierCreditNoteSimple SupplierCreditNote { get; set; }
-    }
-    public class CreateSupplierCreditNoteSimpleResponse
-    {
-        public CreateSupplierCreditNoteSimpleResponse()
-        {
-            SupplierCreditNote = new SupplierCreditNoteSimple();
-            ResponseStatus = new ResponseStatus();
-        }
-        [DataMember]
-        public SupplierCreditNoteSimple SupplierCreditNote { get; set; }
-        [DataMember]
-        public ResponseStatus ResponseStatus { get; set; }
-    }
 }
 
 #endregion

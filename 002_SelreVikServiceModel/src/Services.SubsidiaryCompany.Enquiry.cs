@@ -9,51 +9,6 @@ namespace SelreVik.ServiceModel
 {
     #region Subsidiary Company Stock Balance Location (LANVAFEN)
 
-    /// <summary>
-    /// Two search modes, chosen by IsSearchByAcStockCompanyID. Only the fields of the chosen mode
-    /// are checked by the validator.
-    /// </summary>
-    [Api("Subsidiary Company Stock Balance Location API For LANVAFEN")]
-    [Tag("Subsidiary Company Module - Enquiry")]
-    [Route("/SubCompStockBalanceLocationLANVAFEN", "GET", Summary = "Get subsidiary company location stock balance quantity by given the corresponding Location ID and Stock params", Notes = "")]
-    public class SubCompStockBalanceLocationLANVAFEN : IReturn<SubCompStockBalanceLocationLANVAFENResponse>
-    {
-        [ApiMember(Description = "Location ID", IsRequired = true)]
-        public string AcLocationID { get; set; }
-
-        /// <summary>
-        /// A bool defaults to false, so leaving the flag out means searching by AcStockID,
-        /// AcStockIDList or StockArticleNo.
-        /// </summary>
-        [ApiMember(Description = "Use AcStockCompanyID for search? true; false")]
-        public bool IsSearchByAcStockCompanyID { get; set; }
-
-        [ApiMember(Description = "Stock ID. Required (or AcStockIDList) when IsSearchByAcStockCompanyID = false")]
-        public string AcStockID { get; set; }
-
-        [ApiMember(Description = "Stock UOM ID (e.g. UNIT). Required when AcStockID is supplied")]
-        public string AcStockUOMID { get; set; }
-
-        [ApiMember(Description = "Stock Company ID (Record ID). Required (or AcStockCompanyIDList) when IsSearchByAcStockCompanyID = true")]
-        public string AcStockCompanyID { get; set; }
-
-        [ApiMember(Description = "Stock Article No (EXACT match). Alternative to AcStockID/AcStockIDList when IsSearchByAcStockCompanyID = false; returns every stock/UOM record carrying the article number")]
-        public string StockArticleNo { get; set; }
-
-        /// <summary>
-        /// The list fields default to "" rather than null. The validator tests them with
-        /// IsNullOrEmpty, so both mean "not supplied".
-        /// </summary>
-        [ApiMember(Description = "Stock Company ID List (comma separated) - used when IsSearchByAcStockCompanyID = true")]
-        public string AcStockCompanyIDList { get; set; } = "";
-
-        [ApiMember(Description = "Stock ID List (comma separated) - used when IsSearchByAcStockCompanyID = false")]
-        public string AcStockIDList { get; set; } = "";
-
-        [ApiMember(Description = "Stock UOM ID List (comma separated) - used when IsSearchByAcStockCompanyID = false. Must match AcStockIDList count/order.")]
-        public string AcStockUOMIDList { get; set; } = "";
-    }
-
     public class SubCompStockBalanceLocationLANVAFENResponse : IHasResponseStatus
     {
         public SubCompStockBalanceLocationLANVAFENResponse()

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using ServiceStack;
 using System.Runtime.Serialization;
@@ -27,6 +28,15 @@ namespace SelreVik.ServiceModel
         /// </summary>
         public string fromEditDate { get; set; }
         public string toEditDate { get; set; }
+        public string AcCompanyID { get; set; }
+        public string AcLocationID { get; set; }
+        public string AcSupplierID { get; set; }
+        public DateTime? FromEditDate { get; set; }
+        public DateTime? FromPostingDate { get; set; }
+        public string IsCancel { get; set; }
+        public string IsPosted { get; set; }
+        public DateTime? ToEditDate { get; set; }
+        public DateTime? ToPostingDate { get; set; }
     }
 
     /// <summary>

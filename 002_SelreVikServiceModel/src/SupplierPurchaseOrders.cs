@@ -171,6 +171,17 @@ namespace SelreVik.ServiceModel
         public string fromEditDate { get; set; }
         public string toEditDate { get; set; }
 
+        public string Cancelled { get; set; }
+        public bool CheckEditDateFromTo { get; set; }
+        public string DateFrom { get; set; }
+        public string DateTo { get; set; }
+        public string EditDateFrom { get; set; }
+        public string EditDateTo { get; set; }
+        public bool HasRemark { get; set; }
+        public string PurchaseOrderNo { get; set; }
+        public string PurchaseOrderNoCompareType { get; set; }
+        public string SupplierID { get; set; }
+        public bool Unmatched { get; set; }
     }
 
     public class SupplierPurchaseOrdersSimple_GST_SGP_Response : IHasResponseStatus
@@ -183,6 +194,7 @@ namespace SelreVik.ServiceModel
         public List<SupplierPurchaseOrderSimple_GST_SGP> PurchaseOrders { get; set; }
 
         public ResponseStatus ResponseStatus { get; set; }
+        public IEnumerable<SupplierPurchaseOrderSimple_GST_SGP> SuppliersPurchaseOrder { get; set; }
     }
 
     [Api("Supplier Purchase Order API")]
@@ -275,6 +287,20 @@ namespace SelreVik.ServiceModel
         public string fromEditDate { get; set; }
         public string toEditDate { get; set; }
 
+        public string AcSupplierID { get; set; }
+        public string DocumentAmountFrom { get; set; }
+        public string DocumentAmountTo { get; set; }
+        public string DocumentDateFrom { get; set; }
+        public string DocumentDateTo { get; set; }
+        public string DocumentNumberFrom { get; set; }
+        public string DocumentNumberTo { get; set; }
+        public string EditDateFrom { get; set; }
+        public string EditDateTo { get; set; }
+        public string ExtraRemark1 { get; set; }
+        public string ExtraRemark2 { get; set; }
+        public string ExtraRemark3 { get; set; }
+        public string ExtraRemark4 { get; set; }
+        public string MatchingStatus { get; set; }
     }
 
     public class SupplierPurchaseOrdersSimple_GST_SGP_Currency_Response : IHasResponseStatus

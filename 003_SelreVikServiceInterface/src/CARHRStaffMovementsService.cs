@@ -9,7 +9,6 @@ using System.Text;
 using ServiceStack.Text;
 using SelreVik;
 using SelreVik.ServiceModel.Types;
-using SelreVik.ServiceModel.Utils;
 using ServiceStack.FluentValidation;
 using ServiceStack.FluentValidation.Results;
 

@@ -11,7 +11,6 @@ using ServiceStack.Text;
 using SelreVik;
 using SelreVik.ServiceModel;
 using SelreVik.ServiceModel.Types;
-using SelreVik.ServiceModel.Utils;
 
 namespace SelreVik.ServiceInterface
 {

@@ -6,13 +6,8 @@ using Types = SelreVik.ServiceModel.Types;
 
 namespace SelreVik.ServiceInterface
 {
-    public class CustomerAreasService : Service
+    public partial class CustomerAreasService : Service
     {
-        public object Get(CustomerAreas request) =>
-            new CustomerAreasResponse {
-            	CustomerAreas = Db.Select<Types.AcArea>().OrderBy(o => o.AcAreaID).ToList(),
-            };
-
         /// <summary>
         /// Save inserts or updates by primary key, then the row is read back by the id the client
         /// sent.

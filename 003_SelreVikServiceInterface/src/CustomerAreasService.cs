@@ -10,7 +10,7 @@ namespace SelreVik.ServiceInterface
     /// Returns every customer area sorted by ID, with no paging or filter.
     /// </summary>
     [Authenticate]
-    public class CustomerAreasService : Service
+    public partial class CustomerAreasService : Service
     {
         [RequiredPermission("CustomerArea-Setup.GET")]
         public object Get(CustomerAreas request)

@@ -17,6 +17,7 @@ using SelreVik.ServiceInterface.Helpers;
 
 namespace SelreVik.ServiceInterface
 {
+    using SelreVik.ServiceModel.Types.CustomerCreditNote;
     [Authenticate]
     public class CustomerCreditNotesSimpleService : ServiceStack.Service
     {

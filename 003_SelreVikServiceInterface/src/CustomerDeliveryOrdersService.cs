@@ -1,5 +1,8 @@
 namespace SelreVik.ServiceInterface
 {
+    using SelreVik.ServiceModel.Types.CustomerDeliveryOrder;
+    using AcCusDeliveryOrderD = SelreVik.ServiceModel.Types.CustomerDeliveryOrder.AcCusDeliveryOrderD;
+    using AcCusDeliveryOrderDSerialSimple = SelreVik.ServiceModel.Types.CustomerDeliveryOrder.AcCusDeliveryOrderDSerialSimple;
     using System;
     using System.Linq;
     using System.Data;

@@ -18,12 +18,12 @@ using SmartAccLibrary;
 
 namespace SelreVik.ServiceInterface
 {
+		using SelreVik.ServiceModel.Types.CustomerDeliveryOrder;
 		/// <summary>
 		/// Creates a delivery order from the simplified request. The flow is validate, fill
 		/// defaults, save in one transaction, run posting, then return the stored document.
 		/// </summary>
-		[Authenticate]
-    public class CustomerDeliveryOrdersSimpleService : Service
+    public partial class CustomerDeliveryOrdersSimpleService : Service
     {
         const int PageCount = 20;
 
@@ -37,11 +37,11 @@ namespace SelreVik.ServiceInterface
             // Raises the command timeout on this connection to 600 seconds (10 * 60) for every
             // command below, including the posting procedures.
             OrmLiteConfig.SetCommandTimeout(Db, 10 * 60);
-			      var docHeader = request.CustomerDeliveryOrder.DocumentHeader.ConvertTo<SelreVik.ServiceModel.Types.AcCusDeliveryOrderMSimple>();
+			      var docHeader = request.CustomerDeliveryOrder.DocumentHeader.ConvertTo<SelreVik.ServiceModel.Types.CustomerDeliveryOrder.AcCusDeliveryOrderMSimple>();
             var docDetail = request.CustomerDeliveryOrder.DocumentDetails.ConvertTo<List<SelreVik.ServiceModel.Types.AcCusDeliveryOrderDSimple>>();
 
 			// 1. Convert Simple to Normal
-			var acCusDelM = new SelreVik.ServiceModel.Types.AcCusDeliveryOrderM();
+			var acCusDelM = new SelreVik.ServiceModel.Types.CustomerDeliveryOrder.AcCusDeliveryOrderM();
 			var acCusDelD = new List<SelreVik.ServiceModel.Types.AcCusDeliveryOrderD>();
 			var acCusDelDSerial = new List<SelreVik.ServiceModel.Types.AcCusDeliveryOrderDSerial>();
 
@@ -721,15 +721,15 @@ namespace SelreVik.ServiceInterface
 
 			// Everything is re-read from the database, so the response shows values as stored
 			// after posting.
-			respondSimple.DocumentHeader = Db.Single<SelreVik.ServiceModel.Types.AcCusDeliveryOrderMSimple>(x =>
+			respondSimple.DocumentHeader = Db.Single<SelreVik.ServiceModel.Types.CustomerDeliveryOrder.AcCusDeliveryOrderMSimple>(x =>
 				x.AcCusDeliveryOrderMID == docHeader.AcCusDeliveryOrderMID);
-			respondSimple.DocumentDetails = Db.Select<SelreVik.ServiceModel.Types.AcCusDeliveryOrderDSimple>(o =>
+			respondSimple.DocumentDetails = Db.Select<SelreVik.ServiceModel.Types.CustomerDeliveryOrder.AcCusDeliveryOrderDSimple>(o =>
 				o.AcCusDeliveryOrderMID == docHeader.AcCusDeliveryOrderMID).OrderBy(p => p.ItemNo).ToList();
 			foreach (var detail in respondSimple.DocumentDetails)
 			{
 				// Serials are selected by order number and then kept only for this line's ItemNo.
 				detail.AcCusDeliveryOrderDSerial = Db.Select<
-					SelreVik.ServiceModel.Types.AcCusDeliveryOrderDSerialSimple>(o =>
+					SelreVik.ServiceModel.Types.CustomerDeliveryOrder.AcCusDeliveryOrderDSerialSimple>(o =>
 						o.AcCusDeliveryOrderMID == detail.AcCusDeliveryOrderMID)
 						.Where(p => p.ItemNo == detail.ItemNo).OrderBy(p => p.ItemNo).ToList();
 			}

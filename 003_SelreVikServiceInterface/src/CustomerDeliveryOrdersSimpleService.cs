@@ -4,8 +4,6 @@ using ServiceStack.FluentValidation;
 using SelreVik.ServiceModel;
 using SelreVik.ServiceModel.Types.CustomerDeliveryOrder;
 using SelreVik.ServiceModel.Types;
-using SmartAccLibrary.Common;
-using SmartAccLibrary.Common.FileMaker;
 using System.Net.Http;
 using System.Net.Http.Headers;
 
@@ -16,7 +14,7 @@ namespace SelreVik.ServiceInterface
     /// rule applied here.
     /// </summary>
     [Authenticate]
-    public class CustomerDeliveryOrdersSimpleService : Service
+    public partial class CustomerDeliveryOrdersSimpleService : Service
     {
        /// <summary>
        /// Page size for this service: 20 rows per page.

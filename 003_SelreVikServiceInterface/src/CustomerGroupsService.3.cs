@@ -7,17 +7,8 @@ using SelreVik.ServiceModel.Types;
 
 namespace SelreVik.ServiceInterface
 {
-    public class CustomerGroupsService : Service
+    public partial class CustomerGroupsService : Service
     {
-        public object Get(CustomerGroups request) 
-        {
-            return new CustomerGroupsResponse
-                {
-                    CustomerGroups = Db.Select<AcCusGroup>()
-                                       .OrderBy(o => o.AcCusGroupID).ToList()
-                };
-        }
-
         public object Post(CreateCustomerGroup request) 
         {
             var custGrp = request.CustomerGroup.ConvertTo<AcCusGroup>();

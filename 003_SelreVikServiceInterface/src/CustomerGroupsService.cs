@@ -7,14 +7,13 @@ using ServiceStack.OrmLite.SqlServer;
 using System.Data.SqlTypes;
 using SelreVik.ServiceModel;
 using SelreVik.ServiceModel.Types;
-using SmartAccLibrary.Common.FileMaker;
 using ServiceStack.FluentValidation;
 
 
 namespace SelreVik.ServiceInterface
 {
     [Authenticate]
-    public class CustomerGroupsService : Service
+    public partial class CustomerGroupsService : Service
     {
         #region Search / Pagination
         /// <summary>

@@ -9,6 +9,7 @@ using SelreVik.ServiceModel.Types;
 
 namespace SelreVik.ServiceInterface
 {
+    using SelreVik.ServiceModel.Types.CustomerInvoice;
     [Authenticate]
     public class CustomerInvoicesService : Service
     {

@@ -21,6 +21,8 @@ using SelreVik.ServiceInterface.lib.EInvoiceMYS;
 
 namespace SelreVik.ServiceInterface
 {
+    using SelreVik.ServiceModel.Types.CustomerDeliveryOrder;
+    using SelreVik.ServiceModel.Types.CustomerInvoice;
     /// <summary>
     /// Endpoint for creating a customer invoice from a simplified request. It validates against
     /// master data, builds the header, detail and serial rows, saves them, runs the posting

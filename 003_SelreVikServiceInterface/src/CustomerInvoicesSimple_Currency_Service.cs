@@ -13,6 +13,7 @@ using SelreVik.ServiceModel.Types;
 
 namespace SelreVik.ServiceInterface
 {
+    using SelreVik.ServiceModel.Types.CustomerInvoice;
     /// <summary>
     /// This endpoint creates a customer invoice in a chosen currency from a simplified request. It
     /// validates the request, builds the header and detail rows, saves them, then runs the posting

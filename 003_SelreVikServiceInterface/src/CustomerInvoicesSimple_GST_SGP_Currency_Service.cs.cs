@@ -12,6 +12,7 @@ using SelreVik.ServiceModel.Types.CustomerInvoice;
 
 namespace SelreVik.ServiceInterface
 {
+    using SelreVik.ServiceModel.Types.CustomerInvoice;
     /// <summary>
     /// Every call must come from an authenticated session; the Post action also needs its own
     /// permission.

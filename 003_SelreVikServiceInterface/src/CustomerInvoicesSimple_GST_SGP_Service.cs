@@ -14,6 +14,7 @@ using SelreVik.ServiceModel.Types.CustomerInvoice;
 
 namespace SelreVik.ServiceInterface
 {
+    using SelreVik.ServiceModel.Types.CustomerInvoice;
     /// <summary>
     /// Only authenticated callers reach this service.
     /// </summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using ServiceStack;
 using ServiceStack.OrmLite;
 using SmartAccLibrary;
-using SelreVik.ServiceInterface.Common;
 using SelreVik.ServiceModel;
 using SelreVik.ServiceModel.Types;
 

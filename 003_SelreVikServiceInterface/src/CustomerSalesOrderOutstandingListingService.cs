@@ -13,7 +13,6 @@ using ServiceStack.Logging;
 using ServiceStack.Web;
 using ServiceStack.Host;
 using SelreVik.Helpers;
-using static SelreVik.Helpers.HelperMethods;
 using ServiceStack.Host.Handlers;
 using ServiceStack.Messaging.Redis;
 using System.Linq.Expressions;

@@ -3,7 +3,6 @@ using System.Linq;
 using ServiceStack;
 using ServiceStack.OrmLite;
 using SelreVik.ServiceModel;
-using SelreVik.ServiceModel.ResultTypes;
 using SelreVik.ServiceModel.Types;
 
 namespace SelreVik.ServiceInterface

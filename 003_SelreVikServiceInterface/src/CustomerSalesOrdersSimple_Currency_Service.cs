@@ -79,8 +79,8 @@ namespace SelreVik.ServiceInterface
             {
                 cmdCheckExists.CommandText = @"SELECT 1 As Record FROM AcLocation WHERE AcLocationID = @AcLocationID";
                 cmdCheckExists.CommandType = CommandType.Text;
-                IDbDataParameter paramAcLocationID = Db.CreateParam("AcLocationID", docHeader.AcLocationID);
-                cmdCheckExists.Parameters.Add(paramAcLocationID);
+                IDbDataParameter paramAcLocationIDCheck = Db.CreateParam("AcLocationID", docHeader.AcLocationID);
+                cmdCheckExists.Parameters.Add(paramAcLocationIDCheck);
                 object dbExists = cmdCheckExists.ExecuteScalar();
                 if (dbExists == null)
                 {
@@ -117,8 +117,8 @@ namespace SelreVik.ServiceInterface
             {
                 cmdCheckExists.CommandText = @"SELECT 1 As Record FROM AcCustomer WHERE AcCustomerID = @AcCustomerID";
                 cmdCheckExists.CommandType = CommandType.Text;
-                IDbDataParameter paramAcCustomerID = Db.CreateParam("AcCustomerID", docHeader.AcCustomerID);
-                cmdCheckExists.Parameters.Add(paramAcCustomerID);
+                IDbDataParameter paramAcCustomerIDCheck = Db.CreateParam("AcCustomerID", docHeader.AcCustomerID);
+                cmdCheckExists.Parameters.Add(paramAcCustomerIDCheck);
                 object dbExists = cmdCheckExists.ExecuteScalar();
                 if (dbExists == null)
                 {
@@ -781,8 +781,8 @@ namespace SelreVik.ServiceInterface
             {
                 cmdCheckExists.CommandText = @"SELECT 1 As Record FROM AcLocation WHERE AcLocationID = @AcLocationID";
                 cmdCheckExists.CommandType = CommandType.Text;
-                IDbDataParameter paramAcLocationID = Db.CreateParam("AcLocationID", docHeader.AcLocationID);
-                cmdCheckExists.Parameters.Add(paramAcLocationID);
+                IDbDataParameter paramAcLocationIDCheck = Db.CreateParam("AcLocationID", docHeader.AcLocationID);
+                cmdCheckExists.Parameters.Add(paramAcLocationIDCheck);
                 object dbExists = cmdCheckExists.ExecuteScalar();
                 if (dbExists == null)
                 {
@@ -819,8 +819,8 @@ namespace SelreVik.ServiceInterface
             {
                 cmdCheckExists.CommandText = @"SELECT 1 As Record FROM AcCustomer WHERE AcCustomerID = @AcCustomerID";
                 cmdCheckExists.CommandType = CommandType.Text;
-                IDbDataParameter paramAcCustomerID = Db.CreateParam("AcCustomerID", docHeader.AcCustomerID);
-                cmdCheckExists.Parameters.Add(paramAcCustomerID);
+                IDbDataParameter paramAcCustomerIDCheck = Db.CreateParam("AcCustomerID", docHeader.AcCustomerID);
+                cmdCheckExists.Parameters.Add(paramAcCustomerIDCheck);
                 object dbExists = cmdCheckExists.ExecuteScalar();
                 if (dbExists == null)
                 {

@@ -9,9 +9,7 @@ using SelreVik.ServiceModel.Types;
 using ServiceStack.FluentValidation;
 using ServiceStack.FluentValidation.Validators;
 using ServiceStack.FluentValidation.Results;
-using SelreVik.ServiceInterface.Services;
 using ServiceStack.OrmLite;
-using SelreVik.ServiceModel.Login;
 using ServiceStack.Data;
 
 
@@ -21,7 +19,7 @@ namespace SelreVik.ServiceInterface
     /// Every call requires an authenticated session.
     /// </summary>
     [Authenticate]
-    public class CustomerSalesOrdersSimple_GST_SGP_Currency_Service : Service
+    public partial class CustomerSalesOrdersSimple_GST_SGP_Currency_Service : Service
     {
 
         const int PageCount = 20;

@@ -8,16 +8,8 @@ using ServiceStack.OrmLite;
 
 namespace SelreVik.ServiceInterface
 {
-    public class CustomerUDGroupsService : Service
+    public partial class CustomerUDGroupsService : Service
     {
-        public object Get(CustomerUDGroups request)
-        {
-            return new CustomerUDGroupsResponse
-            {
-                CustomerUDGroups = Db.Select<AcCusUDGroup>().OrderBy(o => o.AcCusUDGroupID).ToList()
-            };
-        }
-
         public object Post(CreateCustomerUDGroup request)
         {
             var customerUDGroup = request.CustomerUDGroup.ConvertTo<AcCusUDGroup>();

@@ -7,7 +7,7 @@ using System.Linq;
 namespace SelreVik.ServiceInterface
 {
     [Authenticate]
-    public class CustomerUDGroupsService : Service
+    public partial class CustomerUDGroupsService : Service
     {
         [RequiredPermission("CustomerUDGroup-Setup.GET")]
         public object Get(CustomerUDGroups request)

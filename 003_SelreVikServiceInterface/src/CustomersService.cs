@@ -12,6 +12,25 @@ namespace SelreVik.ServiceInterface
     {
         private const int PageCount = 20;
         private const int ShipToAddressInListLimit = 500;
+
+        /// <summary>
+        /// Fills ShipToAddresses of each listed customer, ordered by ItemDisplaySeq, querying at most
+        /// ShipToAddressInListLimit customer IDs per IN list.
+        /// </summary>
+        private void AttachShipToAddresses(List<AcCustomer> customers)
+        {
+            var ids = customers.Select(c => c.AcCustomerID).Where(id => !string.IsNullOrEmpty(id)).Distinct(System.StringComparer.OrdinalIgnoreCase).ToList();
+            var rows = new List<AcCusShipToAddressSimple>();
+            for (int i = 0; i < ids.Count; i += ShipToAddressInListLimit)
+            {
+                var chunk = ids.Skip(i).Take(ShipToAddressInListLimit).ToList();
+                rows.AddRange(Db.Select<AcCusShipToAddressSimple>(x => Sql.In(x.AcCustomerID, chunk)));
+            }
+            var byCustomer = rows.ToLookup(x => x.AcCustomerID, System.StringComparer.OrdinalIgnoreCase);
+            foreach (var customer in customers)
+                customer.ShipToAddresses = byCustomer[customer.AcCustomerID ?? ""].OrderBy(x => x.ItemDisplaySeq).ToList();
+        }
+
         [RequiredPermission("Customer-Setup.GET")]  //Customer-Setup.GET
         public CustomersResponse Get(Customers request)
         {

@@ -934,6 +934,59 @@ namespace SelreVik.ServiceInterface
         }
 
         /// <summary>
+        /// Fills ShipToAddresses of each listed customer, ordered by ItemDisplaySeq, querying at most
+        /// ShipToAddressInListLimit customer IDs per IN list.
+        /// </summary>
+        void AttachShipToAddresses(List<AcCustomerSimple> customers)
+        {
+            var ids = customers.Select(c => c.AcCustomerID).Where(id => !string.IsNullOrEmpty(id)).Distinct(StringComparer.OrdinalIgnoreCase).ToList();
+            var rows = new List<AcCusShipToAddressSimple>();
+            for (int i = 0; i < ids.Count; i += ShipToAddressInListLimit)
+            {
+                var chunk = ids.Skip(i).Take(ShipToAddressInListLimit).ToList();
+                rows.AddRange(Db.Select<AcCusShipToAddressSimple>(x => Sql.In(x.AcCustomerID, chunk)));
+            }
+            var byCustomer = rows.ToLookup(x => x.AcCustomerID, StringComparer.OrdinalIgnoreCase);
+            foreach (var customer in customers)
+                customer.ShipToAddresses = byCustomer[customer.AcCustomerID ?? ""].OrderBy(x => x.ItemDisplaySeq).ToList();
+        }
+
+        /// <summary>
+        /// Adds a failure for every shipping row whose ID or text is too long, and for an ID given
+        /// twice. A null list passes.
+        /// </summary>
+        void ValidateShipToAddresses(AbstractValidator<CustomerSimple> validateCheck, string strAcCustomerID, List<AcCusShipToAddressSimple> shipToAddresses)
+        {
+            if (shipToAddresses == null)
+                return;
+
+            var seenIDs = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            int intRowNo = 0;
+            foreach (var row in shipToAddresses)
+            {
+                intRowNo++;
+                if (row == null)
+                {
+                    AddShipToAddressFailure(validateCheck, strAcCustomerID, $"Shipping detail row {intRowNo}: the row is empty.");
+                    continue;
+                }
+                ValidateShipToAddressLength(validateCheck, strAcCustomerID, intRowNo, "AcCusShipToAddressID", row.AcCusShipToAddressID, ShipToAddressIDLength);
+                if (!string.IsNullOrEmpty(row.AcCusShipToAddressID) && !seenIDs.Add(row.AcCusShipToAddressID))
+                    AddShipToAddressFailure(validateCheck, strAcCustomerID, $"Shipping detail row {intRowNo}: AcCusShipToAddressID {row.AcCusShipToAddressID} is given more than once.");
+                ValidateShipToAddressLength(validateCheck, strAcCustomerID, intRowNo, "ShipToAddress1", row.ShipToAddress1, ShipToAddressTextLength);
+                ValidateShipToAddressLength(validateCheck, strAcCustomerID, intRowNo, "ShipToAddress2", row.ShipToAddress2, ShipToAddressTextLength);
+                ValidateShipToAddressLength(validateCheck, strAcCustomerID, intRowNo, "ShipToAddress3", row.ShipToAddress3, ShipToAddressTextLength);
+                ValidateShipToAddressLength(validateCheck, strAcCustomerID, intRowNo, "ShipToAddress4", row.ShipToAddress4, ShipToAddressTextLength);
+                ValidateShipToAddressLength(validateCheck, strAcCustomerID, intRowNo, "ShipToPhone1", row.ShipToPhone1, ShipToAddressTextLength);
+                ValidateShipToAddressLength(validateCheck, strAcCustomerID, intRowNo, "ShipToPhone2", row.ShipToPhone2, ShipToAddressTextLength);
+                ValidateShipToAddressLength(validateCheck, strAcCustomerID, intRowNo, "ShipToFax", row.ShipToFax, ShipToAddressTextLength);
+                ValidateShipToAddressLength(validateCheck, strAcCustomerID, intRowNo, "ShipToContact1", row.ShipToContact1, ShipToAddressTextLength);
+                ValidateShipToAddressLength(validateCheck, strAcCustomerID, intRowNo, "ShipToContact2", row.ShipToContact2, ShipToAddressTextLength);
+                ValidateShipToAddressLength(validateCheck, strAcCustomerID, intRowNo, "ShipToAttention", row.ShipToAttention, ShipToAddressTextLength);
+            }
+        }
+
+        /// <summary>
         /// A null value passes, and so does a length equal to the limit. With a limit of 100, 100
         /// characters pass and 101 add a failure naming the row and field.
         /// </summary>

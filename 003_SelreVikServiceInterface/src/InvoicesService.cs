@@ -249,6 +249,33 @@ namespace SelreVik.ServiceInterface
             return ApiResponseFactory.Success(data, "OK");
         }
 
+        /// <summary>
+        /// Narrows the query to the invoices raised from meter readings of the given contract. With no
+        /// contract it adds nothing; a contract with no invoices answers an empty page at once.
+        /// </summary>
+        private bool TryFilterByContract(string contractNo, SqlExpression<AcCusInvoiceMSimple> q, out ApiResponse<InvoiceListResponse> err, int page, int pageSize)
+        {
+            err = null;
+            if (string.IsNullOrEmpty(contractNo)) return true;
+            var ids = Db.Select<AcMeterReading>(x => x.ContractNo == contractNo)
+                .Where(r => !string.IsNullOrEmpty(r.AcInvoiceID)).Select(r => r.AcInvoiceID).Distinct().ToList();
+            if (ids.Count > 0)
+            {
+                q.Where(x => Sql.In(x.AcCusInvoiceMID, ids));
+                return true;
+            }
+            err = ApiResponseFactory.Success(new InvoiceListResponse
+            {
+                invoices = new List<AcCusInvoiceMSimple>(),
+                totalRecords = 0,
+                totalPages = 0,
+                page = page,
+                pageSize = pageSize,
+                nextPage = null
+            }, "OK");
+            return false;
+        }
+
         private static int ClampPageSize(int? requested)
         {
             // A missing or non-positive size becomes 50. Anything above 200 is capped at 200.

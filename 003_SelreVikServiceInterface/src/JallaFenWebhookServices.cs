@@ -26,7 +26,7 @@ namespace SelreVik.ServiceInterface
 
             try
             {
-                var existingOrder = Db.Single<JallaFenOrder>(x => x.OrderId == request.orderID && x.MerchantID == request.merchantID);
+                var existingOrder = Db.Single<AcJallaFenOrderM>(x => x.OrderId == request.orderID && x.MerchantID == request.merchantID);
 
                 if (existingOrder == null)
                 {
@@ -119,9 +119,9 @@ namespace SelreVik.ServiceInterface
             var parsedCompleteTime = ParseDateTime(request.completeTime);
             var parsedScheduledTime = ParseDateTime(request.scheduledTime);
             // Check if the order already exists
-            var existingOrder = Db.Single<JallaFenOrder>(x => x.OrderId == request.orderID && x.MerchantID == request.merchantID && x.PartnerMerchantID == request.partnerMerchantID);
+            var existingOrder = Db.Single<AcJallaFenOrderM>(x => x.OrderId == request.orderID && x.MerchantID == request.merchantID && x.PartnerMerchantID == request.partnerMerchantID);
 
-            var jallaFenOrderM = new JallaFenOrder
+            var jallaFenOrderM = new AcJallaFenOrderM
             {
                 AcJallaFenOrderMId = existingOrder?.AcJallaFenOrderMId ?? orderMId,
                 OrderId = request.orderID,
@@ -130,7 +130,7 @@ namespace SelreVik.ServiceInterface
                 PartnerMerchantID = request.partnerMerchantID,
                 PaymentType = request.paymentType,
                 OrderStatus = request.orderState,
-                Cutlery = request.cutlery,
+                Cutlery = request.cutlery ? "Y" : "N",
                 OrderTime = parsedOrderTime != null ? parsedOrderTime.GetValueOrDefault() : DateTime.Now,
                 SubmitTime = parsedSubmitTime != null ? parsedSubmitTime.GetValueOrDefault() : DateTime.Now,
                 CompleteTime = parsedCompleteTime != null ? parsedCompleteTime.GetValueOrDefault() : DateTime.Now,
@@ -161,7 +161,7 @@ namespace SelreVik.ServiceInterface
                 ReceiverDeliveryInstruction = request.receiver?.address?.deliveryInstruction,
                 ReceiverPoiSource = request.receiver?.address?.poiSource,
                 ReceiverPoiID = request.receiver?.address?.poiID,
-                AllowChange = request.orderReadyEstimation?.allowChange ?? false,
+                AllowChange = (request.orderReadyEstimation?.allowChange ?? false) ? "Y" : "N",
                 EstimatedOrderReadyTime = ParseDateTime(request.orderReadyEstimation?.estimatedOrderReadyTime),
                 MaxOrderReadyTime = ParseDateTime(request.orderReadyEstimation?.maxOrderReadyTime),
                 NewOrderReadyTime = ParseDateTime(request.orderReadyEstimation?.newOrderReadyTime),
@@ -308,13 +308,13 @@ namespace SelreVik.ServiceInterface
         private string GetExistingOrderMId(SubmitOrderRequest request)
         {
             // Check if an order with the given OrderId already exists
-            var existingOrder = Db.Single<JallaFenOrder>(x => x.OrderId == request.orderID && x.MerchantID == request.merchantID && x.PartnerMerchantID == request.partnerMerchantID);
+            var existingOrder = Db.Single<AcJallaFenOrderM>(x => x.OrderId == request.orderID && x.MerchantID == request.merchantID && x.PartnerMerchantID == request.partnerMerchantID);
             return existingOrder?.AcJallaFenOrderMId;
         }
 
         private POSGrabSubmitOrderPOSReceiveRequest GeneratePOSRequest(string orderMId)
         {
-            var order = Db.Single<JallaFenOrder>(x => x.AcJallaFenOrderMId == orderMId);
+            var order = Db.Single<AcJallaFenOrderM>(x => x.AcJallaFenOrderMId == orderMId);
             if (order == null)
             {
                 throw new Exception($"Order with ID '{orderMId}' not found.");

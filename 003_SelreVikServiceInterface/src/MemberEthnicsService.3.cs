@@ -8,16 +8,8 @@ using ServiceStack.OrmLite;
 
 namespace SelreVik.ServiceInterface
 {
-    public class MemberEthnicsService : Service
+    public partial class MemberEthnicsService : Service
     {
-        public object Get(MemberEthnics request)
-        {
-            return new MemberEthnicsResponse
-            {
-                MemberEthnics = Db.Select<AcMemberEthnic>().OrderBy(o => o.AcMemberEthnicID).ToList()
-            };
-        }
-
         public object Post(CreateMemberEthnic request)
         {
             // The incoming model is mapped onto the table type before Save, which inserts or

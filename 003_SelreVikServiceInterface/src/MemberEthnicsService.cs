@@ -11,7 +11,7 @@ namespace SelreVik.ServiceInterface
     /// Get.
     /// </summary>
     [Authenticate]
-    public class MemberEthnicsService : Service
+    public partial class MemberEthnicsService : Service
     {
         [RequiredPermission("MemberEthnic-Setup.GET")]
         public object Get(MemberEthnics request)

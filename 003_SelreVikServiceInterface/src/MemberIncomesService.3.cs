@@ -8,16 +8,8 @@ using ServiceStack.OrmLite;
 
 namespace SelreVik.ServiceInterface
 {
-    public class MemberIncomesService : Service
+    public partial class MemberIncomesService : Service
     {
-        public object Get(MemberIncomes request)
-        {
-            return new MemberIncomesResponse
-            {
-                MemberIncomes = Db.Select<AcMemberIncome>().OrderBy(o => o.AcMemberIncomeID).ToList()
-            };
-        }
-
         public object Post(CreateMemberIncome request)
         {
             // The request model is converted to the table type, and Save inserts or updates it by

@@ -7,7 +7,7 @@ using System.Linq;
 namespace SelreVik.ServiceInterface
 {
     [Authenticate]
-    public class MemberIncomesService : Service
+    public partial class MemberIncomesService : Service
     {
         [RequiredPermission("MemberIncome-Setup.GET")]
         public object Get(MemberIncomes request)

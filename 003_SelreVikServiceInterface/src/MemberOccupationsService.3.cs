@@ -8,16 +8,8 @@ using ServiceStack.OrmLite;
 
 namespace SelreVik.ServiceInterface
 {
-    public class MemberOccupationsService : Service
+    public partial class MemberOccupationsService : Service
     {
-        public object Get(MemberOccupations request)
-        {
-            return new MemberOccupationsResponse
-            {
-                MemberOccupations = Db.Select<AcMemberOccupation>().OrderBy(o => o.AcMemberOccupationID).ToList()
-            };
-        }
-
         public object Post(CreateMemberOccupation request)
         {
             // The request model is converted to the table row type. Save then writes it as an

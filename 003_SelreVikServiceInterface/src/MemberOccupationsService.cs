@@ -7,7 +7,7 @@ using System.Linq;
 namespace SelreVik.ServiceInterface
 {
     [Authenticate]
-    public class MemberOccupationsService : Service
+    public partial class MemberOccupationsService : Service
     {
         [RequiredPermission("MemberOccupation-Setup.GET")]
         public object Get(MemberOccupations request)

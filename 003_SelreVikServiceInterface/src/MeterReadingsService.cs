@@ -19,6 +19,7 @@ using System.Linq.Expressions;
 
 namespace SelreVik.ServiceInterface
 {
+    using SelreVik.ServiceModel.Types.CustomerInvoice;
     /// <summary>
     /// Meter Reading API: submits readings (generating a customer invoice),
     /// amends readings (rebuilding the linked invoice where possible) and
@@ -692,13 +693,13 @@ namespace SelreVik.ServiceInterface
                 // A fractional reading is truncated toward zero here.
                 int newMeter = (int)(IsColourMeterType(cfg.AcMRMeterTypeID) ? colourReading : monoReading);
                 var calc = _calc.Compute(
-                    prevMeter: lastMeter.Value,
-                    newMeter: newMeter,
+                    lastMeter: lastMeter.Value,
+                    currentMeter: newMeter,
                     spoilePercent: cfg.MRSpoilePercent,
                     minCopies: cfg.MRMinCopies,
                     chargeDay: cfg.MRChargeDay,
                     minCharge: cfg.MRMinCharge,
-                    method: machine.MRCalculationMethod,
+                    calculationMethod: machine.MRCalculationMethod,
                     periodFrom: periodFrom,
                     periodTo: periodTo);
 

@@ -13,6 +13,7 @@ using ServiceStack.OrmLite;
 
 namespace SelreVik.ServiceInterface
 {
+    using SelreVik.ServiceModel.Types.CustomerInvoice;
     /// <summary>
     /// Each call bills one rental-only machine for one month. The fee comes from the machine's
     /// stock company row and is charged on the company's rental charge item, so the machine itself

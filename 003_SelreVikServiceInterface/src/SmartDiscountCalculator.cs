@@ -7,9 +7,6 @@ using ServiceStack.DataAnnotations;
 using ServiceStack.OrmLite;
 using ServiceStack.Text;
 using SelreVik.ServiceModel;
-using SmartAcc;
-using SmartAcc.Classes;
-using SmartAcc.Properties;
 using SmartAccLibrary;
 using System.Windows.Forms;
 

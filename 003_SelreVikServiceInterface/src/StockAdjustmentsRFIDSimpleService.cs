@@ -1,7 +1,6 @@
 using ServiceStack;
 using SelreVik.ServiceModel;
 using SelreVik.ServiceModel.Types;
-using SelreVik.ServiceModel.MyClass;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -3,7 +3,6 @@ using ServiceStack.Data;
 using ServiceStack.Logging;
 using ServiceStack.Messaging;
 using ServiceStack.OrmLite;
-using SmartAccLibrary.SharedLibrary;
 using SelreVik.ServiceModel;
 using SelreVik.ServiceModel.Types;
 using System;

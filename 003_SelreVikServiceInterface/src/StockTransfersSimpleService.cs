@@ -108,7 +108,7 @@ namespace SelreVik.ServiceInterface
 				orders.Select(x => x.AcStockTransferMID).Contains(q.AcStockTransferMID)
 				);
 
-			return new ListStockTransfersSimpleResponse
+			return new StockTransfersSimpleResponse
 			{
 				StockTransfers = orders.Select(o => new StockTransferSimple
 				{

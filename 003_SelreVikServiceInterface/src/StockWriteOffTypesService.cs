@@ -1,4 +1,5 @@
 using ServiceStack;
+using ServiceStack.OrmLite;
 using SelreVik.ServiceModel;
 using SelreVik.ServiceModel.Types;
 using System.Collections.Generic;

@@ -1399,9 +1399,9 @@ namespace SelreVik.ServiceInterface
                 DocumentKnockOffDetails = orderKnockOffDetailsLookup[o.AcSupCreditNoteMID].ToList()
             }).ToList();
 
-            return new GetSupplierCreditNotesSimpleResponse
+            return new SupplierCreditNotesSimpleResponse
             {
-                SupplierCreditNotes = response
+                CreditNotes = response
             };
         }
     }

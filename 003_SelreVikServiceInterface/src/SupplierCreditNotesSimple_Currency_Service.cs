@@ -9,6 +9,7 @@ using System.Security.Claims;
 using System.Security.Cryptography;
 using SelreVik.ServiceModel;
 using SelreVik.ServiceModel.Types;
+using SupplierCreditNote = SelreVik.ServiceModel.Types.SupplierCreditNote;
 using SelreVik.ServiceInterface.lib;
 using SelreVik.ServiceInterface.lib.EInvoiceMYS;
 using ServiceStack.FluentValidation;

@@ -3,8 +3,6 @@ using ServiceStack.Data;
 using ServiceStack.FluentValidation;
 using ServiceStack.FluentValidation.Results;
 using ServiceStack.OrmLite;
-using SelreVik.ServiceInterface.AcAccountDepartmentScopes;
-using SelreVik.ServiceInterface.AcAccountJobScopes;
 using SelreVik.ServiceInterface.Helpers;
 using SelreVik.ServiceInterface.lib.EInvoiceMYS;
 using SelreVik.ServiceModel;

@@ -14,6 +14,7 @@ using SelreVik.ServiceInterface.lib.EInvoiceMYS;
 
 namespace SelreVik.ServiceInterface
 {
+    using SelreVik.ServiceModel.Types.SupplierInvoice;
     /// <summary>
     /// Creates supplier invoices through the API. Every database call uses the request's Db
     /// connection.

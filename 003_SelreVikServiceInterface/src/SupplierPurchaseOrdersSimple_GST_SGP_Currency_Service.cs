@@ -23,7 +23,7 @@ namespace SelreVik.ServiceInterface
 	/// validation exceptions built from the validators.
 	/// </summary>
 	[Authenticate]
-	public class SupplierPurchaseOrdersSimple_GST_SGP_Currency_Service : Service
+	public partial class SupplierPurchaseOrdersSimple_GST_SGP_Currency_Service : Service
 	{
 		private const int PageCount = 20;
 

@@ -24,7 +24,7 @@ namespace SelreVik.ServiceInterface
         /// <summary>
         /// Lists orders in a document-date range together with their detail rows.
         /// </summary>
-        SupplierPurchaseOrdersSimple_GST_SGP_Response Get(SupplierPurchaseOrdersSimple_GST_SGP request)
+        public SupplierPurchaseOrdersSimple_GST_SGP_Response Get(SupplierPurchaseOrdersSimple_GST_SGP request)
         {
             DateTime fromDate, toDate;
             // Dates must be exactly yyyyMMdd. Missing or unparseable values fall back to the whole

@@ -6,13 +6,8 @@ using ServiceStack.OrmLite;
 
 namespace SelreVik.ServiceInterface
 {
-    public class TermsService : Service
+    public partial class TermsService : Service
     {
-        public object Get(Terms request)
-        {
-            return new TermsResponse { Terms = Db.Select<AcTerm>().OrderBy(o => o.AcTermID).ToList() };
-        }
-
         public object Post(CreateTerm request)
         {
             // Save inserts or updates depending on whether the primary key already exists.

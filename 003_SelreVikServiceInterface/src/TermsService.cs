@@ -12,7 +12,7 @@ namespace SelreVik.ServiceInterface
     #region TermsService
 
     [Authenticate]
-    public class TermsService : Service
+    public partial class TermsService : Service
     {
 
         [RequiredPermission("Term-Setup.GET")]

@@ -1,12 +1,9 @@
 using ServiceStack;
 using SelreVik.ServiceModel;
-using SmartAccLibrary.Types;
 using System;
 using System.Data;
 using System.Collections.Generic;
 using System.Linq;
-using SelreVik.ServiceInterface.CacheService;
-using SmartAccLibrary.CacheService;
 using SelreVik.ServiceModel.Types;
 using ServiceStack.OrmLite;
 using ServiceStack.Auth;

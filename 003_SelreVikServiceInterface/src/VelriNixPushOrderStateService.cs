@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using ServiceStack;
 using ServiceStack.OrmLite;
 using ServiceStack.Text;
-using SmartAccLibrary.DBLibrary;
 using SelreVik.Helpers;
 using SelreVik.ServiceModel;
 using SelreVik.ServiceModel.Types.UserDB;
@@ -118,7 +117,7 @@ namespace SelreVik.ServiceInterface
                 var posSw = Stopwatch.StartNew();
                 // The request waits for every attempt, so a failing POS push lengthens the
                 // response by the retry delays.
-                var pos = await VelriNixHelper.TryPushOrderToPOSWithRetryAsync(Db, orderMHead.AcVelriNixOrderMId, maxAttempts: 3, delayMs: 3000, correlationId: correlationId);
+                var pos = await VelriNixHelper.TryPushOrderToPOSWithRetryAsync(Db, orderMHead.AcVelriNixOrderMId, maxRetries: 3, delayBetweenRetriesMs: 3000, correlationId: correlationId);
                 posSw.Stop();
 
                 VelriNixLogger.Log(correlationId,

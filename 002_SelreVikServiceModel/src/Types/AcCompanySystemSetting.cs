@@ -65,5 +65,11 @@ namespace SelreVik.ServiceModel.Types
         public string CentRoundOptionCusRefundNote { get; set; }
 
         public int EInvoiceMYSConsolidateByDaysAfterMonth { get; set; }
+        [DataMember]
+        public string CentRoundOptionCusCreditNote { get; set; }
+        [DataMember]
+        public string CentRoundOptionCusDebitNote { get; set; }
+        [DataMember]
+        public string CentRoundOptionCusInvoice { get; set; }
     }
 }

@@ -79,6 +79,7 @@ namespace SelreVik.ServiceModel.Types
     [ApiMember(Description = "Item Remark 1", IsRequired = true)]
     [DataMember]
     public string ItemRemark1 { get; set; }
+    public System.Collections.Generic.List<AcCusInvoiceDSerialSimple> AcCusInvoiceDSerial { get; set; }
   }
 
 }

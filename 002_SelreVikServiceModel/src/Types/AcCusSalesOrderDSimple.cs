@@ -74,5 +74,8 @@ namespace SelreVik.ServiceModel.Types
         public string ItemRemark1 { get; set; }
 
         //--------- Above is Compulsory ---------
+        public string AcAccountDepartmentID { get; set; }
+        public string AccountNoItem { get; set; }
+        public string ItemRemark3 { get; set; }
     }
 }

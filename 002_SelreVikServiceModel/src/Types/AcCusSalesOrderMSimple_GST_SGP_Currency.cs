@@ -11,7 +11,6 @@ using ServiceStack.OrmLite;
 using ServiceStack;
 using ServiceStack.Validation;
 using System.Data.SqlClient;
-using SelreVik.Helper;
 using SelreVik.ServiceModel;
 using System.Transactions;
 using ServiceStack.ServiceInterface;
@@ -289,5 +288,40 @@ namespace SelreVik.ServiceModel.Types
         [ApiMember(Description = "Total of detail.ItemDiscountAmount", IsRequired = true)]
         public decimal DocumentLocalItemDiscountTotalWithoutGST { get; set; }
 
+        public string AcCompanyID { get; set; }
+        public string AcCountryID { get; set; }
+        public string AcTermID { get; set; }
+        public string AccountNoDiscount { get; set; }
+        public string AccountNoGST { get; set; }
+        public string AccountNoTax { get; set; }
+        public string AccountNoTrade { get; set; }
+        public string ClosedByUser { get; set; }
+        public DateTime? ClosedDate { get; set; }
+        public string ClosedIsActive { get; set; }
+        public string CreateBy { get; set; }
+        public DateTime CreateDate { get; set; }
+        public decimal DocumentDiscountAmount { get; set; }
+        public string DocumentDiscountType { get; set; }
+        public decimal DocumentLocalItemDiscountTotal { get; set; }
+        public decimal DocumentLocalItemTotalPriceWithoutGST { get; set; }
+        public string DocumentNote { get; set; }
+        public string EditBy { get; set; }
+        public DateTime EditDate { get; set; }
+        public string ExportDeclarationNumber { get; set; }
+        public string IsCancel { get; set; }
+        public string IsDepositTransaction { get; set; }
+        public string IsEnableSLT { get; set; }
+        public string IsEnableSVT { get; set; }
+        public string IsRoundCent { get; set; }
+        public DateTime? LSTExemptionDate { get; set; }
+        public string ReCalculate { get; set; }
+        public DateTime? ReCalculateIncludeDate { get; set; }
+        public string SSTExemptionCertNumber { get; set; }
+        public string ShowCusItemCode { get; set; }
+        public string ShowCusItemDescription { get; set; }
+        public int Stamp { get; set; }
+        public string StatusFlag { get; set; }
+        public decimal TotalMatchAmount { get; set; }
+        public decimal TotalMatchQuantity { get; set; }
     }
 }

@@ -293,6 +293,61 @@ namespace SelreVik.ServiceModel.Types
     [ApiMember(Description = "SST Exemption Certificate Number")]
     [DataMember]
     public string SSTExemptionCertNumber { get; set; }
+    [DataMember]
+    public string AcEInvoiceAddressCountryID { get; set; }
+    [DataMember]
+    public string AcEInvoiceAddressStateID { get; set; }
+    [DataMember]
+    public string AcEInvoiceSupplierMSICID { get; set; }
+    [DataMember]
+    public string EInvoiceAddressCityName { get; set; }
+    [DataMember]
+    public string EInvoiceAddressLine0 { get; set; }
+    [DataMember]
+    public string EInvoiceAddressLine1 { get; set; }
+    [DataMember]
+    public string EInvoiceAddressLine2 { get; set; }
+    [DataMember]
+    public string EInvoiceAddressPostalZone { get; set; }
+    [DataMember]
+    public string EInvoiceIsEnabledAutoTINValidation { get; set; }
+    [DataMember]
+    public string EInvoiceIsEnabledTINValidation { get; set; }
+    [DataMember]
+    public string EInvoiceIsMalaysian { get; set; }
+    [DataMember]
+    public string EInvoiceIsNotApplicable { get; set; }
+    [DataMember]
+    public string EInvoiceIsTINValidateSuccess { get; set; }
+    [DataMember]
+    public string EInvoiceRegBusinessActivityDescription { get; set; }
+    [DataMember]
+    public string EInvoiceRegContactNumber { get; set; }
+    [DataMember]
+    public string EInvoiceRegEmail { get; set; }
+    [DataMember]
+    public string EInvoiceRegName { get; set; }
+    [DataMember]
+    public string EInvoiceRegNumber { get; set; }
+    [DataMember]
+    public string EInvoiceRegNumber_ARMY { get; set; }
+    [DataMember]
+    public string EInvoiceRegNumber_BRN { get; set; }
+    [DataMember]
+    public string EInvoiceRegNumber_NRIC { get; set; }
+    [DataMember]
+    public string EInvoiceRegNumber_PASSPORT { get; set; }
+    [DataMember]
+    public string EInvoiceRegSSTNumber { get; set; }
+    [DataMember]
+    public string EInvoiceRegTIN { get; set; }
+    [DataMember]
+    public string EInvoiceRegTourismTaxRegNumber { get; set; }
+    [DataMember]
+    public string EInvoiceRegType { get; set; }
+    [Ignore]
+    [DataMember]
+    public System.Collections.Generic.List<AcCusShipToAddressSimple> ShipToAddresses { get; set; }
   }
   
 }

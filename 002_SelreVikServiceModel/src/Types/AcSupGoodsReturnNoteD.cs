@@ -32,7 +32,7 @@ namespace SelreVik.ServiceModel.Types
         /// The space is stripped at compile time, so the documented type reads NUMERIC(18,2) like
         /// the other entries.
         /// </summary>
-        [ApiMember(DataType="NUMERIC(18, 2)".Replace(" ", ""), Description="Item Display Sequence", IsRequired=true)]
+        [ApiMember(DataType="NUMERIC(18,2)", Description="Item Display Sequence", IsRequired=true)]
         [DataMember]
         public decimal ItemDisplaySeq { get; set; }
 
@@ -306,5 +306,7 @@ namespace SelreVik.ServiceModel.Types
         [ApiMember(DataType="NVARCHAR(MAX)", Description="Item Remark 3", IsRequired=false)]
         [DataMember]
         public string ItemRemark3 { get; set; }
+        [DataMember]
+        public string ItemTaxInput { get; set; }
     }
 }

@@ -65,5 +65,6 @@ namespace SelreVik.ServiceModel.Types
         [ApiMember(DataType="NVARCHAR(MAX)", Description="Item Remark 1", IsRequired=true)]
         [DataMember]
         public string ItemRemark1 { get; set; }
+        public string ItemTaxInput { get; set; }
     }
 }

@@ -83,6 +83,7 @@ namespace SelreVik.ServiceModel.Types
         [ApiMember(Description = "Account Department ID", DataType = "NVARCHAR(20)", IsRequired = false)]
         public string AcAccountDepartmentID { get; set; }
 
+        public string ItemTaxInput { get; set; }
 	}
 
     /// <summary>
@@ -184,6 +185,7 @@ namespace SelreVik.ServiceModel.Types
         [DataMember]
         [ApiMember(Description = "Item Total Amount without Tax Inclusive in Local Currency", IsRequired = true)]
         public decimal ItemLocalTotalPriceWithoutGST { get; set; }
+        public string ItemTaxInput { get; set; }
     } 
 
     /// <summary>
@@ -333,6 +335,7 @@ namespace SelreVik.ServiceModel.Types
         [DataMember]
         [ApiMember(Description="Stock Barcode. If Stock ID and UOM provided, Stock Barcode auto assigned accordingly. If Stock Barcode provided, Stock ID and UOM will be auto assigned accordingly.", DataType="NVARCHAR(20)", IsRequired=false)]
         public string StockBarcode { get; set; }
+        public string ItemTaxInput { get; set; }
 	}
 
     /// <summary>
@@ -487,5 +490,6 @@ namespace SelreVik.ServiceModel.Types
         [DataMember]
         [ApiMember(Description = "Item Total Amount without Tax Inclusive in Local Currency", IsRequired = true)]
         public decimal ItemLocalTotalPriceWithoutGST { get; set; }
+        public string ItemTaxInput { get; set; }
     }
 }

@@ -299,5 +299,7 @@ namespace SelreVik.ServiceModel.Types
         [ApiMember(Description="Location ID", IsRequired=true)]
         [DataMember]
         public string AcLocationID { get; set; }
+        [DataMember]
+        public string ItemTaxInput { get; set; }
     }
 }

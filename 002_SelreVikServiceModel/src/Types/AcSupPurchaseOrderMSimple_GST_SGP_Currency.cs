@@ -267,5 +267,6 @@ namespace SelreVik.ServiceModel.Types
         [ApiMember(Description = "Total of detail.ItemDiscountAmount", IsRequired = true)]
         [DataMember]
         public decimal DocumentLocalItemDiscountTotalWithoutGST { get; set; }
+        public decimal DocumentBalance { get; set; }
 	}
 }

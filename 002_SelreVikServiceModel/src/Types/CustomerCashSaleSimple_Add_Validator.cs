@@ -1,5 +1,4 @@
 using ServiceStack;
-using SelreVik.ServiceModel.Operations;
 using System.ComponentModel.DataAnnotations;
 using ServiceStack.FluentValidation;
 namespace SelreVik.ServiceModel.Types

@@ -2,9 +2,9 @@ using ServiceStack;
 using ServiceStack.DataAnnotations;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using SelreVik.ServiceModel.Types.CustomerDeliveryOrder;
 
-
-namespace SelreVik.ServiceModel.Types
+namespace SelreVik.ServiceModel
 {
     /// <summary>
     /// Header plus detail lines of one delivery order.

@@ -3,8 +3,9 @@ using System.Runtime.Serialization;
 using System.ComponentModel.DataAnnotations;
 using ServiceStack;
 using ServiceStack.FluentValidation;
+using SelreVik.ServiceModel.Types.CustomerInvoice;
 
-namespace SelreVik.ServiceModel.Types
+namespace SelreVik.ServiceModel
 {
     [DataContract]
     public class CustomerInvoice

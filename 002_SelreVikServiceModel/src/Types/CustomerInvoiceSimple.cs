@@ -17,14 +17,14 @@ namespace SelreVik.ServiceModel.Types
     public class CustomerInvoiceSimple
     {
         //document
-        public CustomerInvoiceSimple() { DocumentDetails = new List<AcCusInvoiceDSimple>(); }
+        public CustomerInvoiceSimple() { DocumentDetails = new List<CustomerInvoice.AcCusInvoiceDSimple>(); }
 
         [DataMember]
         public AcCusInvoiceMSimple DocumentHeader { get; set; }
 
         //Document Details [Table Detail]
         [DataMember]
-        public List<AcCusInvoiceDSimple> DocumentDetails { get; set; }
+        public List<CustomerInvoice.AcCusInvoiceDSimple> DocumentDetails { get; set; }
     }
 
     public class CustomerInvoiceSimpleValidator : AbstractValidator<CustomerInvoiceSimple>

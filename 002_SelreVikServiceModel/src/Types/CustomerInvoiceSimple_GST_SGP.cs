@@ -1,5 +1,6 @@
 namespace SelreVik.ServiceModel.Types
 {
+    using SelreVik.ServiceModel.Types.CustomerInvoice;
     using ServiceStack.FluentValidation;
     using System.Collections.Generic;
     using System.Runtime.Serialization;

@@ -2,7 +2,6 @@ using ServiceStack;
 using ServiceStack.DataAnnotations;
 using ServiceStack.Reflection;
 using SelreVik.ServiceModel.Types.CustomerInvoice;
-using SelreVik.ServiceModel.Types.Account;
 using ServiceStack.FluentValidation;
 using ServiceStack.FluentValidation.Results;
 using ServiceStack.FluentValidation.Validators;

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using SelreVik.ServiceModel.Operations;
 using ServiceStack;
-using SelreVik.ServiceModel.Constants;
 using System.ComponentModel.DataAnnotations;
 using ServiceStack.FluentValidation;
 using ServiceStack.Validation;

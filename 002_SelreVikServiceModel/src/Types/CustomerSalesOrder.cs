@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using SelreVik.ServiceModel.Operations;
 using ServiceStack;
-using SelreVik.ServiceModel.Constants;
 using System.ComponentModel.DataAnnotations;
 using ServiceStack.FluentValidation;
 

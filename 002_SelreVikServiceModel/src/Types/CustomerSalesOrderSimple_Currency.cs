@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using ServiceStack;
-using SelreVik.ServiceModel.Types.Common;
 using System.Collections.Generic;
  
 namespace SelreVik.ServiceModel.Types

@@ -815,5 +815,7 @@ namespace SelreVik.ServiceModel.Types
         [DataMember]
         [ApiMember(Description="Record Stamp. Always 0", DataType="INT", IsRequired=true)]
         public int Stamp { get; set; }
+        [DataMember]
+        public string IsCancel { get; set; }
     }
 }

@@ -2,7 +2,6 @@ using ServiceStack;
 using System.Net;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
-using SelreVik.ServiceModel.Operations;
 using ServiceStack.FluentValidation.Results;
 using ServiceStack.FluentValidation;
 

@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using ServiceStack;
 using ServiceStack.FluentValidation;
 using SelreVik.ServiceModel.Types;
-using SelreVik.ServiceModel.Operations;
 
 namespace SelreVik.ServiceModel.Types
 {

@@ -1,7 +1,6 @@
 using ServiceStack;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
-using SelreVik.ServiceModel.Operations;
 using ServiceStack.FluentValidation.Results;
 using ServiceStack.FluentValidation;
 

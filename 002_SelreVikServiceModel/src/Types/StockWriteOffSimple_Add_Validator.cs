@@ -1,4 +1,3 @@
-using SelreVik.ServiceModel.Types.StockWriteOff;
 
 using ServiceStack.FluentValidation;
 

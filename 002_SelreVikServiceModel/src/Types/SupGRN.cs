@@ -244,6 +244,8 @@ namespace SelreVik.ServiceModel.Types
         [ApiMember(Description = "Item Remark 3", DataType = "NVARCHAR(MAX)", IsRequired = false)]
         [DataMember]
         public string ItemRemark3 { get; set; }
+        [DataMember]
+        public string ItemTaxInput { get; set; }
     }
 
     /// <summary>
@@ -447,5 +449,7 @@ namespace SelreVik.ServiceModel.Types
         [Reference]
         [ApiMember(Description = "Supplier Goods Receive Note Serial List.", DataType = "List", IsRequired = false)]
         public List<AcSupGoodsReceiveNoteDSerialSimple> AcSupGoodsReceiveNoteDSerial { get; set; }
+        [DataMember]
+        public string ItemTaxInput { get; set; }
     }
 }

@@ -1,5 +1,4 @@
 using ServiceStack.FluentValidation;
-using SelreVik.ServiceModel.Operations;
 
 namespace SelreVik.ServiceModel.Types
 {

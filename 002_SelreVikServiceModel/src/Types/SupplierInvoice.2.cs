@@ -91,6 +91,11 @@ namespace SelreVik.ServiceModel.Types
         [DataMember]
         public DateTime EditDate { get; set; }
     }
+}
+
+namespace SelreVik.ServiceModel
+{
+    using SelreVik.ServiceModel.Types.SupplierInvoice;
 
     [DataContract]
     public class SupplierInvoice

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.Serialization;
 using ServiceStack.FluentValidation;
-using SelreVik.ServiceModel.Validators;
-using SelreVik.ServiceModel.Operations;
 using SelreVik.ServiceModel.Types;
-using SelreVik.ServiceModel.ValidationRules;
 
 namespace SelreVik.ServiceModel.Types
 {

@@ -1,6 +1,5 @@
 using ServiceStack.FluentValidation;
 using ServiceStack;
-using SelreVik.ServiceModel.LocalConfig;
 using SelreVik.ServiceModel.Types;
 namespace SelreVik.ServiceModel.Types
 {

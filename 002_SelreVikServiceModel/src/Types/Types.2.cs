@@ -38,80 +38,6 @@ namespace SelreVik.ServiceModel.Types
     }
 
     [DataContract]
-    public class AcCompany
-    { 
-        [ApiMember(Description = "Company ID", IsRequired = true)]
-        [PrimaryKey]
-        [DataMember]
-        public string AcCompanyID { get; set; }
-
-        [ApiMember(Description = "Company Name", IsRequired = true)]
-        [DataMember]
-        public string AcCompanyName { get; set; }
-
-        /// <summary>
-        /// Amounts flagged as local currency are expressed in this currency.
-        /// </summary>
-        [ApiMember(Description = "Company's Currency ID", IsRequired = true)]
-        [DataMember]
-        public string AcCurrencyID { get; set; }
-
-        [ApiMember(Description = "Address 1", IsRequired = true)]
-        [DataMember]
-        public string Address1 { get; set; }
-
-        [ApiMember(Description = "Address 2", IsRequired = true)]
-        [DataMember]
-        public string Address2 { get; set; }
-
-        [ApiMember(Description = "Address 3", IsRequired = true)]
-        [DataMember]
-        public string Address3 { get; set; }
-
-        [ApiMember(Description = "Address 4", IsRequired = true)]
-        [DataMember]
-        public string Address4 { get; set; }
-
-        [ApiMember(Description = "Business Registration Number (BRN)", IsRequired = true)]
-        [DataMember]
-        public string RegistrationNo { get; set; }
-    }
-
-    /// <summary>
-    /// Per-company default ledger codes, keyed by AcCompanyID. Without [DataContract], the
-    /// [DataMember] marks do not limit which properties the DataContract serializer writes.
-    /// </summary>
-    public class AcCompanySystemSetting
-    {
-        [DataMember]
-        public string AcCompanyID { get; set; }
-
-        [DataMember]
-        public string AccountNoTradeDebtorControl { get; set; }
-
-        [DataMember]
-        public string AccountNoSales { get; set; }
-
-        [DataMember]
-        public string AccountNoSalesReturn { get; set; }
-
-        [DataMember]
-        public string AccountNoSalesTax { get; set; }
-
-        [DataMember]
-        public string AccountNoSalesDiscount { get; set; }
-
-        [DataMember]
-        public string AccountNoGSTOutputControl { get; set; }
-
-        [DataMember]
-        public string AcAccountDepartmentID { get; set; }
-
-        [DataMember]
-        public string AcAccountJobID { get; set; }
-    }	
-
-    [DataContract]
     public class AcCusDeliveryOrderD
     {
         /// <summary>
@@ -442,5 +368,10 @@ namespace SelreVik.ServiceModel.Types
         [ApiMember(Description = "Item Remark 1", IsRequired = true)]
         [DataMember]
         public string ItemRemark1 { get; set; }
+        public System.Collections.Generic.List<AcCusDeliveryOrderDSerialSimple> AcCusDeliveryOrderDSerial { get; set; }
+        public string MatchDocumentNo { get; set; }
+        public string MatchIsActive { get; set; }
+        public int MatchItemNo { get; set; }
+        public string MatchType { get; set; }
     }
 }

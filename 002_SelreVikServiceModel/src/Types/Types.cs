@@ -281,39 +281,6 @@ namespace SelreVik.ServiceModel.Types
         public List<AcCusShipToAddressSimple> ShipToAddresses { get; set; }
     }
 
-
-    /// <summary>
-    /// Lookup for user-defined customer groups. The audit fields and Stamp carry no ApiMember, so
-    /// they have no description in the API metadata.
-    /// </summary>
-    [DataContract]
-    public class AcCusUDGroup
-    {
-        [ApiMember(Description = "Customer User Define Group ID", IsRequired = true)]
-        [PrimaryKey]
-        [DataMember]
-        public string AcCusUDGroupID { get; set; }
-
-        [ApiMember(Description = "Description", IsRequired = true)]
-        [DataMember]
-        public string AcCusUDGroupDesc { get; set; }
-
-        [DataMember]
-        public string CreateBy { get; set; }
-
-        [DataMember]
-        public DateTime CreateDate { get; set; }
-
-        [DataMember]
-        public string EditBy { get; set; }
-
-        [DataMember]
-        public DateTime EditDate { get; set; }
-
-        [DataMember]
-        public int Stamp { get; set; }
-    }
-
     /// <summary>
     /// Store location record. Only the ID, description and company are marked required for API
     /// callers.

@@ -1,5 +1,6 @@
 namespace SelreVik.ServiceModel.Types
 {
+    using System.Collections.Generic;
     using System;
     using System.Runtime.Serialization;
     using ServiceStack;
@@ -126,5 +127,6 @@ namespace SelreVik.ServiceModel.Types
         [DataMember]
         [ApiMember(Description = "Location Balance Quantity")]
         public decimal StockBalanceQuantityLocation { get; set; }
+        public List<AcStockSerialBalanceLocation> SerialNumberDetails { get; set; }
     }
 }

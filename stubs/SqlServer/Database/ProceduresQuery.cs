@@ -45,6 +45,16 @@ public static class QueryProcedures
 		return 0;
 	}
 
+	// Sales orders of a customer from a date, optionally of one department and currency, newest first.
+	[Procedure("pfapi80060CustomerSODeliveryHistory", "AcCustomerID", "DepartmentID", "AccCurrencyID", "FromDate")]
+	public static int CustomerSalesOrderHistory(ProcCall c)
+	{
+		c.Result(@"SELECT * FROM AcCusSalesOrderM WHERE AcCustomerID = @cus AND (@dep = '' OR AcAccountDepartmentID = @dep) AND (@cur = '' OR AcCurrencyID = @cur)
+				AND (@from IS NULL OR DocumentDate >= @from) ORDER BY DocumentDate DESC, AcCusSalesOrderMID DESC",
+			("cus", PArg.S(c, 0, "AcCustomerID")), ("dep", PArg.S(c, 1, "DepartmentID")), ("cur", PArg.S(c, 2, "AccCurrencyID")), ("from", PArg.D(c, 3, "FromDate")));
+		return 0;
+	}
+
 	// Open invoices and debit notes of a customer less what receipts and credit notes have applied to them.
 	[Procedure("pfapi70060GetCustomerOutstandingDocumentListing", "AcCustomerID", "AcCurrencyID", "strAcCompanyID")]
 	public static int CustomerOutstanding(ProcCall c)

@@ -494,5 +494,7 @@ namespace SelreVik.ServiceModel.Types.CustomerCreditNote
         [Am(Description = "E-Invoice Item Tax Type Code (Read-Only)", DataType = "NVARCHAR(20)", IsRequired = false)]
         [Dm]
         public string AcEInvoiceItemTaxTypeID { get; set; }
+        public string AcTaxID { get; set; }
+        public string ItemIsGSTInclusive { get; set; }
     }
 }

@@ -172,6 +172,7 @@ namespace SelreVik.ServiceModel.Types.CustomerDeliveryOrder
         [ApiMember(Description = "Item Quantity. Always 1.", DataType = "INT", IsRequired = false)]
         [DataMember()]	
         public virtual decimal ItemQuantity { get; set; }	
+        public string AcCusDeliveryOrderDID { get; set; }
     }
 
 }

@@ -614,5 +614,15 @@ namespace SelreVik.ServiceModel.Types.CustomerInvoice
         [ApiMember(DataType = "NVARCHAR(20)", IsRequired = false, Description = "AC E-Invoice Item Origin Country ID")]
         [DataMember]
         public string AcEInvoiceItemOriginCountryID { get; set; }
+        [DataMember]
+        public string AcMRMeterTypeID { get; set; }
+        [DataMember]
+        public DateTime? MRBillDateFrom { get; set; }
+        [DataMember]
+        public DateTime? MRBillDateTo { get; set; }
+        [DataMember]
+        public int MRLastMeter { get; set; }
+        [DataMember]
+        public int MRNewMeter { get; set; }
     }
 }

@@ -291,5 +291,6 @@ namespace SelreVik.ServiceModel.Types.CustomerInvoice
 
         #endregion
 
+        public string Status { get; set; }
     }
 }

@@ -4,7 +4,6 @@ namespace SelreVik.ServiceModel.Types.CustomerInvoice {
     using System;
     using System.Runtime.Serialization;
     using System.Xml.Serialization;
-    using SelreVik.ServiceModel.Commons;
     using SelreVik.ServiceModel.Types;
 
     /// <summary>

@@ -95,13 +95,13 @@ namespace SelreVik.ServiceModel.Types.MeterReading
         public GetInvoiceResponse()
         {
             // Initialized so that an invoice with no lines returns an empty list rather than null.
-            details = new System.Collections.Generic.List<AcCusInvoiceDSimple>();
+            details = new System.Collections.Generic.List<CustomerInvoice.AcCusInvoiceDSimple>();
         }
 
         [DataMember]
         public AcCusInvoiceMSimple invoice { get; set; }
 
         [DataMember]
-        public System.Collections.Generic.List<AcCusInvoiceDSimple> details { get; set; }
+        public System.Collections.Generic.List<CustomerInvoice.AcCusInvoiceDSimple> details { get; set; }
     }
 }

@@ -416,5 +416,7 @@ namespace SelreVik.ServiceModel.Types.SupplierCreditNote
         [ApiMember(Description = "AC E-Invoice Item Origin Country ID", DataType = "NVARCHAR(20)", IsRequired = false)]
         [DataMember]
         public string AcEInvoiceItemOriginCountryID { get; set; }
+        [DataMember]
+        public string ItemTaxInput { get; set; }
     }
 }

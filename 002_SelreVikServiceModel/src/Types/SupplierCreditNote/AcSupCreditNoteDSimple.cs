@@ -1,6 +1,5 @@
 using ServiceStack;
 using ServiceStack.DataAnnotations;
-using SelreVik.ServiceModel.Service.Wrapper;
 using System;
 using System.Runtime.Serialization;
 
@@ -75,5 +74,6 @@ namespace SelreVik.ServiceModel.Types.SupplierCreditNote
 
         [ApiMember(Description = "E-Invoice Item Tax Type Code (Read-Only)", DataType = "NVARCHAR(20)", IsRequired = false)]
         [DataMember] public string AcEInvoiceItemTaxTypeID { get; set; }
+        public string ItemTaxInput { get; set; }
     }
 }

@@ -142,5 +142,6 @@ namespace SelreVik.ServiceModel.Types.SupplierCreditNote
         [ApiMember(Description = "E-Invoice Item Tax Type Code (Read-Only)", DataType = "NVARCHAR(20)", IsRequired = false)]
         [DataMember]
         public string AcEInvoiceItemTaxTypeID { get; set; }
+        public string ItemTaxInput { get; set; }
     }
 }

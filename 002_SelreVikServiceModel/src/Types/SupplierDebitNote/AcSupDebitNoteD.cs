@@ -383,5 +383,7 @@ namespace SelreVik.ServiceModel.Types.SupplierDebitNote
 		[ApiMember(Description="E-Invoice Item Origin Country ID", DataType="NVARCHAR(20)", IsRequired=false)]
 		[DataMember]
 		public  string AcEInvoiceItemOriginCountryID { get; set; }
+		[DataMember]
+		public string ItemTaxInput { get; set; }
 	}
 }

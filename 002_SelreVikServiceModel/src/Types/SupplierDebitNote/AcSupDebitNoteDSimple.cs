@@ -76,5 +76,6 @@ namespace SelreVik.ServiceModel.Types.SupplierDebitNote
 		[ApiMember(Description="E-Invoice Item Tax Type Code (Read-Only)", DataType="NVARCHAR(20)", IsRequired=false)]
 		[DataMember]
 		public  string AcEInvoiceItemTaxTypeID { get; set; }		// Read-only
+		public string ItemTaxInput { get; set; }
 	}
 }

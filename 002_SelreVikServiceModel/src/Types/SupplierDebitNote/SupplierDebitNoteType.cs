@@ -614,6 +614,7 @@ namespace SelreVik.ServiceModel.Types.SupplierDebitNote
         [DataMember]
         public string AcEInvoiceItemTaxTypeID { get; set; }
         #endregion
+        public string ItemTaxInput { get; set; }
     }
     #endregion
 }

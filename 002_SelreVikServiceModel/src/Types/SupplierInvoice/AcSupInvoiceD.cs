@@ -427,5 +427,7 @@ namespace SelreVik.ServiceModel.Types.SupplierInvoice
         [ApiMember(Description = "AC E-Invoice Item Origin Country ID", IsRequired = false, DataType = "NVARCHAR(20)")]
         public string AcEInvoiceItemOriginCountryID { get ; set ; }
 
+        [DataMember]
+        public string ItemTaxInput { get; set; }
     }
 }

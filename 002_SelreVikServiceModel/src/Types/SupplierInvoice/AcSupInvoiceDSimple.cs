@@ -152,6 +152,7 @@ public class AcSupInvoiceDSimple_Currency
     [ApiMember(Description = "E-Invoice Item Tax Type Code (Read-Only)", DataType = "NVARCHAR(20)", IsRequired = false)]
     [DataMember]
     public string AcEInvoiceItemTaxTypeID { get; set; }
+    public string ItemTaxInput { get; set; }
 }
 
 
@@ -238,5 +239,6 @@ public class AcSupInvoiceDSimple
     [ApiMember(Description = "E-Invoice Item Tax Type Code (Read-Only)", DataType = "NVARCHAR(20)", IsRequired = false)]
     [DataMember]
     public string AcEInvoiceItemTaxTypeID { get; set; }
+    public string ItemTaxInput { get; set; }
 }
 }

@@ -394,5 +394,7 @@ namespace SelreVik.ServiceModel.Types.SupplierRefundNote
         [ApiMember(DataType = "NVARCHAR(20)", Description = "E-Invoice Item Origin Country ID", IsRequired = false)]
         [DataMember]
         public string AcEInvoiceItemOriginCountryID { get; set; }
+        [DataMember]
+        public string ItemTaxInput { get; set; }
     }
 }

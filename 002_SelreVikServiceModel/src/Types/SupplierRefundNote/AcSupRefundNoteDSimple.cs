@@ -81,5 +81,7 @@ namespace SelreVik.ServiceModel.Types.SupplierRefundNote
         [ApiMember(DataType = "NVARCHAR(20)", Description = "E-Invoice Item Tax Type Code (Read-Only)", IsRequired = false)]
         [DataMember]
         public string AcEInvoiceItemTaxTypeID { get; set; }
+        [DataMember]
+        public string ItemTaxInput { get; set; }
     }
 }

@@ -127,5 +127,6 @@ namespace SelreVik.ServiceModel.Types.SupplierRefundNote
         [ApiMember(DataType = "NVARCHAR(20)", Description = "E-Invoice Item Tax Type Code (Read-Only)", IsRequired = false)]
         [DataMember]
         public string AcEInvoiceItemTaxTypeID { get; set; }
+        public string ItemTaxInput { get; set; }
     }
 }

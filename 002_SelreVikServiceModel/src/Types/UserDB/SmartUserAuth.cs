@@ -1,3 +1,4 @@
+using System;
 using ServiceStack.DataAnnotations;
 
 namespace SelreVik.ServiceModel.Types.UserDB
@@ -20,5 +21,7 @@ namespace SelreVik.ServiceModel.Types.UserDB
         [PrimaryKey]
         public string Username { get; set; }
         public string Password { get; set; }
+        public DateTime? CreateDate { get; set; }
+        public DateTime? EditDate { get; set; }
     }
 }

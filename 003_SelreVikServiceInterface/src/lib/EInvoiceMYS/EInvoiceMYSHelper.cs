@@ -1,4 +1,3 @@
-using SelreVik.ServiceModel.lib.EInvoiceMYS;
 using SelreVik.ServiceModel.Types;
 using ServiceStack;
 using ServiceStack.Data;
