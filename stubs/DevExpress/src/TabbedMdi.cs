@@ -22,7 +22,6 @@ namespace DevExpress.XtraTabbedMdi
         private TabControl FTabs;
         private bool FSyncing;
 
-        public XtraTabbedMdiManager() { }
         public XtraTabbedMdiManager(IContainer container) { container?.Add(this); }
 
         public XtraTab.TabButtons HeaderButtons { get; set; }
