@@ -24,8 +24,7 @@ namespace SelreVik.Tests
         public static readonly string RepoRoot = FindRepoRoot();
         public readonly int SqlPort = FreePort();
         public readonly string DbFile = Path.Combine(Path.GetTempPath(), "selrevik-test-" + Guid.NewGuid().ToString("N") + ".db");
-        /// <summary>The program listens on its MySelfHostIPAddress_Init setting (127.0.0.1 in App.config).</summary>
-        public readonly string BaseUrl = ConfigurationManager.AppSettings["MySelfHostIPAddress_Init"];
+        public readonly string BaseUrl = "http://127.0.0.1:" + FreePort() + "/";
         public AppHost Host { get; private set; }
         private readonly Process FSql;
 
