@@ -7,7 +7,6 @@ namespace SelreVik
     {
         private const int WM_CLOSE = 0x0010;
         private const int WS_POPUP = unchecked((int)0x80000000);
-        private const int WS_VISIBLE = 0x10000000;
         private const int WS_EX_TOOLWINDOW = 0x00000080;
         private const int WS_EX_NOACTIVATE = 0x08000000;
         private readonly Action _onCloseRequested;
@@ -19,10 +18,10 @@ namespace SelreVik
 
             var p = new CreateParams();
             p.Caption = title;
-            p.Style = WS_POPUP | WS_VISIBLE;
+            p.Style = WS_POPUP;
             // Keeps it off the taskbar and from taking focus.
             p.ExStyle = WS_EX_TOOLWINDOW | WS_EX_NOACTIVATE;
-            // Zero size at -32000 keeps this visible window off-screen.
+            // Zero size at -32000 keeps this window off-screen.
             p.X = -32000;
             p.Y = -32000;
             p.Width = 0;
@@ -43,7 +42,9 @@ namespace SelreVik
 
         public void Dispose()
         {
-            if (Handle != IntPtr.Zero) DestroyHandle();
+            // Mono's X11 driver takes every window it destroys for a control's and throws for this one; the
+            // window then goes with the process.
+            if (Handle != IntPtr.Zero) try { DestroyHandle(); } catch (InvalidCastException) { }
         }
     }
 }

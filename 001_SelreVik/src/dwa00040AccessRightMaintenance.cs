@@ -51,6 +51,9 @@ namespace SelreVik
         public dwa00040AccessRightMaintenance(string userId)
         {
             InitializeComponent();
+            // Set again once the tables exist: Mono's BindingSource drops a DataMember set before.
+            bsModule.DataMember = TABLENAME_WEBAPI_MODULE_D;
+            bsAccessRight.DataMember = "Relation_AcWebApiObjectID";
             ApplyModernStyle(userId);
             // This runs before LoadAccessRight, so whatever the helper writes for this user is in
             // place when the grid reads the user's records.
