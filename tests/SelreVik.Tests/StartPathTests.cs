@@ -26,7 +26,7 @@ namespace SelreVik.Tests
         public readonly string BaseUrl = "http://127.0.0.1:" + ProgramFixture.FreePort() + "/";
         public readonly string ConfigFile = Path.Combine(Path.GetTempPath(), "selrevik-start-" + Guid.NewGuid().ToString("N") + ".config");
         private readonly string FDbFile = Path.Combine(Path.GetTempPath(), "selrevik-start-" + Guid.NewGuid().ToString("N") + ".db");
-        private readonly string FConnectionString;
+        public readonly string ConnectionString;
         private readonly string[] FAnswers;
         private readonly Process FSql;
         private AppDomain FDomain;
@@ -37,12 +37,12 @@ namespace SelreVik.Tests
         {
             FAnswers = answers;
             int sqlPort = ProgramFixture.FreePort();
-            FConnectionString = "Data Source=127.0.0.1," + sqlPort + ";Initial Catalog=GalsaRo;User ID=sa;Password=standin;Connect Timeout=5";
+            ConnectionString = "Data Source=127.0.0.1," + sqlPort + ";Initial Catalog=GalsaRo;User ID=sa;Password=standin;Connect Timeout=5";
             if (databaseUp) FSql = ProgramFixture.StartSqlServer(sqlPort, FDbFile);
             var config = XDocument.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
             foreach (var add in config.Root.Element("appSettings").Elements("add").Where(a => ((string)a.Attribute("key")).StartsWith("MySelfHostIPAddress")))
                 add.SetAttributeValue("value", BaseUrl);
-            config.Root.Element("connectionStrings").Element("add").SetAttributeValue("connectionString", FConnectionString);
+            config.Root.Element("connectionStrings").Element("add").SetAttributeValue("connectionString", ConnectionString);
             config.Save(ConfigFile);
             StartAgain();
         }
@@ -66,7 +66,7 @@ namespace SelreVik.Tests
 
         public string Scalar(string sql)
         {
-            using (var connection = new System.Data.SqlClient.SqlConnection(FConnectionString))
+            using (var connection = new System.Data.SqlClient.SqlConnection(ConnectionString))
             using (var command = new System.Data.SqlClient.SqlCommand(sql, connection))
             {
                 connection.Open();
@@ -74,10 +74,10 @@ namespace SelreVik.Tests
             }
         }
 
+        /// <summary>Ends the program; its AppDomain stays loaded (unloading domains that ran the program crashes Mono 6.8 later).</summary>
         private void Exit()
         {
             try { Window.Exit(); } catch { }
-            try { AppDomain.Unload(FDomain); } catch { }
         }
 
         public void Dispose()
@@ -124,6 +124,7 @@ namespace SelreVik.Tests
         }
 
         public string[] Dialogs { get { return FDriver.Log; } }
+        public string DialogText { get { return FDriver.LogText; } }
         public bool Ended { get { return FThread.Join(30000); } }
 
         /// <summary>Waits until a form whose log line contains the text has been seen.</summary>
@@ -156,6 +157,25 @@ namespace SelreVik.Tests
                 {
                     ScreenDriver.Press(rights, "btn_AllowAll_Click");
                     ScreenDriver.Press(rights, "btn_SaveUserAccessRight_Click");
+                }
+            }));
+        }
+
+        /// <summary>The connection setup dialog on the server given: Test Connection, or Save; returns what it showed.</summary>
+        public string ConnectionSetup(string server, bool save)
+        {
+            return (string)FForm.Invoke(new Func<string>(() =>
+            {
+                int seen = FDriver.Log.Length;
+                using (var setup = new dwa00060ConfigInfoSetting())
+                {
+                    setup.Show();
+                    ScreenDriver.Pump(() => ScreenDriver.Field<DevExpress.XtraEditors.TextEdit>(setup, "txtServerName").Text != "");
+                    ScreenDriver.Field<DevExpress.XtraEditors.TextEdit>(setup, "txtServerName").Text = server;
+                    ScreenDriver.Field<DevExpress.XtraEditors.TextEdit>(setup, "txtCustomerName").Text = "Screens Co";
+                    ScreenDriver.Press(setup, save ? "btn_save_Click" : "btnTestConnection_Click");
+                    ScreenDriver.Pump(() => FDriver.Log.Length > seen + 1);
+                    return string.Join("\n", FDriver.Log.Skip(seen)) + "\nIsNeedRestart=" + setup.IsNeedRestart;
                 }
             }));
         }
@@ -234,6 +254,111 @@ namespace SelreVik.Tests
         {
             using (var stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 return new StreamReader(stream).ReadToEnd();
+        }
+    }
+
+    /// <summary>One started program (fresh database, upgraded) for the main window's jobs.</summary>
+    public sealed class StartedProgram : IDisposable
+    {
+        public readonly ProgramStart Start = new ProgramStart(true, "Database Upgrade Required=Yes");
+
+        public StartedProgram()
+        {
+            Start.Window.WaitForOverview("Service healthy");
+        }
+
+        public void Dispose() { Start.Dispose(); }
+    }
+
+    public class MainWindowTests : IClassFixture<StartedProgram>
+    {
+        private readonly ProgramStart FStart;
+
+        public MainWindowTests(StartedProgram program)
+        {
+            FStart = program.Start;
+        }
+
+        private string Setting(string key)
+        {
+            var config = XDocument.Load(FStart.ConfigFile);
+            return (string)config.Root.Element("appSettings").Elements("add").Single(a => (string)a.Attribute("key") == key).Attribute("value");
+        }
+
+        [Fact]
+        public void Connection_setup_tests_a_good_and_a_bad_server_and_save_writes_the_settings_and_asks_for_a_restart()
+        {
+            var server = new System.Data.SqlClient.SqlConnectionStringBuilder(FStart.ConnectionString).DataSource;
+            Assert.Contains("Connection successful", FStart.Window.ConnectionSetup(server, false));
+            Assert.Contains("Connection failed", FStart.Window.ConnectionSetup("127.0.0.1," + ProgramFixture.FreePort(), false));
+            var saved = FStart.Window.ConnectionSetup(server, true);
+            Assert.Contains("Settings saved", saved);
+            Assert.Contains("IsNeedRestart=True", saved);
+            Assert.Equal("Screens Co", Setting("CustomerName"));
+        }
+
+        [Fact]
+        public void Overview_real_http_status_option_is_saved_to_the_config_file()
+        {
+            FStart.Window.Run(f => ScreenDriver.Field<CheckBox>(f.MdiChildren.OfType<dwa00050ConfigInfo>().Single(), "chkRealHttpStatusAllApis").Checked = false);
+            Assert.Equal("api", Setting("EnvelopeRealHttpStatusScope"));
+            FStart.Window.Run(f => ScreenDriver.Field<CheckBox>(f.MdiChildren.OfType<dwa00050ConfigInfo>().Single(), "chkRealHttpStatusAllApis").Checked = true);
+            Assert.Equal("all", Setting("EnvelopeRealHttpStatusScope"));
+        }
+
+        [Fact]
+        public void License_status_shows_evaluation_with_its_five_conditions()
+        {
+            FStart.Window.Press("btnLicenseInfo_ItemClick");
+            var status = FStart.Window.Dialogs.Last(d => d.StartsWith("License Status:"));
+            Assert.Contains("(Evaluation mode)", status);
+            Assert.Contains("1. GalsaRo license", status);
+            Assert.Contains("5. GalsaRo Web API active | GalsaRo Web API is expired.", status);
+        }
+
+        [Fact]
+        public void Dark_mode_toggle_switches_the_theme_and_keeps_the_choice()
+        {
+            var file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "EldeNix Solutions", "GalsaRo WebAPI", "theme.txt");
+            var before = FStart.Window.Run(f => AppThemeManager.IsDarkMode);
+            var toggled = FStart.Window.Run(f => ScreenDriver.Field<DevExpress.XtraBars.BarToggleSwitchItem>(f, "btnDarkMode").Checked ^= true);
+            var saved = File.ReadAllText(file);
+            FStart.Window.Run(f => ScreenDriver.Field<DevExpress.XtraBars.BarToggleSwitchItem>(f, "btnDarkMode").Checked ^= true);
+            Assert.NotEqual(before, toggled);
+            Assert.NotEqual(saved, File.ReadAllText(file));
+            Assert.Equal(before, FStart.Window.Run(f => AppThemeManager.IsDarkMode));
+        }
+
+        [Fact]
+        public void Tray_minimise_and_show_and_the_window_close_box_does_not_end_the_program()
+        {
+            // Xvfb has no window manager to iconify a window, so the minimised state itself is not observable here.
+            FStart.Window.Press("btnMinimized_ItemClick");
+            Assert.Equal("True", FStart.Window.Run(f => ScreenDriver.Field<NotifyIcon>(f, "nfiMain").Visible));
+            FStart.Window.Press("PropertiesToolStripMenuItem_Click");
+            Assert.Equal("Normal True", FStart.Window.Run(f => f.WindowState + " " + f.Visible));
+            FStart.Window.Run(f => { f.Close(); return null; });
+            Assert.Equal("False True", FStart.Window.Run(f => f.IsDisposed + " " + f.Visible));
+            Assert.Contains("CustomerAreas", FStart.Client().GetStringAsync("metadata").Result);
+        }
+
+        [Fact]
+        public void Stop_and_start_take_the_service_down_and_up()
+        {
+            var client = FStart.Client();
+            FStart.Window.Press("btnStopConnection_ItemClick");
+            Assert.ThrowsAny<Exception>(() => client.GetStringAsync("metadata").Result);
+            FStart.Window.Press("btnStartConnection_ItemClick");
+            Assert.Contains("CustomerAreas", FStart.Client().GetStringAsync("metadata").Result);
+        }
+
+        [Fact]
+        public void Users_button_opens_the_user_list_and_updates_reaches_its_smartupdater_call()
+        {
+            FStart.Window.Press("btnUserManagement_ItemClick");
+            Assert.Contains(FStart.Window.Dialogs, d => d.Contains("| smart |"));
+            FStart.Window.Press("btnCheckUpdate_ItemClick");
+            Assert.Contains("SmartUpdater.exe Not Found", FStart.Window.DialogText);
         }
     }
 }
