@@ -25,7 +25,8 @@ namespace SelreVik.Tests
         public const string Title = "SmartAcc GalsaRo Web API v2026.2 Build 0001";
         public readonly string BaseUrl = "http://127.0.0.1:" + ProgramFixture.FreePort() + "/";
         public readonly string ConfigFile = Path.Combine(Path.GetTempPath(), "selrevik-start-" + Guid.NewGuid().ToString("N") + ".config");
-        private readonly string FDbFile = Path.Combine(Path.GetTempPath(), "selrevik-start-" + Guid.NewGuid().ToString("N") + ".db");
+        // The stand-in names its database after the file, as the connection string does.
+        private readonly string FDbFile = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "selrevik-start-" + Guid.NewGuid().ToString("N"))).FullName, "GalsaRo.db");
         public readonly string ConnectionString;
         private readonly string[] FAnswers;
         private readonly Process FSql;
@@ -84,7 +85,7 @@ namespace SelreVik.Tests
         {
             Exit();
             try { FSql?.Kill(); FSql?.WaitForExit(5000); } catch { }
-            try { File.Delete(FDbFile); File.Delete(ConfigFile); } catch { }
+            try { Directory.Delete(Path.GetDirectoryName(FDbFile), true); File.Delete(ConfigFile); } catch { }
         }
     }
 
@@ -161,8 +162,8 @@ namespace SelreVik.Tests
             }));
         }
 
-        /// <summary>The connection setup dialog on the server given: Test Connection, or Save; returns what it showed.</summary>
-        public string ConnectionSetup(string server, bool save)
+        /// <summary>The connection setup dialog on the server given, one button pressed; returns what it showed.</summary>
+        public string ConnectionSetup(string server, string handler)
         {
             return (string)FForm.Invoke(new Func<string>(() =>
             {
@@ -173,9 +174,10 @@ namespace SelreVik.Tests
                     ScreenDriver.Pump(() => ScreenDriver.Field<DevExpress.XtraEditors.TextEdit>(setup, "txtServerName").Text != "");
                     ScreenDriver.Field<DevExpress.XtraEditors.TextEdit>(setup, "txtServerName").Text = server;
                     ScreenDriver.Field<DevExpress.XtraEditors.TextEdit>(setup, "txtCustomerName").Text = "Screens Co";
-                    ScreenDriver.Press(setup, save ? "btn_save_Click" : "btnTestConnection_Click");
-                    ScreenDriver.Pump(() => FDriver.Log.Length > seen + 1);
-                    return string.Join("\n", FDriver.Log.Skip(seen)) + "\nIsNeedRestart=" + setup.IsNeedRestart;
+                    var databases = ScreenDriver.Field<DevExpress.XtraEditors.ComboBoxEdit>(setup, "cmbDatabase").Controls.OfType<ComboBox>().Single().Items;
+                    ScreenDriver.Press(setup, handler);
+                    ScreenDriver.Pump(() => FDriver.Log.Length > seen + 1 || databases.Count > 0);
+                    return string.Join("\n", FDriver.Log.Skip(seen)) + "\nIsNeedRestart=" + setup.IsNeedRestart + "\nDatabases=" + string.Join(",", databases.Cast<object>());
                 }
             }));
         }
@@ -286,12 +288,13 @@ namespace SelreVik.Tests
         }
 
         [Fact]
-        public void Connection_setup_tests_a_good_and_a_bad_server_and_save_writes_the_settings_and_asks_for_a_restart()
+        public void Connection_setup_lists_databases_tests_a_good_and_a_bad_server_and_save_writes_the_settings_and_asks_for_a_restart()
         {
             var server = new System.Data.SqlClient.SqlConnectionStringBuilder(FStart.ConnectionString).DataSource;
-            Assert.Contains("Connection successful", FStart.Window.ConnectionSetup(server, false));
-            Assert.Contains("Connection failed", FStart.Window.ConnectionSetup("127.0.0.1," + ProgramFixture.FreePort(), false));
-            var saved = FStart.Window.ConnectionSetup(server, true);
+            Assert.Contains("Databases=GalsaRo,master", FStart.Window.ConnectionSetup(server, "btnLoadDatabases_Click"));
+            Assert.Contains("Connection successful", FStart.Window.ConnectionSetup(server, "btnTestConnection_Click"));
+            Assert.Contains("Connection failed", FStart.Window.ConnectionSetup("127.0.0.1," + ProgramFixture.FreePort(), "btnTestConnection_Click"));
+            var saved = FStart.Window.ConnectionSetup(server, "btn_save_Click");
             Assert.Contains("Settings saved", saved);
             Assert.Contains("IsNeedRestart=True", saved);
             Assert.Equal("Screens Co", Setting("CustomerName"));
