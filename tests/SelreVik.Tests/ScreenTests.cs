@@ -43,7 +43,9 @@ namespace SelreVik.Tests
             foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
             {
                 if (!form.Visible || !FSeen.Add(form)) continue;
-                lock (FLog) FLog.Add(form.Text + ": " + Texts(form));
+                // Mono's MessageBox draws its text itself and keeps it in msgbox_text.
+                var message = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(form);
+                lock (FLog) FLog.Add(form.Text + ": " + Texts(form) + (message == null ? "" : " | " + message));
                 if (!form.Modal) continue;
                 Func<Form, DialogResult?> action;
                 if (!FAnswers.TryGetValue(form.Text, out action)) action = f => HasButton(f) ? DialogResult.Cancel : (DialogResult?)null;
@@ -305,8 +307,10 @@ namespace SelreVik.Tests
             });
         }
 
-        [Fact]
-        public void Change_password_refuses_a_wrong_old_password_and_the_new_one_then_signs_in()
+        [Theory]
+        [InlineData("pass-1")]
+        [InlineData("smart123")] // the WebAPIPassword setting stands for any user's old password, as the code says
+        public void Change_password_refuses_a_wrong_old_password_and_the_new_one_then_signs_in(string oldPassword)
         {
             ScreenDriver.OnUiThread(() =>
             {
@@ -320,7 +324,7 @@ namespace SelreVik.Tests
                     Type(form, "tb_ConfirmPassword", "pass-9");
                     ScreenDriver.Press(form, "btn_ChangePassword_Click");
                     Assert.Contains("Current password is incorrect", driver.LogText);
-                    Type(form, "tb_OldPassword", "pass-1");
+                    Type(form, "tb_OldPassword", oldPassword);
                     ScreenDriver.Press(form, "btn_ChangePassword_Click");
                     Assert.Contains("Password updated", driver.LogText);
                 }

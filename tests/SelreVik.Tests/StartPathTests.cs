@@ -310,6 +310,15 @@ namespace SelreVik.Tests
         }
 
         [Fact]
+        public void Overview_health_help_explains_what_each_probe_found()
+        {
+            FStart.Window.Run(f => { ScreenDriver.Press(f.MdiChildren.OfType<dwa00050ConfigInfo>().Single(), "healthHelp_Click"); return null; });
+            var help = FStart.Window.Dialogs.Last(d => d.StartsWith("Why is the service status showing this colour?"));
+            Assert.Contains("SERVICE HEALTH DIAGNOSTICS", help);
+            Assert.Contains("Address: " + FStart.BaseUrl, help);
+        }
+
+        [Fact]
         public void License_status_shows_evaluation_with_its_five_conditions()
         {
             FStart.Window.Press("btnLicenseInfo_ItemClick");
@@ -361,7 +370,8 @@ namespace SelreVik.Tests
             FStart.Window.Press("btnUserManagement_ItemClick");
             Assert.Contains(FStart.Window.Dialogs, d => d.Contains("| smart |"));
             FStart.Window.Press("btnCheckUpdate_ItemClick");
-            Assert.Contains("SmartUpdater.exe Not Found", FStart.Window.DialogText);
+            // SmartUpdater.exe is not rebuilt: the program's own Process.Start call reports it missing.
+            Assert.Contains("SmartUpdater.exe Not Found: OK | Cannot find the specified file", FStart.Window.DialogText);
         }
     }
 }
