@@ -275,6 +275,7 @@ namespace SelreVik.ServiceInterface
                 // The time of day is dropped. The tax-rate lookup in the detail loop reads this
                 // value, so it must be set before that loop.
                 dbHeader.DocumentDate = docHeader.DocumentDate.Date;
+                dbHeader.EInvoiceDate = dbHeader.EInvoiceDateTime = dbHeader.DocumentDate;
                 dbHeader.DocumentDiscountAmount = 0;
                 dbHeader.DocumentDiscountType = "";
                 dbHeader.DocumentItemDiscountAmountWithGST = docDetails.Sum(item => item.ItemDiscountAmountWithGST);

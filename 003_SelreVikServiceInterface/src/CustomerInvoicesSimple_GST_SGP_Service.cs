@@ -231,6 +231,7 @@ namespace SelreVik.ServiceInterface
 			// The time part is dropped here, and this must happen before the detail loop, because
 			// the tax-code check there reads this header date.
 			dbDocHeader.DocumentDate = docHeader.DocumentDate.Date;
+			dbDocHeader.EInvoiceDate = dbDocHeader.EInvoiceDateTime = dbDocHeader.DocumentDate;
 			dbDocHeader.DocumentDiscountAmount = 0;
 			dbDocHeader.DocumentDiscountType = "";
             dbDocHeader.DocumentItemDiscountAmountWithGST = docDetails.Sum(item => item.ItemDiscountAmountWithGST);

@@ -60,7 +60,8 @@ namespace ServiceStack.OrmLite
             };
             foreach (var p in type.GetProperties(BindingFlags.Public | BindingFlags.Instance))
             {
-                if (!p.CanRead || !p.CanWrite || p.GetIndexParameters().Length > 0) continue;
+                // A get-only [PrimaryKey] is a computed key (OrmLite's composite-key workaround): written, never read back.
+                if (!p.CanRead || (!p.CanWrite && !HasAttr(p, nameof(PrimaryKeyAttribute))) || p.GetIndexParameters().Length > 0) continue;
                 if (HasAttr(p, nameof(IgnoreAttribute)) || HasAttr(p, nameof(ReferenceAttribute)) || HasAttr(p, "NotMappedAttribute")) continue;
                 def.FieldDefinitions.Add(new FieldDefinition
                 {

@@ -155,14 +155,14 @@ namespace SelreVik.ServiceModel.Types.CustomerInvoice
     /// A parameterless constructor is needed so deserializers and OrmLite can create the type.
     /// </summary>
     public AcCusInvoiceDSimple_GST_SGP() { }
-    public string ItemRemark { get; set; }
-    public string Location { get; set; }
-    public string Batch { get; set; }
-    public string NetExclAmount { get; set; }
-    public string ToLocation { get; set; }
-    public string ExtraRemark1 { get; set; }
-    public string ExtraRemark2 { get; set; }
-    public string ExtraRemark3 { get; set; }
-    public string ExtraRemark4 { get; set; }
+    [Ignore] public string ItemRemark { get; set; }
+    [Ignore] public string Location { get; set; }
+    [Ignore] public string Batch { get; set; }
+    [Ignore] public string NetExclAmount { get; set; }
+    [Ignore] public string ToLocation { get; set; }
+    [Ignore] public string ExtraRemark1 { get; set; }
+    [Ignore] public string ExtraRemark2 { get; set; }
+    [Ignore] public string ExtraRemark3 { get; set; }
+    [Ignore] public string ExtraRemark4 { get; set; }
   }
 }
