@@ -163,5 +163,112 @@ namespace SelreVik.Tests.Api
             Assert.Equal((decimal)total, Convert.ToDecimal(Scalar("SELECT " + totalColumn + " FROM " + headerTable + " WHERE " + key + " = @p0", no)));
             Assert.Equal(2, Count(detailTable, key, no));
         }
+
+        public static IEnumerable<object[]> Rejections() => Creates().SelectMany(c => new[] { "duplicate", "customer", "stock" }.Select(k => new[] { c[0], c[1], c[2], c[3], c[4], k }));
+
+        // A duplicate number, an unknown customer or an unknown stock: the service's own validation error, nothing (more) written.
+        [Theory]
+        [MemberData(nameof(Rejections))]
+        public void Create_rejects_a_duplicate_number_an_unknown_customer_or_stock(string path, string wrapper, string key, string headerTable, string detailTable, string kind)
+        {
+            var no = NewNo("R");
+            var body = Payload(path, wrapper, key, no);
+            var doc = (Dictionary<string, object>)body[wrapper];
+            if (kind == "duplicate") Stored(Send(HttpMethod.Post, path, body), wrapper);
+            if (kind == "customer") ((Dictionary<string, object>)doc["DocumentHeader"])["AcCustomerID"] = "300-NOBODY";
+            if (kind == "stock") ((List<Dictionary<string, object>>)doc["DocumentDetails"])[1]["AcStockID"] = "NOSTOCK";
+            var answer = Send(HttpMethod.Post, path, body);
+            Assert.Equal("400", answer["Status"]);
+            Assert.Contains(kind == "duplicate" ? "Record already exists. " : kind == "customer" ? "Customer not exists. Customer ID: 300-NOBODY" : "Stock not exists. Stock ID: NOSTOCK", answer.ToJson());
+            Assert.Equal(kind == "duplicate" ? 1 : 0, Count(headerTable, key, no));
+            Assert.Equal(kind == "duplicate" ? 2 : 0, Count(detailTable, key, no));
+        }
+
+        // No service checks for an empty detail list: the header is stored with zero totals (a refund note then fails its payment tally).
+        [Theory]
+        [InlineData("CustomerInvoices/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceM", "200")]
+        [InlineData("CustomerSalesOrders/GST/SGP/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", "200")]
+        [InlineData("CustomerRefundNotes/simple", "CustomerRefundNote", "AcCusRefundNoteMID", "AcCusRefundNoteM", "400")]
+        public void Create_with_an_empty_detail_list(string path, string wrapper, string key, string headerTable, string status)
+        {
+            var no = NewNo("E");
+            var body = Payload(path, wrapper, key, no);
+            ((List<Dictionary<string, object>>)((Dictionary<string, object>)body[wrapper])["DocumentDetails"]).Clear();
+            var answer = Send(HttpMethod.Post, path, body);
+            Assert.Equal(status, answer["Status"]);
+            if (status == "400") Assert.Contains("Total payment amount should matched Document Total Amount", answer.ToJson());
+            Assert.Equal(status == "200" ? 0m : (decimal?)null, (decimal?)(Scalar("SELECT DocumentFinalAmount FROM " + headerTable + " WHERE " + key + " = @p0", no) as decimal?));
+        }
+
+        public static IEnumerable<object[]> ReCreates() => new[]
+        {
+            new object[] { "CustomerSalesOrders/simple", "CustomerSalesOrders/simple/recreate/", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", "AcCusSalesOrderD" },
+            new object[] { "CustomerSalesOrders/Currency/simple", "CustomerSalesOrders/Currency/simple/recreate/", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", "AcCusSalesOrderD" },
+            new object[] { "CustomerSalesOrders/GST/SGP/simple", "CustomerSalesOrders/GST/SGP/simple/recreate/", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", "AcCusSalesOrderD" },
+            new object[] { "CustomerSalesOrders/GST/SGP/Currency/simple", "CustomerSalesOrders/GST/SGP/Currency/simple/recreate/", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", "AcCusSalesOrderD" },
+            new object[] { "CustomerQuotations/simple", "CustomerQuotations/simple/recreate/", "CustomerQuotation", "AcCusQuotationMID", "AcCusQuotationM", "AcCusQuotationD" },
+        };
+
+        // Re-create replaces the stored lines and totals under the same number; an unknown number is refused.
+        [Theory]
+        [MemberData(nameof(ReCreates))]
+        public void ReCreate_replaces_the_document(string path, string recreate, string wrapper, string key, string headerTable, string detailTable)
+        {
+            var no = NewNo("C");
+            Stored(Send(HttpMethod.Post, path, Payload(path, wrapper, key, no)), wrapper);
+            var body = Payload(path, wrapper, key, no);
+            var lines = (List<Dictionary<string, object>>)((Dictionary<string, object>)body[wrapper])["DocumentDetails"];
+            lines[0]["ItemQuantity"] = 3m; lines[0]["ItemGrossTotal"] = 150m; lines[0]["ItemTotalPrice"] = 150m;
+            if (path.Contains("GST")) Gst(lines);
+            var total = path.Contains("GST") ? 218m : 200m;
+            var stored = Stored(Send(HttpMethod.Post, recreate + no, body), wrapper);
+            Assert.Equal(total, stored.Object("DocumentHeader").Get<decimal>("DocumentFinalAmount"));
+            Assert.Equal(total, Convert.ToDecimal(Scalar("SELECT DocumentFinalAmount FROM " + headerTable + " WHERE " + key + " = @p0", no)));
+            Assert.Equal(2, Count(detailTable, key, no));
+            var unknown = Payload(path, wrapper, key, "NONE" + no);
+            Assert.Contains("Record not exists.", Send(HttpMethod.Post, recreate + "NONE" + no, unknown).ToJson());
+            Assert.Equal(0, Count(headerTable, key, "NONE" + no));
+        }
+
+        [Theory]
+        [InlineData("CustomerSalesOrders/simple", "CustomerSalesOrders/simple/cancel/", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM")]
+        [InlineData("CustomerSalesOrders/Currency/simple", "CustomerSalesOrders/Currency/simple/cancel/", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM")]
+        [InlineData("CustomerQuotations/simple", "CustomerQuotations/simple/cancel/", "CustomerQuotation", "AcCusQuotationMID", "AcCusQuotationM")]
+        public void Cancel_voids_the_document(string path, string cancel, string wrapper, string key, string headerTable)
+        {
+            var no = NewNo("X");
+            Stored(Send(HttpMethod.Post, path, Payload(path, wrapper, key, no)), wrapper);
+            var stored = Stored(Send(HttpMethod.Post, cancel + no), wrapper);
+            Assert.Equal(no, stored.Object("DocumentHeader")[key]);
+            Assert.Equal("WEB API", Scalar("SELECT EditBy FROM " + headerTable + " WHERE " + key + " = @p0", no));
+            Assert.Contains("Record not exists.", Send(HttpMethod.Post, cancel + "NONE" + no).ToJson());
+        }
+
+        [Fact]
+        public void Delete_removes_the_sales_order()
+        {
+            var no = NewNo("D");
+            Stored(Send(HttpMethod.Post, "CustomerSalesOrders/simple", Payload("CustomerSalesOrders/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", no)), "CustomerSalesOrder");
+            Assert.Equal("200", Send(HttpMethod.Delete, "CustomerSalesOrders/simple/" + no)["Status"]);
+            Assert.Equal(0, Count("AcCusSalesOrderM", "AcCusSalesOrderMID", no));
+            Assert.Equal(0, Count("AcCusSalesOrderD", "AcCusSalesOrderMID", no));
+        }
+
+        [Fact]
+        public void Receipt_knocks_off_two_invoices()
+        {
+            string first = NewInvoice(), second = NewInvoice(), no = NewNo("OR");
+            var header = new Dictionary<string, object> { { "AcCusReceiptMID", no }, { "AcCustomerID", "300-C0001" }, { "AcLocationID", "HQ" }, { "DocumentDate", DateTime.Today }, { "AcSalesmanID", "S01" },
+                { "DocumentItemCurrencyAmount", 300m }, { "DocumentItemCurrencyAppliedAmount", 200m }, { "DocumentPaymentCurrencyAmount", 200m } };
+            var lines = new[] { first, second }.Select((inv, i) => new Dictionary<string, object> { { "AcCusReceiptMID", no }, { "ItemNo", i + 1 }, { "MatchType", "Customer Invoice" }, { "MatchDocumentNo", inv },
+                { "ItemRemark1", "Pay " + inv }, { "ItemCurrencyAmount", 150m }, { "ItemCurrencyAppliedAmount", 100m }, { "ItemCurrencyBalanceAmount", 50m } }).ToList();
+            var pay = new[] { new Dictionary<string, object> { { "AcCusReceiptMID", no }, { "ItemNo", 1 }, { "AcBillPaymentMethodID", "BANK" }, { "ItemRemark1", "Transfer" }, { "ItemCurrencyPaymentAmount", 200m } } };
+            var stored = Stored(Send(HttpMethod.Post, "CustomerReceipts/simple", Doc("CustomerReceipt", header, lines, pay)), "CustomerReceipt");
+            Assert.Equal(2, stored.ArrayObjects("DocumentDetails").Count);
+            Assert.Equal(2, Count("AcCusReceiptD", "AcCusReceiptMID", no));
+            Assert.Equal(1, Count("AcCusReceiptPay", "AcCusReceiptMID", no));
+            Assert.Contains("Record already exists.", Send(HttpMethod.Post, "CustomerReceipts/simple", Doc("CustomerReceipt", header, lines, pay)).ToJson());
+        }
+
     }
 }
