@@ -81,7 +81,7 @@ namespace SelreVik.Tests.Api
         {
             var response = ProgramFixture.Send(FClient, method, path, body);
             var text = response.Content.ReadAsStringAsync().Result;
-            FOut.WriteLine(method + " " + path + " -> " + (int)response.StatusCode + " " + text);
+            FOut.WriteLine(method + " " + path + " -> " + (int)response.StatusCode + " " + (text.Length > 600 ? text.Substring(0, 600) : text));
             var json = JsonObject.Parse(text);
             json["Status"] = ((int)response.StatusCode).ToString();
             return json;
@@ -270,5 +270,84 @@ namespace SelreVik.Tests.Api
             Assert.Contains("Record already exists.", Send(HttpMethod.Post, "CustomerReceipts/simple", Doc("CustomerReceipt", header, lines, pay)).ToJson());
         }
 
+
+        // The deprecated full invoice saves the rows as sent (the caller fills every column) and posts them with pfPostCusInvoice.
+        [Fact]
+        public void Deprecated_full_invoice_is_saved_as_sent()
+        {
+            var no = NewNo("F");
+            var now = DateTime.Now;
+            var header = Header("AcCusInvoiceMID", no, new Dictionary<string, object> { { "AcCompanyID", "GALSARO" }, { "AcTermID", "30DAYS" }, { "DocumentItemTotalPrice", 150m }, { "DocumentLocalFinalAmount", 150m },
+                { "CreateDate", now }, { "EditDate", now }, { "SubCompanyActionDate", now }, { "EInvoiceDate", now }, { "EInvoiceDateTime", now }, { "IsCancel", "N" } });
+            var lines = Lines("AcCusInvoiceMID", no, new Dictionary<string, object> { { "AcCompanyID", "GALSARO" }, { "CreateDate", now }, { "EditDate", now } });
+            foreach (var line in lines) { line["AcCusInvoiceDID"] = no + "-" + line["ItemNo"]; line["ItemDisplaySeq"] = line["ItemNo"]; }
+            var stored = Stored(Send(HttpMethod.Post, "customerinvoices", Doc("CustomerInvoice", header, lines)), "CustomerInvoice");
+            Assert.Equal(150m, stored.Object("DocumentHeader").Get<decimal>("DocumentFinalAmount"));
+            Assert.Equal(new[] { no + "-1", no + "-2" }, stored.ArrayObjects("DocumentDetails").Select(d => d["AcCusInvoiceDID"]));
+            Assert.Equal(2, Count("AcCusInvoiceD", "AcCusInvoiceMID", no));
+        }
+
+        [Fact]
+        public void Listings_find_the_stored_sales_order_and_quotation()
+        {
+            string so = NewNo("L"), quotation = NewNo("L");
+            Stored(Send(HttpMethod.Post, "CustomerSalesOrders/GST/SGP/Currency/simple", Payload("CustomerSalesOrders/GST/SGP/Currency/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", so)), "CustomerSalesOrder");
+            Stored(Send(HttpMethod.Post, "CustomerQuotations/simple", Payload("CustomerQuotations/simple", "CustomerQuotation", "AcCusQuotationMID", quotation)), "CustomerQuotation");
+            var order = Assert.Single(Send(HttpMethod.Get, "CustomerSalesOrders/GST/SGP/Currency/simple/SalesOrder/" + so).ArrayObjects("CustomerSalesOrders"));
+            Assert.Equal(163.5m, order.Object("DocumentHeader").Get<decimal>("DocumentFinalAmount"));
+            Assert.Equal(2, order.ArrayObjects("DocumentDetails").Count);
+            var total = Convert.ToInt32(Scalar("SELECT COUNT(*) FROM AcCusQuotationM"));
+            var pages = Enumerable.Range(1, total / 20 + 1).Select(page => Send(HttpMethod.Get, "CustomerQuotations/simple/page/" + page)).ToList();
+            Assert.All(pages, page => Assert.Equal(total, page.Get<int>("Total")));
+            Assert.Contains(quotation, pages.SelectMany(page => page.ArrayObjects("Results")).Select(r => r.Object("DocumentHeader")["AcCusQuotationMID"]));
+        }
+
+        // Invoice: a known tax code of the line is kept with its rate, an unknown one falls back to the stock's code;
+        // the cent balance sent is added to the net amount (150.03 - 0.03), and the company's rounding option (N) is stored.
+        [Fact]
+        public void Invoice_takes_line_tax_codes_and_the_cent_balance()
+        {
+            var no = NewNo("TX");
+            var body = Payload("CustomerInvoices/simple", "CustomerInvoice", "AcCusInvoiceMID", no);
+            var doc = (Dictionary<string, object>)body["CustomerInvoice"];
+            var lines = (List<Dictionary<string, object>>)doc["DocumentDetails"];
+            lines[0]["AcTaxID"] = "SVT8"; lines[1]["AcTaxID"] = "BOGUS";
+            lines[1]["ItemUnitPrice"] = 18.01m; lines[1]["ItemGrossTotal"] = 54.03m; lines[1]["ItemTotalPrice"] = 50.03m;
+            ((Dictionary<string, object>)doc["DocumentHeader"])["DocumentCentBalance"] = -0.03m;
+            var header = Stored(Send(HttpMethod.Post, "CustomerInvoices/simple", body), "CustomerInvoice").Object("DocumentHeader");
+            Assert.Equal(150.03m, header.Get<decimal>("DocumentNetAmount"));
+            Assert.Equal(150.00m, header.Get<decimal>("DocumentFinalAmount"));
+            Assert.Equal("N", Scalar("SELECT IsRoundCent FROM AcCusInvoiceM WHERE AcCusInvoiceMID = @p0", no));
+            Assert.Equal("SVT8 8", Scalar("SELECT AcTaxID || ' ' || CAST(ItemGSTPercent AS INT) FROM AcCusInvoiceD WHERE AcCusInvoiceMID = @p0 AND ItemNo = 1", no));
+            Assert.Equal("SLT10 10", Scalar("SELECT AcTaxID || ' ' || CAST(ItemGSTPercent AS INT) FROM AcCusInvoiceD WHERE AcCusInvoiceMID = @p0 AND ItemNo = 2", no));
+        }
+
+        // Cash sale: service tax on top of each line makes the bill (100 + 8, 50 + 4); the payments must cover the bill sent.
+        [Theory]
+        [InlineData(162, "200")]
+        [InlineData(100, "400")]
+        public void Cash_sale_adds_service_tax_and_checks_the_payments(int paid, string status)
+        {
+            var no = NewNo("CS");
+            var body = Payload("CustomerCashSales/simple", "CustomerCashSale", "DocumentNo", no);
+            var doc = (Dictionary<string, object>)body["CustomerCashSale"];
+            var lines = (List<Dictionary<string, object>>)doc["DocumentDetails"];
+            lines[0]["AcTaxID"] = "SVT8"; lines[0]["ItemGSTAmount"] = 8m;
+            lines[1]["AcTaxID"] = "SVT8"; lines[1]["ItemGSTAmount"] = 4m;
+            ((Dictionary<string, object>)doc["DocumentHeader"])["AmountNet"] = 162m;
+            ((Dictionary<string, object>[])doc["DocumentPaymentDetails"])[0]["Amount"] = (decimal)paid;
+            var answer = Send(HttpMethod.Post, "CustomerCashSales/simple", body);
+            Assert.Equal(status, answer["Status"]);
+            if (status == "400")
+            {
+                Assert.Contains("Payment Amount 100.00 cannot less than Bill Amount 162.00", answer.ToJson());
+                Assert.Equal(0, Count("AcCSM", "DocumentNo", no));
+                return;
+            }
+            var stored = Stored(answer, "CustomerCashSale");
+            Assert.Equal(162m, stored.Object("DocumentHeader").Get<decimal>("AmountNet"));
+            Assert.Equal(new[] { 54m, 19.44m }, stored.ArrayObjects("DocumentDetails").Select(d => d.Get<decimal>("ItemPriceWithGST")));
+            Assert.Equal(12m, Convert.ToDecimal(Scalar("SELECT AmountGST FROM AcCSM WHERE DocumentNo = @p0", no)));
+        }
     }
 }
