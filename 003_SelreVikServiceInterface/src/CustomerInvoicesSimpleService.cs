@@ -725,7 +725,7 @@ namespace SelreVik.ServiceInterface
                     // from the view at 691.
                     if(docHeader.IsUseAcStockCompanyIDForStockValidation == false)
                     {
-                        companyStocks = Db.SqlList<Acvw_AcStockCompany>("SELECT AcStockID, AcStockUOMID, StockBarcode, AccountNoSales, AccountNoSalesReturn, AcEInvoiceItemTaxTypeID, AcEInvoiceItemClassificationID FROM Acvw_AcStockCompany WHERE AcCompanyID = @AcCompanyID AND AcStockID = @AcStockID AND AcStockUOMID = @AcStockUOMID", new[]
+                        companyStocks = Db.SqlList<Acvw_AcStockCompany>("SELECT AcStockID, AcStockUOMID, StockBarcode, AccountNoSales, AccountNoSalesReturn, AcEInvoiceItemTaxTypeID, AcEInvoiceItemClassificationID, StockIsSerialNumber FROM Acvw_AcStockCompany WHERE AcCompanyID = @AcCompanyID AND AcStockID = @AcStockID AND AcStockUOMID = @AcStockUOMID", new[]
                         {
                             Db.CreateParam("AcCompanyID", strAcLocationID, dbType: DbType.String),
                             Db.CreateParam("AcStockID", detRow.AcStockID, dbType: DbType.String),
@@ -734,7 +734,7 @@ namespace SelreVik.ServiceInterface
                     }
                     else
                     {
-                        companyStocks = Db.SqlList<Acvw_AcStockCompany>("SELECT AcStockID, AcStockUOMID, StockBarcode, AccountNoSales, AccountNoSalesReturn, AcEInvoiceItemTaxTypeID, AcEInvoiceItemClassificationID FROM Acvw_AcStockCompany WHERE AcCompanyID = @AcCompanyID AND AcStockCompanyID = @AcStockCompanyID", new[]
+                        companyStocks = Db.SqlList<Acvw_AcStockCompany>("SELECT AcStockID, AcStockUOMID, StockBarcode, AccountNoSales, AccountNoSalesReturn, AcEInvoiceItemTaxTypeID, AcEInvoiceItemClassificationID, StockIsSerialNumber FROM Acvw_AcStockCompany WHERE AcCompanyID = @AcCompanyID AND AcStockCompanyID = @AcStockCompanyID", new[]
                         {
                             Db.CreateParam("AcCompanyID", strAcLocationID, dbType: DbType.String),
                             Db.CreateParam("AcStockCompanyID", detRow.AcStockID, dbType: DbType.String)

@@ -3911,7 +3911,7 @@ CREATE TABLE AcStockSerialBalanceLocation (
   BalanceQuantity INT,
   CreateDate DATETIME,
   EditDate DATETIME,
-  PRIMARY KEY (AcStockID)
+  PRIMARY KEY (AcStockID, AcStockUOMID, AcCompanyID, StockSerialNumber, AcLocationID)
 );
 CREATE TABLE AcStockSize (
   AcStockSizeID NVARCHAR(100) COLLATE MSSQL,

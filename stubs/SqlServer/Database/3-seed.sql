@@ -161,3 +161,12 @@ INSERT INTO AcQuavilorSDSParam (AcQuavilorSDSParamID, AcCompanyID, IsStaging, Is
 INSERT INTO AcQuavilorOMSStore (AcQuavilorOMSStoreID, AcQuavilorOMSStoreDesc, AcCompanyID, AcLocationID, IsActive, OMSPlant, OMSBufferStock, AcStockIssueTypeID, AcUserID, AcStockUDGroup2ID)
 VALUES ('OMS1', 'Quavilor OMS', 'GALSARO', 'HQ', 'Y', 'HQ', '0', 'ISSUE', 'SMART', 'OMS');
 INSERT INTO AcQuavilorOMSLocationAs (AcLocationID, AcQuavilorOMSStoreID, OMSLocation) VALUES ('HQ', 'OMS1', 'HQ');
+
+-- Customer documents: a serial-numbered stock with three serials in hand at HQ.
+INSERT INTO AcStockCompany (AcStockCompanyID, AcCompanyID, AcStockID, AcStockUOMID, StockDescription1, StockDescription2, StockCost, StockPrice1, StockPosPrice, StockBarcode, StockIsActive, StockIsGSTInclusive, StockIsSerialNumber, StockIsMeterReading, AcStockUOMIDBaseID, StockRootUomCost, AcStockTypeID, AccountNoSales, AccountNoSalesReturn, AccountNoSalesDiscount, AccountNoPurchase, AccountNoPurchaseReturn, AccountNoPurchaseDiscount, AcEInvoiceItemClassificationID, AcEInvoiceItemTaxTypeID, AcTaxIDSupply, AcTaxIDPurchase, AcTaxIDSupplySST, AcTaxIDPurchaseSST, Stamp, EditDate) VALUES
+ ('GALSARO-STK0003-UNIT', 'GALSARO', 'STK0003', 'UNIT', 'Espresso Machine', 'Serial numbered', 800, 1200, 1200, '9555000000035', 'Y', 'N', 'Y', 'N', 'UNIT', 800, 'STOCK', '500-000', '510-000', '520-000', '600-000', '610-000', '620-000', '022', '01', 'SR', 'TX', 'SLT10', 'PSLT10', 1, '2026-01-01 00:00:00.000');
+INSERT INTO AcStockBalanceLocation (AcStockID, AcStockUOMID, AcLocationID, AcCompanyID, BalanceQuantity) VALUES ('STK0003', 'UNIT', 'HQ', 'GALSARO', 3);
+INSERT INTO AcStockSerialBalanceLocation (AcStockID, AcStockUOMID, AcCompanyID, StockSerialNumber, AcLocationID, QuantityIn, QuantityOut, BalanceQuantity, CreateDate, EditDate) VALUES
+ ('STK0003', 'UNIT', 'GALSARO', 'SN-0001', 'HQ', 1, 0, 1, '2026-01-01 00:00:00.000', '2026-01-01 00:00:00.000'),
+ ('STK0003', 'UNIT', 'GALSARO', 'SN-0002', 'HQ', 1, 0, 1, '2026-01-01 00:00:00.000', '2026-01-01 00:00:00.000'),
+ ('STK0003', 'UNIT', 'GALSARO', 'SN-0003', 'HQ', 1, 0, 1, '2026-01-01 00:00:00.000', '2026-01-01 00:00:00.000');

@@ -349,5 +349,31 @@ namespace SelreVik.Tests.Api
             Assert.Equal(new[] { 54m, 19.44m }, stored.ArrayObjects("DocumentDetails").Select(d => d.Get<decimal>("ItemPriceWithGST")));
             Assert.Equal(12m, Convert.ToDecimal(Scalar("SELECT AmountGST FROM AcCSM WHERE DocumentNo = @p0", no)));
         }
+
+        // A serial-numbered stock (seeded STK0003) needs one serial per unit; the serials are saved with the document.
+        [Theory]
+        [InlineData("CustomerDeliveryOrders/simple", "CustomerDeliveryOrder", "AcCusDeliveryOrderMID", "AcCusDeliveryOrderDSerial", "SN-0001", "200")]
+        [InlineData("CustomerInvoices/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceDSerial", "SN-0001", "200")]
+        [InlineData("CustomerDeliveryOrders/simple", "CustomerDeliveryOrder", "AcCusDeliveryOrderMID", "AcCusDeliveryOrderDSerial", null, "The count of serial numbers (1) must be equal to the ItemQuantity")]
+        [InlineData("CustomerInvoices/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceDSerial", null, "The count of serial numbers (1) must be equal to the ItemQuantity")]
+        [InlineData("CustomerDeliveryOrders/simple", "CustomerDeliveryOrder", "AcCusDeliveryOrderMID", "AcCusDeliveryOrderDSerial", "SN-9999", "Serial number not exists. Serial Number: SN-9999")]
+        public void Serial_numbered_stock_takes_one_serial_per_unit(string path, string wrapper, string key, string serialTable, string second, string outcome)
+        {
+            var no = NewNo("SN");
+            var body = Payload(path, wrapper, key, no);
+            var line = ((List<Dictionary<string, object>>)((Dictionary<string, object>)body[wrapper])["DocumentDetails"])[0];
+            line["AcStockID"] = "STK0003";
+            line[serialTable] = new[] { "SN-0002", second }.Where(n => n != null).Select(n => new Dictionary<string, object> { { key, no }, { "ItemNo", 1 }, { "AcStockID", "STK0003" }, { "AcStockUOMID", "UNIT" }, { "StockSerialNumber", n }, { "ItemQuantity", 1m } }).ToList();
+            var answer = Send(HttpMethod.Post, path, body);
+            if (outcome != "200")
+            {
+                Assert.Contains(outcome, answer.ToJson());
+                Assert.Equal(0, Count(serialTable, key, no));
+                return;
+            }
+            var stored = Stored(answer, wrapper);
+            Assert.Equal(new[] { "SN-0001", "SN-0002" }, stored.ArrayObjects("DocumentDetails")[0].ArrayObjects(serialTable).Select(x => x["StockSerialNumber"]).OrderBy(x => x));
+            Assert.Equal(2, Count(serialTable, key, no));
+        }
     }
 }
