@@ -176,6 +176,8 @@ namespace SelreVik.ServiceInterface
                 }
 
                 //End Stock Exists
+                validationResult = cls.Validate(request.StockIssue);
+                if (!validationResult.IsValid) throw validationResult.ToException();
 
                 AcStockIssueD stockIssDetRow = new AcStockIssueD();
 

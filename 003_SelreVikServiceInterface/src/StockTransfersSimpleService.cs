@@ -27,9 +27,9 @@ namespace SelreVik.ServiceInterface
 			DateTime fromEditDate = new DateTime();
 			DateTime toEditDate = new DateTime();
 
-			// Only an empty string counts as "not given" here. A null value goes to
-			// Convert.ToDateTime, and the query below applies the date filter for it.
-			if (request.DocumentDateFrom != "")
+			// An empty or missing value counts as "not given" here; the document-number route fills AcStockTransferMID.
+			request.DocumentNumber = request.DocumentNumber ?? request.AcStockTransferMID;
+			if (!string.IsNullOrEmpty(request.DocumentDateFrom))
 			{
 				// Document dates drop the time part. Edit dates below keep it, so an edit-date
 				// range compares exact times.
@@ -40,7 +40,7 @@ namespace SelreVik.ServiceInterface
 				fromDocumentDate = Convert.ToDateTime(DateTime.Now).Date;
 			}
 
-			if (request.DocumentDateTo != "")
+			if (!string.IsNullOrEmpty(request.DocumentDateTo))
 			{
 				toDocumentDate = Convert.ToDateTime(request.DocumentDateTo).Date;
 			}
@@ -49,7 +49,7 @@ namespace SelreVik.ServiceInterface
 				toDocumentDate = Convert.ToDateTime(DateTime.Now).Date;
 			}
 
-			if (request.EditDateFrom != "")
+			if (!string.IsNullOrEmpty(request.EditDateFrom))
 			{
 				fromEditDate = Convert.ToDateTime(request.EditDateFrom);
 			}
@@ -58,7 +58,7 @@ namespace SelreVik.ServiceInterface
 				fromEditDate = Convert.ToDateTime(DateTime.Now);
 			}
 
-			if (request.EditDateTo != "")
+			if (!string.IsNullOrEmpty(request.EditDateTo))
 			{
 				toEditDate = Convert.ToDateTime(request.EditDateTo);
 			}
@@ -96,10 +96,10 @@ namespace SelreVik.ServiceInterface
 				&& (string.IsNullOrEmpty(request.VehicleID) ? 1 == 1 : q.AcVehicleID == request.VehicleID)
 				&& (string.IsNullOrEmpty(request.DriverID) ? 1 == 1 : q.AcDriverID == request.DriverID)
 				&& (string.IsNullOrEmpty(request.IsCancel) ? 1 == 1 : q.IsCancel == request.IsCancel)
-				&& (request.DocumentDateFrom == "" ? 1 == 1 : q.DocumentDate >= fromDocumentDate)
-				&& (request.DocumentDateTo == "" ? 1 == 1 : q.DocumentDate <= toDocumentDate)
-				&& (request.EditDateFrom == "" ? 1 == 1 : q.EditDate >= fromEditDate)
-				&& (request.EditDateTo == "" ? 1 == 1 : q.EditDate <= toEditDate)
+				&& (string.IsNullOrEmpty(request.DocumentDateFrom) ? 1 == 1 : q.DocumentDate >= fromDocumentDate)
+				&& (string.IsNullOrEmpty(request.DocumentDateTo) ? 1 == 1 : q.DocumentDate <= toDocumentDate)
+				&& (string.IsNullOrEmpty(request.EditDateFrom) ? 1 == 1 : q.EditDate >= fromEditDate)
+				&& (string.IsNullOrEmpty(request.EditDateTo) ? 1 == 1 : q.EditDate <= toEditDate)
 				);
 
 			// Details are loaded only for the headers found above and then grouped by document

@@ -161,3 +161,13 @@ INSERT INTO AcQuavilorSDSParam (AcQuavilorSDSParamID, AcCompanyID, IsStaging, Is
 INSERT INTO AcQuavilorOMSStore (AcQuavilorOMSStoreID, AcQuavilorOMSStoreDesc, AcCompanyID, AcLocationID, IsActive, OMSPlant, OMSBufferStock, AcStockIssueTypeID, AcUserID, AcStockUDGroup2ID)
 VALUES ('OMS1', 'Quavilor OMS', 'GALSARO', 'HQ', 'Y', 'HQ', '0', 'ISSUE', 'SMART', 'OMS');
 INSERT INTO AcQuavilorOMSLocationAs (AcLocationID, AcQuavilorOMSStoreID, OMSLocation) VALUES ('HQ', 'OMS1', 'HQ');
+
+-- RFID stock: the adjustment statuses and one tagged unit of STK0001 already registered.
+INSERT INTO AcRFIDCyrivelStockAdjustmentType (AcRFIDCyrivelStockAdjustmentTypeID, AcRFIDCyrivelStockAdjustmentTypeDesc, PlusMinus, AdjustmentFactor) VALUES
+ ('NEW', 'New Tag', '+', 1),
+ ('AVAILABLE', 'Available', '+', 1),
+ ('NOT_AVAILABLE', 'Not Available', '-', -1);
+INSERT INTO AcRFIDCyrivelStockCompany (AcRFIDCyrivelStockCompanyID, AcStockID, AcStockUOMID, AcCompanyID, RFIDSerialNumber, RFIDStatus, RFIDQuantityBalance, IsPosSellable) VALUES
+ ('RFID-0001', 'STK0001', 'UNIT', 'GALSARO', 'E2000017221101441890', 'AVAILABLE', 1, 'Y');
+-- The in-transit location that stock transits pass through.
+INSERT INTO AcLocation (AcLocationId, AcLocationDesc, AcCompanyID, IsActive) VALUES ('TRANSIT', 'Goods In Transit', 'GALSARO', 'Y');
