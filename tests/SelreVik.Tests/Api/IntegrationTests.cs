@@ -1,0 +1,188 @@
+using System;
+using System.Configuration;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using ServiceStack;
+using ServiceStack.Text;
+using Xunit;
+
+namespace SelreVik.Tests.Api
+{
+    [Collection("Program")]
+    public class IntegrationTests
+    {
+        private readonly ProgramFixture FProgram;
+
+        public IntegrationTests(ProgramFixture program)
+        {
+            FProgram = program;
+        }
+
+        private static string NewNo(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 10).ToUpper();
+
+        private (HttpStatusCode Status, JsonObject Body, string Text) Send(HttpMethod method, string path, object body = null)
+        {
+            var response = ProgramFixture.Send(FProgram.Client(), method, path, body);
+            var text = response.Content.ReadAsStringAsync().Result;
+            return (response.StatusCode, text.StartsWith("{") ? JsonObject.Parse(text) : null, text);
+        }
+
+        private static object Scalar(string sql, params (string Name, object Value)[] args)
+        {
+            using (var connection = new SqlConnection(ConfigurationManager.ConnectionStrings["GalsaRo"].ConnectionString))
+            using (var command = new SqlCommand(sql, connection))
+            {
+                connection.Open();
+                foreach (var a in args) command.Parameters.AddWithValue(a.Name, a.Value);
+                return command.ExecuteScalar();
+            }
+        }
+
+        private static object OmsRequest(string flag, string messageId, params (string Location, string Model, string Quantity)[] items) => new
+        {
+            available_req = new
+            {
+                common_header = new { message_id = messageId, send_system = "OMS", in_company = "GALSARO" },
+                available_req_header = new { confirm_flag = flag, online_store_id = "OMS1", po_no = "PO-" + messageId },
+                available_req_items = new { available_req_item = items.Select(i => new { plant = "HQ", storage_location = i.Location, model_code = i.Model, request_quantity = i.Quantity }).ToArray() }
+            }
+        };
+
+        [Theory]
+        [InlineData("QuavilorOMSReqAvaiStock")]
+        [InlineData("V2/QuavilorOMSReqAvaiStock")]
+        public void Oms_reservation_becomes_a_posted_stock_issue(string path)
+        {
+            var messageId = NewNo("MSG");
+            var (status, body, text) = Send(HttpMethod.Post, path, OmsRequest("R", messageId, ("HQ", "STK0001", "1"), ("HQ", "STK0002", "2")));
+            Assert.True(status == HttpStatusCode.OK, text);
+            var header = body.Object("available_res").Object("available_res_header");
+            Assert.True(header.Get("result_code") == "00", text);
+            var issueNo = header.Get("reservation_no");
+            Assert.StartsWith("SI", issueNo);
+            Assert.Equal(messageId, Scalar("SELECT DocumentRemark FROM AcStockIssueM WHERE AcStockIssueMID = @no", ("no", issueNo)));
+            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM AcStockIssueD WHERE AcStockIssueMID = @no", ("no", issueNo))));
+            Assert.Equal(30m * 1 + 10m * 2, Convert.ToDecimal(Scalar("SELECT DocumentTotalCost FROM AcStockIssueM WHERE AcStockIssueMID = @no", ("no", issueNo))));
+        }
+
+        [Theory]
+        [InlineData("QuavilorOMSReqAvaiStock", "STK9999", "1", "HQ", "not found")]
+        [InlineData("QuavilorOMSReqAvaiStock", "STK0001", "100000", "HQ", "insufficient Balance")]
+        [InlineData("QuavilorOMSReqAvaiStock", "STK0001", "1", "OUTLET1", "Multi Store Location")]
+        [InlineData("V2/QuavilorOMSReqAvaiStock", "STK9999", "1", "HQ", "not found")]
+        [InlineData("V2/QuavilorOMSReqAvaiStock", "STK0001", "100000", "HQ", "insufficient Balance")]
+        [InlineData("V2/QuavilorOMSReqAvaiStock", "STK0001", "1", "OUTLET1", "Multi Store Location")]
+        public void Oms_request_that_cannot_be_met_is_rejected_with_code_99(string path, string model, string quantity, string secondLocation, string message)
+        {
+            var messageId = NewNo("MSG");
+            var (status, body, text) = Send(HttpMethod.Post, path, OmsRequest("R", messageId, ("HQ", "STK0002", "1"), (secondLocation, model, quantity)));
+            Assert.Equal(HttpStatusCode.OK, status);
+            var header = body.Object("available_res").Object("available_res_header");
+            Assert.Equal("99", header.Get("result_code"));
+            Assert.Contains(message, header.Get("result_message"));
+            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM AcStockIssueM WHERE DocumentRemark = @id", ("id", messageId))));
+        }
+
+        private static object SdsOrder(string poNumber, string siteCode, string model = "STK0001", string model2 = "STK0002") => new
+        {
+            poNumber, siteCode, orderDate = "20261201093000", deliveryMode = "DELIVERY", paymentMethod = "CREDIT", comment = "SDS order",
+            items = new[]
+            {
+                new { modelCode = model, orderQuantity = 2m, price = 50m, discount = 5m, taxcode = "SR" },
+                new { modelCode = model2, orderQuantity = 3m, price = 18m, discount = 0m, taxcode = "SR" },
+            }
+        };
+
+        [Fact]
+        public void Sds_purchase_order_becomes_a_customer_sales_order()
+        {
+            var po = NewNo("PO");
+            var (status, body, text) = Send(HttpMethod.Post, "QuavilorSDS/request", SdsOrder(po, "SITE01"));
+            Assert.True(status == HttpStatusCode.OK, text);
+            Assert.Equal("Order Created", body.Get("message"));
+            Assert.Equal("A", Scalar("SELECT ProcessStatus FROM AcSDSPurchaseOrderM WHERE PONumber = @po", ("po", po)));
+            Assert.Equal("300-C0001", Scalar("SELECT AcCustomerID FROM AcCusSalesOrderM WHERE RefDocumentNo = @po", ("po", po)));
+            Assert.Equal(45m * 2 + 18m * 3, Convert.ToDecimal(Scalar("SELECT DocumentItemTotalPrice FROM AcCusSalesOrderM WHERE RefDocumentNo = @po", ("po", po))));
+        }
+
+        [Theory]
+        [InlineData("", "SITE01", "STK0001", "P0001")]
+        [InlineData("NEW", "NOSITE", "STK0001", "P0002")]
+        [InlineData("NEW", "SITE01", "STK9999", "P0002")]
+        [InlineData("DUP", "SITE01", "STK0002", "P0003")]
+        public void Sds_purchase_order_refusals_answer_400_with_the_error_code(string po, string site, string model, string errorCode)
+        {
+            var poNumber = po == "" ? "" : NewNo(po);
+            if (po == "DUP") Assert.Equal(HttpStatusCode.OK, Send(HttpMethod.Post, "QuavilorSDS/request", SdsOrder(poNumber, site)).Status);
+            var (status, body, text) = Send(HttpMethod.Post, "QuavilorSDS/request", SdsOrder(poNumber, site, model, model));
+            Assert.Equal(HttpStatusCode.BadRequest, status);
+            Assert.True(body.Get("errorCode") == errorCode, text);
+        }
+
+        /// <summary>Route, list name and item name of each HR import, with the body of a one-person import.</summary>
+        private static (string Path, string List, string Item, object Body) HrImport(string kind, string id)
+        {
+            switch (kind)
+            {
+                case "Staffs": return ("CARHRStaffs", "Staffs", "Staff", new { Staffs = new[] { new { Staff = new { UserID = id, UserName = "Staff " + id, Grade = "G1", GradeTitle = "Clerk", JoinDate = DateTime.Today, ContactNo = "012", DOB = new DateTime(1990, 1, 1), Race = "M", Gender = "F", mDate = DateTime.Today, IsResign = "N", ResignDate = new DateTime(3000, 1, 1) } } } });
+                case "NewEmployees": return ("CARHRNewEmployees", "Employees", "Employee", new { Employees = new[] { new { Employee = new { UserID = id, UserName = "New " + id, UserPassword = "pw", AcLocationID = "HQ", LocationName = "Headquarters", AcLocationID02 = "", Location02Name = "", Grade = "G1", PositionName = "Clerk", JoinDate = DateTime.Today, mDate = DateTime.Today } } } });
+                default: return ("CARHRStaffMovements", "StaffMovements", "StaffMovement", new { StaffMovements = new[] { new { StaffMovement = new { UserID = id, UserName = "Mover " + id, AcLocationID = "OUTLET1", LocationName = "Outlet 1", EffectiveDate = DateTime.Today, Status = "T", mDate = DateTime.Today } } } });
+            }
+        }
+
+        [Theory]
+        [InlineData("Staffs")]
+        [InlineData("NewEmployees")]
+        [InlineData("StaffMovements")]
+        public void Hr_list_import_is_saved_and_listed(string kind)
+        {
+            var id = NewNo("U");
+            var import = HrImport(kind, id);
+            var (status, _, text) = Send(HttpMethod.Post, import.Path + "/create/list", import.Body);
+            Assert.True(status == HttpStatusCode.OK, text);
+            var (listStatus, list, listText) = Send(HttpMethod.Get, import.Path + "?RecordsPerPage=1000");
+            Assert.True(listStatus == HttpStatusCode.OK, listText);
+            Assert.Contains(id, list.ArrayObjects(import.List).Select(e => e.Object(import.Item).Get("UserID")));
+        }
+
+        [Fact]
+        public void Hr_staff_import_replaces_the_whole_staff_list()
+        {
+            var first = NewNo("U");
+            Send(HttpMethod.Post, "CARHRStaffs/create/list", HrImport("Staffs", first).Body);
+            Assert.Equal(HttpStatusCode.OK, Send(HttpMethod.Post, "CARHRStaffs/create/list", HrImport("Staffs", NewNo("U")).Body).Status);
+            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM AcCARHRStaff")));
+        }
+
+        [Theory]
+        [InlineData("Staffs")]
+        [InlineData("NewEmployees")]
+        [InlineData("StaffMovements")]
+        public void Hr_import_without_a_user_id_is_refused(string kind)
+        {
+            var import = HrImport(kind, "");
+            var (status, _, text) = Send(HttpMethod.Post, import.Path + "/create/list", import.Body);
+            Assert.Equal(HttpStatusCode.BadRequest, status);
+            Assert.Contains("UserID", text);
+        }
+
+        [Fact]
+        public void Reconciliation_record_is_saved_and_listed()
+        {
+            var (status, body, text) = Send(HttpMethod.Post, "ALROVIKSalesRecons/simple", new
+            {
+                ALROVIKSalesRecon = new { DocumentHeader = new { AcLocationID = "HQ", DocumentDate = DateTime.Today, ALROVIK_SalesCapture = "Y", ALROVIK_C1TransCnt = 3, ALROVIK_C1TotalQty = 4m, ALROVIK_C1TotalAmt = 99.5m, RequestBy = "POS" } }
+            });
+            Assert.True(status == HttpStatusCode.OK, text);
+            var saved = body.Object("ALROVIKSalesRecon").Object("DocumentHeader");
+            var id = saved.Get("AcALROVIKSalesReconID");
+            Assert.Equal("Y", saved.Get("HasResponse"));
+            var (_, list, listText) = Send(HttpMethod.Get, "ALROVIKSalesRecons/simple?AcALROVIKSalesReconID=" + id);
+            var record = Assert.Single(list.ArrayObjects("ALROVIKSalesRecons")).Object("DocumentHeader");
+            Assert.Equal(99.5m, Convert.ToDecimal(record.Get("ALROVIK_C1TotalAmt")));
+            Assert.Contains(id, Send(HttpMethod.Get, "ALROVIKSalesRecons/simple").Text);
+        }
+    }
+}
