@@ -171,3 +171,7 @@ INSERT INTO AcRFIDCyrivelStockCompany (AcRFIDCyrivelStockCompanyID, AcStockID, A
  ('RFID-0001', 'STK0001', 'UNIT', 'GALSARO', 'E2000017221101441890', 'AVAILABLE', 1, 'Y');
 -- The in-transit location that stock transits pass through.
 INSERT INTO AcLocation (AcLocationId, AcLocationDesc, AcCompanyID, IsActive) VALUES ('TRANSIT', 'Goods In Transit', 'GALSARO', 'Y');
+-- Payment-gateway stores: one merchant secret kept encrypted (Rijndael, the program's key), one kept as plain text.
+INSERT INTO AcRazerInvoiceStore (AcRazerInvoiceStoreID, AcRazerInvoiceStoreDesc, AcCompanyID, AcLocationID, IsActive, MerchantID, MerchantKey, MerchantSecretKey, IsSandBox, ServiceUrlSandbox, ServiceUrlProduction, AcPaymentCode, CreateBy, CreateDate) VALUES
+ ('RZ-HQ', 'Razer HQ', 'GALSARO', 'HQ', 'Y', 'galsaro_hq', 'verify-key-hq', 'd/0zzF8z/+Zts8kni/gh2VmvajFySo5h1ZkN+psQyTc=', 'Y', 'https://sandbox.merchant.example/galsaro_hq', 'https://pay.merchant.example/galsaro_hq', 'EWALLET', 'SMART', '2026-01-01 00:00:00.000'),
+ ('RZ-OUTLET1', 'Razer Outlet 1', 'GALSARO', 'OUTLET1', 'Y', 'galsaro_outlet1', 'verify-key-o1', 'razer-secret-plain', 'Y', 'https://sandbox.merchant.example/galsaro_outlet1', 'https://pay.merchant.example/galsaro_outlet1', 'EWALLET', 'SMART', '2026-01-01 00:00:00.000');

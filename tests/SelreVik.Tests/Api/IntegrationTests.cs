@@ -1,9 +1,12 @@
 using System;
 using System.Configuration;
 using System.Data.SqlClient;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Security.Cryptography;
+using System.Text;
 using ServiceStack;
 using ServiceStack.Text;
 using Xunit;
@@ -183,6 +186,45 @@ namespace SelreVik.Tests.Api
             var record = Assert.Single(list.ArrayObjects("ALROVIKSalesRecons")).Object("DocumentHeader");
             Assert.Equal(99.5m, Convert.ToDecimal(record.Get("ALROVIK_C1TotalAmt")));
             Assert.Contains(id, Send(HttpMethod.Get, "ALROVIKSalesRecons/simple").Text);
+        }
+
+        private static string Md5(string text) => string.Concat(MD5.Create().ComputeHash(Encoding.ASCII.GetBytes(text)).Select(b => b.ToString("x2")));
+
+        /// <summary>Posts a gateway callback as the gateway does (form fields, no login), signed with the given secret.</summary>
+        private (HttpStatusCode Status, string Text) Callback(string domain, string tranId, string secret)
+        {
+            var f = new Dictionary<string, string> { { "nbcb", "1" }, { "amount", "12.50" }, { "orderid", "ORD-" + tranId }, { "tranID", tranId }, { "domain", domain }, { "status", "00" },
+                { "appcode", "A1" }, { "error_code", "" }, { "error_desc", "" }, { "currency", "MYR" }, { "channel", "fpx" }, { "paydate", "2026-12-01 10:20:30" }, { "extraP", "" } };
+            f["skey"] = Md5(f["paydate"] + domain + Md5(tranId + f["orderid"] + f["status"] + domain + f["amount"] + f["currency"]) + f["appcode"] + secret);
+            var response = FProgram.Client(null).PostAsync("RazerDirectPaymentLinkCallback", new FormUrlEncodedContent(f)).Result;
+            return (response.StatusCode, response.Content.ReadAsStringAsync().Result);
+        }
+
+        [Theory]
+        [InlineData("galsaro_hq", "razer-secret-enc")]
+        [InlineData("galsaro_outlet1", "razer-secret-plain")]
+        public void Payment_callback_with_the_store_checksum_is_stored_once_and_acknowledged(string domain, string secret)
+        {
+            var tranId = NewNo("T");
+            var (status, text) = Callback(domain, tranId, secret);
+            Assert.True(status == HttpStatusCode.OK, text);
+            Assert.Equal("CBTOKEN:MPSTATOK", text);
+            Assert.Equal("ORD-" + tranId, Scalar("SELECT orderid FROM AcRazerDirectPaymentLinkCallback WHERE tranID = @t", ("t", tranId)));
+            Assert.Equal("CBTOKEN:MPSTATOK", Callback(domain, tranId, secret).Text);
+            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM AcRazerDirectPaymentLinkCallback WHERE tranID = @t", ("t", tranId))));
+        }
+
+        [Theory]
+        [InlineData("galsaro_hq", "wrong-secret")]
+        [InlineData("galsaro_hq", "d/0zzF8z/+Zts8kni/gh2VmvajFySo5h1ZkN+psQyTc=")]
+        [InlineData("unknown_merchant", "razer-secret-enc")]
+        public void Payment_callback_with_a_wrong_checksum_is_refused_and_not_stored(string domain, string secret)
+        {
+            var tranId = NewNo("T");
+            var (status, text) = Callback(domain, tranId, secret);
+            Assert.Equal(HttpStatusCode.BadRequest, status);
+            Assert.Contains("CheckSum", text);
+            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM AcRazerDirectPaymentLinkCallback WHERE tranID = @t", ("t", tranId))));
         }
     }
 }
