@@ -226,5 +226,147 @@ namespace SelreVik.Tests.Api
             Assert.Contains("CheckSum", text);
             Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM AcRazerDirectPaymentLinkCallback WHERE tranID = @t", ("t", tranId))));
         }
+
+        /// <summary>Submits a meter reading of the seeded copier above every reading it has had so far.</summary>
+        private (HttpStatusCode Status, JsonObject Body, string Text) SubmitMeterReading(int step = 100)
+        {
+            var mono = Convert.ToInt32(Scalar("SELECT ISNULL(MAX(MonoReading), 1000) FROM AcMeterReading WHERE TMSBNumber = 'TMSB0001'"));
+            var colour = Convert.ToInt32(Scalar("SELECT ISNULL(MAX(ColourReading), 500) FROM AcMeterReading WHERE TMSBNumber = 'TMSB0001'"));
+            return Send(HttpMethod.Post, "api/meter-readings", new { contractNo = "CT-0001", tmsbNumber = "TMSB0001", readingDate = "2026-11-20", monoReading = mono + step, colourReading = colour + step, notes = "monthly" });
+        }
+
+        [Fact]
+        public void Meter_reading_is_saved_and_billed_on_a_new_invoice()
+        {
+            var (status, body, text) = SubmitMeterReading();
+            Assert.True(status == HttpStatusCode.OK, text);
+            Assert.Equal("201", body.Get("HttpStatusCode"));
+            var data = body.Object("Data");
+            var invoiceId = data.Get("invoiceId");
+            Assert.Equal(Convert.ToInt32(Scalar("SELECT MonoReading FROM AcMeterReading WHERE AcReadingID = @id", ("id", data.Get("readingId")))) - 1000, Convert.ToInt32(data.Get("monoUnits")));
+            Assert.Equal(invoiceId, Scalar("SELECT AcInvoiceID FROM AcMeterReading WHERE AcReadingID = @id", ("id", data.Get("readingId"))));
+            Assert.Equal("300-C0001", Scalar("SELECT AcCustomerID FROM AcCusInvoiceM WHERE AcCusInvoiceMID = @id", ("id", invoiceId)));
+            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM AcCusInvoiceD WHERE AcCusInvoiceMID = @id AND AcMRMeterTypeID IS NOT NULL", ("id", invoiceId))));
+        }
+
+        [Theory]
+        [InlineData("TMSB9999", "2026-11-20", 100, HttpStatusCode.NotFound)]
+        [InlineData("TMSB0001", "20/11/2026", 100, HttpStatusCode.BadRequest)]
+        [InlineData("TMSB0001", "2026-11-20", -50, HttpStatusCode.BadRequest)]
+        public void Meter_reading_refusals_answer_with_the_real_http_status(string tmsb, string date, int step, HttpStatusCode expected)
+        {
+            SubmitMeterReading();
+            var mono = Convert.ToInt32(Scalar("SELECT MAX(MonoReading) FROM AcMeterReading WHERE TMSBNumber = 'TMSB0001'"));
+            var colour = Convert.ToInt32(Scalar("SELECT MAX(ColourReading) FROM AcMeterReading WHERE TMSBNumber = 'TMSB0001'"));
+            var (status, body, text) = Send(HttpMethod.Post, "api/meter-readings", new { contractNo = "CT-0001", tmsbNumber = tmsb, readingDate = date, monoReading = mono + step, colourReading = colour });
+            Assert.True(status == expected, text);
+            Assert.Equal("false", body.Get("Success"));
+            Assert.Equal(((int)expected).ToString(), body.Get("HttpStatusCode"));
+        }
+
+        [Fact]
+        public void Meter_readings_are_listed_by_machine()
+        {
+            var readingId = SubmitMeterReading().Body.Object("Data").Get("readingId");
+            var (status, body, text) = Send(HttpMethod.Get, "api/meter-readings?tmsbNumber=TMSB0001&fromDate=2026-11-01&pageSize=200");
+            Assert.True(status == HttpStatusCode.OK, text);
+            Assert.Contains(readingId, body.Object("Data").ArrayObjects("readings").Select(r => r.Get("AcReadingID")));
+            Assert.Equal(HttpStatusCode.BadRequest, Send(HttpMethod.Get, "api/meter-readings?fromDate=1-11-2026").Status);
+        }
+
+        [Fact]
+        public void Meter_reading_amendment_rebuilds_its_invoice_under_the_same_number()
+        {
+            var data = SubmitMeterReading().Body.Object("Data");
+            var mono = Convert.ToInt32(Scalar("SELECT MonoReading FROM AcMeterReading WHERE AcReadingID = @id", ("id", data.Get("readingId")))) + 40;
+            var (status, body, text) = Send(HttpMethod.Put, "api/meter-readings/" + data.Get("readingId"), new { monoReading = mono, amendmentReason = "misread" });
+            Assert.True(status == HttpStatusCode.OK, text);
+            Assert.Equal(data.Get("invoiceId"), body.Object("Data").Get("invoiceId"));
+            Assert.Equal(mono, Convert.ToInt32(Scalar("SELECT MonoReading FROM AcMeterReading WHERE AcReadingID = @id", ("id", data.Get("readingId")))));
+            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM AcCusInvoiceM WHERE AcCusInvoiceMID = @id", ("id", data.Get("invoiceId")))));
+            Assert.Equal("Amended", Scalar("SELECT Action FROM AcMeterReadingAuditLog WHERE AcReadingID = @id AND AmendmentReason = 'misread'", ("id", data.Get("readingId"))));
+        }
+
+        [Fact]
+        public void Amending_a_reading_of_a_settled_invoice_flags_it_for_review()
+        {
+            var data = SubmitMeterReading().Body.Object("Data");
+            Scalar("UPDATE AcCusInvoiceM SET Status = 'Settled' WHERE AcCusInvoiceMID = @id", ("id", data.Get("invoiceId")));
+            var (status, body, text) = Send(HttpMethod.Put, "api/meter-readings/" + data.Get("readingId"), new { colourReading = 99999, amendmentReason = "late correction" });
+            Assert.True(status == HttpStatusCode.OK, text);
+            Assert.Equal("PendingReview", body.Object("Data").Get("invoiceStatus"));
+            var pending = Send(HttpMethod.Get, "api/invoices/pending-review?contractNo=CT-0001&pageSize=200").Body.Object("Data").ArrayObjects("invoices");
+            Assert.Contains(data.Get("invoiceId"), pending.Select(i => i.Get("AcCusInvoiceMID")));
+        }
+
+        [Theory]
+        [InlineData("known", "", HttpStatusCode.BadRequest)]
+        [InlineData("unknown", "misread", HttpStatusCode.NotFound)]
+        [InlineData("voided", "misread", HttpStatusCode.Conflict)]
+        public void Meter_reading_amendment_refusals(string reading, string reason, HttpStatusCode expected)
+        {
+            var data = SubmitMeterReading().Body.Object("Data");
+            if (reading == "voided") Send(HttpMethod.Post, "api/invoices/" + data.Get("invoiceId") + "/void", new { voidReason = "wrong machine" });
+            var id = reading == "unknown" ? Guid.NewGuid().ToString() : data.Get("readingId");
+            var (status, _, text) = Send(HttpMethod.Put, "api/meter-readings/" + id, new { monoReading = 999999, amendmentReason = reason });
+            Assert.True(status == expected, text);
+        }
+
+        [Fact]
+        public void Rental_invoice_bills_the_rental_fee_of_a_rental_only_machine()
+        {
+            var (status, body, text) = Send(HttpMethod.Post, "api/rental-invoices", new { contractNo = "CT-0001", rentalStockId = "RNT0001", month = "2026-10", discount = 5m, remark = "October rental" });
+            Assert.True(status == HttpStatusCode.OK, text);
+            var data = body.Object("Data");
+            Assert.Equal("2026-10-01", data.Get("billingPeriodFrom"));
+            Assert.Equal("RENTAL", Scalar("SELECT AcStockID FROM AcCusInvoiceD WHERE AcCusInvoiceMID = @id", ("id", data.Get("invoiceId"))));
+            Assert.Equal(75m, Convert.ToDecimal(Scalar("SELECT ItemTotalPrice FROM AcCusInvoiceD WHERE AcCusInvoiceMID = @id", ("id", data.Get("invoiceId")))));
+        }
+
+        [Theory]
+        [InlineData("TMSB0001", "2026-10", HttpStatusCode.BadRequest, "MeteredMachine")]
+        [InlineData("RNT9999", "2026-10", HttpStatusCode.NotFound, "")]
+        [InlineData("RNT0001", "10/2026", HttpStatusCode.BadRequest, "month")]
+        public void Rental_invoice_refusals(string stock, string month, HttpStatusCode expected, string message)
+        {
+            var (status, _, text) = Send(HttpMethod.Post, "api/rental-invoices", new { contractNo = "CT-0001", rentalStockId = stock, month });
+            Assert.True(status == expected, text);
+            Assert.Contains(message, text);
+        }
+
+        [Fact]
+        public void Rental_stocks_and_contract_machines_are_read()
+        {
+            var stock = Send(HttpMethod.Get, "api/rental-stocks/RNT0001").Body.Object("Data");
+            Assert.Equal("80", stock.Get("rentalFees").Replace(".0000", ""));
+            Assert.Equal("CT-0001 12 months", stock.Object("remark1").Get("contractDetails"));
+            Assert.Equal("RNT0001", Send(HttpMethod.Get, "api/rental-stock?Id=RNT0001").Body.Object("Data").Get("rentalStockId"));
+            Assert.Equal(HttpStatusCode.NotFound, Send(HttpMethod.Get, "api/rental-stocks/RNT9999").Status);
+            var stocks = Send(HttpMethod.Get, "api/contracts/CT-0001/rental-stocks").Body.Object("Data").ArrayObjects("rentalStocks");
+            Assert.Equal(new[] { "RNT0001", "TMSB0001" }, stocks.Select(r => r.Get("rentalStockId")).OrderBy(x => x));
+            var machine = Assert.Single(Send(HttpMethod.Get, "api/contracts/CT-0001/machines").Body.Object("Data").ArrayObjects("machines"));
+            Assert.Equal("TMSB0001", machine.Get("tmsbNumber"));
+            Assert.Equal(0.3m, Convert.ToDecimal(machine.Get("colourRate")));
+            Assert.Equal("SN-X1-0001", machine.Get("serialNo"));
+        }
+
+        [Fact]
+        public void Invoices_are_listed_read_and_voided_with_a_credit_note()
+        {
+            var invoiceId = SubmitMeterReading().Body.Object("Data").Get("invoiceId");
+            var listed = Send(HttpMethod.Get, "api/invoices?contractNo=CT-0001&pageSize=200").Body.Object("Data").ArrayObjects("invoices");
+            Assert.Contains(invoiceId, listed.Select(i => i.Get("AcCusInvoiceMID")));
+            var invoice = Send(HttpMethod.Get, "api/invoices/" + invoiceId).Body.Object("Data");
+            Assert.Equal("Generated", invoice.Object("invoice").Get("Status"));
+            Assert.Equal(3, invoice.ArrayObjects("details").Count);
+            var (status, body, text) = Send(HttpMethod.Post, "api/invoices/" + invoiceId + "/void", new { voidReason = "wrong machine" });
+            Assert.True(status == HttpStatusCode.OK, text);
+            var creditNote = body.Object("Data").Get("creditNoteId");
+            Assert.Equal(invoiceId, Scalar("SELECT RefDocumentNo FROM AcCusCreditNoteM WHERE AcCusCreditNoteMID = @id", ("id", creditNote)));
+            Assert.Equal("Voided", Scalar("SELECT Status FROM AcCusInvoiceM WHERE AcCusInvoiceMID = @id", ("id", invoiceId)));
+            Assert.DoesNotContain(invoiceId, Send(HttpMethod.Get, "api/invoices?contractNo=CT-0001&pageSize=200").Text);
+            Assert.Equal(HttpStatusCode.Conflict, Send(HttpMethod.Post, "api/invoices/" + invoiceId + "/void", new { voidReason = "again" }).Status);
+            Assert.Equal(HttpStatusCode.NotFound, Send(HttpMethod.Get, "api/invoices/NOSUCH").Status);
+        }
     }
 }
