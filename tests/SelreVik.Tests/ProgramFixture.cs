@@ -44,7 +44,9 @@ namespace SelreVik.Tests
         {
             var dll = Path.Combine(RepoRoot, "stubs", "SqlServer", "bin", "Debug", "net10.0", "SqlServer.dll");
             var process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + port + " \"" + dbFile + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
-            process.StandardOutput.ReadLine();
+            string started = process.StandardOutput.ReadLine();
+            if (started == null || !started.Contains("listening"))
+                throw new InvalidOperationException("The SQL Server stand-in did not start: " + dll);
             return process;
         }
 
