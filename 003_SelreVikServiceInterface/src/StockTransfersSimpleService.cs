@@ -27,8 +27,12 @@ namespace SelreVik.ServiceInterface
 			DateTime fromEditDate = new DateTime();
 			DateTime toEditDate = new DateTime();
 
-			// An empty or missing value counts as "not given" here; the document-number route fills AcStockTransferMID.
+			// An empty or missing value counts as "not given" here; the routes fill AcStockTransferMID and the from/to dates.
 			request.DocumentNumber = request.DocumentNumber ?? request.AcStockTransferMID;
+			request.DocumentDateFrom = request.DocumentDateFrom ?? request.fromDocumentDate;
+			request.DocumentDateTo = request.DocumentDateTo ?? request.toDocumentDate;
+			request.EditDateFrom = request.EditDateFrom ?? request.fromEditDate;
+			request.EditDateTo = request.EditDateTo ?? request.toEditDate;
 			if (!string.IsNullOrEmpty(request.DocumentDateFrom))
 			{
 				// Document dates drop the time part. Edit dates below keep it, so an edit-date

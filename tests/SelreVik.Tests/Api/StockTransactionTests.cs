@@ -31,15 +31,15 @@ namespace SelreVik.Tests.Api
         private static (string Path, string Wrapper, string Key, Dictionary<string, object> Header, Func<int, string, Dictionary<string, object>> Line) Document(string kind, string no, string location)
         {
             var header = new Dictionary<string, object> { { "DocumentDate", DateTime.Today }, { "AcLocationID", location } };
-            Func<string, string, object, Func<int, string, Dictionary<string, object>>> line = (key, qtyName, extra) => (itemNo, stock) =>
+            Func<string, string, string, Func<int, string, Dictionary<string, object>>> line = (key, qtyName, adjustmentType) => (itemNo, stock) =>
             {
                 var d = new Dictionary<string, object> { { key, no }, { "ItemNo", itemNo }, { "AcStockID", stock }, { "AcStockUOMID", "UNIT" }, { qtyName, 2m + itemNo } };
-                if (extra != null) d[(string)extra.GetType().GetProperty("Name").GetValue(extra)] = extra.GetType().GetProperty("Value").GetValue(extra);
+                if (adjustmentType != null) d["AcStockAdjustmentTypeID"] = adjustmentType;
                 return d;
             };
             switch (kind)
             {
-                case "Adjustment": return ("StockAdjustments/simple", "StockAdjustment", "AcStockAdjustmentMID", header, line("AcStockAdjustmentMID", "ItemQuantity", new { Name = "AcStockAdjustmentTypeID", Value = "ADJOUT" }));
+                case "Adjustment": return ("StockAdjustments/simple", "StockAdjustment", "AcStockAdjustmentMID", header, line("AcStockAdjustmentMID", "ItemQuantity", "ADJOUT"));
                 case "Issue": header["AcStockIssueTypeID"] = "ISSUE"; return ("StockIssues/simple", "StockIssue", "AcStockIssueMID", header, line("AcStockIssueMID", "ItemQuantity", null));
                 case "Receive": header["AcStockReceiveTypeID"] = "RECEIVE"; return ("StockReceives/simple", "StockReceive", "AcStockReceiveMID", header, line("AcStockReceiveMID", "ItemQuantity", null));
                 case "WriteOff": header["AcStockWriteOffTypeID"] = "DAMAGE"; return ("StockWriteOffs/simple", "StockWriteOff", "AcStockWriteOffMID", header, line("AcStockWriteOffMID", "ItemQuantity", null));
@@ -62,19 +62,19 @@ namespace SelreVik.Tests.Api
         }
 
         [Theory]
-        [InlineData("Adjustment", "StockAdjustment")]
-        [InlineData("Issue", "StockIssue")]
-        [InlineData("Receive", "StockReceive")]
-        [InlineData("WriteOff", "StockWriteOff")]
-        [InlineData("Take", "StockTake")]
-        [InlineData("Transfer", "StockTransfer")]
-        [InlineData("Transit", "StockTransit")]
-        public void Stock_transaction_with_two_lines_is_saved_posted_and_read_back(string kind, string wrapper)
+        [InlineData("Adjustment")]
+        [InlineData("Issue")]
+        [InlineData("Receive")]
+        [InlineData("WriteOff")]
+        [InlineData("Take")]
+        [InlineData("Transfer")]
+        [InlineData("Transit")]
+        public void Stock_transaction_with_two_lines_is_saved_posted_and_read_back(string kind)
         {
             var no = NewNo(kind.Substring(0, 2).ToUpper());
             var (status, body) = Create(kind, no);
             Assert.True(status == HttpStatusCode.OK, body);
-            var document = JsonObject.Parse(body).Object(wrapper);
+            var document = JsonObject.Parse(body).Object(Document(kind, no, "HQ").Wrapper);
             Assert.Equal(no, document.Object("DocumentHeader").Get(Document(kind, no, "HQ").Key));
             var lines = document.ArrayObjects("DocumentDetails");
             Assert.Equal(new[] { "STK0001", "STK0002" }, lines.Select(l => l.Get("AcStockID")).ToArray());
@@ -115,7 +115,7 @@ namespace SelreVik.Tests.Api
         }
 
         [Fact]
-        public void Stock_transfer_is_listed_by_its_number()
+        public void Stock_transfers_are_listed_by_number_and_by_document_date()
         {
             var no = NewNo("TL");
             Assert.Equal(HttpStatusCode.OK, Create("Transfer", no).Status);
@@ -124,6 +124,9 @@ namespace SelreVik.Tests.Api
             var transfers = JsonObject.Parse(body).ArrayObjects("StockTransfers");
             Assert.Equal(no, Assert.Single(transfers).Object("DocumentHeader").Get("AcStockTransferMID"));
             Assert.Equal(2, transfers[0].ArrayObjects("DocumentDetails").Count);
+            var today = DateTime.Today.ToString("yyyy-MM-dd");
+            Assert.Contains(no, Send(HttpMethod.Get, "StockTransfers/simple/DocumentDate/" + today + "/" + today).Body);
+            Assert.DoesNotContain(no, Send(HttpMethod.Get, "StockTransfers/simple/DocumentDate/2000-01-01/2000-01-31").Body);
         }
 
         private (HttpStatusCode Status, JsonObject Body) CreateRfid(string no, string type, string location, string stock, params string[] serials)
