@@ -9,7 +9,6 @@ using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Threading;
-using System.Web;
 using ServiceStack.Host;
 using ServiceStack.Web;
 
@@ -118,7 +117,7 @@ namespace ServiceStack.Host
         public string RemoteIp => GetHeader("X-Forwarded-For")?.Split(',')[0].Trim() ?? UserHostAddress;
         public bool IsLocal => request.IsLocal;
         public NameValueCollection Headers => request.Headers;
-        public NameValueCollection QueryString => queryString ?? (queryString = HttpUtility.ParseQueryString(request.Url.Query));
+        public NameValueCollection QueryString => queryString ?? (queryString = ParseQuery(request.Url.Query));
         public Dictionary<string, object> Items { get; } = new Dictionary<string, object>();
         public object Dto { get; set; }
 
@@ -140,9 +139,23 @@ namespace ServiceStack.Host
                 if (formData != null) return formData;
                 var ct = ContentType ?? "";
                 formData = ct.IndexOf("application/x-www-form-urlencoded", StringComparison.OrdinalIgnoreCase) >= 0
-                    ? HttpUtility.ParseQueryString(GetRawBody()) : new NameValueCollection();
+                    ? ParseQuery(GetRawBody()) : new NameValueCollection();
                 return formData;
             }
+        }
+
+        /// <summary>Name=value pairs of a query or form body. Not System.Web's HttpUtility: on Mono it swaps the process's
+        /// configuration for the web one, and ConfigurationManager.ConnectionStrings loses the program's entries.</summary>
+        static NameValueCollection ParseQuery(string query)
+        {
+            var map = new NameValueCollection();
+            foreach (var pair in (query ?? "").TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var parts = pair.Split(new[] { '=' }, 2);
+                string Decode(string s) => Uri.UnescapeDataString(s.Replace('+', ' '));
+                map.Add(Decode(parts[0]), parts.Length > 1 ? Decode(parts[1]) : "");
+            }
+            return map;
         }
 
         byte[] Body

@@ -366,7 +366,8 @@ public static class QueryProcedures
 	}
 
 	// Partner menus (JallaFen, VelriNix) come from the POS menu of the store: one all-day selling time at the store's location,
-	// the POS menu categories and items, and the modifier groups of the items.
+	// the POS menu categories and items (VelriNix: under the POS menu as parent category), the items' stock balance at the
+	// store's location, and the modifier groups of the items.
 	const string AllDay = "'ALLDAY'";
 	static string Modifiers(string brand) => string.Join(" UNION ALL ", Enumerable.Range(1, 10).Select(i =>
 		$@"SELECT g.AcPOSModifierGroupID AS Ac{brand}ModifierGroupID, g.AcPOSModifierGroupDesc AS Ac{brand}ModifierGroupName, it.AcPOSMenuCategoryItemAsID AS Ac{brand}SellingTimePlanCategoryItemAsID,
@@ -389,8 +390,9 @@ public static class QueryProcedures
 		c.Result($@"SELECT {AllDay} AS AcJallaFenSellingTimePlanSchMID, it.AcPOSMenuCategoryID AS AcJallaFenCategoryID, IFNULL(it.AcPOSMenuCategoryDesc, it.AcPOSMenuCategoryID) AS AcJallaFenCategoryName,
 				it.AcPOSMenuCategoryAsID AS AcJallaFenSellingTimePlanCategoryAsID, it.AcPOSMenuCategoryItemAsID AS AcJallaFenSellingTimePlanCategoryItemAsID, it.AcPOSMenuCategoryItemAsID AS AcJallaFenItemID,
 				it.StockDescription1 AS MenuItemName, IFNULL(it.StockDescription2, '') AS MenuItemDescription, IFNULL(it.StockPosPrice, 0) AS JallaFenItemPrice, '' AS MenuItemImageUrl,
-				it.StockBarcode, 1 AS StockVolume, it.AcStockID, it.AcStockUOMID
-			FROM AcPOSMenuCategoryItemAs it WHERE EXISTS (SELECT 1 FROM AcJallaFenStore2LocationAs WHERE JallaFenStoreID = @m AND IsActive = 'Y')
+				it.StockBarcode, 1 AS StockVolume, it.AcStockID, it.AcStockUOMID, st.AcJallaFenStoreLocationAsID || '-' || it.AcStockID || '-' || it.AcStockUOMID AS AcJallaFenItemBalanceLocationID,
+				IFNULL((SELECT SUM(b.BalanceQuantity) FROM AcStockBalanceLocation b WHERE b.AcLocationID = st.AcLocationID AND b.AcStockID = it.AcStockID AND b.AcStockUOMID = it.AcStockUOMID), 0) AS QuantityToJallaFen
+			FROM AcPOSMenuCategoryItemAs it JOIN AcJallaFenStore2LocationAs st ON st.JallaFenStoreID = @m AND st.IsActive = 'Y'
 			ORDER BY it.AcPOSMenuCategoryAsID, it.ItemPageNumber, it.ItemPositionInPage", ("m", PArg.S(c, 0, "MerchantID")));
 		return 0;
 	}
@@ -416,7 +418,7 @@ public static class QueryProcedures
 	public static int VelriNixCategoriesAndItems(ProcCall c)
 	{
 		c.Result($@"SELECT {AllDay} AS AcVelriNixSellingTimePlanSchMID, it.AcPOSMenuCategoryID AS AcVelriNixCategoryID, IFNULL(it.AcPOSMenuCategoryDesc, it.AcPOSMenuCategoryID) AS AcVelriNixCategoryName,
-				'' AS ParentAcVelriNixCategoryID, it.AcPOSMenuCategoryAsID AS AcVelriNixSellingTimePlanCategoryAsID, it.AcPOSMenuCategoryItemAsID AS AcVelriNixSellingTimePlanCategoryItemAsID,
+				it.AcPOSMenuID AS ParentAcVelriNixCategoryID, it.AcPOSMenuCategoryAsID AS AcVelriNixSellingTimePlanCategoryAsID, it.AcPOSMenuCategoryItemAsID AS AcVelriNixSellingTimePlanCategoryItemAsID,
 				IFNULL(it.StockPosPrice, 0) AS ItemPrice, it.AcPOSMenuCategoryItemAsID AS AcVelriNixItemID, 'N' AS IsSpecialTypeItem, '' AS SpecialType,
 				st.AcVelriNixStoreLocationAsID || '-' || it.AcStockID || '-' || it.AcStockUOMID AS AcVelriNixItemBalanceLocationID,
 				IFNULL((SELECT SUM(b.BalanceQuantity) FROM AcStockBalanceLocation b WHERE b.AcLocationID = st.AcLocationID AND b.AcStockID = it.AcStockID AND b.AcStockUOMID = it.AcStockUOMID), 0) AS QuantityToVelriNix,
