@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
@@ -87,13 +86,13 @@ namespace SelreVik.Tests.Api
         private object PosStatus(string brand, string orderId) =>
             Sql($"SELECT SubmitToPosStatus FROM {OrderTable(brand)} WHERE OrderId = @o", ("o", orderId));
 
-        private static object Order(string orderId, string merchantId) => new
+        private static object Order(string orderId, string merchantId, string itemId = "MAIN-DRINKS-1") => new
         {
             orderID = orderId, shortOrderNumber = "S-" + orderId, merchantID = merchantId, partnerMerchantID = "P-" + merchantId,
             paymentType = "CASH", orderTime = "2026-12-15T10:00:00", orderState = "ACCEPTED",
             currency = new { code = "MYR", symbol = "RM", exponent = 2 },
             featureFlags = new { orderAcceptedType = "AUTO", orderType = "FOOD" },
-            items = new[] { new { id = "MAIN-DRINKS-1", grabItemID = "G-1", quantity = 2, price = 10100, tax = 0, modifiers = new[] { new { id = "SUGAR-EXTRA", price = 100, tax = 0, quantity = 1 } } } },
+            items = new[] { new { id = itemId, grabItemID = "G-1", quantity = 2, price = 10100, tax = 0, modifiers = new[] { new { id = "SUGAR-EXTRA", price = 100, tax = 0, quantity = 1 } } } },
             price = new { subtotal = 10100, tax = 0, eaterPayment = 10100 },
             receiver = new { name = "Aminah", phones = "60123456789", address = new { address = "1 Jalan Ampang", postcode = "50450", coordinates = new { latitude = 3.15, longitude = 101.7 } } },
             orderReadyEstimation = new { allowChange = false, estimatedOrderReadyTime = "2026-12-15T10:30:00" }
@@ -120,6 +119,22 @@ namespace SelreVik.Tests.Api
             Assert.Contains("Invalid client_secret", bad.Content.ReadAsStringAsync().Result);
         }
 
+        [Fact]
+        public void Velrinix_token_needs_a_security_row_allowing_it()
+        {
+            Sql("UPDATE AcWebApiUserSecurityAs SET IsAllow = 'N' WHERE AcWebApiObjectSecurityID = 'VelriNixGetPartnerAccessToken.POST'");
+            try
+            {
+                var refused = ProgramFixture.Send(FProgram.Client(null), HttpMethod.Post, "velrinix/oauth/token", new { client_id = "smart", client_secret = "smart123" });
+                Assert.Equal(HttpStatusCode.Forbidden, refused.StatusCode);
+                Assert.Contains("No permission allowed for this api.", refused.Content.ReadAsStringAsync().Result);
+            }
+            finally
+            {
+                Sql("UPDATE AcWebApiUserSecurityAs SET IsAllow = 'Y' WHERE AcWebApiObjectSecurityID = 'VelriNixGetPartnerAccessToken.POST'");
+            }
+        }
+
         [Theory]
         [InlineData("JallaFen", "JF-STORE-HQ", "AcJallaFenItemBalanceLocation", "LastSyncQuantityJallaFen")]
         [InlineData("velrinix", "VN-STORE-HQ", "AcVelriNixItemBalanceLocation", "LastSyncQuantityVelriNix")]
@@ -134,6 +149,23 @@ namespace SelreVik.Tests.Api
             Assert.Contains("\"MYR\"", text);
             // HQ holds 100 of STK0001: the quantity offered is saved under the app lock.
             Assert.Equal(100m, Convert.ToDecimal(Sql($"SELECT {quantityColumn} FROM {balanceTable} WHERE AcStockID = 'STK0001' AND {balanceTable}ID LIKE '%HQ%'")));
+        }
+
+        [Fact]
+        public void Menu_balances_are_not_written_while_another_session_holds_the_app_lock()
+        {
+            const string row = "JF-OUTLET1-STK0002-UNIT";
+            using (var holder = new SqlConnection(ConnectionString))
+            {
+                holder.Open();
+                new SqlCommand("EXEC sp_getapplock @Resource = 'JallaFenBalanceSync', @LockMode = 'Exclusive', @LockOwner = 'Session', @LockTimeout = 0", holder).ExecuteNonQuery();
+                Sql("DELETE FROM AcJallaFenItemBalanceLocation WHERE AcJallaFenItemBalanceLocationID = @r", ("r", row));
+                Assert.Equal(HttpStatusCode.OK, ProgramFixture.Send(FProgram.Client(), HttpMethod.Get, "JallaFen/merchant/menu?merchantID=JF-STORE-OUTLET1").StatusCode);
+                Assert.Null(Sql("SELECT LastSyncQuantityJallaFen FROM AcJallaFenItemBalanceLocation WHERE AcJallaFenItemBalanceLocationID = @r", ("r", row)));
+                new SqlCommand("EXEC sp_releaseapplock @Resource = 'JallaFenBalanceSync', @LockOwner = 'Session'", holder).ExecuteNonQuery();
+            }
+            Assert.Equal(HttpStatusCode.OK, ProgramFixture.Send(FProgram.Client(), HttpMethod.Get, "JallaFen/merchant/menu?merchantID=JF-STORE-OUTLET1").StatusCode);
+            Assert.Equal(40m, Convert.ToDecimal(Sql("SELECT LastSyncQuantityJallaFen FROM AcJallaFenItemBalanceLocation WHERE AcJallaFenItemBalanceLocationID = @r", ("r", row))));
         }
 
         [Theory]
@@ -166,6 +198,19 @@ namespace SelreVik.Tests.Api
             Assert.Equal("2", item["Quantity"]);
             Assert.Equal(100m, decimal.Parse(item["Price"]));
             Assert.Equal("Success", PosStatus(brand, orderId));
+        }
+
+        [Theory]
+        [InlineData("JallaFen", "JF-STORE-HQ")]
+        [InlineData("velrinix", "VN-STORE-HQ")]
+        public void An_order_with_an_item_off_the_menu_is_refused_whole_and_not_pushed(string brand, string store)
+        {
+            var orderId = brand + "-ORD-OFFMENU";
+            var answer = Json(ProgramFixture.Send(FProgram.Client(), HttpMethod.Post, brand + "/orders", Order(orderId, store, "NO-SUCH-ITEM")));
+            Assert.Equal("500", answer["status"]);
+            Assert.Equal("Error saving order: Item with ID 'NO-SUCH-ITEM' not found.", answer["message"]);
+            Assert.Null(PosStatus(brand, orderId));
+            Assert.Empty(FPos.Received(orderId));
         }
 
         [Theory]
@@ -214,6 +259,22 @@ namespace SelreVik.Tests.Api
 
             var missing = Json(ProgramFixture.Send(client, HttpMethod.Put, brand + "/order/state", new { merchantID = store, orderID = "NO-SUCH-ORDER", state = "COLLECTED" }));
             Assert.Equal("404", missing["status"]);
+        }
+
+        [Fact]
+        public void Legacy_jallafen_webhooks_store_the_order_and_its_status_and_push_both()
+        {
+            var client = FProgram.Client(null);
+            var submitted = Json(ProgramFixture.Send(client, HttpMethod.Post, "JallaFenSubmitOrder", Order("JF-ORD-LEGACY", "JF-STORE-OUTLET1")));
+            Assert.Equal("Order saved and pushed to POS successfully", submitted["message"]);
+            var updated = Json(ProgramFixture.Send(client, HttpMethod.Post, "UpdateOrderStatus", new { merchantID = "JF-STORE-OUTLET1", orderID = "JF-ORD-LEGACY", state = "COLLECTED" }));
+            Assert.Equal("Order saved and pushed to POS successfully", updated["message"]);
+
+            var received = FPos.Received("JF-ORD-LEGACY");
+            Assert.Equal(2, received.Count);
+            Assert.Equal("ACCEPTED", received[0].Body.Order["OrderStatus"]);
+            Assert.Equal("STK0001", received[0].Body.Items.Single()["AcStockID"]);
+            Assert.Equal("COLLECTED", received[1].Body.Order["OrderStatus"]);
         }
 
         [Fact]
