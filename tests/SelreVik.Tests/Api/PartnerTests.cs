@@ -169,11 +169,14 @@ namespace SelreVik.Tests.Api
         }
 
         [Theory]
-        [InlineData("JallaFen", "", "400")]
-        [InlineData("JallaFen", "NO-SUCH-STORE", "404")]
-        public void Merchant_menu_without_a_known_merchant_answers_the_error_in_its_status(string brand, string store, string code)
+        [InlineData("JallaFen", "", "400", 200)]
+        [InlineData("JallaFen", "NO-SUCH-STORE", "404", 200)]
+        [InlineData("velrinix", "", "400", 200)]
+        [InlineData("velrinix", "NO-SUCH-STORE", "404", 404)]
+        public void Merchant_menu_without_a_known_merchant_answers_the_error_in_its_status(string brand, string store, string code, int httpStatus)
         {
             var response = ProgramFixture.Send(FProgram.Client(), HttpMethod.Get, brand + "/merchant/menu?merchantID=" + store);
+            Assert.Equal(httpStatus, (int)response.StatusCode);
             Assert.Equal(code, response.Content.ReadAsStringAsync().Result.FromJson<SelreVik.ServiceModel.GrabGetMenuResponse>().responseStatus.ErrorCode);
         }
 
