@@ -162,6 +162,31 @@ INSERT INTO AcQuavilorOMSStore (AcQuavilorOMSStoreID, AcQuavilorOMSStoreDesc, Ac
 VALUES ('OMS1', 'Quavilor OMS', 'GALSARO', 'HQ', 'Y', 'HQ', '0', 'ISSUE', 'SMART', 'OMS');
 INSERT INTO AcQuavilorOMSLocationAs (AcLocationID, AcQuavilorOMSStoreID, OMSLocation) VALUES ('HQ', 'OMS1', 'HQ');
 
+-- RFID stock: the adjustment statuses and one tagged unit of STK0001 already registered.
+INSERT INTO AcRFIDCyrivelStockAdjustmentType (AcRFIDCyrivelStockAdjustmentTypeID, AcRFIDCyrivelStockAdjustmentTypeDesc, PlusMinus, AdjustmentFactor) VALUES
+ ('NEW', 'New Tag', '+', 1),
+ ('AVAILABLE', 'Available', '+', 1),
+ ('NOT_AVAILABLE', 'Not Available', '-', -1);
+INSERT INTO AcRFIDCyrivelStockCompany (AcRFIDCyrivelStockCompanyID, AcStockID, AcStockUOMID, AcCompanyID, RFIDSerialNumber, RFIDStatus, RFIDQuantityBalance, IsPosSellable) VALUES
+ ('RFID-0001', 'STK0001', 'UNIT', 'GALSARO', 'E2000017221101441890', 'AVAILABLE', 1, 'Y');
+-- The in-transit location that stock transits pass through.
+INSERT INTO AcLocation (AcLocationId, AcLocationDesc, AcCompanyID, IsActive) VALUES ('TRANSIT', 'Goods In Transit', 'GALSARO', 'Y');
+-- Payment-gateway stores: one merchant secret kept encrypted (Rijndael, the program's key), one kept as plain text.
+INSERT INTO AcRazerInvoiceStore (AcRazerInvoiceStoreID, AcRazerInvoiceStoreDesc, AcCompanyID, AcLocationID, IsActive, MerchantID, MerchantKey, MerchantSecretKey, IsSandBox, ServiceUrlSandbox, ServiceUrlProduction, AcPaymentCode, CreateBy, CreateDate) VALUES
+ ('RZ-HQ', 'Razer HQ', 'GALSARO', 'HQ', 'Y', 'galsaro_hq', 'verify-key-hq', 'd/0zzF8z/+Zts8kni/gh2VmvajFySo5h1ZkN+psQyTc=', 'Y', 'https://sandbox.merchant.example/galsaro_hq', 'https://pay.merchant.example/galsaro_hq', 'EWALLET', 'SMART', '2026-01-01 00:00:00.000'),
+ ('RZ-OUTLET1', 'Razer Outlet 1', 'GALSARO', 'OUTLET1', 'Y', 'galsaro_outlet1', 'verify-key-o1', 'razer-secret-plain', 'Y', 'https://sandbox.merchant.example/galsaro_outlet1', 'https://pay.merchant.example/galsaro_outlet1', 'EWALLET', 'SMART', '2026-01-01 00:00:00.000');
+-- Meter reading and rental billing: the package user the invoices are numbered for, the rental charge item, a metered copier
+-- (mono and colour meters) and a rental-only machine on contract CT-0001 of customer 300-C0001.
+INSERT OR IGNORE INTO AcUser (AcUserID, AcUserName) VALUES ('WEB API', 'Web API');
+UPDATE AcCompanySystemSetting SET AcStockIDMRRental = 'RENTAL', AcStockUOMIDMRRental = 'UNIT' WHERE AcCompanyID = 'GALSARO';
+INSERT INTO AcStockCompany (AcStockCompanyID, AcCompanyID, AcStockID, AcStockUOMID, StockDescription1, StockCost, StockPrice1, StockBarcode, StockIsActive, StockIsGSTInclusive, StockIsSerialNumber, StockIsMeterReading, IsStockNotesAddToSales, AcStockUOMIDBaseID, AcStockTypeID, AccountNoSales, AcEInvoiceItemClassificationID, AcEInvoiceItemTaxTypeID, AcTaxIDSupply, AcTaxIDSupplySST, AcCustomerID, MRAgreement, MRBillingDay, MRCalculationMethod, MRDateInstalled, MRModel, MRRentalFees, StockExtraRemark1, ShipToAddress1, ShipToAddress2, Stamp, EditDate) VALUES
+ ('GALSARO-RENTAL-UNIT', 'GALSARO', 'RENTAL', 'UNIT', 'Machine Rental Charge', 0, 0, 'RENTAL', 'Y', 'N', 'N', 'N', 'N', 'UNIT', 'SERVICE', '500-000', '022', '02', 'SR', 'SVT8', NULL, NULL, NULL, NULL, NULL, NULL, 0, NULL, NULL, NULL, 1, '2026-01-01 00:00:00.000'),
+ ('GALSARO-TMSB0001-UNIT', 'GALSARO', 'TMSB0001', 'UNIT', 'Colour Copier X1', 0, 0, 'SN-X1-0001', 'Y', 'N', 'N', 'Y', 'N', 'UNIT', 'STOCK', '500-000', '022', '02', 'SR', 'SVT8', '300-C0001', 'CT-0001', 1, '1', '2026-01-01', 'Copier X1', 100, 'Copier X1 RM100|0|CT-0001 36 months|RM10', '10 Jalan Pelanggan', 'Level 2', 1, '2026-01-01 00:00:00.000'),
+ ('GALSARO-RNT0001-UNIT', 'GALSARO', 'RNT0001', 'UNIT', 'Shredder S1', 0, 0, 'SN-S1-0001', 'Y', 'N', 'N', 'N', 'N', 'UNIT', 'STOCK', '500-000', '022', '02', 'SR', 'SVT8', '300-C0001', 'CT-0001', 1, '1', '2026-01-01', 'Shredder S1', 80, 'Shredder S1 RM80|0|CT-0001 12 months|', '10 Jalan Pelanggan', 'Level 3', 1, '2026-01-01 00:00:00.000');
+INSERT INTO AcStockMeterReading (AcCompanyID, AcMRMeterTypeID, AcStockID, AcStockUOMID, Active, MRChargeDay, MRLastMeter, MRMinCharge, MRMinCopies, MRSpoilePercent, Price) VALUES
+ ('GALSARO', 'MONO', 'TMSB0001', 'UNIT', 'Y', 0, 1000, 0, 0, 0, 0.05),
+ ('GALSARO', 'COLOUR', 'TMSB0001', 'UNIT', 'Y', 0, 500, 0, 0, 0, 0.30);
+
 -- Customer documents: a serial-numbered stock with three serials in hand at HQ.
 INSERT INTO AcStockCompany (AcStockCompanyID, AcCompanyID, AcStockID, AcStockUOMID, StockDescription1, StockDescription2, StockCost, StockPrice1, StockPosPrice, StockBarcode, StockIsActive, StockIsGSTInclusive, StockIsSerialNumber, StockIsMeterReading, AcStockUOMIDBaseID, StockRootUomCost, AcStockTypeID, AccountNoSales, AccountNoSalesReturn, AccountNoSalesDiscount, AccountNoPurchase, AccountNoPurchaseReturn, AccountNoPurchaseDiscount, AcEInvoiceItemClassificationID, AcEInvoiceItemTaxTypeID, AcTaxIDSupply, AcTaxIDPurchase, AcTaxIDSupplySST, AcTaxIDPurchaseSST, Stamp, EditDate) VALUES
  ('GALSARO-STK0003-UNIT', 'GALSARO', 'STK0003', 'UNIT', 'Espresso Machine', 'Serial numbered', 800, 1200, 1200, '9555000000035', 'Y', 'N', 'Y', 'N', 'UNIT', 800, 'STOCK', '500-000', '510-000', '520-000', '600-000', '610-000', '620-000', '022', '01', 'SR', 'TX', 'SLT10', 'PSLT10', 1, '2026-01-01 00:00:00.000');
