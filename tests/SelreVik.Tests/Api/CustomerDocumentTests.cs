@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Data.SqlClient;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
 using ServiceStack;
 using ServiceStack.Text;
@@ -122,7 +121,6 @@ namespace SelreVik.Tests.Api
                 payments = new[] { new Dictionary<string, object> { { key, no }, { "ItemNo", "1" }, { "AcPaymentCode", "CASH" }, { "PaymentType", "CASH" }, { "Amount", 150m } } };
             }
             var body = Doc(wrapper, header, gst ? Gst(Lines(key, no)) : Lines(key, no), payments);
-            if (wrapper == "CustomerCreditNote") ((Dictionary<string, object>)body[wrapper])["DocumentKnockOffDetails"] = new object[0];
             return body;
         }
 
@@ -374,6 +372,34 @@ namespace SelreVik.Tests.Api
             var stored = Stored(answer, wrapper);
             Assert.Equal(new[] { "SN-0001", "SN-0002" }, stored.ArrayObjects("DocumentDetails")[0].ArrayObjects(serialTable).Select(x => x["StockSerialNumber"]).OrderBy(x => x));
             Assert.Equal(2, Count(serialTable, key, no));
+        }
+
+        // Foreign currency: the local amounts are the sums of the local line amounts sent (plus local GST), the cent balance
+        // is converted at the document rate (-0.03 x 3.3 = -0.10); an unknown currency is refused.
+        [Theory]
+        [InlineData("CustomerInvoices/Currency/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceM", 494.90)]
+        [InlineData("CustomerInvoices/GST/SGP/Currency/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceM", 539.45)]
+        [InlineData("CustomerSalesOrders/Currency/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", 494.90)]
+        [InlineData("CustomerSalesOrders/GST/SGP/Currency/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", 539.45)]
+        public void Currency_document_keeps_local_amounts_at_its_rate(string path, string wrapper, string key, string headerTable, double localFinal)
+        {
+            var no = NewNo("FX");
+            var body = Payload(path, wrapper, key, no);
+            var doc = (Dictionary<string, object>)body[wrapper];
+            var header = (Dictionary<string, object>)doc["DocumentHeader"];
+            header["AcCurrencyID"] = "SGD"; header["CurrencyRate"] = 3.3m; header["DocumentCentBalance"] = -0.03m;
+            foreach (var line in (List<Dictionary<string, object>>)doc["DocumentDetails"])
+            {
+                line["ItemLocalTotalPrice"] = (decimal)line["ItemTotalPrice"] * 3.3m;
+                if (line.ContainsKey("ItemGSTAmount")) line["ItemLocalGSTAmount"] = (decimal)line["ItemGSTAmount"] * 3.3m;
+            }
+            var stored = Stored(Send(HttpMethod.Post, path, body), wrapper).Object("DocumentHeader");
+            Assert.Equal("SGD", stored["AcCurrencyID"]);
+            Assert.Equal((decimal)localFinal, Convert.ToDecimal(Scalar("SELECT DocumentLocalFinalAmount FROM " + headerTable + " WHERE " + key + " = @p0", no)));
+            Assert.Equal(-0.10m, Convert.ToDecimal(Scalar("SELECT DocumentLocalCentBalance FROM " + headerTable + " WHERE " + key + " = @p0", no)));
+            header[key] = "X" + no; header["AcCurrencyID"] = "XXX";
+            Assert.Contains("Currency not exists. Currency ID: XXX", Send(HttpMethod.Post, path, body).ToJson());
+            Assert.Equal(0, Count(headerTable, key, "X" + no));
         }
     }
 }
