@@ -81,7 +81,7 @@ namespace SelreVik.Tests.Api
             var response = ProgramFixture.Send(FClient, method, path, body);
             var text = response.Content.ReadAsStringAsync().Result;
             FOut.WriteLine(method + " " + path + " -> " + (int)response.StatusCode + " " + (text.Length > 600 ? text.Substring(0, 600) : text));
-            var json = JsonObject.Parse(text);
+            var json = text.StartsWith("{") ? JsonObject.Parse(text) : new JsonObject();
             json["Status"] = ((int)response.StatusCode).ToString();
             return json;
         }
