@@ -158,20 +158,6 @@ namespace ServiceStack.Host
             }
         }
 
-        /// <summary>Name=value pairs of a query or form body. Not System.Web's HttpUtility: on Mono it swaps the process's
-        /// configuration for the web one, and ConfigurationManager.ConnectionStrings loses the program's entries.</summary>
-        static NameValueCollection ParseQuery(string query)
-        {
-            var map = new NameValueCollection();
-            foreach (var pair in (query ?? "").TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                var parts = pair.Split(new[] { '=' }, 2);
-                string Decode(string s) => Uri.UnescapeDataString(s.Replace('+', ' '));
-                map.Add(Decode(parts[0]), parts.Length > 1 ? Decode(parts[1]) : "");
-            }
-            return map;
-        }
-
         byte[] Body
         {
             get
