@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data.SqlClient;
+using System.Net;
+using System.Net.Http;
+using ServiceStack;
+using ServiceStack.Text;
+using Xunit;
+
+namespace SelreVik.Tests.Api
+{
+    /// <summary>Supplier documents (issue 17): purchase orders, invoices, credit/debit/refund notes, goods receive/return notes.</summary>
+    [Collection("Program")]
+    public class SupplierDocumentTests
+    {
+        private readonly ProgramFixture FProgram;
+        private static int FSeq;
+
+        public SupplierDocumentTests(ProgramFixture program)
+        {
+            FProgram = program;
+        }
+
+        private static string NewNo(string prefix) => prefix + DateTime.Now.ToString("HHmmss") + (++FSeq).ToString("000");
+
+        private static Dictionary<string, object> Line(string key, string no, int itemNo, string stock, decimal price, decimal qty) => new Dictionary<string, object>
+        {
+            { key, no }, { "ItemNo", itemNo }, { "AcStockID", stock }, { "AcStockUOMID", "UNIT" }, { "ItemUnitPrice", price }, { "ItemQuantity", qty },
+            { "ItemGrossTotal", price * qty }, { "ItemDiscountAmount", 0m }, { "ItemTotalPrice", price * qty }, { "ItemRemark1", stock }
+        };
+
+        // A document of two lines (2 x 30 + 3 x 10 = 90) at HQ; fields other documents have are ignored by the request binder.
+        private static object Document(string wrapper, string key, string no, string supplier = "400-S0001", string invoice = null, string stock = "STK0002", int lines = 2)
+        {
+            var header = new Dictionary<string, object> { { key, no }, { "AcLocationID", "HQ" }, { "AcSupplierID", supplier }, { "DocumentDate", DateTime.Today }, { "DeliveryDate", DateTime.Today },
+                { "AcCurrencyID", "MYR" }, { "CurrencyRate", 1m }, { "SupplierInvoiceNumber", "S" + no }, { "SupplierCreditNoteNumber", "S" + no }, { "SupplierRefundNoteNumber", "S" + no },
+                { "SupplierDONumber", "S" + no }, { "DocumentReason", "Returned goods" } };
+            if (invoice != null) header["AcSupInvoiceMID"] = invoice;
+            var details = new List<Dictionary<string, object>> { Line(key, no, 1, "STK0001", 30, 2), Line(key, no, 2, stock, 10, 3) }.GetRange(0, lines);
+            var payments = new[] { new Dictionary<string, object> { { key, no }, { "ItemNo", 1 }, { "AcBillPaymentMethodID", "CASH" }, { "ItemCurrencyPaymentAmount", lines == 2 ? 90m : 0m } } };
+            var knockOff = invoice == null ? new object[0] : new[] { new Dictionary<string, object> { { key, no }, { "ItemNo", 1 }, { "MatchType", "Supplier Invoice" }, { "MatchDocumentNo", invoice },
+                { "ItemCurrencyAmount", 90m }, { "ItemCurrencyAppliedAmount", 50m }, { "ItemRemark1", "" } } };
+            return new Dictionary<string, object> { { wrapper, new Dictionary<string, object> { { "DocumentHeader", header }, { "DocumentDetails", details }, { "DocumentPaymentDetails", payments }, { "DocumentKnockOffDetails", knockOff } } } };
+        }
+
+        private (HttpStatusCode, JsonObject) Post(string path, object body)
+        {
+            var response = ProgramFixture.Send(FProgram.Client(), HttpMethod.Post, path, body);
+            return (response.StatusCode, JsonObject.Parse(response.Content.ReadAsStringAsync().Result));
+        }
+
+        private static int Count(string table, string key, string no)
+        {
+            using (var db = new SqlConnection(ConfigurationManager.ConnectionStrings["GalsaRo"].ConnectionString))
+            using (var cmd = new SqlCommand("SELECT COUNT(*) FROM " + table + " WHERE " + key + " = @no", db))
+            {
+                db.Open();
+                cmd.Parameters.AddWithValue("no", no);
+                return Convert.ToInt32(cmd.ExecuteScalar());
+            }
+        }
+
+        private string Invoice()
+        {
+            var no = NewNo("SI");
+            var (status, json) = Post("SupplierInvoices/simple", Document("SupplierInvoice", "AcSupInvoiceMID", no));
+            Assert.True(status == HttpStatusCode.OK, json.ToJson());
+            return no;
+        }
+
+        [Theory]
+        [InlineData("SupplierPurchaseOrders/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false)]
+        [InlineData("SupplierPurchaseOrders/Currency/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false)]
+        [InlineData("SupplierPurchaseOrders/GST/SGP/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false)]
+        [InlineData("SupplierPurchaseOrders/GST/SGP/Currency/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false)]
+        [InlineData("SupplierInvoices/simple", "SupplierInvoice", "AcSupInvoice", false)]
+        [InlineData("SupplierInvoices/Currency/simple", "SupplierInvoice", "AcSupInvoice", false)]
+        [InlineData("SupplierCreditNotes/simple", "SupplierCreditNote", "AcSupCreditNote", true)]
+        [InlineData("SupplierCreditNotes//Currency/simple", "SupplierCreditNote", "AcSupCreditNote", true)]
+        [InlineData("SupplierDebitNotes/simple", "SupplierDebitNote", "AcSupDebitNote", true)]
+        [InlineData("SupplierDebitNotes/Currency/simple", "SupplierDebitNote", "AcSupDebitNote", true)]
+        [InlineData("SupplierRefundNotes/simple", "SupplierRefundNote", "AcSupRefundNote", true)]
+        [InlineData("SupplierRefundNotes/Currency/simple", "SupplierRefundNote", "AcSupRefundNote", true)]
+        [InlineData("SupplierGoodsReceiveNotes/simple", "SupplierGoodsReceiveNote", "AcSupGoodsReceiveNote", false)]
+        [InlineData("SupplierGoodsReturnNotes/simple", "SupplierGoodsReturnNote", "AcSupGoodsReturnNote", false)]
+        public void Document_is_saved_posted_and_read_back(string path, string wrapper, string table, bool onInvoice)
+        {
+            var key = table + "MID";
+            var no = NewNo("D");
+            var (status, json) = Post(path, Document(wrapper, key, no, invoice: onInvoice ? Invoice() : null));
+            Assert.True(status == HttpStatusCode.OK, path + " " + json.ToJson());
+            var document = json.Object(wrapper);
+            var header = document.Object("DocumentHeader");
+            Assert.Equal(no, header[key]);
+            Assert.Equal("400-S0001", header["AcSupplierID"]);
+            Assert.Equal(90m, decimal.Parse(header["DocumentFinalAmount"]));
+            Assert.Equal(2, document.ArrayObjects("DocumentDetails").Count);
+            Assert.Equal(1, Count(table + "M", key, no));
+            Assert.Equal(2, Count(table + "D", key, no));
+        }
+    }
+}
