@@ -27,14 +27,16 @@ namespace SelreVik.Tests.Api
         private static Dictionary<string, object> Line(string key, string no, int itemNo, string stock, decimal price, decimal qty) => new Dictionary<string, object>
         {
             { key, no }, { "ItemNo", itemNo }, { "AcStockID", stock }, { "AcStockUOMID", "UNIT" }, { "ItemUnitPrice", price }, { "ItemQuantity", qty },
-            { "ItemGrossTotal", price * qty }, { "ItemDiscountAmount", 0m }, { "ItemTotalPrice", price * qty }, { "ItemRemark1", stock }
+            { "ItemGrossTotal", price * qty }, { "ItemDiscountAmount", 0m }, { "ItemTotalPrice", price * qty }, { "ItemRemark1", stock },
+            { "AcTaxID", "TX" }, { "ItemGSTPercent", 9m }, { "ItemGSTAmount", price * qty * 0.09m }, { "ItemLocalGrossTotal", 2 * price * qty }, { "ItemLocalDiscountAmount", 0m }, { "ItemLocalTotalPrice", 2 * price * qty }
         };
 
-        // A document of two lines (2 x 30 + 3 x 10 = 90) at HQ; fields other documents have are ignored by the request binder.
+        // A document of two lines (2 x 30 + 3 x 10 = 90, GST 9% = 8.10, local amounts at rate 2) at HQ; the fields a
+        // document does not have are ignored by the request binder.
         private static object Document(string wrapper, string key, string no, string supplier = "400-S0001", string invoice = null, string stock = "STK0002", int lines = 2)
         {
             var header = new Dictionary<string, object> { { key, no }, { "AcLocationID", "HQ" }, { "AcSupplierID", supplier }, { "DocumentDate", DateTime.Today }, { "DeliveryDate", DateTime.Today },
-                { "AcCurrencyID", "MYR" }, { "CurrencyRate", 1m }, { "SupplierInvoiceNumber", "S" + no }, { "SupplierCreditNoteNumber", "S" + no }, { "SupplierRefundNoteNumber", "S" + no },
+                { "AcCurrencyID", "MYR" }, { "CurrencyRate", 2m }, { "SupplierInvoiceNumber", "S" + no }, { "SupplierCreditNoteNumber", "S" + no }, { "SupplierRefundNoteNumber", "S" + no },
                 { "SupplierDONumber", "S" + no }, { "DocumentReason", "Returned goods" } };
             if (invoice != null) header["AcSupInvoiceMID"] = invoice;
             var details = new List<Dictionary<string, object>> { Line(key, no, 1, "STK0001", 30, 2), Line(key, no, 2, stock, 10, 3) }.GetRange(0, lines);
@@ -70,21 +72,21 @@ namespace SelreVik.Tests.Api
         }
 
         [Theory]
-        [InlineData("SupplierPurchaseOrders/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false)]
-        [InlineData("SupplierPurchaseOrders/Currency/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false)]
-        [InlineData("SupplierPurchaseOrders/GST/SGP/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false)]
-        [InlineData("SupplierPurchaseOrders/GST/SGP/Currency/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false)]
-        [InlineData("SupplierInvoices/simple", "SupplierInvoice", "AcSupInvoice", false)]
-        [InlineData("SupplierInvoices/Currency/simple", "SupplierInvoice", "AcSupInvoice", false)]
-        [InlineData("SupplierCreditNotes/simple", "SupplierCreditNote", "AcSupCreditNote", true)]
-        [InlineData("SupplierCreditNotes//Currency/simple", "SupplierCreditNote", "AcSupCreditNote", true)]
-        [InlineData("SupplierDebitNotes/simple", "SupplierDebitNote", "AcSupDebitNote", true)]
-        [InlineData("SupplierDebitNotes/Currency/simple", "SupplierDebitNote", "AcSupDebitNote", true)]
-        [InlineData("SupplierRefundNotes/simple", "SupplierRefundNote", "AcSupRefundNote", true)]
-        [InlineData("SupplierRefundNotes/Currency/simple", "SupplierRefundNote", "AcSupRefundNote", true)]
-        [InlineData("SupplierGoodsReceiveNotes/simple", "SupplierGoodsReceiveNote", "AcSupGoodsReceiveNote", false)]
-        [InlineData("SupplierGoodsReturnNotes/simple", "SupplierGoodsReturnNote", "AcSupGoodsReturnNote", false)]
-        public void Document_is_saved_posted_and_read_back(string path, string wrapper, string table, bool onInvoice)
+        [InlineData("SupplierPurchaseOrders/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false, 90)]
+        [InlineData("SupplierPurchaseOrders/Currency/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false, 90)]
+        [InlineData("SupplierPurchaseOrders/GST/SGP/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false, 98.1)]
+        [InlineData("SupplierPurchaseOrders/GST/SGP/Currency/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false, 98.1)]
+        [InlineData("SupplierInvoices/simple", "SupplierInvoice", "AcSupInvoice", false, 90)]
+        [InlineData("SupplierInvoices/Currency/simple", "SupplierInvoice", "AcSupInvoice", false, 90)]
+        [InlineData("SupplierCreditNotes/simple", "SupplierCreditNote", "AcSupCreditNote", true, 90)]
+        [InlineData("SupplierCreditNotes//Currency/simple", "SupplierCreditNote", "AcSupCreditNote", true, 90)]
+        [InlineData("SupplierDebitNotes/simple", "SupplierDebitNote", "AcSupDebitNote", true, 90)]
+        [InlineData("SupplierDebitNotes/Currency/simple", "SupplierDebitNote", "AcSupDebitNote", true, 90)]
+        [InlineData("SupplierRefundNotes/simple", "SupplierRefundNote", "AcSupRefundNote", true, 90)]
+        [InlineData("SupplierRefundNotes/Currency/simple", "SupplierRefundNote", "AcSupRefundNote", true, 90)]
+        [InlineData("SupplierGoodsReceiveNotes/simple", "SupplierGoodsReceiveNote", "AcSupGoodsReceiveNote", false, 90)]
+        [InlineData("SupplierGoodsReturnNotes/simple", "SupplierGoodsReturnNote", "AcSupGoodsReturnNote", false, 90)]
+        public void Document_is_saved_posted_and_read_back(string path, string wrapper, string table, bool onInvoice, double final)
         {
             var key = table + "MID";
             var no = NewNo("D");
@@ -94,7 +96,9 @@ namespace SelreVik.Tests.Api
             var header = document.Object("DocumentHeader");
             Assert.Equal(no, header[key]);
             Assert.Equal("400-S0001", header["AcSupplierID"]);
-            Assert.Equal(90m, decimal.Parse(header["DocumentFinalAmount"]));
+            Assert.Equal((decimal)final, decimal.Parse(header["DocumentFinalAmount"]));
+            if (header.ContainsKey("CurrencyRate"))
+                Assert.Equal(180m, decimal.Parse(header["DocumentLocalFinalAmount"]));
             Assert.Equal(2, document.ArrayObjects("DocumentDetails").Count);
             Assert.Equal(1, Count(table + "M", key, no));
             Assert.Equal(2, Count(table + "D", key, no));
