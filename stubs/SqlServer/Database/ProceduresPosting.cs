@@ -33,7 +33,6 @@ public static class PostingProcedures
 {
 	// Posting procedures of the accounting package (stock, ledger, GST, matching, e-invoice, posting state): the stand-in keeps
 	// the documents as the Web API saved them and posts nothing.
-	[Procedure("pfAcDocumentMatchHVoidDocument")]
 	[Procedure("pfAcWMSBCSCancelVoidDocument")]
 	[Procedure("pfAcWMSBCSExportRemove")]
 	[Procedure("pfPostCARHRNewEmployee")]
@@ -131,6 +130,16 @@ public static class PostingProcedures
 	[Procedure("pfPostSupRefundNoteGST")]
 	[Procedure("pfPostSupRefundNotePostingState")]
 	[Procedure("pfPostSupRefundNoteStock")]	public static int Post(ProcCall c) => 0;
+
+	// Voids a document by its number and type: it is marked cancelled, so matching and outstanding listings pass it over.
+	[Procedure("pfAcDocumentMatchHVoidDocument", "DocumentNo", "DocumentType", "AcUserID")]
+	public static int VoidDocument(ProcCall c)
+	{
+		var table = PArg.S(c, 1, "DocumentType") switch { "Purchase Order" => "AcSupPurchaseOrder", "Sales Order" => "AcCusSalesOrder", "Quotation" => "AcCusQuotation", _ => null };
+		if (table != null)
+			c.Exec($"UPDATE {table}M SET IsCancel = 'Y', EditBy = @by, EditDate = @now WHERE {table}MID = @no", ("no", PArg.S(c, 0, "DocumentNo")), ("by", PArg.S(c, 2, "AcUserID")), ("now", PArg.Now));
+		return 0;
+	}
 
 	// Next number of a document type for a company: prefix + zero-padded running number of its AcDocumentAs row.
 	[Procedure("pfGetSystemDocument", "AcDocumentDID", "AcCompanyID", "AcUserID")]

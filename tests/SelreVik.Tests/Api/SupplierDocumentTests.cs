@@ -103,5 +103,55 @@ namespace SelreVik.Tests.Api
             Assert.Equal(1, Count(table + "M", key, no));
             Assert.Equal(2, Count(table + "D", key, no));
         }
+   
+        private static string Scalar(string sql, string no)
+        {
+            using (var db = new SqlConnection(ConfigurationManager.ConnectionStrings["GalsaRo"].ConnectionString))
+            using (var cmd = new SqlCommand(sql, db))
+            {
+                db.Open();
+                cmd.Parameters.AddWithValue("no", no);
+                return Convert.ToString(cmd.ExecuteScalar());
+            }
+        }
+
+        private string PurchaseOrder(string variant)
+        {
+            var no = NewNo("PO");
+            var (status, json) = Post("SupplierPurchaseOrders/" + variant + "simple", Document("SupplierPurchaseOrder", "AcSupPurchaseOrderMID", no));
+            Assert.True(status == HttpStatusCode.OK, json.ToJson());
+            return no;
+        }
+
+        [Theory]
+        [InlineData("", 60)]
+        [InlineData("Currency/", 60)]
+        [InlineData("GST/SGP/", 65.4)]
+        [InlineData("GST/SGP/Currency/", 65.4)]
+        public void Purchase_order_is_recreated_with_only_its_new_lines(string variant, double final)
+        {
+            var no = PurchaseOrder(variant);
+            var body = (Dictionary<string, object>)Document("SupplierPurchaseOrder", "AcSupPurchaseOrderMID", no, lines: 1);
+            body["AcSupPurchaseOrderMID"] = no;
+            var (status, json) = Post("SupplierPurchaseOrders/" + variant + "simple/recreate/" + no, body);
+            Assert.True(status == HttpStatusCode.OK, json.ToJson());
+            Assert.Equal((decimal)final, decimal.Parse(json.Object("SupplierPurchaseOrder").Object("DocumentHeader")["DocumentFinalAmount"]));
+            Assert.Equal(1, Count("AcSupPurchaseOrderM", "AcSupPurchaseOrderMID", no));
+            Assert.Equal(1, Count("AcSupPurchaseOrderD", "AcSupPurchaseOrderMID", no));
+        }
+
+        [Theory]
+        [InlineData("")]
+        [InlineData("Currency/")]
+        [InlineData("GST/SGP/")]
+        [InlineData("GST/SGP/Currency/")]
+        public void Purchase_order_is_cancelled(string variant)
+        {
+            var no = PurchaseOrder(variant);
+            var (status, json) = Post("SupplierPurchaseOrders/" + variant + "simple/cancel/" + no, new { });
+            Assert.True(status == HttpStatusCode.OK, json.ToJson());
+            Assert.Equal(no, json.Object("SupplierPurchaseOrder").Object("DocumentHeader")["AcSupPurchaseOrderMID"]);
+            Assert.Equal("Y", Scalar("SELECT IsCancel FROM AcSupPurchaseOrderM WHERE AcSupPurchaseOrderMID = @no", no));
+        }
     }
 }
