@@ -39,6 +39,7 @@ public sealed class TSqlException(int number, string message) : Exception(messag
 public static class TSql
 {
 	// ---------- tokenizer ----------
+	static readonly Regex DateLiteral = new(@"^\d{4}-\d{2}-\d{2}$");
 	public static List<Tok> Tokenize(string sql)
 	{
 		var r = new List<Tok>();
@@ -60,7 +61,8 @@ public static class TSql
 				continue;
 			}
 			if ((c == 'N' || c == 'n') && i + 1 < n && sql[i + 1] == '\'') { i++; c = '\''; }
-			if (c == '\'') { r.Add(new Tok(TT.Str, ReadQuoted(sql, ref i, '\'', '\''))); continue; }
+			// a bare date literal becomes midnight of that day, as SQL Server converts it when compared with a datetime
+			if (c == '\'') { var s = ReadQuoted(sql, ref i, '\'', '\''); r.Add(new Tok(TT.Str, DateLiteral.IsMatch(s) ? s + " 00:00:00.000" : s)); continue; }
 			if (c == '[') { r.Add(new Tok(TT.Quoted, ReadQuoted(sql, ref i, '[', ']'))); continue; }
 			if (c == '"') { r.Add(new Tok(TT.Quoted, ReadQuoted(sql, ref i, '"', '"'))); continue; }
 			if (c == '0' && i + 1 < n && (sql[i + 1] == 'x' || sql[i + 1] == 'X'))

@@ -455,6 +455,7 @@ namespace ServiceStack.OrmLite
                     case "StartsWith": return new Part { Sql = Like(ArgText(0) + "%") };
                     case "EndsWith": return new Part { Sql = Like("%" + ArgText(0)) };
                     case "Equals": return Compare(ExpressionType.Equal, target, Visit(m.Arguments[0]));
+                    case "CompareTo": return new Part { Sql = "(CASE WHEN " + target.Sql + " < " + Arg(0) + " THEN -1 WHEN " + target.Sql + " > " + Arg(0) + " THEN 1 ELSE 0 END)" };
                     case "ToUpper": case "ToUpperInvariant": return new Part { Sql = "UPPER(" + target.Sql + ")" };
                     case "ToLower": case "ToLowerInvariant": return new Part { Sql = "LOWER(" + target.Sql + ")" };
                     case "Trim": return new Part { Sql = "LTRIM(RTRIM(" + target.Sql + "))" };

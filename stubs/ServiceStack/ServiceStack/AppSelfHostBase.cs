@@ -118,7 +118,7 @@ namespace ServiceStack.Host
         public string RemoteIp => GetHeader("X-Forwarded-For")?.Split(',')[0].Trim() ?? UserHostAddress;
         public bool IsLocal => request.IsLocal;
         public NameValueCollection Headers => request.Headers;
-        public NameValueCollection QueryString => queryString ?? (queryString = HttpUtility.ParseQueryString(request.Url.Query));
+        public NameValueCollection QueryString => queryString ?? (queryString = ParseQuery(request.Url.Query));
         public Dictionary<string, object> Items { get; } = new Dictionary<string, object>();
         public object Dto { get; set; }
 
@@ -140,9 +140,22 @@ namespace ServiceStack.Host
                 if (formData != null) return formData;
                 var ct = ContentType ?? "";
                 formData = ct.IndexOf("application/x-www-form-urlencoded", StringComparison.OrdinalIgnoreCase) >= 0
-                    ? HttpUtility.ParseQueryString(GetRawBody()) : new NameValueCollection();
+                    ? ParseQuery(GetRawBody()) : new NameValueCollection();
                 return formData;
             }
+        }
+
+        // Not System.Web's HttpUtility.ParseQueryString: on Mono its encoder loads the web configuration system, which
+        // then stands in for the exe's own configuration (its connection strings vanish from ConfigurationManager).
+        static NameValueCollection ParseQuery(string query)
+        {
+            var values = new NameValueCollection();
+            foreach (var pair in query.TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var i = pair.IndexOf('=');
+                values.Add(i < 0 ? null : WebUtility.UrlDecode(pair.Substring(0, i)), WebUtility.UrlDecode(i < 0 ? pair : pair.Substring(i + 1)));
+            }
+            return values;
         }
 
         byte[] Body

@@ -35,6 +35,14 @@ SELECT p.DocumentNo, p.ItemNo, p.AcPaymentCode, p.Amount, p.CardNo, p.ApprovalCo
   IFNULL(p.PaymentType, (SELECT a.PaymentType FROM AcPayment a WHERE a.AcPaymentCode = p.AcPaymentCode)) AS PaymentType
 FROM AcCSMPayment p;
 
+-- Matching state of a purchase order: the quantity of its lines taken over by active goods receive note and invoice lines.
+CREATE VIEW AcSupPurchaseOrderMatchH AS
+SELECT m.AcSupPurchaseOrderMID AS DocumentNo, 'Purchase Order' AS DocumentType,
+  IFNULL((SELECT SUM(d.ItemQuantity) FROM (SELECT ItemQuantity, MatchType, MatchDocumentNo, MatchIsActive FROM AcSupGoodsReceiveNoteD
+    UNION ALL SELECT ItemQuantity, MatchType, MatchDocumentNo, MatchIsActive FROM AcSupInvoiceD) d
+    WHERE d.MatchType = 'Purchase Order' AND d.MatchDocumentNo = m.AcSupPurchaseOrderMID AND IFNULL(d.MatchIsActive, 'Y') = 'Y'), 0) AS TotalMatchQuantity
+FROM AcSupPurchaseOrderM m;
+
 CREATE VIEW vw_AcSupplierPurchaseOrderSimple_GST_SGP AS SELECT * FROM AcSupPurchaseOrderM;
 
 -- Tables the code queries under a POCO's own name: views over the document tables.

@@ -123,13 +123,20 @@ public static class PostingProcedures
 	[Procedure("pfPostSupInvoicePostingState")]
 	[Procedure("pfPostSupInvoiceStock")]
 	[Procedure("pfPostSupInvoiceToStatement")]
-	[Procedure("pfPostSupPurchaseOrderMatching")]
 	[Procedure("pfPostSupPurchaseOrderMatchingDelete")]
 	[Procedure("pfPostSupRefundNoteAccount")]
 	[Procedure("pfPostSupRefundNoteEInvoice")]
 	[Procedure("pfPostSupRefundNoteGST")]
 	[Procedure("pfPostSupRefundNotePostingState")]
 	[Procedure("pfPostSupRefundNoteStock")]	public static int Post(ProcCall c) => 0;
+
+	// Posting a purchase order opens its balance: the full amount, nothing matched yet.
+	[Procedure("pfPostSupPurchaseOrderMatching", "DocumentNumber")]
+	public static int PostPurchaseOrderMatching(ProcCall c)
+	{
+		c.Exec("UPDATE AcSupPurchaseOrderM SET DocumentBalance = DocumentFinalAmount WHERE AcSupPurchaseOrderMID = @no", ("no", PArg.S(c, 0, "DocumentNumber")));
+		return 0;
+	}
 
 	// Voids a document by its number and type: it is marked cancelled, so matching and outstanding listings pass it over.
 	[Procedure("pfAcDocumentMatchHVoidDocument", "DocumentNo", "DocumentType", "AcUserID")]

@@ -153,5 +153,130 @@ namespace SelreVik.Tests.Api
             Assert.Equal(no, json.Object("SupplierPurchaseOrder").Object("DocumentHeader")["AcSupPurchaseOrderMID"]);
             Assert.Equal("Y", Scalar("SELECT IsCancel FROM AcSupPurchaseOrderM WHERE AcSupPurchaseOrderMID = @no", no));
         }
+   
+        [Theory]
+        [InlineData("SupplierPurchaseOrders/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false)]
+        [InlineData("SupplierPurchaseOrders/Currency/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false)]
+        [InlineData("SupplierPurchaseOrders/GST/SGP/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false)]
+        [InlineData("SupplierPurchaseOrders/GST/SGP/Currency/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false)]
+        [InlineData("SupplierInvoices/simple", "SupplierInvoice", "AcSupInvoice", false)]
+        [InlineData("SupplierInvoices/Currency/simple", "SupplierInvoice", "AcSupInvoice", false)]
+        [InlineData("SupplierCreditNotes/simple", "SupplierCreditNote", "AcSupCreditNote", true)]
+        [InlineData("SupplierCreditNotes//Currency/simple", "SupplierCreditNote", "AcSupCreditNote", true)]
+        [InlineData("SupplierDebitNotes/simple", "SupplierDebitNote", "AcSupDebitNote", true)]
+        [InlineData("SupplierDebitNotes/Currency/simple", "SupplierDebitNote", "AcSupDebitNote", true)]
+        [InlineData("SupplierRefundNotes/simple", "SupplierRefundNote", "AcSupRefundNote", true)]
+        [InlineData("SupplierRefundNotes/Currency/simple", "SupplierRefundNote", "AcSupRefundNote", true)]
+        [InlineData("SupplierGoodsReceiveNotes/simple", "SupplierGoodsReceiveNote", "AcSupGoodsReceiveNote", false)]
+        [InlineData("SupplierGoodsReturnNotes/simple", "SupplierGoodsReturnNote", "AcSupGoodsReturnNote", false)]
+        public void Duplicate_number_unknown_supplier_and_unknown_stock_are_refused_and_write_nothing(string path, string wrapper, string table, bool onInvoice)
+        {
+            var key = table + "MID";
+            var invoice = onInvoice ? Invoice() : null;
+            var existing = NewNo("D");
+            Assert.Equal(HttpStatusCode.OK, Post(path, Document(wrapper, key, existing, invoice: invoice)).Item1);
+            foreach (var (no, supplier, stock, code, message) in new[] { (existing, "400-S0001", "STK0002", "RecordExists", "Record already exists."),
+                (NewNo("D"), "400-NONE", "STK0002", "RecordNotExists", "Supplier not exists. Supplier ID: 400-NONE"),
+                (NewNo("D"), "400-S0001", "STK9999", "RecordNotExists", "Stock not exists. Stock ID: STK9999; UOM ID UNIT") })
+            {
+                var (status, json) = Post(path, Document(wrapper, key, no, supplier, invoice, stock));
+                Assert.Equal(HttpStatusCode.BadRequest, status);
+                var error = json.Object("ResponseStatus");
+                Assert.Equal(code, error["ErrorCode"]);
+                Assert.StartsWith(message, error["Message"]);
+                Assert.Equal(no == existing ? 1 : 0, Count(table + "M", key, no));
+                Assert.Equal(no == existing ? 2 : 0, Count(table + "D", key, no));
+            }
+        }
+
+        [Theory]
+        [InlineData("")]
+        [InlineData("Currency/")]
+        [InlineData("GST/SGP/")]
+        [InlineData("GST/SGP/Currency/")]
+        public void Purchase_order_matched_by_an_invoice_is_neither_cancelled_nor_recreated(string variant)
+        {
+            var po = PurchaseOrder(variant);
+            var no = NewNo("SI");
+            var invoice = (Dictionary<string, object>)Document("SupplierInvoice", "AcSupInvoiceMID", no, lines: 1);
+            var line = ((List<Dictionary<string, object>>)((Dictionary<string, object>)invoice["SupplierInvoice"])["DocumentDetails"])[0];
+            line["MatchIsActive"] = "Y"; line["MatchType"] = "Purchase Order"; line["MatchDocumentNo"] = po; line["MatchItemNo"] = 1; line["ItemQuantity"] = 3m;
+            var (status, json) = Post("SupplierInvoices/simple", invoice);
+            Assert.Equal(HttpStatusCode.BadRequest, status);
+            Assert.Equal("QuantityOvermatched", json.Object("ResponseStatus")["ErrorCode"]);
+            Assert.Equal(0, Count("AcSupInvoiceM", "AcSupInvoiceMID", no));
+            line["ItemQuantity"] = 2m;
+            Assert.Equal(HttpStatusCode.OK, Post("SupplierInvoices/simple", invoice).Item1);
+            foreach (var action in new[] { "cancel/", "recreate/" })
+            {
+                var body = (Dictionary<string, object>)Document("SupplierPurchaseOrder", "AcSupPurchaseOrderMID", po);
+                (status, json) = Post("SupplierPurchaseOrders/" + variant + "simple/" + action + po, body);
+                Assert.Equal(HttpStatusCode.BadRequest, status);
+                Assert.Equal("RecordMatched", json.Object("ResponseStatus")["ErrorCode"]);
+            }
+            Assert.Equal("N", Scalar("SELECT IsCancel FROM AcSupPurchaseOrderM WHERE AcSupPurchaseOrderMID = @no", po));
+            Assert.Equal(2, Count("AcSupPurchaseOrderD", "AcSupPurchaseOrderMID", po));
+        }
+
+        [Theory]
+        [InlineData("")]
+        [InlineData("Currency/")]
+        [InlineData("GST/SGP/")]
+        [InlineData("GST/SGP/Currency/")]
+        public void Cancel_and_recreate_of_an_unknown_purchase_order_are_refused(string variant)
+        {
+            var no = NewNo("PX");
+            foreach (var action in new[] { "cancel/", "recreate/" })
+            {
+                var (status, json) = Post("SupplierPurchaseOrders/" + variant + "simple/" + action + no, Document("SupplierPurchaseOrder", "AcSupPurchaseOrderMID", no));
+                Assert.Equal(HttpStatusCode.BadRequest, status);
+                Assert.StartsWith("Record not exists.", json.Object("ResponseStatus")["Message"]);
+            }
+            Assert.Equal(0, Count("AcSupPurchaseOrderM", "AcSupPurchaseOrderMID", no));
+        }
+
+        [Theory]
+        [InlineData("SupplierCreditNotes/simple")]
+        [InlineData("SupplierCreditNotes//Currency/simple")]
+        public void Credit_note_knock_off_must_match_an_outstanding_document(string path)
+        {
+            var invoice = Invoice();
+            foreach (var (field, value, code) in new[] { ("MatchDocumentNo", (object)"SI-NONE", "MatchDocumentNotExists"), ("ItemCurrencyAppliedAmount", 95m, "AppliedAmountViolation"), ("ItemCurrencyAmount", 80m, "OutdatedData") })
+            {
+                var no = NewNo("CN");
+                var body = (Dictionary<string, object>)Document("SupplierCreditNote", "AcSupCreditNoteMID", no, invoice: invoice);
+                ((Dictionary<string, object>[])((Dictionary<string, object>)body["SupplierCreditNote"])["DocumentKnockOffDetails"])[0][field] = value;
+                var (status, json) = Post(path, body);
+                Assert.Equal(HttpStatusCode.BadRequest, status);
+                Assert.Equal(code, json.Object("ResponseStatus")["ErrorCode"]);
+                Assert.Equal(0, Count("AcSupCreditNoteM", "AcSupCreditNoteMID", no));
+            }
+        }
+
+        [Fact]
+        public void Credit_note_is_listed_with_its_lines_and_knock_off()
+        {
+            var no = NewNo("CN");
+            Assert.Equal(HttpStatusCode.OK, Post("SupplierCreditNotes/simple", Document("SupplierCreditNote", "AcSupCreditNoteMID", no, invoice: Invoice())).Item1);
+            var response = FProgram.Client().GetAsync("SupplierCreditNotes/simple/CreditNote/" + no).Result;
+            var json = JsonObject.Parse(response.Content.ReadAsStringAsync().Result);
+            Assert.True(response.StatusCode == HttpStatusCode.OK, json.ToJson());
+            var note = Assert.Single(json.ArrayObjects("CreditNotes"));
+            Assert.Equal(no, note.Object("DocumentHeader")["AcSupCreditNoteMID"]);
+            Assert.Equal(2, note.ArrayObjects("DocumentDetails").Count);
+            Assert.Equal(50m, decimal.Parse(Assert.Single(note.ArrayObjects("DocumentKnockOffDetails"))["ItemCurrencyAppliedAmount"]));
+        }
+
+        [Fact]
+        public void Outstanding_GST_currency_purchase_order_is_listed_with_its_lines()
+        {
+            var no = PurchaseOrder("GST/SGP/Currency/");
+            var response = FProgram.Client().GetAsync("SupplierPurchaseOrders/GST/SGP/Currency/simple?DocumentNumberFrom=" + no + "&DocumentNumberTo=" + no).Result;
+            var json = JsonObject.Parse(response.Content.ReadAsStringAsync().Result);
+            Assert.True(response.StatusCode == HttpStatusCode.OK, json.ToJson());
+            var order = Assert.Single(json.ArrayObjects("PurchaseOrders"));
+            Assert.Equal(98.1m, decimal.Parse(order.Object("DocumentHeader")["DocumentBalance"]));
+            Assert.Equal(2, order.ArrayObjects("DocumentDetails").Count);
+        }
     }
 }
