@@ -46,22 +46,28 @@ namespace SelreVik.Tests.Api
             return new Dictionary<string, object> { { wrapper, new Dictionary<string, object> { { "DocumentHeader", header }, { "DocumentDetails", details }, { "DocumentPaymentDetails", payments }, { "DocumentKnockOffDetails", knockOff } } } };
         }
 
+        private static object Part(object document, string wrapper, string part) => ((Dictionary<string, object>)((Dictionary<string, object>)document)[wrapper])[part];
+
+        private static IList<Dictionary<string, object>> Rows(object document, string wrapper, string part = "DocumentDetails") => (IList<Dictionary<string, object>>)Part(document, wrapper, part);
+
         private (HttpStatusCode, JsonObject) Post(string path, object body)
         {
             var response = ProgramFixture.Send(FProgram.Client(), HttpMethod.Post, path, body);
             return (response.StatusCode, JsonObject.Parse(response.Content.ReadAsStringAsync().Result));
         }
 
-        private static int Count(string table, string key, string no)
+        private static string Scalar(string sql, string no)
         {
             using (var db = new SqlConnection(ConfigurationManager.ConnectionStrings["GalsaRo"].ConnectionString))
-            using (var cmd = new SqlCommand("SELECT COUNT(*) FROM " + table + " WHERE " + key + " = @no", db))
+            using (var cmd = new SqlCommand(sql, db))
             {
                 db.Open();
                 cmd.Parameters.AddWithValue("no", no);
-                return Convert.ToInt32(cmd.ExecuteScalar());
+                return Convert.ToString(cmd.ExecuteScalar());
             }
         }
+
+        private static int Count(string table, string key, string no) => int.Parse(Scalar("SELECT COUNT(*) FROM " + table + " WHERE " + key + " = @no", no));
 
         private string Invoice()
         {
@@ -104,17 +110,6 @@ namespace SelreVik.Tests.Api
             Assert.Equal(2, Count(table + "D", key, no));
         }
    
-        private static string Scalar(string sql, string no)
-        {
-            using (var db = new SqlConnection(ConfigurationManager.ConnectionStrings["GalsaRo"].ConnectionString))
-            using (var cmd = new SqlCommand(sql, db))
-            {
-                db.Open();
-                cmd.Parameters.AddWithValue("no", no);
-                return Convert.ToString(cmd.ExecuteScalar());
-            }
-        }
-
         private string PurchaseOrder(string variant)
         {
             var no = NewNo("PO");
@@ -198,8 +193,8 @@ namespace SelreVik.Tests.Api
         {
             var po = PurchaseOrder(variant);
             var no = NewNo("SI");
-            var invoice = (Dictionary<string, object>)Document("SupplierInvoice", "AcSupInvoiceMID", no, lines: 1);
-            var line = ((List<Dictionary<string, object>>)((Dictionary<string, object>)invoice["SupplierInvoice"])["DocumentDetails"])[0];
+            var invoice = Document("SupplierInvoice", "AcSupInvoiceMID", no, lines: 1);
+            var line = Rows(invoice, "SupplierInvoice")[0];
             line["MatchIsActive"] = "Y"; line["MatchType"] = "Purchase Order"; line["MatchDocumentNo"] = po; line["MatchItemNo"] = 1; line["ItemQuantity"] = 3m;
             var (status, json) = Post("SupplierInvoices/simple", invoice);
             Assert.Equal(HttpStatusCode.BadRequest, status);
@@ -209,8 +204,7 @@ namespace SelreVik.Tests.Api
             Assert.Equal(HttpStatusCode.OK, Post("SupplierInvoices/simple", invoice).Item1);
             foreach (var action in new[] { "cancel/", "recreate/" })
             {
-                var body = (Dictionary<string, object>)Document("SupplierPurchaseOrder", "AcSupPurchaseOrderMID", po);
-                (status, json) = Post("SupplierPurchaseOrders/" + variant + "simple/" + action + po, body);
+                (status, json) = Post("SupplierPurchaseOrders/" + variant + "simple/" + action + po, Document("SupplierPurchaseOrder", "AcSupPurchaseOrderMID", po));
                 Assert.Equal(HttpStatusCode.BadRequest, status);
                 Assert.Equal("RecordMatched", json.Object("ResponseStatus")["ErrorCode"]);
             }
@@ -244,8 +238,8 @@ namespace SelreVik.Tests.Api
             foreach (var (field, value, code) in new[] { ("MatchDocumentNo", (object)"SI-NONE", "MatchDocumentNotExists"), ("ItemCurrencyAppliedAmount", 95m, "AppliedAmountViolation"), ("ItemCurrencyAmount", 80m, "OutdatedData") })
             {
                 var no = NewNo("CN");
-                var body = (Dictionary<string, object>)Document("SupplierCreditNote", "AcSupCreditNoteMID", no, invoice: invoice);
-                ((Dictionary<string, object>[])((Dictionary<string, object>)body["SupplierCreditNote"])["DocumentKnockOffDetails"])[0][field] = value;
+                var body = Document("SupplierCreditNote", "AcSupCreditNoteMID", no, invoice: invoice);
+                Rows(body, "SupplierCreditNote", "DocumentKnockOffDetails")[0][field] = value;
                 var (status, json) = Post(path, body);
                 Assert.Equal(HttpStatusCode.BadRequest, status);
                 Assert.Equal(code, json.Object("ResponseStatus")["ErrorCode"]);
@@ -277,6 +271,50 @@ namespace SelreVik.Tests.Api
             var order = Assert.Single(json.ArrayObjects("PurchaseOrders"));
             Assert.Equal(98.1m, decimal.Parse(order.Object("DocumentHeader")["DocumentBalance"]));
             Assert.Equal(2, order.ArrayObjects("DocumentDetails").Count);
+        }
+   
+        [Theory]
+        [InlineData("")]
+        [InlineData("Currency/")]
+        [InlineData("GST/SGP/")]
+        [InlineData("GST/SGP/Currency/")]
+        public void Purchase_order_takes_line_accounts_and_departments_only_when_they_exist(string variant)
+        {
+            foreach (var (department, account, code) in new[] { ("GEN", "610-000", null), ("NODEPT", "610-000", "AcAccountDepartmentID not exists"), ("GEN", "999-999", "Detail's AccountNoItem not exists") })
+            {
+                var no = NewNo("PO");
+                var body = Document("SupplierPurchaseOrder", "AcSupPurchaseOrderMID", no);
+                ((Dictionary<string, object>)Part(body, "SupplierPurchaseOrder", "DocumentHeader"))["AcAccountDepartmentID"] = department;
+                foreach (var line in Rows(body, "SupplierPurchaseOrder")) { line["AcAccountDepartmentID"] = "GEN"; line["AccountNoItem"] = account; }
+                var (status, json) = Post("SupplierPurchaseOrders/" + variant + "simple", body);
+                if (code == null)
+                {
+                    Assert.True(status == HttpStatusCode.OK, json.ToJson());
+                    Assert.Equal("610-000", Scalar("SELECT AccountNoItem FROM AcSupPurchaseOrderD WHERE AcSupPurchaseOrderMID = @no AND ItemNo = 2", no));
+                    continue;
+                }
+                Assert.Equal(HttpStatusCode.BadRequest, status);
+                Assert.StartsWith(code, json.Object("ResponseStatus")["Message"]);
+                Assert.Equal(0, Count("AcSupPurchaseOrderM", "AcSupPurchaseOrderMID", no));
+            }
+        }
+
+        [Theory]
+        [InlineData("SupplierRefundNotes/simple")]
+        [InlineData("SupplierRefundNotes/Currency/simple")]
+        public void Refund_note_needs_a_known_invoice_and_payments_equal_to_its_total(string path)
+        {
+            var invoice = Invoice();
+            foreach (var (on, payment, code) in new[] { ("SI-NONE", 90m, "RecordNotExists"), (invoice, 89.99m, "PaymentAmountNotMatchDocumentTotalAmount") })
+            {
+                var no = NewNo("RN");
+                var body = Document("SupplierRefundNote", "AcSupRefundNoteMID", no, invoice: on);
+                Rows(body, "SupplierRefundNote", "DocumentPaymentDetails")[0]["ItemCurrencyPaymentAmount"] = payment;
+                var (status, json) = Post(path, body);
+                Assert.Equal(HttpStatusCode.BadRequest, status);
+                Assert.Equal(code, json.Object("ResponseStatus")["ErrorCode"]);
+                Assert.Equal(0, Count("AcSupRefundNoteM", "AcSupRefundNoteMID", no));
+            }
         }
     }
 }
