@@ -33,9 +33,9 @@ namespace SelreVik.Tests.Api
 
         // A document of two lines (2 x 30 + 3 x 10 = 90, GST 9% = 8.10, local amounts at rate 2) at HQ; the fields a
         // document does not have are ignored by the request binder.
-        private static object Document(string wrapper, string key, string no, string supplier = "400-S0001", string invoice = null, string stock = "STK0002", int lines = 2)
+        private static object Document(string wrapper, string key, string no, string supplier = "400-S0001", string invoice = null, string stock = "STK0002", int lines = 2, string location = "HQ")
         {
-            var header = new Dictionary<string, object> { { key, no }, { "AcLocationID", "HQ" }, { "AcSupplierID", supplier }, { "DocumentDate", DateTime.Today }, { "DeliveryDate", DateTime.Today },
+            var header = new Dictionary<string, object> { { key, no }, { "AcLocationID", location }, { "AcSupplierID", supplier }, { "DocumentDate", DateTime.Today }, { "DeliveryDate", DateTime.Today },
                 { "AcCurrencyID", "MYR" }, { "CurrencyRate", 2m }, { "SupplierInvoiceNumber", "S" + no }, { "SupplierCreditNoteNumber", "S" + no }, { "SupplierRefundNoteNumber", "S" + no },
                 { "SupplierDONumber", "S" + no }, { "DocumentReason", "Returned goods" } };
             if (invoice != null) header["AcSupInvoiceMID"] = invoice;
@@ -164,17 +164,18 @@ namespace SelreVik.Tests.Api
         [InlineData("SupplierRefundNotes/Currency/simple", "SupplierRefundNote", "AcSupRefundNote", true)]
         [InlineData("SupplierGoodsReceiveNotes/simple", "SupplierGoodsReceiveNote", "AcSupGoodsReceiveNote", false)]
         [InlineData("SupplierGoodsReturnNotes/simple", "SupplierGoodsReturnNote", "AcSupGoodsReturnNote", false)]
-        public void Duplicate_number_unknown_supplier_and_unknown_stock_are_refused_and_write_nothing(string path, string wrapper, string table, bool onInvoice)
+        public void Duplicate_number_unknown_location_supplier_or_stock_are_refused_and_write_nothing(string path, string wrapper, string table, bool onInvoice)
         {
             var key = table + "MID";
             var invoice = onInvoice ? Invoice() : null;
             var existing = NewNo("D");
             Assert.Equal(HttpStatusCode.OK, Post(path, Document(wrapper, key, existing, invoice: invoice)).Item1);
-            foreach (var (no, supplier, stock, code, message) in new[] { (existing, "400-S0001", "STK0002", "RecordExists", "Record already exists."),
-                (NewNo("D"), "400-NONE", "STK0002", "RecordNotExists", "Supplier not exists. Supplier ID: 400-NONE"),
-                (NewNo("D"), "400-S0001", "STK9999", "RecordNotExists", "Stock not exists. Stock ID: STK9999; UOM ID UNIT") })
+            foreach (var (no, location, supplier, stock, code, message) in new[] { (existing, "HQ", "400-S0001", "STK0002", "RecordExists", "Record already exists."),
+                (NewNo("D"), "NOWHERE", "400-S0001", "STK0002", "RecordNotExists", "Location not exists. Location ID: NOWHERE"),
+                (NewNo("D"), "HQ", "400-NONE", "STK0002", "RecordNotExists", "Supplier not exists. Supplier ID: 400-NONE"),
+                (NewNo("D"), "HQ", "400-S0001", "STK9999", "RecordNotExists", "Stock not exists. Stock ID: STK9999; UOM ID UNIT") })
             {
-                var (status, json) = Post(path, Document(wrapper, key, no, supplier, invoice, stock));
+                var (status, json) = Post(path, Document(wrapper, key, no, supplier, invoice, stock, location: location));
                 Assert.Equal(HttpStatusCode.BadRequest, status);
                 var error = json.Object("ResponseStatus");
                 Assert.Equal(code, error["ErrorCode"]);
