@@ -103,8 +103,7 @@ namespace SelreVik.Tests.Api
             Assert.Equal(no, header[key]);
             Assert.Equal("400-S0001", header["AcSupplierID"]);
             Assert.Equal((decimal)final, decimal.Parse(header["DocumentFinalAmount"]));
-            if (header.ContainsKey("CurrencyRate"))
-                Assert.Equal(180m, decimal.Parse(header["DocumentLocalFinalAmount"]));
+            Assert.Equal(path.Contains("Currency") ? 180m : (decimal)final, decimal.Parse(Scalar("SELECT DocumentLocalFinalAmount FROM " + table + "M WHERE " + key + " = @no", no)));
             Assert.Equal(2, document.ArrayObjects("DocumentDetails").Count);
             Assert.Equal(1, Count(table + "M", key, no));
             Assert.Equal(2, Count(table + "D", key, no));
