@@ -56,6 +56,14 @@ namespace SelreVik.Tests.Api
             return (response.StatusCode, JsonObject.Parse(response.Content.ReadAsStringAsync().Result));
         }
 
+        private JsonObject Get(string path)
+        {
+            var response = FProgram.Client().GetAsync(path).Result;
+            var json = JsonObject.Parse(response.Content.ReadAsStringAsync().Result);
+            Assert.True(response.StatusCode == HttpStatusCode.OK, json.ToJson());
+            return json;
+        }
+
         private static string Scalar(string sql, string no)
         {
             using (var db = new SqlConnection(ConfigurationManager.ConnectionStrings["GalsaRo"].ConnectionString))
@@ -252,10 +260,7 @@ namespace SelreVik.Tests.Api
         {
             var no = NewNo("CN");
             Assert.Equal(HttpStatusCode.OK, Post("SupplierCreditNotes/simple", Document("SupplierCreditNote", "AcSupCreditNoteMID", no, invoice: Invoice())).Item1);
-            var response = FProgram.Client().GetAsync("SupplierCreditNotes/simple/CreditNote/" + no).Result;
-            var json = JsonObject.Parse(response.Content.ReadAsStringAsync().Result);
-            Assert.True(response.StatusCode == HttpStatusCode.OK, json.ToJson());
-            var note = Assert.Single(json.ArrayObjects("CreditNotes"));
+            var note = Assert.Single(Get("SupplierCreditNotes/simple/CreditNote/" + no).ArrayObjects("CreditNotes"));
             Assert.Equal(no, note.Object("DocumentHeader")["AcSupCreditNoteMID"]);
             Assert.Equal(2, note.ArrayObjects("DocumentDetails").Count);
             Assert.Equal(50m, decimal.Parse(Assert.Single(note.ArrayObjects("DocumentKnockOffDetails"))["ItemCurrencyAppliedAmount"]));
@@ -265,10 +270,7 @@ namespace SelreVik.Tests.Api
         public void Outstanding_GST_currency_purchase_order_is_listed_with_its_lines()
         {
             var no = PurchaseOrder("GST/SGP/Currency/");
-            var response = FProgram.Client().GetAsync("SupplierPurchaseOrders/GST/SGP/Currency/simple?DocumentNumberFrom=" + no + "&DocumentNumberTo=" + no).Result;
-            var json = JsonObject.Parse(response.Content.ReadAsStringAsync().Result);
-            Assert.True(response.StatusCode == HttpStatusCode.OK, json.ToJson());
-            var order = Assert.Single(json.ArrayObjects("PurchaseOrders"));
+            var order = Assert.Single(Get("SupplierPurchaseOrders/GST/SGP/Currency/simple?DocumentNumberFrom=" + no + "&DocumentNumberTo=" + no).ArrayObjects("PurchaseOrders"));
             Assert.Equal(98.1m, decimal.Parse(order.Object("DocumentHeader")["DocumentBalance"]));
             Assert.Equal(2, order.ArrayObjects("DocumentDetails").Count);
         }
@@ -315,6 +317,19 @@ namespace SelreVik.Tests.Api
                 Assert.Equal(code, json.Object("ResponseStatus")["ErrorCode"]);
                 Assert.Equal(0, Count("AcSupRefundNoteM", "AcSupRefundNoteMID", no));
             }
+        }
+   
+        [Fact]
+        public void GST_purchase_orders_of_the_days_asked_are_listed_until_cancelled()
+        {
+            var no = PurchaseOrder("GST/SGP/");
+            var today = DateTime.Today.ToString("yyyyMMdd");
+            var byDate = "SupplierPurchaseOrders/GST/SGP/simple?PurchaseOrderNo=&SupplierID=&HasRemark=true&Unmatched=true&DateFrom=" + today + "&DateTo=" + today;
+            var order = Assert.Single(Get(byDate).ArrayObjects("SuppliersPurchaseOrder"), o => o.Object("DocumentHeader")["AcSupPurchaseOrderMID"] == no);
+            Assert.Equal(2, order.ArrayObjects("DocumentDetails").Count);
+            Assert.Equal(HttpStatusCode.OK, Post("SupplierPurchaseOrders/GST/SGP/simple/cancel/" + no, new { }).Item1);
+            Assert.DoesNotContain(Get(byDate).ArrayObjects("SuppliersPurchaseOrder"), o => o.Object("DocumentHeader")["AcSupPurchaseOrderMID"] == no);
+            Assert.Contains(Get("SupplierPurchaseOrders/GST/SGP/simple").ArrayObjects("SuppliersPurchaseOrder"), o => o.Object("DocumentHeader")["AcSupPurchaseOrderMID"] == no);
         }
     }
 }
