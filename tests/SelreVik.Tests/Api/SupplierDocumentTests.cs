@@ -85,6 +85,14 @@ namespace SelreVik.Tests.Api
             return no;
         }
 
+        private string PurchaseOrder(string variant)
+        {
+            var no = NewNo("PO");
+            var (status, json) = Post("SupplierPurchaseOrders/" + variant + "simple", Document("SupplierPurchaseOrder", "AcSupPurchaseOrderMID", no));
+            Assert.True(status == HttpStatusCode.OK, json.ToJson());
+            return no;
+        }
+
         [Theory]
         [InlineData("SupplierPurchaseOrders/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false, 90)]
         [InlineData("SupplierPurchaseOrders/Currency/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false, 90)]
@@ -116,14 +124,6 @@ namespace SelreVik.Tests.Api
             Assert.Equal(1, Count(table + "M", key, no));
             Assert.Equal(2, Count(table + "D", key, no));
         }
-   
-        private string PurchaseOrder(string variant)
-        {
-            var no = NewNo("PO");
-            var (status, json) = Post("SupplierPurchaseOrders/" + variant + "simple", Document("SupplierPurchaseOrder", "AcSupPurchaseOrderMID", no));
-            Assert.True(status == HttpStatusCode.OK, json.ToJson());
-            return no;
-        }
 
         [Theory]
         [InlineData("", 60)]
@@ -133,9 +133,7 @@ namespace SelreVik.Tests.Api
         public void Purchase_order_is_recreated_with_only_its_new_lines(string variant, double final)
         {
             var no = PurchaseOrder(variant);
-            var body = (Dictionary<string, object>)Document("SupplierPurchaseOrder", "AcSupPurchaseOrderMID", no, lines: 1);
-            body["AcSupPurchaseOrderMID"] = no;
-            var (status, json) = Post("SupplierPurchaseOrders/" + variant + "simple/recreate/" + no, body);
+            var (status, json) = Post("SupplierPurchaseOrders/" + variant + "simple/recreate/" + no, Document("SupplierPurchaseOrder", "AcSupPurchaseOrderMID", no, lines: 1));
             Assert.True(status == HttpStatusCode.OK, json.ToJson());
             Assert.Equal((decimal)final, decimal.Parse(json.Object("SupplierPurchaseOrder").Object("DocumentHeader")["DocumentFinalAmount"]));
             Assert.Equal(1, Count("AcSupPurchaseOrderM", "AcSupPurchaseOrderMID", no));
@@ -155,7 +153,7 @@ namespace SelreVik.Tests.Api
             Assert.Equal(no, json.Object("SupplierPurchaseOrder").Object("DocumentHeader")["AcSupPurchaseOrderMID"]);
             Assert.Equal("Y", Scalar("SELECT IsCancel FROM AcSupPurchaseOrderM WHERE AcSupPurchaseOrderMID = @no", no));
         }
-   
+
         [Theory]
         [InlineData("SupplierPurchaseOrders/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false)]
         [InlineData("SupplierPurchaseOrders/Currency/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder", false)]
@@ -274,7 +272,7 @@ namespace SelreVik.Tests.Api
             Assert.Equal(98.1m, decimal.Parse(order.Object("DocumentHeader")["DocumentBalance"]));
             Assert.Equal(2, order.ArrayObjects("DocumentDetails").Count);
         }
-   
+
         [Theory]
         [InlineData("")]
         [InlineData("Currency/")]
@@ -318,7 +316,7 @@ namespace SelreVik.Tests.Api
                 Assert.Equal(0, Count("AcSupRefundNoteM", "AcSupRefundNoteMID", no));
             }
         }
-   
+
         [Fact]
         public void GST_purchase_orders_of_the_days_asked_are_listed_until_cancelled()
         {
