@@ -9,7 +9,6 @@ using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Threading;
-using System.Web;
 using ServiceStack.Host;
 using ServiceStack.Web;
 
@@ -133,6 +132,20 @@ namespace ServiceStack.Host
             }
         }
 
+        // Not HttpUtility: on Mono it starts System.Web's configuration, which replaces the app.config connection strings.
+        static NameValueCollection ParseQuery(string text)
+        {
+            var map = new NameValueCollection();
+            foreach (var pair in (text ?? "").TrimStart('?').Split('&'))
+            {
+                if (pair.Length == 0) continue;
+                int eq = pair.IndexOf('=');
+                string Decode(string x) => Uri.UnescapeDataString(x.Replace('+', ' '));
+                map.Add(Decode(eq < 0 ? pair : pair.Substring(0, eq)), eq < 0 ? "" : Decode(pair.Substring(eq + 1)));
+            }
+            return map;
+        }
+
         public NameValueCollection FormData
         {
             get
@@ -143,19 +156,6 @@ namespace ServiceStack.Host
                     ? ParseQuery(GetRawBody()) : new NameValueCollection();
                 return formData;
             }
-        }
-
-        // Not System.Web's HttpUtility.ParseQueryString: on Mono its encoder loads the web configuration system, which
-        // then stands in for the exe's own configuration (its connection strings vanish from ConfigurationManager).
-        static NameValueCollection ParseQuery(string query)
-        {
-            var values = new NameValueCollection();
-            foreach (var pair in query.TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                var i = pair.IndexOf('=');
-                values.Add(i < 0 ? null : WebUtility.UrlDecode(pair.Substring(0, i)), WebUtility.UrlDecode(i < 0 ? pair : pair.Substring(i + 1)));
-            }
-            return values;
         }
 
         byte[] Body
