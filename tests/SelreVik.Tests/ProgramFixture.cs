@@ -31,7 +31,7 @@ namespace SelreVik.Tests
         public ProgramFixture()
         {
             FSql = StartSqlServer(SqlPort, DbFile);
-            PointConnection("Data Source=127.0.0.1," + SqlPort + ";Initial Catalog=GalsaRo;User ID=sa;Password=standin;Connect Timeout=5");
+            PointConnection("Data Source=127.0.0.1," + SqlPort + ";Initial Catalog=GalsaRo;User ID=sa;Password=standin;Connect Timeout=30");
             SmartUpdaterInfo.Instance().ProgramPath = typeof(AppHost).Assembly.Location;
             SmartUpdaterInfo.InitSystemTablesAndData();
             SmartUpdaterInfo.RegisterScript();
