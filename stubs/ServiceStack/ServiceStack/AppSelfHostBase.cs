@@ -118,7 +118,7 @@ namespace ServiceStack.Host
         public string RemoteIp => GetHeader("X-Forwarded-For")?.Split(',')[0].Trim() ?? UserHostAddress;
         public bool IsLocal => request.IsLocal;
         public NameValueCollection Headers => request.Headers;
-        public NameValueCollection QueryString => queryString ?? (queryString = HttpUtility.ParseQueryString(request.Url.Query));
+        public NameValueCollection QueryString => queryString ?? (queryString = ParseQuery(request.Url.Query));
         public Dictionary<string, object> Items { get; } = new Dictionary<string, object>();
         public object Dto { get; set; }
 
@@ -133,6 +133,20 @@ namespace ServiceStack.Host
             }
         }
 
+        // Not HttpUtility: on Mono it starts System.Web's configuration, which replaces the app.config connection strings.
+        static NameValueCollection ParseQuery(string text)
+        {
+            var map = new NameValueCollection();
+            foreach (var pair in (text ?? "").TrimStart('?').Split('&'))
+            {
+                if (pair.Length == 0) continue;
+                int eq = pair.IndexOf('=');
+                string Decode(string x) => Uri.UnescapeDataString(x.Replace('+', ' '));
+                map.Add(Decode(eq < 0 ? pair : pair.Substring(0, eq)), eq < 0 ? "" : Decode(pair.Substring(eq + 1)));
+            }
+            return map;
+        }
+
         public NameValueCollection FormData
         {
             get
@@ -140,7 +154,7 @@ namespace ServiceStack.Host
                 if (formData != null) return formData;
                 var ct = ContentType ?? "";
                 formData = ct.IndexOf("application/x-www-form-urlencoded", StringComparison.OrdinalIgnoreCase) >= 0
-                    ? HttpUtility.ParseQueryString(GetRawBody()) : new NameValueCollection();
+                    ? ParseQuery(GetRawBody()) : new NameValueCollection();
                 return formData;
             }
         }

@@ -42,7 +42,10 @@ namespace ServiceStack
         internal static IEnumerable<PropertyInfo> DtoProperties(Type type) =>
             type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
                 .Where(p => p.GetIndexParameters().Length == 0 && p.GetCustomAttribute<IgnoreDataMemberAttribute>() == null
-                    && p.GetCustomAttribute<ApiMemberAttribute>()?.ExcludeInSchema != true);
+                    && Member(p)?.ExcludeInSchema != true);
+
+        /// <summary>The first [ApiMember] of a property (a property may carry several).</summary>
+        internal static ApiMemberAttribute Member(PropertyInfo p) => p.GetCustomAttributes<ApiMemberAttribute>().FirstOrDefault();
 
         internal static string JsonName(PropertyInfo p) => p.GetCustomAttribute<DataMemberAttribute>()?.Name ?? p.Name;
 
@@ -67,7 +70,7 @@ namespace ServiceStack
                     var parameters = new List<object>();
                     foreach (var p in DtoProperties(op.RequestType))
                     {
-                        var member = p.GetCustomAttribute<ApiMemberAttribute>();
+                        var member = Member(p);
                         var isPath = route.Variables.Any(v => v.Equals(p.Name, StringComparison.OrdinalIgnoreCase));
                         if (!isPath && hasBody) continue;
                         var parameter = new Dictionary<string, object>
@@ -153,7 +156,7 @@ namespace ServiceStack
                 if (description != null) schema["description"] = description;
                 foreach (var p in DtoProperties(type))
                 {
-                    var member = p.GetCustomAttribute<ApiMemberAttribute>();
+                    var member = Member(p);
                     var propSchema = new Dictionary<string, object>(Schema(p.PropertyType, schemas));
                     if (member?.Description != null)
                     {
@@ -194,7 +197,7 @@ namespace ServiceStack
                     var query = hasBody ? new List<object>() : DtoProperties(op.RequestType)
                         .Where(p => !route.Variables.Any(v => v.Equals(p.Name, StringComparison.OrdinalIgnoreCase)))
                         .Select(p => (object)new Dictionary<string, object> { { "key", JsonName(p) }, { "value", "" }, { "disabled", true },
-                            { "description", p.GetCustomAttribute<ApiMemberAttribute>()?.Description ?? "" } }).ToList();
+                            { "description", Member(p)?.Description ?? "" } }).ToList();
                     var url = new Dictionary<string, object>
                     {
                         { "raw", "{{baseUrl}}/" + string.Join("/", segments) },
