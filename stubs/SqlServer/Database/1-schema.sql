@@ -3197,6 +3197,24 @@ CREATE TABLE AcPOSModifierGroupCompanyItem (
   EditDate DATETIME,
   PRIMARY KEY (AcPOSModifierGroupCompanyItemID)
 );
+-- Promotion plans kept by the accounting program, one row per plan, location and stock (PromotionPlanType MEMBERGROUP: member-group plans).
+CREATE TABLE AcPromotionPlanSchStock (
+  AcPromotionPlanSchStockID NVARCHAR(100) COLLATE MSSQL,
+  AcPromotionPlanID NVARCHAR(100) COLLATE MSSQL,
+  AcPromotionPlanRefNo NVARCHAR(4000) COLLATE MSSQL,
+  AcPromotionPlanDesc NVARCHAR(4000) COLLATE MSSQL,
+  PromotionPlanType NVARCHAR(4000) COLLATE MSSQL,
+  PromotionPriority NVARCHAR(4000) COLLATE MSSQL,
+  AcLocationID NVARCHAR(100) COLLATE MSSQL,
+  AcStockID NVARCHAR(100) COLLATE MSSQL,
+  AcStockUOMID NVARCHAR(100) COLLATE MSSQL,
+  SchPromoStartDate DATETIME,
+  SchPromoEndDate DATETIME,
+  DiscountAmount DECIMAL(18,4),
+  DiscountAmountForMember DECIMAL(18,4),
+  EditDate DATETIME,
+  PRIMARY KEY (AcPromotionPlanSchStockID)
+);
 CREATE TABLE AcQuavilorOMSLocationAs (
   AcLocationID NVARCHAR(100) COLLATE MSSQL,
   AcQuavilorOMSStoreID NVARCHAR(100) COLLATE MSSQL,

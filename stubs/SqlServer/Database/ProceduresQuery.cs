@@ -228,25 +228,48 @@ public static class QueryProcedures
 		return 0;
 	}
 
-	// The database holds no promotion plans: the promotion enquiries answer with their columns and no rows.
-	const string PromotionColumns = @"'' AS AcPromotionPlanID, '' AS AcPromotionPlanSchPromoMID, '' AS AcPromotionPlanSchPromoMBatchID, '' AS AcPromotionPlanSchStockID, '' AS AcPromotionPlanRefNo,
-		'' AS AcPromotionPlanDesc, '' AS AcPromotionPlanSchPromoMDesc, '' AS AcPromotionPlanSchPromoMBatchRefNo, '' AS AcPromotionPlanSchPromoMBatchDesc, 'N' AS SchPromoIsAllDayEvent,
-		NULL AS SchPromoStartDate, NULL AS SchPromoEndDate, '' AS PromotionPriority, '' AS PromotionTimeline, s.EditDate AS EditDateStock,
-		s.AcStockID, s.AcStockUOMID, s.StockArticleNo, s.AcStockColorID, s.AcStockColorDesc, s.AcStockSizeID, s.AcStockSizeDesc, s.StockPrice1, s.StockPrice2, s.StockPrice3, s.StockPrice4, s.StockPrice5,
-		s.StockPosPrice AS POSPrice, 0 AS DiscountAmount, s.StockPosPrice AS POSPromoPrice, 0 AS DiscountAmountForMember, s.StockPosPrice AS PosPromoMemberPrice, '' AS PromotionPlanType";
+	// Promotion plans running now at a location (AcPromotionPlanSchStock), priced from the stock's POS price at that location.
+	const string PromotionFrom = @"FROM AcPromotionPlanSchStock p JOIN Acvw_AcStockCompany s ON s.AcStockID = p.AcStockID AND s.AcStockUOMID = p.AcStockUOMID
+			JOIN (SELECT x.AcStockID AS PriceStockID, x.AcStockUOMID AS PriceUOMID, IFNULL((SELECT CAST(l.StockPosPrice AS REAL) FROM AcStockLocation l WHERE l.AcLocationID = @loc
+				AND l.AcStockID = x.AcStockID AND l.AcStockUOMID = x.AcStockUOMID), x.StockPosPrice) AS POSPrice FROM AcStockCompany x) pr ON pr.PriceStockID = p.AcStockID AND pr.PriceUOMID = p.AcStockUOMID
+			WHERE p.AcLocationID = @loc AND @now >= p.SchPromoStartDate AND @now <= p.SchPromoEndDate";
+	const string PromotionColumns = @"p.AcPromotionPlanID, p.AcPromotionPlanID AS AcPromotionPlanSchPromoMID, p.AcPromotionPlanID AS AcPromotionPlanSchPromoMBatchID, p.AcPromotionPlanSchStockID,
+		p.AcPromotionPlanRefNo, p.AcPromotionPlanDesc, p.AcPromotionPlanDesc AS AcPromotionPlanSchPromoMDesc, p.AcPromotionPlanRefNo AS AcPromotionPlanSchPromoMBatchRefNo,
+		p.AcPromotionPlanDesc AS AcPromotionPlanSchPromoMBatchDesc, 'N' AS SchPromoIsAllDayEvent, p.SchPromoStartDate, p.SchPromoEndDate, IFNULL(p.PromotionPriority, '') AS PromotionPriority,
+		'Current' AS PromotionTimeline, s.EditDate AS EditDateStock, s.AcStockID, s.AcStockUOMID, s.StockArticleNo, s.AcStockColorID, s.AcStockColorDesc, s.AcStockSizeID, s.AcStockSizeDesc,
+		s.StockPrice1, s.StockPrice2, s.StockPrice3, s.StockPrice4, s.StockPrice5, pr.POSPrice, IFNULL(p.DiscountAmount, 0) AS DiscountAmount, pr.POSPrice - IFNULL(p.DiscountAmount, 0) AS POSPromoPrice,
+		IFNULL(p.DiscountAmountForMember, 0) AS DiscountAmountForMember, pr.POSPrice - IFNULL(p.DiscountAmountForMember, 0) AS PosPromoMemberPrice, p.PromotionPlanType";
 
 	[Procedure("pfapi70020GetPromotionPlanStockByLocation", "AcLocationID", "strIsSearchByStockID", "AcStockID", "AcStockUOMID", "strIsSearchByStockArticleNo", "strStockArticleNo")]
+	public static int PromotionPlan(ProcCall c)
+	{
+		c.Result("SELECT " + PromotionColumns + " " + PromotionFrom + @" AND p.PromotionPlanType <> 'MEMBERGROUP'
+				AND (@byStk <> 'Y' OR (s.AcStockID = @stk AND s.AcStockUOMID = @uom)) AND (@byArt <> 'Y' OR s.StockArticleNo = @art) ORDER BY s.AcStockID, s.AcStockUOMID, p.AcPromotionPlanID",
+			("loc", PArg.S(c, 0, "AcLocationID")), ("byStk", PArg.S(c, 1, "strIsSearchByStockID")), ("stk", PArg.S(c, 2, "AcStockID")), ("uom", PArg.S(c, 3, "AcStockUOMID")),
+			("byArt", PArg.S(c, 4, "strIsSearchByStockArticleNo")), ("art", PArg.S(c, 5, "strStockArticleNo")), ("now", PArg.Now));
+		return 0;
+	}
+
+	// Plans whose row or stock changed since the given date.
 	[Procedure("pfapi70040GetPromotionPlanStockByLocationListing", "AcLocationID", "LastUpdateDate")]
-	public static int PromotionPlan(ProcCall c) { c.Result("SELECT " + PromotionColumns + " FROM Acvw_AcStockCompany s WHERE 0"); return 0; }
+	public static int PromotionPlanListing(ProcCall c)
+	{
+		c.Result("SELECT " + PromotionColumns + " " + PromotionFrom + @" AND p.PromotionPlanType <> 'MEMBERGROUP'
+				AND (@last IS NULL OR p.EditDate >= @last OR s.EditDate >= @last) ORDER BY s.AcStockID, s.AcStockUOMID, p.AcPromotionPlanID",
+			("loc", PArg.S(c, 0, "AcLocationID")), ("last", PArg.D(c, 1, "LastUpdateDate")), ("now", PArg.Now));
+		return 0;
+	}
 
 	[Procedure("pfapi70030GetPromotionMemberGroupPlanStockByLocation", "AcLocationID", "AcStockID", "AcStockUOMID")]
 	public static int PromotionMemberGroupPlan(ProcCall c)
 	{
-		c.Result(@"SELECT '' AS AcPromotionMemberGroupPlanID, '' AS AcPromotionMemberGroupPlanSchPromoMID, '' AS AcPromotionMemberGroupPlanSchPromoMBatchID, '' AS AcPromotionMemberGroupPlanSchStockID,
-				'' AS AcPromotionMemberGroupPlanRefNo, '' AS AcPromotionMemberGroupPlanDesc, '' AS AcPromotionMemberGroupPlanSchPromoMDesc, '' AS AcPromotionMemberGroupPlanSchPromoMBatchRefNo,
-				'' AS AcPromotionMemberGroupPlanSchPromoMBatchDesc, 'N' AS SchPromoIsAllDayEvent, s.AcStockID, s.AcStockUOMID, s.StockPrice1, s.StockPrice2, s.StockPrice3, s.StockPrice4, s.StockPrice5,
-				s.StockPosPrice AS POSPrice, 0 AS DiscountAmount, s.StockPosPrice AS POSPromoPrice, '' AS PromotionPlanType
-			FROM AcStockCompany s WHERE 0");
+		c.Result(@"SELECT p.AcPromotionPlanID AS AcPromotionMemberGroupPlanID, p.AcPromotionPlanID AS AcPromotionMemberGroupPlanSchPromoMID, p.AcPromotionPlanID AS AcPromotionMemberGroupPlanSchPromoMBatchID,
+				p.AcPromotionPlanSchStockID AS AcPromotionMemberGroupPlanSchStockID, p.AcPromotionPlanRefNo AS AcPromotionMemberGroupPlanRefNo, p.AcPromotionPlanDesc AS AcPromotionMemberGroupPlanDesc,
+				p.AcPromotionPlanDesc AS AcPromotionMemberGroupPlanSchPromoMDesc, p.AcPromotionPlanRefNo AS AcPromotionMemberGroupPlanSchPromoMBatchRefNo,
+				p.AcPromotionPlanDesc AS AcPromotionMemberGroupPlanSchPromoMBatchDesc, 'N' AS SchPromoIsAllDayEvent, s.AcStockID, s.AcStockUOMID, s.StockPrice1, s.StockPrice2, s.StockPrice3, s.StockPrice4, s.StockPrice5,
+				pr.POSPrice, IFNULL(p.DiscountAmount, 0) AS DiscountAmount, pr.POSPrice - IFNULL(p.DiscountAmount, 0) AS POSPromoPrice, p.PromotionPlanType
+			" + PromotionFrom + " AND p.PromotionPlanType = 'MEMBERGROUP' AND s.AcStockID = @stk AND s.AcStockUOMID = @uom ORDER BY p.AcPromotionPlanID",
+			("loc", PArg.S(c, 0, "AcLocationID")), ("stk", PArg.S(c, 1, "AcStockID")), ("uom", PArg.S(c, 2, "AcStockUOMID")), ("now", PArg.Now));
 		return 0;
 	}
 
@@ -285,10 +308,11 @@ public static class QueryProcedures
 		return 0;
 	}
 
+	// The listing passes 3000-01-01 when no edit date is asked for.
 	[Procedure("pfapi70090GetStockPriceBook", "strRequestAcStockPriceBookMID", "dRequestEditDate")]
 	public static int StockPriceBook(ProcCall c)
 	{
-		c.Result("SELECT * FROM AcStockPriceBookM WHERE (@id = '' OR AcStockPriceBookMID = @id) AND (@ed IS NULL OR @ed < '1900-01-02' OR EditDate >= @ed) ORDER BY AcStockPriceBookMID",
+		c.Result("SELECT * FROM AcStockPriceBookM WHERE (@id = '' OR AcStockPriceBookMID = @id) AND (@ed IS NULL OR @ed < '1900-01-02' OR @ed >= '3000-01-01' OR EditDate >= @ed) ORDER BY AcStockPriceBookMID",
 			("id", PArg.S(c, 0, "strRequestAcStockPriceBookMID")), ("ed", PArg.D(c, 1, "dRequestEditDate")));
 		return 0;
 	}
