@@ -221,6 +221,22 @@ namespace SelreVik.Tests
         }
 
         [Fact]
+        public void Enquiries_refuse_callers_without_sign_in_or_permission()
+        {
+            var anonymous = FProgram.Client(null);
+            var limited = LimitedClient(FProgram);
+            foreach (var path in new[] { "Companies", "Taxes", "CurrenciesAsAtDateRate/CurrencyID/MYR", "Stocks/StockID/STK0001", "StockPriceBooks", "StocksWithLocationBalance/StockID/STK0001/UNIT",
+                "StocksWithLocationPrice/?AcLocationID=HQ", "SubCompStockBalanceLocation?AcLocationID=HQ&AcStockID=STK0001&AcStockUOMID=UNIT", "Promotion/Stock/HQ/STK0001/UNIT",
+                "Promotion/MemberGroup/HQ/STK0001/UNIT", "Promotion/Listing/Stock/HQ/2026-01-01/1/10", "POSMenus", "POSModifierGroups", "Customers/300-C0001/PurchaseHistory",
+                "Customers/PurchaseHistoryPOS/300-C0001", "CustomerOutstandingDocumentListing/AcCustomerID/300-C0001", "CustomerSalesOrderOutstandingListing?AcCustomerID=300-C0001",
+                "INCardCustomers/simple", "Salesmans", "SupplierGroups" })
+            {
+                Call(anonymous, HttpStatusCode.Unauthorized, "GET", path);
+                Call(limited, HttpStatusCode.Forbidden, "GET", path);
+            }
+        }
+
+        [Fact]
         public void AutoQuery_requests_answer_anonymously_with_filters_and_pages()
         {
             var anonymous = FProgram.Client(null);

@@ -103,6 +103,9 @@ namespace SelreVik.Tests
             Call(bearer, HttpStatusCode.Forbidden, "GET", "CustomerGroups");
             Assert.Contains("invalid_client", Call(FProgram.Client(null), HttpStatusCode.Unauthorized, "POST", "auth/token",
                 new { grant_type = "client_credentials", client_id = "md-client-1", client_secret = "wrong" }));
+            // The request's registered validator answers before the service.
+            var refused = JsonObject.Parse(Call(FProgram.Client(null), HttpStatusCode.BadRequest, "POST", "auth/token", new { grant_type = "password", client_id = "md-client-1" }));
+            Assert.Equal(new[] { "grant_type", "client_secret" }, refused.Object("ResponseStatus").ArrayObjects("Errors").Select(e => e.Get("FieldName")));
         }
 
         private string ClientToken(string clientId, string permissions)
@@ -143,19 +146,26 @@ namespace SelreVik.Tests
             Call(anonymous, HttpStatusCode.Unauthorized, "POST", "Terms", Wrap("Term", new { AcTermID = "MD-ANON" }));
             Call(anonymous, HttpStatusCode.Unauthorized, "POST", "Customers/simple/create", Wrap("Customer", new { CustomerRecord = new { AcCustomerID = "MD-ANON" } }));
 
-            // A user made as the user screens make one, with every access right refused.
-            var authRepo = HostContext.AppHost.Container.Resolve<IAuthRepository>();
-            new ManageUserHelper().AddUser(authRepo, "mdlimited", "limited123", "USER", new List<string>());
-            var userId = authRepo.GetUserAuthByUserName("mdlimited").Id.ToString();
-            var accessRight = new AccessRightHelper();
-            accessRight.SetDefaultValues_ForAccessRight(userId, false);
-            accessRight.SavePermissionFromAcWebApiUserSecurityAs_IntoUserAuth(userId);
-
-            var limited = FProgram.Client("mdlimited", "limited123");
+            var limited = LimitedClient(FProgram);
             Call(limited, HttpStatusCode.Forbidden, "GET", "hello/Limited");
             Call(limited, HttpStatusCode.Forbidden, "GET", "Customers/simple");
             Call(limited, HttpStatusCode.Forbidden, "POST", "Suppliers/simple/create", Wrap("Supplier", new { SupplierRecord = new { AcSupplierID = "MD-LIM" } }));
             Assert.Empty(Values(Ok(FClient, "GET", "Suppliers/simple/SupplierID/MD-LIM"), "Suppliers", "AcSupplierID"));
+        }
+
+        /// <summary>A user made as the user screens make one, with every access right refused.</summary>
+        internal static HttpClient LimitedClient(ProgramFixture program)
+        {
+            var authRepo = HostContext.AppHost.Container.Resolve<IAuthRepository>();
+            if (authRepo.GetUserAuthByUserName("mdlimited") == null)
+            {
+                new ManageUserHelper().AddUser(authRepo, "mdlimited", "limited123", "USER", new List<string>());
+                var userId = authRepo.GetUserAuthByUserName("mdlimited").Id.ToString();
+                var accessRight = new AccessRightHelper();
+                accessRight.SetDefaultValues_ForAccessRight(userId, false);
+                accessRight.SavePermissionFromAcWebApiUserSecurityAs_IntoUserAuth(userId);
+            }
+            return program.Client("mdlimited", "limited123");
         }
 
         [Theory]
