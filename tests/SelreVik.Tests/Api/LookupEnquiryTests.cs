@@ -100,8 +100,9 @@ namespace SelreVik.Tests
         public void Stock_balances_and_prices_by_location_are_computed_from_the_stock_rows()
         {
             MakeStock();
-            var byLocation = Call(FClient, HttpStatusCode.OK, "GET", "StocksWithLocationBalance/StockID/MDQ-STK/UNIT");
-            Assert.Contains("MDQ-STK", byLocation);
+            var byLocation = Ok(FClient, "GET", "StocksWithLocationBalance/StockID/MDQ-STK/UNIT").ArrayObjects("Stocks");
+            Assert.Equal(new[] { "HQ 7", "OUTLET1 5" }, byLocation.Select(b => b.Get("AcLocationID") + " " + decimal.Parse(b.Get("StockBalanceQuantityLocation"))));
+            Assert.Equal(32m, decimal.Parse(Ok(FClient, "GET", "Stocks/StockBarcode/MDQ-BAR?AcLocationID=OUTLET1").ArrayObjects("Stocks").Single().Get("StockPosPrice")));
             var anonymous = Ok(FProgram.Client(null), "GET", "query/stockswithlocationbalance?AcStockID=MDQ-STK&AcLocationID=OUTLET1");
             Assert.Equal(5m, decimal.Parse(anonymous.ArrayObjects("Results").Single().Get("StockBalanceQuantityLocation")));
             var price = Ok(FClient, "GET", "StocksWithLocationPrice/?AcLocationID=OUTLET1").ArrayObjects("StocksWithLocationPrice").Single(p => p.Get("AcStockID") == "MDQ-STK");
