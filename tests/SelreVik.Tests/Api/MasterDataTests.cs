@@ -69,7 +69,9 @@ namespace SelreVik.Tests
         public void Metadata_openapi_postman_and_explorer_page_answer_with_the_operations()
         {
             var anonymous = FProgram.Client(null);
-            Assert.Contains("CreateCustomerSimple", Call(anonymous, HttpStatusCode.OK, "GET", "metadata"));
+            var metadata = Call(anonymous, HttpStatusCode.OK, "GET", "metadata");
+            Assert.Contains("CreateCustomerSimple", metadata);
+            Assert.Contains("API Explorer (Scalar - modern documentation and testing)", metadata);
             var openApi = Ok(anonymous, "GET", "openapi");
             Assert.StartsWith("3.", openApi.Get("openapi"));
             Assert.Contains("/Customers/simple/create", openApi.Object("paths").Keys);
@@ -86,8 +88,10 @@ namespace SelreVik.Tests
         {
             // Credentials: the session cookie signs the later calls in.
             var cookieClient = FProgram.Client(null);
-            Assert.Equal("smart", Ok(cookieClient, "POST", "auth/credentials", new { UserName = "smart", Password = "smart123" }).Get("UserName"));
+            var signedIn = Ok(cookieClient, "POST", "auth/credentials", new { UserName = "smart", Password = "smart123" });
+            Assert.Equal("smart", signedIn.Get("UserName"));
             Assert.Equal("Hello, Cookie!", Ok(cookieClient, "GET", "hello/Cookie").Get("Result"));
+            Assert.Equal("Hello, Jwt!", Ok(Bearer(signedIn.Get("BearerToken")), "GET", "hello/Jwt").Get("Result"));
             Call(FProgram.Client(null), HttpStatusCode.Unauthorized, "POST", "auth/credentials", new { UserName = "smart", Password = "wrong" });
 
             // Basic on each request, and the user's API key.
