@@ -132,20 +132,6 @@ namespace ServiceStack.Host
             }
         }
 
-        // Not HttpUtility: on Mono it starts System.Web's configuration, which replaces the app.config connection strings.
-        static NameValueCollection ParseQuery(string text)
-        {
-            var map = new NameValueCollection();
-            foreach (var pair in (text ?? "").TrimStart('?').Split('&'))
-            {
-                if (pair.Length == 0) continue;
-                int eq = pair.IndexOf('=');
-                string Decode(string x) => Uri.UnescapeDataString(x.Replace('+', ' '));
-                map.Add(Decode(eq < 0 ? pair : pair.Substring(0, eq)), eq < 0 ? "" : Decode(pair.Substring(eq + 1)));
-            }
-            return map;
-        }
-
         public NameValueCollection FormData
         {
             get

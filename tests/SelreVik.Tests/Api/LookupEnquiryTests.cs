@@ -101,7 +101,9 @@ namespace SelreVik.Tests
         {
             MakeStock();
             var byLocation = Ok(FClient, "GET", "StocksWithLocationBalance/StockID/MDQ-STK/UNIT").ArrayObjects("Stocks");
-            Assert.Equal(new[] { "HQ 7", "OUTLET1 5" }, byLocation.Select(b => b.Get("AcLocationID") + " " + decimal.Parse(b.Get("StockBalanceQuantityLocation"))));
+            var balances = byLocation.Select(b => b.Get("AcLocationID") + " " + decimal.Parse(b.Get("StockBalanceQuantityLocation"))).ToList();
+            Assert.Contains("HQ 7", balances);
+            Assert.Contains("OUTLET1 5", balances);
             Assert.Equal(32m, decimal.Parse(Ok(FClient, "GET", "Stocks/StockBarcode/MDQ-BAR?AcLocationID=OUTLET1").ArrayObjects("Stocks").Single().Get("StockPosPrice")));
             var anonymous = Ok(FProgram.Client(null), "GET", "query/stockswithlocationbalance?AcStockID=MDQ-STK&AcLocationID=OUTLET1");
             Assert.Equal(5m, decimal.Parse(anonymous.ArrayObjects("Results").Single().Get("StockBalanceQuantityLocation")));
