@@ -132,6 +132,19 @@ namespace ServiceStack.Host
             }
         }
 
+        // Not HttpUtility: on Mono it starts System.Web's configuration, which replaces the app.config connection strings.
+        static NameValueCollection ParseQuery(string query)
+        {
+            var map = new NameValueCollection();
+            foreach (var pair in (query ?? "").TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var parts = pair.Split(new[] { '=' }, 2);
+                string Decode(string s) => Uri.UnescapeDataString(s.Replace('+', ' '));
+                map.Add(Decode(parts[0]), parts.Length > 1 ? Decode(parts[1]) : "");
+            }
+            return map;
+        }
+
         public NameValueCollection FormData
         {
             get
