@@ -133,15 +133,14 @@ namespace ServiceStack.Host
         }
 
         // Not HttpUtility: on Mono it starts System.Web's configuration, which replaces the app.config connection strings.
-        static NameValueCollection ParseQuery(string text)
+        static NameValueCollection ParseQuery(string query)
         {
             var map = new NameValueCollection();
-            foreach (var pair in (text ?? "").TrimStart('?').Split('&'))
+            foreach (var pair in (query ?? "").TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                if (pair.Length == 0) continue;
-                int eq = pair.IndexOf('=');
-                string Decode(string x) => Uri.UnescapeDataString(x.Replace('+', ' '));
-                map.Add(Decode(eq < 0 ? pair : pair.Substring(0, eq)), eq < 0 ? "" : Decode(pair.Substring(eq + 1)));
+                var parts = pair.Split(new[] { '=' }, 2);
+                string Decode(string s) => Uri.UnescapeDataString(s.Replace('+', ' '));
+                map.Add(Decode(parts[0]), parts.Length > 1 ? Decode(parts[1]) : "");
             }
             return map;
         }

@@ -1249,6 +1249,7 @@ CREATE TABLE AcCusDeliveryOrderDSerial (
   MatchType NVARCHAR(20) COLLATE MSSQL,
   MatchDocumentNo NVARCHAR(20) COLLATE MSSQL,
   MatchItemNo INT,
+  AcCusDeliveryOrderDID NVARCHAR(100) COLLATE MSSQL,
   PRIMARY KEY (AcCusDeliveryOrderDSerialID)
 );
 CREATE TABLE AcCusDeliveryOrderM (
@@ -1440,6 +1441,15 @@ CREATE TABLE AcCusInvoiceD (
   MRBillDateTo DATETIME,
   MRLastMeter INT,
   MRNewMeter INT,
+  ItemRemark NVARCHAR(4000) COLLATE MSSQL,
+  Location NVARCHAR(4000) COLLATE MSSQL,
+  Batch NVARCHAR(4000) COLLATE MSSQL,
+  NetExclAmount NVARCHAR(4000) COLLATE MSSQL,
+  ToLocation NVARCHAR(4000) COLLATE MSSQL,
+  ExtraRemark1 NVARCHAR(4000) COLLATE MSSQL,
+  ExtraRemark2 NVARCHAR(4000) COLLATE MSSQL,
+  ExtraRemark3 NVARCHAR(4000) COLLATE MSSQL,
+  ExtraRemark4 NVARCHAR(4000) COLLATE MSSQL,
   PRIMARY KEY (AcCusInvoiceDID)
 );
 CREATE TABLE AcCusInvoiceDSerial (
@@ -2831,9 +2841,9 @@ CREATE TABLE AcINCardCustomer (
   PRIMARY KEY (CardNumber)
 );
 CREATE TABLE AcJallaFenItemBalanceLocation (
-  AcJallaFenItemBalanceLocationID NVARCHAR(100) COLLATE MSSQL,
-  AcStockID NVARCHAR(100) COLLATE MSSQL,
-  AcStockUOMID NVARCHAR(100) COLLATE MSSQL,
+  AcJallaFenItemBalanceLocationID NVARCHAR(40) COLLATE MSSQL,
+  AcStockID NVARCHAR(20) COLLATE MSSQL,
+  AcStockUOMID NVARCHAR(20) COLLATE MSSQL,
   LastSyncQuantityJallaFen DECIMAL(18,4),
   PRIMARY KEY (AcJallaFenItemBalanceLocationID)
 );
@@ -3198,6 +3208,24 @@ CREATE TABLE AcPOSModifierGroupCompanyItem (
   ImageDisplayBase64 NVARCHAR(4000) COLLATE MSSQL,
   EditDate DATETIME,
   PRIMARY KEY (AcPOSModifierGroupCompanyItemID)
+);
+-- Promotion plans kept by the accounting program, one row per plan, location and stock (PromotionPlanType MEMBERGROUP: member-group plans).
+CREATE TABLE AcPromotionPlanSchStock (
+  AcPromotionPlanSchStockID NVARCHAR(100) COLLATE MSSQL,
+  AcPromotionPlanID NVARCHAR(100) COLLATE MSSQL,
+  AcPromotionPlanRefNo NVARCHAR(4000) COLLATE MSSQL,
+  AcPromotionPlanDesc NVARCHAR(4000) COLLATE MSSQL,
+  PromotionPlanType NVARCHAR(4000) COLLATE MSSQL,
+  PromotionPriority NVARCHAR(4000) COLLATE MSSQL,
+  AcLocationID NVARCHAR(100) COLLATE MSSQL,
+  AcStockID NVARCHAR(100) COLLATE MSSQL,
+  AcStockUOMID NVARCHAR(100) COLLATE MSSQL,
+  SchPromoStartDate DATETIME,
+  SchPromoEndDate DATETIME,
+  DiscountAmount DECIMAL(18,4),
+  DiscountAmountForMember DECIMAL(18,4),
+  EditDate DATETIME,
+  PRIMARY KEY (AcPromotionPlanSchStockID)
 );
 CREATE TABLE AcQuavilorOMSLocationAs (
   AcLocationID NVARCHAR(100) COLLATE MSSQL,
@@ -4353,6 +4381,7 @@ CREATE TABLE AcSupCreditNoteM (
   ExtraRemark4 NVARCHAR(100) COLLATE MSSQL,
   DocumentNote NVARCHAR(4000) COLLATE MSSQL,
   IsCancel NVARCHAR(1) COLLATE MSSQL,
+  IsPosted NVARCHAR(1) COLLATE MSSQL,
   CreateBy NVARCHAR(20) COLLATE MSSQL,
   CreateDate DATETIME,
   EditBy NVARCHAR(20) COLLATE MSSQL,
@@ -5941,11 +5970,6 @@ CREATE TABLE AcSupPurchaseOrderM (
   AcPurchaseGroupMID NVARCHAR(40) COLLATE MSSQL,
   DocumentBalance DECIMAL(18,4),
   PRIMARY KEY (AcSupPurchaseOrderMID)
-);
-CREATE TABLE AcSupPurchaseOrderMatchH (
-  DocumentNo NVARCHAR(4000) COLLATE MSSQL,
-  DocumentType NVARCHAR(4000) COLLATE MSSQL,
-  TotalMatchQuantity DECIMAL(18,4)
 );
 CREATE TABLE AcSupRefundNoteD (
   AcSupRefundNoteDID NVARCHAR(40) COLLATE MSSQL,
