@@ -238,7 +238,7 @@ namespace SelreVik.Tests.Api
             Stored(Send(HttpMethod.Post, path, Payload(path, wrapper, key, no)), wrapper);
             var stored = Stored(Send(HttpMethod.Post, cancel + no), wrapper);
             Assert.Equal(no, stored.Object("DocumentHeader")[key]);
-            Assert.Equal("WEB API", Scalar("SELECT EditBy FROM " + headerTable + " WHERE " + key + " = @p0", no));
+            Assert.Equal("Y WEB API", Scalar("SELECT IsCancel || ' ' || EditBy FROM " + headerTable + " WHERE " + key + " = @p0", no));
             Assert.Contains("Record not exists.", Send(HttpMethod.Post, cancel + "NONE" + no).ToJson());
         }
 
