@@ -149,6 +149,7 @@ namespace SelreVik.Tests.Api
             new object[] { "CustomerRefundNotes/simple", "CustomerRefundNote", "AcCusRefundNoteMID", "AcCusRefundNoteM", "AcCusRefundNoteD", "DocumentFinalAmount", 150.0 },
         };
 
+        // Every create job: validated, saved (header and both lines), posted, and answered with the stored document and its totals.
         [Theory]
         [MemberData(nameof(Creates))]
         public void Create_saves_and_answers_the_stored_document(string path, string wrapper, string key, string headerTable, string detailTable, string totalColumn, double total)
