@@ -7,13 +7,17 @@ namespace SqlServerStandIn;
 
 public static class Program
 {
+	/// <summary>The only login accepted, when given as 3rd/4th arguments; otherwise any login is accepted.</summary>
+	public static (string User, string Password)? Credentials;
+
 	public static int Main(string[] args)
 	{
 		if (args.Length < 2 || !int.TryParse(args[0], out var port))
 		{
-			Console.Error.WriteLine("usage: SqlServer <port> <dbfile>");
+			Console.Error.WriteLine("usage: SqlServer <port> <dbfile> [<user> <password>]");
 			return 2;
 		}
+		if (args.Length >= 4) Credentials = (args[2], args[3]);
 		SQLitePCL.Batteries_V2.Init();
 		try { Catalog.Init(args[1]); }
 		catch (Exception e) { Console.Error.WriteLine("database setup failed: " + e.Message); return 1; }

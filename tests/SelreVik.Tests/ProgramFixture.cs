@@ -40,10 +40,11 @@ namespace SelreVik.Tests
             Host.Init().Start(BaseUrl);
         }
 
-        public static Process StartSqlServer(int port, string dbFile)
+        /// <summary>Starts the SQL Server stand-in; with a login ("user password") it refuses every other login.</summary>
+        public static Process StartSqlServer(int port, string dbFile, string login = null)
         {
             var dll = Path.Combine(RepoRoot, "stubs", "SqlServer", "bin", "Debug", "net10.0", "SqlServer.dll");
-            var process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + port + " \"" + dbFile + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+            var process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + port + " \"" + dbFile + "\"" + (login == null ? "" : " " + login)) { UseShellExecute = false, RedirectStandardOutput = true });
             string started = process.StandardOutput.ReadLine();
             if (started == null || !started.Contains("listening"))
                 throw new InvalidOperationException("The SQL Server stand-in did not start: " + dll);
