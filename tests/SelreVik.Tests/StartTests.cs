@@ -1,4 +1,6 @@
+using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Net.Http;
 using Xunit;
 
@@ -21,8 +23,21 @@ namespace SelreVik.Tests
             var hello = ProgramFixture.Send(client, HttpMethod.Get, "hello/World");
             Assert.Equal(HttpStatusCode.OK, hello.StatusCode);
             Assert.Contains("World", hello.Content.ReadAsStringAsync().Result);
-            var metadata = client.GetStringAsync("metadata").Result;
-            Assert.Contains("CustomerAreas", metadata);
+        }
+
+        [Fact]
+        public void Metadata_lists_every_request_a_service_of_the_program_handles()
+        {
+            var verbs = new[] { "Get", "Post", "Put", "Delete", "Patch", "Any" };
+            var handled = typeof(AppHost).Assembly.GetTypes()
+                .Where(t => typeof(ServiceStack.Service).IsAssignableFrom(t) && !t.IsAbstract)
+                .SelectMany(t => t.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+                .Where(m => verbs.Contains(m.Name) && m.GetParameters().Length == 1)
+                .Select(m => m.GetParameters()[0].ParameterType.Name)
+                .Distinct().ToList();
+            Assert.True(handled.Count > 100);
+            var metadata = FProgram.Client(null).GetStringAsync("metadata").Result;
+            Assert.Empty(handled.Where(name => !metadata.Contains(">" + name + "<")));
         }
     }
 }
