@@ -31,7 +31,7 @@ namespace SelreVik.Tests
         public ProgramFixture()
         {
             FSql = StartSqlServer(SqlPort, DbFile);
-            PointConnection("Data Source=127.0.0.1," + SqlPort + ";Initial Catalog=GalsaRo;User ID=sa;Password=standin;Connect Timeout=5");
+            PointConnection("Data Source=127.0.0.1," + SqlPort + ";Initial Catalog=GalsaRo;User ID=sa;Password=standin;Connect Timeout=30");
             SmartUpdaterInfo.Instance().ProgramPath = typeof(AppHost).Assembly.Location;
             SmartUpdaterInfo.InitSystemTablesAndData();
             SmartUpdaterInfo.RegisterScript();
@@ -40,11 +40,14 @@ namespace SelreVik.Tests
             Host.Init().Start(BaseUrl);
         }
 
-        public static Process StartSqlServer(int port, string dbFile)
+        /// <summary>Starts the SQL Server stand-in; with a login ("user password") it refuses every other login.</summary>
+        public static Process StartSqlServer(int port, string dbFile, string login = null)
         {
             var dll = Path.Combine(RepoRoot, "stubs", "SqlServer", "bin", "Debug", "net10.0", "SqlServer.dll");
-            var process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + port + " \"" + dbFile + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
-            process.StandardOutput.ReadLine();
+            var process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + port + " \"" + dbFile + "\"" + (login == null ? "" : " " + login)) { UseShellExecute = false, RedirectStandardOutput = true });
+            string started = process.StandardOutput.ReadLine();
+            if (started == null || !started.Contains("listening"))
+                throw new InvalidOperationException("The SQL Server stand-in did not start: " + dll);
             return process;
         }
 

@@ -546,6 +546,7 @@ CREATE TABLE AcCSM (
   PRIMARY KEY (DocumentNo)
 );
 CREATE TABLE AcCSMPayment (
+  AcCSMPaymentID NVARCHAR(40) COLLATE MSSQL,
   DocumentNo NVARCHAR(20) COLLATE MSSQL,
   ItemNo NVARCHAR(4000) COLLATE MSSQL,
   AcPaymentCode NVARCHAR(20) COLLATE MSSQL,
@@ -1247,6 +1248,7 @@ CREATE TABLE AcCusDeliveryOrderDSerial (
   MatchType NVARCHAR(20) COLLATE MSSQL,
   MatchDocumentNo NVARCHAR(20) COLLATE MSSQL,
   MatchItemNo INT,
+  AcCusDeliveryOrderDID NVARCHAR(100) COLLATE MSSQL,
   PRIMARY KEY (AcCusDeliveryOrderDSerialID)
 );
 CREATE TABLE AcCusDeliveryOrderM (
@@ -1438,6 +1440,15 @@ CREATE TABLE AcCusInvoiceD (
   MRBillDateTo DATETIME,
   MRLastMeter INT,
   MRNewMeter INT,
+  ItemRemark NVARCHAR(4000) COLLATE MSSQL,
+  Location NVARCHAR(4000) COLLATE MSSQL,
+  Batch NVARCHAR(4000) COLLATE MSSQL,
+  NetExclAmount NVARCHAR(4000) COLLATE MSSQL,
+  ToLocation NVARCHAR(4000) COLLATE MSSQL,
+  ExtraRemark1 NVARCHAR(4000) COLLATE MSSQL,
+  ExtraRemark2 NVARCHAR(4000) COLLATE MSSQL,
+  ExtraRemark3 NVARCHAR(4000) COLLATE MSSQL,
+  ExtraRemark4 NVARCHAR(4000) COLLATE MSSQL,
   PRIMARY KEY (AcCusInvoiceDID)
 );
 CREATE TABLE AcCusInvoiceDSerial (
@@ -2829,9 +2840,9 @@ CREATE TABLE AcINCardCustomer (
   PRIMARY KEY (CardNumber)
 );
 CREATE TABLE AcJallaFenItemBalanceLocation (
-  AcJallaFenItemBalanceLocationID NVARCHAR(100) COLLATE MSSQL,
-  AcStockID NVARCHAR(100) COLLATE MSSQL,
-  AcStockUOMID NVARCHAR(100) COLLATE MSSQL,
+  AcJallaFenItemBalanceLocationID NVARCHAR(40) COLLATE MSSQL,
+  AcStockID NVARCHAR(20) COLLATE MSSQL,
+  AcStockUOMID NVARCHAR(20) COLLATE MSSQL,
   LastSyncQuantityJallaFen DECIMAL(18,4),
   PRIMARY KEY (AcJallaFenItemBalanceLocationID)
 );
@@ -3196,6 +3207,24 @@ CREATE TABLE AcPOSModifierGroupCompanyItem (
   ImageDisplayBase64 NVARCHAR(4000) COLLATE MSSQL,
   EditDate DATETIME,
   PRIMARY KEY (AcPOSModifierGroupCompanyItemID)
+);
+-- Promotion plans kept by the accounting program, one row per plan, location and stock (PromotionPlanType MEMBERGROUP: member-group plans).
+CREATE TABLE AcPromotionPlanSchStock (
+  AcPromotionPlanSchStockID NVARCHAR(100) COLLATE MSSQL,
+  AcPromotionPlanID NVARCHAR(100) COLLATE MSSQL,
+  AcPromotionPlanRefNo NVARCHAR(4000) COLLATE MSSQL,
+  AcPromotionPlanDesc NVARCHAR(4000) COLLATE MSSQL,
+  PromotionPlanType NVARCHAR(4000) COLLATE MSSQL,
+  PromotionPriority NVARCHAR(4000) COLLATE MSSQL,
+  AcLocationID NVARCHAR(100) COLLATE MSSQL,
+  AcStockID NVARCHAR(100) COLLATE MSSQL,
+  AcStockUOMID NVARCHAR(100) COLLATE MSSQL,
+  SchPromoStartDate DATETIME,
+  SchPromoEndDate DATETIME,
+  DiscountAmount DECIMAL(18,4),
+  DiscountAmountForMember DECIMAL(18,4),
+  EditDate DATETIME,
+  PRIMARY KEY (AcPromotionPlanSchStockID)
 );
 CREATE TABLE AcQuavilorOMSLocationAs (
   AcLocationID NVARCHAR(100) COLLATE MSSQL,
@@ -3909,7 +3938,7 @@ CREATE TABLE AcStockSerialBalanceLocation (
   BalanceQuantity INT,
   CreateDate DATETIME,
   EditDate DATETIME,
-  PRIMARY KEY (AcStockID)
+  PRIMARY KEY (AcStockID, AcStockUOMID, AcCompanyID, StockSerialNumber, AcLocationID)
 );
 CREATE TABLE AcStockSize (
   AcStockSizeID NVARCHAR(100) COLLATE MSSQL,
@@ -4351,6 +4380,7 @@ CREATE TABLE AcSupCreditNoteM (
   ExtraRemark4 NVARCHAR(100) COLLATE MSSQL,
   DocumentNote NVARCHAR(4000) COLLATE MSSQL,
   IsCancel NVARCHAR(1) COLLATE MSSQL,
+  IsPosted NVARCHAR(1) COLLATE MSSQL,
   CreateBy NVARCHAR(20) COLLATE MSSQL,
   CreateDate DATETIME,
   EditBy NVARCHAR(20) COLLATE MSSQL,
@@ -5940,11 +5970,6 @@ CREATE TABLE AcSupPurchaseOrderM (
   DocumentBalance DECIMAL(18,4),
   PRIMARY KEY (AcSupPurchaseOrderMID)
 );
-CREATE TABLE AcSupPurchaseOrderMatchH (
-  DocumentNo NVARCHAR(4000) COLLATE MSSQL,
-  DocumentType NVARCHAR(4000) COLLATE MSSQL,
-  TotalMatchQuantity DECIMAL(18,4)
-);
 CREATE TABLE AcSupRefundNoteD (
   AcSupRefundNoteDID NVARCHAR(40) COLLATE MSSQL,
   AcSupRefundNoteMID NVARCHAR(20) COLLATE MSSQL,
@@ -6305,6 +6330,11 @@ CREATE TABLE AcTerm (
   EditDate DATETIME,
   Stamp INT,
   PRIMARY KEY (AcTermID)
+);
+CREATE TABLE AcUser (
+  AcUserID NVARCHAR(20) COLLATE MSSQL,
+  AcUserName NVARCHAR(100) COLLATE MSSQL,
+  PRIMARY KEY (AcUserID)
 );
 CREATE TABLE AcVelriNixItemBalanceLocation (
   AcVelriNixItemBalanceLocationID NVARCHAR(40) COLLATE MSSQL,

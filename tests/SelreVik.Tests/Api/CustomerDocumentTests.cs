@@ -1,0 +1,406 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Net.Http;
+using ServiceStack;
+using ServiceStack.Text;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace SelreVik.Tests.Api
+{
+    /// <summary>Customer documents (jobs B.CINV, B.CSO, B.CQUO, B.CDO, B.CCS, B.CCN, B.CDN, B.CRCP, B.CRN) through HTTP.</summary>
+    [Collection("Program")]
+    public class CustomerDocumentTests
+    {
+        private static int FSeq;
+        private static readonly string FRun = new Random().Next(0x10000, 0xFFFFF).ToString("X5");
+        private readonly HttpClient FClient;
+        private readonly ITestOutputHelper FOut;
+
+        public CustomerDocumentTests(ProgramFixture program, ITestOutputHelper output)
+        {
+            FClient = program.Client();
+            FOut = output;
+        }
+
+        private static string NewNo(string prefix) => prefix + FRun + (++FSeq).ToString("D3");
+
+        // Two lines on the seeded stocks: 2 x 50.00 = 100.00, and 3 x 18.00 = 54.00 less 4.00 discount = 50.00.
+        private static List<Dictionary<string, object>> Lines(string key, string no, Dictionary<string, object> extra = null)
+        {
+            var lines = new List<Dictionary<string, object>>
+            {
+                new Dictionary<string, object> { { "ItemNo", 1 }, { "AcStockID", "STK0001" }, { "AcStockUOMID", "UNIT" }, { "ItemUnitPrice", 50m }, { "ItemQuantity", 2m }, { "ItemGrossTotal", 100m }, { "ItemDiscountAmount", 0m }, { "ItemTotalPrice", 100m } },
+                new Dictionary<string, object> { { "ItemNo", 2 }, { "AcStockID", "STK0002" }, { "AcStockUOMID", "UNIT" }, { "ItemUnitPrice", 18m }, { "ItemQuantity", 3m }, { "ItemGrossTotal", 54m }, { "ItemDiscountAmount", 4m }, { "ItemTotalPrice", 50m } },
+            };
+            foreach (var line in lines)
+            {
+                line[key] = no;
+                line["ItemRemark1"] = "Line " + line["ItemNo"];
+                foreach (var e in extra ?? new Dictionary<string, object>()) line[e.Key] = e.Value;
+            }
+            return lines;
+        }
+
+        // Singapore GST at 9% on top of the line totals (SR is the seeded standard-rated supply code).
+        private static List<Dictionary<string, object>> Gst(List<Dictionary<string, object>> lines)
+        {
+            foreach (var line in lines)
+            {
+                decimal total = (decimal)line["ItemTotalPrice"], gross = (decimal)line["ItemGrossTotal"], discount = (decimal)line["ItemDiscountAmount"], price = (decimal)line["ItemUnitPrice"], tax = Math.Round(total * 0.09m, 2);
+                var gst = new Dictionary<string, object> { { "AcTaxID", "SR" }, { "ItemGSTPercent", 9m }, { "ItemIsGSTInclusive", "N" }, { "ItemGSTAmount", tax }, { "ItemUnitPriceInput", price },
+                    { "ItemUnitPriceWithoutGST", price }, { "ItemUnitPriceWithGST", Math.Round(price * 1.09m, 2) }, { "ItemGrossTotalWithoutGST", gross }, { "ItemGrossTotalWithGST", Math.Round(gross * 1.09m, 2) },
+                    { "ItemDiscountAmountWithoutGST", discount }, { "ItemDiscountAmountWithGST", Math.Round(discount * 1.09m, 2) }, { "ItemTotalPriceWithoutGST", total }, { "ItemTotalPriceWithGST", total + tax } };
+                foreach (var e in gst) line[e.Key] = e.Value;
+            }
+            return lines;
+        }
+
+        private static Dictionary<string, object> Header(string key, string no, Dictionary<string, object> extra = null)
+        {
+            var header = new Dictionary<string, object> { { key, no }, { "AcCustomerID", "300-C0001" }, { "AcLocationID", "HQ" }, { "DocumentDate", DateTime.Today }, { "DocumentNetAmount", 150m }, { "DocumentFinalAmount", 150m },
+                { "DeliveryDate", DateTime.Today }, { "AcCurrencyID", "MYR" }, { "CurrencyRate", 1m }, { "AcSalesmanID", "S01" }, { "IsEnableGST", "N" },
+                { "DocumentTime", DateTime.Now }, { "AcTerminalID", "T01" }, { "AcPersonalID", "CASHIER1" }, { "DocumentReason", "Returned goods" } };
+            foreach (var e in extra ?? new Dictionary<string, object>()) header[e.Key] = e.Value;
+            return header;
+        }
+
+        private static Dictionary<string, object> Doc(string wrapper, Dictionary<string, object> header, object details, object payments = null)
+        {
+            var doc = new Dictionary<string, object> { { "DocumentHeader", header }, { "DocumentDetails", details } };
+            if (payments != null) doc["DocumentPaymentDetails"] = payments;
+            if (wrapper == "CustomerCreditNote") doc["DocumentKnockOffDetails"] = new object[0];
+            return new Dictionary<string, object> { { wrapper, doc } };
+        }
+
+        private JsonObject Send(HttpMethod method, string path, object body = null)
+        {
+            var response = ProgramFixture.Send(FClient, method, path, body);
+            var text = response.Content.ReadAsStringAsync().Result;
+            FOut.WriteLine(method + " " + path + " -> " + (int)response.StatusCode + " " + (text.Length > 600 ? text.Substring(0, 600) : text));
+            var json = text.StartsWith("{") ? JsonObject.Parse(text) : new JsonObject();
+            json["Status"] = ((int)response.StatusCode).ToString();
+            return json;
+        }
+
+        // The stored document of a create/re-create answer: inside Data where the service answers with its envelope.
+        private static JsonObject Stored(JsonObject body, string wrapper)
+        {
+            Assert.Equal("200", body["Status"]);
+            return (body.ContainsKey("Data") ? body.Object("Data") : body).Object(wrapper);
+        }
+
+        private static object Scalar(string sql, params object[] args)
+        {
+            using (var db = new SqlConnection(ConfigurationManager.ConnectionStrings["GalsaRo"].ConnectionString))
+            {
+                db.Open();
+                var cmd = db.CreateCommand();
+                cmd.CommandText = sql;
+                for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("@p" + i, args[i]);
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        private static int Count(string table, string key, string no) => Convert.ToInt32(Scalar("SELECT COUNT(*) FROM " + table + " WHERE " + key + " = @p0", no));
+
+        // Request body of a create job: the seeded customer, location and stocks; invoice-based documents get a fresh invoice.
+        private Dictionary<string, object> Payload(string path, string wrapper, string key, string no)
+        {
+            var gst = path.Contains("GST");
+            var header = Header(key, no, gst ? new Dictionary<string, object> { { "IsEnableGST", "Y" } } : null);
+            object payments = null;
+            if (wrapper == "CustomerDebitNote" || wrapper == "CustomerRefundNote") header["AcCusInvoiceMID"] = NewInvoice();
+            if (wrapper == "CustomerRefundNote") payments = new[] { new Dictionary<string, object> { { key, no }, { "ItemNo", 1 }, { "AcBillPaymentMethodID", "CASH" }, { "ItemCurrencyPaymentAmount", 150m } } };
+            if (wrapper == "CustomerCashSale")
+            {
+                header["AmountNet"] = 150m;
+                payments = new[] { new Dictionary<string, object> { { key, no }, { "ItemNo", "1" }, { "AcPaymentCode", "CASH" }, { "PaymentType", "CASH" }, { "Amount", 150m } } };
+            }
+            var body = Doc(wrapper, header, gst ? Gst(Lines(key, no)) : Lines(key, no), payments);
+            return body;
+        }
+
+        private string NewInvoice()
+        {
+            var no = NewNo("IV");
+            Stored(Send(HttpMethod.Post, "CustomerInvoices/simple", Payload("CustomerInvoices/simple", "CustomerInvoice", "AcCusInvoiceMID", no)), "CustomerInvoice");
+            return no;
+        }
+
+        public static IEnumerable<object[]> Creates() => new[]
+        {
+            new object[] { "CustomerInvoices/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceM", "AcCusInvoiceD", "DocumentFinalAmount", 150.0 },
+            new object[] { "CustomerInvoices/Currency/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceM", "AcCusInvoiceD", "DocumentFinalAmount", 150.0 },
+            new object[] { "CustomerInvoices/GST/SGP/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceM", "AcCusInvoiceD", "DocumentFinalAmount", 163.5 },
+            new object[] { "CustomerInvoices/GST/SGP/Currency/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceM", "AcCusInvoiceD", "DocumentFinalAmount", 163.5 },
+            new object[] { "CustomerSalesOrders/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", "AcCusSalesOrderD", "DocumentFinalAmount", 150.0 },
+            new object[] { "CustomerSalesOrders/Currency/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", "AcCusSalesOrderD", "DocumentFinalAmount", 150.0 },
+            new object[] { "CustomerSalesOrders/GST/SGP/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", "AcCusSalesOrderD", "DocumentFinalAmount", 163.5 },
+            new object[] { "CustomerSalesOrders/GST/SGP/Currency/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", "AcCusSalesOrderD", "DocumentFinalAmount", 163.5 },
+            new object[] { "CustomerQuotations/simple", "CustomerQuotation", "AcCusQuotationMID", "AcCusQuotationM", "AcCusQuotationD", "DocumentFinalAmount", 150.0 },
+            new object[] { "CustomerDeliveryOrders/simple", "CustomerDeliveryOrder", "AcCusDeliveryOrderMID", "AcCusDeliveryOrderM", "AcCusDeliveryOrderD", "DocumentFinalAmount", 150.0 },
+            new object[] { "CustomerCashSales/simple", "CustomerCashSale", "DocumentNo", "AcCSM", "AcCSD", "AmountNet", 150.0 },
+            new object[] { "CustomerCreditNotes/simple", "CustomerCreditNote", "AcCusCreditNoteMID", "AcCusCreditNoteM", "AcCusCreditNoteD", "DocumentFinalAmount", 150.0 },
+            new object[] { "CustomerDebitNotes/simple", "CustomerDebitNote", "AcCusDebitNoteMID", "AcCusDebitNoteM", "AcCusDebitNoteD", "DocumentFinalAmount", 150.0 },
+            new object[] { "CustomerRefundNotes/simple", "CustomerRefundNote", "AcCusRefundNoteMID", "AcCusRefundNoteM", "AcCusRefundNoteD", "DocumentFinalAmount", 150.0 },
+        };
+
+        // Every create job: validated, saved (header and both lines), posted, and answered with the stored document and its totals.
+        [Theory]
+        [MemberData(nameof(Creates))]
+        public void Create_saves_and_answers_the_stored_document(string path, string wrapper, string key, string headerTable, string detailTable, string totalColumn, double total)
+        {
+            var no = NewNo("T");
+            var stored = Stored(Send(HttpMethod.Post, path, Payload(path, wrapper, key, no)), wrapper);
+            Assert.Equal(no, stored.Object("DocumentHeader")[key]);
+            Assert.Equal((decimal)total, stored.Object("DocumentHeader").Get<decimal>(totalColumn));
+            Assert.Equal(new[] { 1, 2 }, stored.ArrayObjects("DocumentDetails").Select(d => d.Get<int>("ItemNo")).OrderBy(i => i));
+            Assert.Equal((decimal)total, Convert.ToDecimal(Scalar("SELECT " + totalColumn + " FROM " + headerTable + " WHERE " + key + " = @p0", no)));
+            Assert.Equal(2, Count(detailTable, key, no));
+        }
+
+        public static IEnumerable<object[]> Rejections() => Creates().SelectMany(c => new[] { "duplicate", "customer", "stock" }.Select(k => new[] { c[0], c[1], c[2], c[3], c[4], k }));
+
+        // A duplicate number, an unknown customer or an unknown stock: the service's own validation error, nothing (more) written.
+        [Theory]
+        [MemberData(nameof(Rejections))]
+        public void Create_rejects_a_duplicate_number_an_unknown_customer_or_stock(string path, string wrapper, string key, string headerTable, string detailTable, string kind)
+        {
+            var no = NewNo("R");
+            var body = Payload(path, wrapper, key, no);
+            var doc = (Dictionary<string, object>)body[wrapper];
+            if (kind == "duplicate") Stored(Send(HttpMethod.Post, path, body), wrapper);
+            if (kind == "customer") ((Dictionary<string, object>)doc["DocumentHeader"])["AcCustomerID"] = "300-NOBODY";
+            if (kind == "stock") ((List<Dictionary<string, object>>)doc["DocumentDetails"])[1]["AcStockID"] = "NOSTOCK";
+            var answer = Send(HttpMethod.Post, path, body);
+            Assert.Equal("400", answer["Status"]);
+            Assert.Contains(kind == "duplicate" ? "Record already exists. " : kind == "customer" ? "Customer not exists. Customer ID: 300-NOBODY" : "Stock not exists. Stock ID: NOSTOCK", answer.ToJson());
+            Assert.Equal(kind == "duplicate" ? 1 : 0, Count(headerTable, key, no));
+            Assert.Equal(kind == "duplicate" ? 2 : 0, Count(detailTable, key, no));
+        }
+
+        // No service checks for an empty detail list: the header is stored with zero totals (a refund note then fails its payment tally).
+        [Theory]
+        [InlineData("CustomerInvoices/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceM", "200")]
+        [InlineData("CustomerSalesOrders/GST/SGP/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", "200")]
+        [InlineData("CustomerRefundNotes/simple", "CustomerRefundNote", "AcCusRefundNoteMID", "AcCusRefundNoteM", "400")]
+        public void Create_with_an_empty_detail_list(string path, string wrapper, string key, string headerTable, string status)
+        {
+            var no = NewNo("E");
+            var body = Payload(path, wrapper, key, no);
+            ((List<Dictionary<string, object>>)((Dictionary<string, object>)body[wrapper])["DocumentDetails"]).Clear();
+            var answer = Send(HttpMethod.Post, path, body);
+            Assert.Equal(status, answer["Status"]);
+            if (status == "400") Assert.Contains("Total payment amount should matched Document Total Amount", answer.ToJson());
+            Assert.Equal(status == "200" ? 0m : (decimal?)null, (decimal?)(Scalar("SELECT DocumentFinalAmount FROM " + headerTable + " WHERE " + key + " = @p0", no) as decimal?));
+        }
+
+        public static IEnumerable<object[]> ReCreates() => new[]
+        {
+            new object[] { "CustomerSalesOrders/simple", "CustomerSalesOrders/simple/recreate/", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", "AcCusSalesOrderD" },
+            new object[] { "CustomerSalesOrders/Currency/simple", "CustomerSalesOrders/Currency/simple/recreate/", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", "AcCusSalesOrderD" },
+            new object[] { "CustomerSalesOrders/GST/SGP/simple", "CustomerSalesOrders/GST/SGP/simple/recreate/", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", "AcCusSalesOrderD" },
+            new object[] { "CustomerSalesOrders/GST/SGP/Currency/simple", "CustomerSalesOrders/GST/SGP/Currency/simple/recreate/", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", "AcCusSalesOrderD" },
+            new object[] { "CustomerQuotations/simple", "CustomerQuotations/simple/recreate/", "CustomerQuotation", "AcCusQuotationMID", "AcCusQuotationM", "AcCusQuotationD" },
+        };
+
+        // Re-create replaces the stored lines and totals under the same number; an unknown number is refused.
+        [Theory]
+        [MemberData(nameof(ReCreates))]
+        public void ReCreate_replaces_the_document(string path, string recreate, string wrapper, string key, string headerTable, string detailTable)
+        {
+            var no = NewNo("C");
+            Stored(Send(HttpMethod.Post, path, Payload(path, wrapper, key, no)), wrapper);
+            var body = Payload(path, wrapper, key, no);
+            var lines = (List<Dictionary<string, object>>)((Dictionary<string, object>)body[wrapper])["DocumentDetails"];
+            lines[0]["ItemQuantity"] = 3m; lines[0]["ItemGrossTotal"] = 150m; lines[0]["ItemTotalPrice"] = 150m;
+            if (path.Contains("GST")) Gst(lines);
+            var total = path.Contains("GST") ? 218m : 200m;
+            var stored = Stored(Send(HttpMethod.Post, recreate + no, body), wrapper);
+            Assert.Equal(total, stored.Object("DocumentHeader").Get<decimal>("DocumentFinalAmount"));
+            Assert.Equal(total, Convert.ToDecimal(Scalar("SELECT DocumentFinalAmount FROM " + headerTable + " WHERE " + key + " = @p0", no)));
+            Assert.Equal(2, Count(detailTable, key, no));
+            var unknown = Payload(path, wrapper, key, "NONE" + no);
+            Assert.Contains("Record not exists.", Send(HttpMethod.Post, recreate + "NONE" + no, unknown).ToJson());
+            Assert.Equal(0, Count(headerTable, key, "NONE" + no));
+        }
+
+        [Theory]
+        [InlineData("CustomerSalesOrders/simple", "CustomerSalesOrders/simple/cancel/", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM")]
+        [InlineData("CustomerSalesOrders/Currency/simple", "CustomerSalesOrders/Currency/simple/cancel/", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM")]
+        [InlineData("CustomerQuotations/simple", "CustomerQuotations/simple/cancel/", "CustomerQuotation", "AcCusQuotationMID", "AcCusQuotationM")]
+        public void Cancel_voids_the_document(string path, string cancel, string wrapper, string key, string headerTable)
+        {
+            var no = NewNo("X");
+            Stored(Send(HttpMethod.Post, path, Payload(path, wrapper, key, no)), wrapper);
+            var stored = Stored(Send(HttpMethod.Post, cancel + no), wrapper);
+            Assert.Equal(no, stored.Object("DocumentHeader")[key]);
+            Assert.Equal("Y WEB API", Scalar("SELECT IsCancel || ' ' || EditBy FROM " + headerTable + " WHERE " + key + " = @p0", no));
+            Assert.Contains("Record not exists.", Send(HttpMethod.Post, cancel + "NONE" + no).ToJson());
+        }
+
+        [Fact]
+        public void Delete_removes_the_sales_order()
+        {
+            var no = NewNo("D");
+            Stored(Send(HttpMethod.Post, "CustomerSalesOrders/simple", Payload("CustomerSalesOrders/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", no)), "CustomerSalesOrder");
+            Assert.Equal("200", Send(HttpMethod.Delete, "CustomerSalesOrders/simple/" + no)["Status"]);
+            Assert.Equal(0, Count("AcCusSalesOrderM", "AcCusSalesOrderMID", no));
+            Assert.Equal(0, Count("AcCusSalesOrderD", "AcCusSalesOrderMID", no));
+        }
+
+        [Fact]
+        public void Receipt_knocks_off_two_invoices()
+        {
+            string first = NewInvoice(), second = NewInvoice(), no = NewNo("OR");
+            var header = new Dictionary<string, object> { { "AcCusReceiptMID", no }, { "AcCustomerID", "300-C0001" }, { "AcLocationID", "HQ" }, { "DocumentDate", DateTime.Today }, { "AcSalesmanID", "S01" },
+                { "DocumentItemCurrencyAmount", 300m }, { "DocumentItemCurrencyAppliedAmount", 200m }, { "DocumentPaymentCurrencyAmount", 200m } };
+            var lines = new[] { first, second }.Select((inv, i) => new Dictionary<string, object> { { "AcCusReceiptMID", no }, { "ItemNo", i + 1 }, { "MatchType", "Customer Invoice" }, { "MatchDocumentNo", inv },
+                { "ItemRemark1", "Pay " + inv }, { "ItemCurrencyAmount", 150m }, { "ItemCurrencyAppliedAmount", 100m }, { "ItemCurrencyBalanceAmount", 50m } }).ToList();
+            var pay = new[] { new Dictionary<string, object> { { "AcCusReceiptMID", no }, { "ItemNo", 1 }, { "AcBillPaymentMethodID", "BANK" }, { "ItemRemark1", "Transfer" }, { "ItemCurrencyPaymentAmount", 200m } } };
+            var stored = Stored(Send(HttpMethod.Post, "CustomerReceipts/simple", Doc("CustomerReceipt", header, lines, pay)), "CustomerReceipt");
+            Assert.Equal(2, stored.ArrayObjects("DocumentDetails").Count);
+            Assert.Equal(2, Count("AcCusReceiptD", "AcCusReceiptMID", no));
+            Assert.Equal(1, Count("AcCusReceiptPay", "AcCusReceiptMID", no));
+            Assert.Contains("Record already exists.", Send(HttpMethod.Post, "CustomerReceipts/simple", Doc("CustomerReceipt", header, lines, pay)).ToJson());
+        }
+
+
+        // The deprecated full invoice saves the rows as sent (the caller fills every column) and posts them with pfPostCusInvoice.
+        [Fact]
+        public void Deprecated_full_invoice_is_saved_as_sent()
+        {
+            var no = NewNo("F");
+            var now = DateTime.Now;
+            var header = Header("AcCusInvoiceMID", no, new Dictionary<string, object> { { "AcCompanyID", "GALSARO" }, { "AcTermID", "30DAYS" }, { "DocumentItemTotalPrice", 150m }, { "DocumentLocalFinalAmount", 150m },
+                { "CreateDate", now }, { "EditDate", now }, { "SubCompanyActionDate", now }, { "EInvoiceDate", now }, { "EInvoiceDateTime", now }, { "IsCancel", "N" } });
+            var lines = Lines("AcCusInvoiceMID", no, new Dictionary<string, object> { { "AcCompanyID", "GALSARO" }, { "CreateDate", now }, { "EditDate", now } });
+            foreach (var line in lines) { line["AcCusInvoiceDID"] = no + "-" + line["ItemNo"]; line["ItemDisplaySeq"] = line["ItemNo"]; }
+            var stored = Stored(Send(HttpMethod.Post, "customerinvoices", Doc("CustomerInvoice", header, lines)), "CustomerInvoice");
+            Assert.Equal(150m, stored.Object("DocumentHeader").Get<decimal>("DocumentFinalAmount"));
+            Assert.Equal(new[] { no + "-1", no + "-2" }, stored.ArrayObjects("DocumentDetails").Select(d => d["AcCusInvoiceDID"]));
+            Assert.Equal(2, Count("AcCusInvoiceD", "AcCusInvoiceMID", no));
+        }
+
+        [Fact]
+        public void Listings_find_the_stored_sales_order_and_quotation()
+        {
+            string so = NewNo("L"), quotation = NewNo("L");
+            Stored(Send(HttpMethod.Post, "CustomerSalesOrders/GST/SGP/Currency/simple", Payload("CustomerSalesOrders/GST/SGP/Currency/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", so)), "CustomerSalesOrder");
+            Stored(Send(HttpMethod.Post, "CustomerQuotations/simple", Payload("CustomerQuotations/simple", "CustomerQuotation", "AcCusQuotationMID", quotation)), "CustomerQuotation");
+            var order = Assert.Single(Send(HttpMethod.Get, "CustomerSalesOrders/GST/SGP/Currency/simple/SalesOrder/" + so).ArrayObjects("CustomerSalesOrders"));
+            Assert.Equal(163.5m, order.Object("DocumentHeader").Get<decimal>("DocumentFinalAmount"));
+            Assert.Equal(2, order.ArrayObjects("DocumentDetails").Count);
+            var total = Convert.ToInt32(Scalar("SELECT COUNT(*) FROM AcCusQuotationM"));
+            var pages = Enumerable.Range(1, total / 20 + 1).Select(page => Send(HttpMethod.Get, "CustomerQuotations/simple/page/" + page)).ToList();
+            Assert.All(pages, page => Assert.Equal(total, page.Get<int>("Total")));
+            Assert.Contains(quotation, pages.SelectMany(page => page.ArrayObjects("Results")).Select(r => r.Object("DocumentHeader")["AcCusQuotationMID"]));
+        }
+
+        // Invoice: a known tax code of the line is kept with its rate, an unknown one falls back to the stock's code;
+        // the cent balance sent is added to the net amount (150.03 - 0.03), and the company's rounding option (N) is stored.
+        [Fact]
+        public void Invoice_takes_line_tax_codes_and_the_cent_balance()
+        {
+            var no = NewNo("TX");
+            var body = Payload("CustomerInvoices/simple", "CustomerInvoice", "AcCusInvoiceMID", no);
+            var doc = (Dictionary<string, object>)body["CustomerInvoice"];
+            var lines = (List<Dictionary<string, object>>)doc["DocumentDetails"];
+            lines[0]["AcTaxID"] = "SVT8"; lines[1]["AcTaxID"] = "BOGUS";
+            lines[1]["ItemUnitPrice"] = 18.01m; lines[1]["ItemGrossTotal"] = 54.03m; lines[1]["ItemTotalPrice"] = 50.03m;
+            ((Dictionary<string, object>)doc["DocumentHeader"])["DocumentCentBalance"] = -0.03m;
+            var header = Stored(Send(HttpMethod.Post, "CustomerInvoices/simple", body), "CustomerInvoice").Object("DocumentHeader");
+            Assert.Equal(150.03m, header.Get<decimal>("DocumentNetAmount"));
+            Assert.Equal(150.00m, header.Get<decimal>("DocumentFinalAmount"));
+            Assert.Equal("N", Scalar("SELECT IsRoundCent FROM AcCusInvoiceM WHERE AcCusInvoiceMID = @p0", no));
+            Assert.Equal("SVT8 8", Scalar("SELECT AcTaxID || ' ' || CAST(ItemGSTPercent AS INT) FROM AcCusInvoiceD WHERE AcCusInvoiceMID = @p0 AND ItemNo = 1", no));
+            Assert.Equal("SLT10 10", Scalar("SELECT AcTaxID || ' ' || CAST(ItemGSTPercent AS INT) FROM AcCusInvoiceD WHERE AcCusInvoiceMID = @p0 AND ItemNo = 2", no));
+        }
+
+        // Cash sale: service tax on top of each line makes the bill (100 + 8, 50 + 4); the payments must cover the bill sent.
+        [Theory]
+        [InlineData(162, "200")]
+        [InlineData(100, "400")]
+        public void Cash_sale_adds_service_tax_and_checks_the_payments(int paid, string status)
+        {
+            var no = NewNo("CS");
+            var body = Payload("CustomerCashSales/simple", "CustomerCashSale", "DocumentNo", no);
+            var doc = (Dictionary<string, object>)body["CustomerCashSale"];
+            var lines = (List<Dictionary<string, object>>)doc["DocumentDetails"];
+            lines[0]["AcTaxID"] = "SVT8"; lines[0]["ItemGSTAmount"] = 8m;
+            lines[1]["AcTaxID"] = "SVT8"; lines[1]["ItemGSTAmount"] = 4m;
+            ((Dictionary<string, object>)doc["DocumentHeader"])["AmountNet"] = 162m;
+            ((Dictionary<string, object>[])doc["DocumentPaymentDetails"])[0]["Amount"] = (decimal)paid;
+            var answer = Send(HttpMethod.Post, "CustomerCashSales/simple", body);
+            Assert.Equal(status, answer["Status"]);
+            if (status == "400")
+            {
+                Assert.Contains("Payment Amount 100.00 cannot less than Bill Amount 162.00", answer.ToJson());
+                Assert.Equal(0, Count("AcCSM", "DocumentNo", no));
+                return;
+            }
+            var stored = Stored(answer, "CustomerCashSale");
+            Assert.Equal(162m, stored.Object("DocumentHeader").Get<decimal>("AmountNet"));
+            Assert.Equal(new[] { 54m, 19.44m }, stored.ArrayObjects("DocumentDetails").Select(d => d.Get<decimal>("ItemPriceWithGST")));
+            Assert.Equal(12m, Convert.ToDecimal(Scalar("SELECT AmountGST FROM AcCSM WHERE DocumentNo = @p0", no)));
+        }
+
+        // A serial-numbered stock (seeded STK0003) needs one serial per unit; the serials are saved with the document.
+        [Theory]
+        [InlineData("CustomerDeliveryOrders/simple", "CustomerDeliveryOrder", "AcCusDeliveryOrderMID", "AcCusDeliveryOrderDSerial", "SN-0001", "200")]
+        [InlineData("CustomerInvoices/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceDSerial", "SN-0001", "200")]
+        [InlineData("CustomerDeliveryOrders/simple", "CustomerDeliveryOrder", "AcCusDeliveryOrderMID", "AcCusDeliveryOrderDSerial", null, "The count of serial numbers (1) must be equal to the ItemQuantity")]
+        [InlineData("CustomerInvoices/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceDSerial", null, "The count of serial numbers (1) must be equal to the ItemQuantity")]
+        [InlineData("CustomerDeliveryOrders/simple", "CustomerDeliveryOrder", "AcCusDeliveryOrderMID", "AcCusDeliveryOrderDSerial", "SN-9999", "Serial number not exists. Serial Number: SN-9999")]
+        public void Serial_numbered_stock_takes_one_serial_per_unit(string path, string wrapper, string key, string serialTable, string second, string outcome)
+        {
+            var no = NewNo("SN");
+            var body = Payload(path, wrapper, key, no);
+            var line = ((List<Dictionary<string, object>>)((Dictionary<string, object>)body[wrapper])["DocumentDetails"])[0];
+            line["AcStockID"] = "STK0003";
+            line[serialTable] = new[] { "SN-0002", second }.Where(n => n != null).Select(n => new Dictionary<string, object> { { key, no }, { "ItemNo", 1 }, { "AcStockID", "STK0003" }, { "AcStockUOMID", "UNIT" }, { "StockSerialNumber", n }, { "ItemQuantity", 1m } }).ToList();
+            var answer = Send(HttpMethod.Post, path, body);
+            if (outcome != "200")
+            {
+                Assert.Contains(outcome, answer.ToJson());
+                Assert.Equal(0, Count(serialTable, key, no));
+                return;
+            }
+            var stored = Stored(answer, wrapper);
+            Assert.Equal(new[] { "SN-0001", "SN-0002" }, stored.ArrayObjects("DocumentDetails")[0].ArrayObjects(serialTable).Select(x => x["StockSerialNumber"]).OrderBy(x => x));
+            Assert.Equal(2, Count(serialTable, key, no));
+        }
+
+        // Foreign currency: the local amounts are the sums of the local line amounts sent (plus local GST), the cent balance
+        // is converted at the document rate (-0.03 x 3.3 = -0.10); an unknown currency is refused.
+        [Theory]
+        [InlineData("CustomerInvoices/Currency/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceM", 494.90)]
+        [InlineData("CustomerInvoices/GST/SGP/Currency/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceM", 539.45)]
+        [InlineData("CustomerSalesOrders/Currency/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", 494.90)]
+        [InlineData("CustomerSalesOrders/GST/SGP/Currency/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", 539.45)]
+        public void Currency_document_keeps_local_amounts_at_its_rate(string path, string wrapper, string key, string headerTable, double localFinal)
+        {
+            var no = NewNo("FX");
+            var body = Payload(path, wrapper, key, no);
+            var doc = (Dictionary<string, object>)body[wrapper];
+            var header = (Dictionary<string, object>)doc["DocumentHeader"];
+            header["AcCurrencyID"] = "SGD"; header["CurrencyRate"] = 3.3m; header["DocumentCentBalance"] = -0.03m;
+            foreach (var line in (List<Dictionary<string, object>>)doc["DocumentDetails"])
+            {
+                line["ItemLocalTotalPrice"] = (decimal)line["ItemTotalPrice"] * 3.3m;
+                if (line.ContainsKey("ItemGSTAmount")) line["ItemLocalGSTAmount"] = (decimal)line["ItemGSTAmount"] * 3.3m;
+            }
+            var stored = Stored(Send(HttpMethod.Post, path, body), wrapper).Object("DocumentHeader");
+            Assert.Equal("SGD", stored["AcCurrencyID"]);
+            Assert.Equal((decimal)localFinal, Convert.ToDecimal(Scalar("SELECT DocumentLocalFinalAmount FROM " + headerTable + " WHERE " + key + " = @p0", no)));
+            Assert.Equal(-0.10m, Convert.ToDecimal(Scalar("SELECT DocumentLocalCentBalance FROM " + headerTable + " WHERE " + key + " = @p0", no)));
+            header[key] = "X" + no; header["AcCurrencyID"] = "XXX";
+            Assert.Contains("Currency not exists. Currency ID: XXX", Send(HttpMethod.Post, path, body).ToJson());
+            Assert.Equal(0, Count(headerTable, key, "X" + no));
+        }
+    }
+}
