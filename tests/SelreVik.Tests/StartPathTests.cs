@@ -100,7 +100,7 @@ namespace SelreVik.Tests
         public void Start(string[] answers)
         {
             var ready = new ManualResetEvent(false);
-            var thread = FThread = new Thread(() =>
+            FThread = new Thread(() =>
             {
                 try
                 {
@@ -118,8 +118,8 @@ namespace SelreVik.Tests
                 catch (Exception ex) { FFailure = ex; }
                 ready.Set();
             });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
+            FThread.SetApartmentState(ApartmentState.STA);
+            FThread.Start();
             ready.WaitOne(60000);
             if (FFailure != null) throw new Exception(FFailure.ToString());
         }
