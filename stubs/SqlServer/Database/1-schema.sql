@@ -1,11 +1,6 @@
 -- Stand-in for the accounting database (SQL Server) tables, as SQLite DDL; declared types are SQL Server type names.
 -- Columns: the POCO properties (union over copies) and the columns named in literal SQL. Created by the stand-in on a new database file.
 
-CREATE TABLE AcAccountAssignForm (
-  AcAccountAssignFormID NVARCHAR(100) COLLATE MSSQL,
-  AcDocNo NVARCHAR(100) COLLATE MSSQL,
-  PRIMARY KEY (AcAccountAssignFormID)
-);
 CREATE TABLE AcAccountChart (
   AcAccountChartID NVARCHAR(100) COLLATE MSSQL,
   AcCompanyID NVARCHAR(100) COLLATE MSSQL,
@@ -574,10 +569,6 @@ CREATE TABLE AcCurrency (
   BankSellRate DECIMAL(18,6),
   EditDate DATETIME,
   PRIMARY KEY (AcCurrencyID)
-);
-CREATE TABLE AcCurrencyUOM (
-  Description NVARCHAR(4000) COLLATE MSSQL,
-  UnitOfMeasureID NVARCHAR(100) COLLATE MSSQL
 );
 CREATE TABLE AcCusCreditNoteAs (
   AcCusCreditNoteAsID NVARCHAR(40) COLLATE MSSQL,
@@ -3088,10 +3079,6 @@ CREATE TABLE AcMeterReadingAuditLog (
   ActionBy NVARCHAR(36) COLLATE MSSQL,
   PRIMARY KEY (AcAuditID)
 );
-CREATE TABLE AcMgmtAccount (
-  AcMgmtAccountID NVARCHAR(100) COLLATE MSSQL,
-  PRIMARY KEY (AcMgmtAccountID)
-);
 CREATE TABLE AcMRNotificationRecipient (
   AcMRNotificationRecipientID NVARCHAR(100) COLLATE MSSQL,
   AcMRNotificationRecipientName NVARCHAR(4000) COLLATE MSSQL,
@@ -5450,11 +5437,6 @@ CREATE TABLE AcSupPaymentD (
   AcEInvoiceItemOriginCountryID NVARCHAR(20) COLLATE MSSQL,
   PRIMARY KEY (AcSupPaymentDID)
 );
-CREATE TABLE AcSupPaymentItem (
-  AcSupPaymentIItemID NVARCHAR(100) COLLATE MSSQL,
-  SOSAcComSalesMID NVARCHAR(100) COLLATE MSSQL,
-  SOSEmpID NVARCHAR(100) COLLATE MSSQL
-);
 CREATE TABLE AcSupPaymentM (
   AcSupPaymentMID NVARCHAR(20) COLLATE MSSQL,
   AcSupplierID NVARCHAR(20) COLLATE MSSQL,
@@ -5720,15 +5702,6 @@ CREATE TABLE AcSupPaymentPay (
   ItemLocalPaymentAmount DECIMAL(18,2),
   ItemCurrencyPaymentAmount DECIMAL(18,2),
   PRIMARY KEY (AcSupPaymentPayID)
-);
-CREATE TABLE AcSupPaymentPayment (
-  AcAccountID NVARCHAR(100) COLLATE MSSQL,
-  AcBankID NVARCHAR(100) COLLATE MSSQL,
-  Description NVARCHAR(4000) COLLATE MSSQL,
-  DueDate DATETIME,
-  ExchRate DECIMAL(18,4),
-  IssueDate DATETIME,
-  ItemPayAmount DECIMAL(18,4)
 );
 CREATE TABLE AcSupplier (
   AcSupplierID NVARCHAR(100) COLLATE MSSQL,
@@ -6526,21 +6499,4 @@ CREATE TABLE JallaFenOrder (
   Stamp INT,
   Subtotal DECIMAL(18,4),
   Tax DECIMAL(18,4)
-);
-CREATE TABLE SmaCtl (
-  DataSchemeVersionID NVARCHAR(100) COLLATE MSSQL,
-  EntryTimeStamp DATETIME,
-  IntSeq NVARCHAR(100) COLLATE MSSQL,
-  AutoNoOfDigit INT,
-  ControlAccount NVARCHAR(4000) COLLATE MSSQL,
-  ManualDocSeriesCode NVARCHAR(4000) COLLATE MSSQL
-);
-CREATE TABLE SmaRandomCode (
-  EntryTimeStamp DATETIME,
-  FormName NVARCHAR(4000) COLLATE MSSQL,
-  RefCode NVARCHAR(4000) COLLATE MSSQL,
-  Status NVARCHAR(4000) COLLATE MSSQL
-);
-CREATE TABLE WdCtl (
-  DefaultTaxID NVARCHAR(100) COLLATE MSSQL
 );

@@ -45,16 +45,6 @@ public static class QueryProcedures
 		return 0;
 	}
 
-	// Sales orders of a customer from a date, optionally of one department and currency, newest first.
-	[Procedure("pfapi80060CustomerSODeliveryHistory", "AcCustomerID", "DepartmentID", "AccCurrencyID", "FromDate")]
-	public static int CustomerSalesOrderHistory(ProcCall c)
-	{
-		c.Result(@"SELECT * FROM AcCusSalesOrderM WHERE AcCustomerID = @cus AND (@dep = '' OR AcAccountDepartmentID = @dep) AND (@cur = '' OR AcCurrencyID = @cur)
-				AND (@from IS NULL OR DocumentDate >= @from) ORDER BY DocumentDate DESC, AcCusSalesOrderMID DESC",
-			("cus", PArg.S(c, 0, "AcCustomerID")), ("dep", PArg.S(c, 1, "DepartmentID")), ("cur", PArg.S(c, 2, "AccCurrencyID")), ("from", PArg.D(c, 3, "FromDate")));
-		return 0;
-	}
-
 	// Open invoices and debit notes of a customer less what receipts and credit notes have applied to them.
 	[Procedure("pfapi70060GetCustomerOutstandingDocumentListing", "AcCustomerID", "AcCurrencyID", "strAcCompanyID")]
 	public static int CustomerOutstanding(ProcCall c)
@@ -344,39 +334,6 @@ public static class QueryProcedures
 	{
 		c.Result("SELECT AcCurrencyID, AcCurrencyDesc, CurrencySymbol, BankBuyRate, BankSellRate FROM AcCurrency WHERE @filter <> 'Y' OR AcCurrencyID = @cur ORDER BY AcCurrencyID",
 			("cur", PArg.S(c, 0, "strAcCurrencyID")), ("filter", PArg.S(c, 2, "strIsFilterByCurrency")));
-		return 0;
-	}
-
-	[Procedure("pfapi60021OtherPaySupPaymentInfo_HD", "AcSupPaymentMID")]
-	public static int OtherPaymentHeader(ProcCall c)
-	{
-		c.Result(@"SELECT m.* FROM AcSupPaymentM m WHERE m.AcSupPaymentMID = @id",
-			("id", PArg.S(c, 0, "AcSupPaymentMID")));
-		return 0;
-	}
-
-	// Other payments of a supplier, newest first, the first @Page rows.
-	[Procedure("pfapi60021OtherPaySupPaymentInfo_HDPaging", "AcCompanyID", "AcSupplierID", "AcCurrencyID", "DocKey", "Page")]
-	public static int OtherPaymentHeaders(ProcCall c)
-	{
-		c.Result(@"SELECT m.* FROM AcSupPaymentM m
-			WHERE (@co = '' OR m.AcCompanyID = @co) AND (@sup = '' OR m.AcSupplierID = @sup) AND (@cur = '' OR m.AcCurrencyID = @cur) AND (@key = '' OR m.AcSupPaymentMID = @key)
-			ORDER BY m.DocumentDate DESC, m.AcSupPaymentMID DESC LIMIT @n",
-			("co", PArg.S(c, 0, "AcCompanyID")), ("sup", PArg.S(c, 1, "AcSupplierID")), ("cur", PArg.S(c, 2, "AcCurrencyID")), ("key", PArg.S(c, 3, "DocKey")), ("n", PArg.I(c, 4, "Page") ?? 20));
-		return 0;
-	}
-
-	[Procedure("pfapi60022OtherPaySupPaymentInfo_Item", "AcSupPaymentMID")]
-	public static int OtherPaymentItems(ProcCall c)
-	{
-		c.Result("SELECT * FROM AcSupPaymentD WHERE @id = '' OR AcSupPaymentMID = @id ORDER BY AcSupPaymentMID, ItemNo", ("id", PArg.S(c, 0, "AcSupPaymentMID")));
-		return 0;
-	}
-
-	[Procedure("pfapi60023OtherPaySupPaymentInfo_PAY", "AcSupPaymentMID")]
-	public static int OtherPaymentPays(ProcCall c)
-	{
-		c.Result("SELECT * FROM AcSupPaymentPay WHERE @id = '' OR AcSupPaymentMID = @id ORDER BY AcSupPaymentMID, ItemNo", ("id", PArg.S(c, 0, "AcSupPaymentMID")));
 		return 0;
 	}
 
