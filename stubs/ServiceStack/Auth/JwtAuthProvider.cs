@@ -123,8 +123,6 @@ namespace ServiceStack.Auth
             switch (HashAlgorithm)
             {
                 case "HS256": hmac = new HMACSHA256(AuthKey); break;
-                case "HS384": hmac = new HMACSHA384(AuthKey); break;
-                case "HS512": hmac = new HMACSHA512(AuthKey); break;
                 default: throw new NotSupportedException("JWT HashAlgorithm not supported: " + HashAlgorithm);
             }
             using (hmac) return hmac.ComputeHash(Encoding.UTF8.GetBytes(signingInput));

@@ -34,7 +34,6 @@ namespace ServiceStack
         /// <summary>Registers a service (its request DTOs from its Get/Post/.../Any methods), adding the given routes to each of its request DTOs.</summary>
         void RegisterService(Type serviceType, params string[] atRestPaths);
         T GetPlugin<T>() where T : class, IPlugin;
-        bool HasPlugin<T>() where T : class, IPlugin;
     }
 
     public static class AppHostExtensions
@@ -140,7 +139,6 @@ namespace ServiceStack
         public virtual T TryResolve<T>() => Container.TryResolve<T>();
 
         public T GetPlugin<T>() where T : class, IPlugin => Plugins.OfType<T>().FirstOrDefault();
-        public bool HasPlugin<T>() where T : class, IPlugin => Plugins.OfType<T>().Any();
 
         public void RegisterService(Type serviceType, params string[] atRestPaths) => ServiceController.RegisterService(serviceType, atRestPaths);
 

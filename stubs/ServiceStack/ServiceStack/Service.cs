@@ -33,7 +33,6 @@ namespace ServiceStack
         }
 
         public virtual IAuthSession GetSession(bool reload = false) => Request.GetSession(reload);
-        public virtual TUserSession SessionAs<TUserSession>() where TUserSession : class, IAuthSession => Request.GetSession() as TUserSession;
         public virtual bool IsAuthenticated => GetSession()?.IsAuthenticated == true;
 
         public virtual void Dispose()

@@ -139,8 +139,6 @@ namespace ServiceStack
             return session;
         }
 
-        public static TSession SessionAs<TSession>(this IRequest req) where TSession : class, IAuthSession => req.GetSession() as TSession;
-
         public static void SaveSession(this IRequest req, IAuthSession session, TimeSpan? expiresIn = null)
         {
             if (session == null) return;
