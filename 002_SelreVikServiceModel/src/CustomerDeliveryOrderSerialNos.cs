@@ -9,10 +9,9 @@ namespace SelreVik.ServiceModel
     /// </summary>
     [Api("Customer Delivery Orders API")]
     [Tag("Customer Module - Transaction")]
-    [Route("/CustomerDeliveryOrders/SerialNos/{DocumentNo}", "GET", Summary = "Get the serial numbers of a delivery order", Notes = "Pass ItemNo to get the serial numbers of one line only.")]
     public class CustomerDeliveryOrderSerialNos : IReturn<CustomerDeliveryOrderSerialNosResponse>
     {
-        public string DocumentNo { get; set; }
+        public string AcCusDeliveryOrderMID { get; set; }
         public int? ItemNo { get; set; }
     }
 }

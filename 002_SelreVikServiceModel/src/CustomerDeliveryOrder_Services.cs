@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 using ServiceStack;
@@ -39,17 +38,6 @@ namespace SelreVik.ServiceModel
         public string fromEditDate { get; set; }
 
         public string toEditDate { get; set; }
-        public string CustomerCode { get; set; }
-        public bool DocumentDateSpecified { get; set; }
-        public string DocumentNo { get; set; }
-        public bool EditDateSpecified { get; set; }
-        public DateTime FromDocumentDate { get; set; }
-        public DateTime FromEditDate { get; set; }
-        public int LastDays { get; set; }
-        public int PageCount { get; set; }
-        public int PageIndex { get; set; }
-        public DateTime ToDocumentDate { get; set; }
-        public DateTime ToEditDate { get; set; }
     }
 
     /// <summary>
@@ -68,7 +56,6 @@ namespace SelreVik.ServiceModel
         
 
         public ResponseStatus ResponseStatus { get; set; }
-        public List<CustomerDeliveryOrder> CustomerDeliveryOrders { get; set; }
     }
 
     //Insert Record

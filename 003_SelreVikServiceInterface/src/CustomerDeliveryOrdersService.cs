@@ -26,13 +26,12 @@ namespace SelreVik.ServiceInterface
 
         public object Any(CustomerDeliveryOrders request)
         {
-            // A document number takes precedence over a customer code and ignores all date and
-            // paging fields.
-            if (!string.IsNullOrEmpty(request.DocumentNo))
+            // A document number takes precedence and ignores all date and paging fields.
+            if (!string.IsNullOrEmpty(request.AcCusDeliveryOrderMID))
             {
                 var cusDelOrdMQuery = Db.From<AcCusDeliveryOrderM>()
-                   .Where(m => m.DocumentNo == request.DocumentNo)
-                   .OrderBy(m => m.DocumentNo);
+                   .Where(m => m.AcCusDeliveryOrderMID == request.AcCusDeliveryOrderMID)
+                   .OrderBy(m => m.AcCusDeliveryOrderMID);
 
                 var cusDelOrders = Db.Select(cusDelOrdMQuery);
 
@@ -59,46 +58,31 @@ namespace SelreVik.ServiceInterface
 
                 return new CustomerDeliveryOrdersResponse
                 {
-                    CustomerDeliveryOrders = documents
+                    DeliveryOrders = documents
                 };
             }
-            else if (!string.IsNullOrEmpty(request.CustomerCode))
+            else if (request.Page != null || request.fromDocumentDate != null || request.fromEditDate != null)
             {
                 var cusDelOrdMQuery = Db.From<AcCusDeliveryOrderM>()
-                      .Where(m => m.AcCustomerCode == request.CustomerCode)
-                      .OrderBy(m => m.DocumentNo);
+                      .OrderBy(m => m.AcCusDeliveryOrderMID);
 
-                if (request.DocumentDateSpecified || request.EditDateSpecified)
-                {
-                    // Each range applies on its own, and a range whose start is after its end is
-                    // left out rather than rejected.
-                    if (request.DocumentDateSpecified && request.FromDocumentDate <= request.ToDocumentDate)
-                        cusDelOrdMQuery.And(m => m.DocumentDate >= request.FromDocumentDate && m.DocumentDate <= request.ToDocumentDate);
+                // The date routes give yyyy-MM-dd; each range applies on its own, and a range whose
+                // start is after its end is left out rather than rejected.
+                DateTime fromDocumentDate = Convert.ToDateTime(request.fromDocumentDate), toDocumentDate = Convert.ToDateTime(request.toDocumentDate);
+                DateTime fromEditDate = Convert.ToDateTime(request.fromEditDate), toEditDate = Convert.ToDateTime(request.toEditDate);
 
-                    if (request.EditDateSpecified && request.FromEditDate <= request.ToEditDate)
-                        cusDelOrdMQuery.And(m => m.EditDate >= request.FromEditDate && m.EditDate <= request.ToEditDate);
-                }
-                else
-                {
-                    // LastDays is used only when neither range flag is set. It filters on edit
-                    // date, counting from local midnight, so 7 means edits since midnight seven
-                    // days ago.
-                    if (request.LastDays > 0)
-                    {
-                        var fromDocumentDate = DateTime.Today.AddDays(request.LastDays * -1);
-                        cusDelOrdMQuery.And(m => m.EditDate >= fromDocumentDate);
-                    }
-                }
+                if (request.fromDocumentDate != null && fromDocumentDate <= toDocumentDate)
+                    cusDelOrdMQuery.And(m => m.DocumentDate >= fromDocumentDate && m.DocumentDate <= toDocumentDate);
 
-                var pageIndex = request.PageIndex;
+                if (request.fromEditDate != null && fromEditDate <= toEditDate)
+                    cusDelOrdMQuery.And(m => m.EditDate >= fromEditDate && m.EditDate <= toEditDate);
 
-                // A page size below 1 falls back to the default of 20.
-                var pageCount = request.PageCount < 1 ? PageCount : request.PageCount;
+                var pageIndex = request.Page.GetValueOrDefault(1) - 1;
 
-                // Limit takes rows to skip, then rows to take, so PageIndex counts from zero. For
-                // example, PageIndex 2 with page size 20 skips 40 headers and returns headers 41
+                // Limit takes rows to skip, then rows to take; pages count from 1 (the date routes
+                // give the first). For example, page 3 skips 40 headers and returns headers 41
                 // to 60 in document number order.
-                cusDelOrdMQuery.Limit(pageIndex * pageCount, pageCount);
+                cusDelOrdMQuery.Limit(pageIndex * PageCount, PageCount);
 
                 var cusDelOrders = Db.Select(cusDelOrdMQuery);
 
@@ -108,20 +92,20 @@ namespace SelreVik.ServiceInterface
 
                 return new CustomerDeliveryOrdersResponse
                 {
-                    CustomerDeliveryOrders = documents.ToList()
+                    DeliveryOrders = documents.ToList()
                 };
             }
 
-            // Neither a document number nor a customer code was given.
+            // Neither a document number nor a page or date range was given.
             return new HttpResult() {StatusCode = System.Net.HttpStatusCode.BadRequest};
         }
 
         public object Any(CustomerDeliveryOrderSerialNos request)
         {
-            if (!string.IsNullOrEmpty(request.DocumentNo))
+            if (!string.IsNullOrEmpty(request.AcCusDeliveryOrderMID))
             {
                 var docHeader = Db.First<AcCusDeliveryOrderM>(
-                    m => m.DocumentNo == request.DocumentNo);
+                    m => m.AcCusDeliveryOrderMID == request.AcCusDeliveryOrderMID);
 
                 // An unknown document number yields an empty response, not an error.
                 if (docHeader == null)
@@ -134,7 +118,7 @@ namespace SelreVik.ServiceInterface
 
                     var serials = Db.Select(Db.From<AcCusDeliveryOrderDSerialSimple>()
                         .Where(s => s.AcCusDeliveryOrderMID == docDetail.AcCusDeliveryOrderMID 
-                        && s.AcCusDeliveryOrderDID == docDetail.AcCusDeliveryOrderDID));
+                        && s.ItemNo == docDetail.ItemNo));
 
                     return new CustomerDeliveryOrderSerialNosResponse()
                     {

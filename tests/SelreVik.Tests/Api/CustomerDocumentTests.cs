@@ -375,6 +375,33 @@ namespace SelreVik.Tests.Api
             Assert.Equal(2, Count(serialTable, key, no));
         }
 
+        // Delivery orders read back by number (with lines), by page and by document/edit date (all pages of 20), and the serials of the order and of a line.
+        [Fact]
+        public void Delivery_order_listings_and_serial_numbers_find_the_created_orders()
+        {
+            string plain = NewNo("DL"), serial = NewNo("DL"), day = DateTime.Today.ToString("yyyy-MM-dd");
+            Stored(Send(HttpMethod.Post, "CustomerDeliveryOrders/simple", Payload("CustomerDeliveryOrders/simple", "CustomerDeliveryOrder", "AcCusDeliveryOrderMID", plain)), "CustomerDeliveryOrder");
+            var body = Payload("CustomerDeliveryOrders/simple", "CustomerDeliveryOrder", "AcCusDeliveryOrderMID", serial);
+            var line = ((List<Dictionary<string, object>>)((Dictionary<string, object>)body["CustomerDeliveryOrder"])["DocumentDetails"])[0];
+            line["AcStockID"] = "STK0003";
+            line["AcCusDeliveryOrderDSerial"] = new[] { "SN-0001", "SN-0002" }.Select(n => new Dictionary<string, object> { { "AcCusDeliveryOrderMID", serial }, { "ItemNo", 1 }, { "AcStockID", "STK0003" }, { "AcStockUOMID", "UNIT" }, { "StockSerialNumber", n }, { "ItemQuantity", 1m } }).ToList();
+            Stored(Send(HttpMethod.Post, "CustomerDeliveryOrders/simple", body), "CustomerDeliveryOrder");
+
+            var order = Assert.Single(Send(HttpMethod.Get, "CustomerDeliveryOrders/DeliveryOrder/" + serial).ArrayObjects("DeliveryOrders"));
+            Assert.Equal(new[] { 1, 2 }, order.ArrayObjects("DocumentDetails").Select(d => d.Get<int>("ItemNo")));
+            var pages = Convert.ToInt32(Scalar("SELECT COUNT(*) FROM AcCusDeliveryOrderM")) / 20 + 1;
+            Func<string, List<string>> listed = path => Enumerable.Range(1, pages).SelectMany(p => Send(HttpMethod.Get, string.Format(path, p)).ArrayObjects("DeliveryOrders")).Select(o => o.Object("DocumentHeader")["AcCusDeliveryOrderMID"]).ToList();
+            foreach (var path in new[] { "CustomerDeliveryOrders/page/{0}", "CustomerDeliveryOrders/DocumentDate/" + day + "/" + day + "?Page={0}", "CustomerDeliveryOrders/EditDate/" + day + "/" + DateTime.Today.AddDays(1).ToString("yyyy-MM-dd") + "?Page={0}" })
+                Assert.Empty(new[] { plain, serial }.Except(listed(path)));
+            var before = DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd");
+            Assert.Empty(new[] { plain, serial }.Intersect(listed("CustomerDeliveryOrders/DocumentDate/" + before + "/" + before + "?Page={0}")));
+
+            Func<string, IEnumerable<string>> serials = query => Send(HttpMethod.Get, "json/reply/CustomerDeliveryOrderSerialNos?AcCusDeliveryOrderMID=" + serial + query).ArrayObjects("SerialNos").Select(s => s["StockSerialNumber"]).OrderBy(s => s);
+            Assert.Equal(new[] { "SN-0001", "SN-0002" }, serials(""));
+            Assert.Equal(new[] { "SN-0001", "SN-0002" }, serials("&ItemNo=1"));
+            Assert.Empty(serials("&ItemNo=2"));
+        }
+
         // Foreign currency: the local amounts are the sums of the local line amounts sent (plus local GST), the cent balance
         // is converted at the document rate (-0.03 x 3.3 = -0.10); an unknown currency is refused.
         [Theory]

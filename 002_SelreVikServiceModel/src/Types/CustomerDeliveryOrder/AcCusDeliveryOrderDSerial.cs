@@ -172,7 +172,6 @@ namespace SelreVik.ServiceModel.Types.CustomerDeliveryOrder
         [ApiMember(Description = "Item Quantity. Always 1.", DataType = "INT", IsRequired = false)]
         [DataMember()]	
         public virtual decimal ItemQuantity { get; set; }	
-        public string AcCusDeliveryOrderDID { get; set; }
     }
 
 }

@@ -406,10 +406,6 @@ namespace SelreVik.ServiceModel.Types.CustomerDeliveryOrder
         [ApiMember(Description = "SST Exemption Certificate Number.", IsRequired = false)]
         [DataMember]
         public string SSTExemptionCertNumber { get; set; }
-        [DataMember]
-        public string AcCustomerCode { get; set; }
-        [DataMember]
-        public string DocumentNo { get; set; }
     }
 
     /// <summary>
