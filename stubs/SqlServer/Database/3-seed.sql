@@ -194,3 +194,26 @@ INSERT INTO AcStockSerialBalanceLocation (AcStockID, AcStockUOMID, AcCompanyID, 
  ('STK0003', 'UNIT', 'GALSARO', 'SN-0001', 'HQ', 1, 0, 1, '2026-01-01 00:00:00.000', '2026-01-01 00:00:00.000'),
  ('STK0003', 'UNIT', 'GALSARO', 'SN-0002', 'HQ', 1, 0, 1, '2026-01-01 00:00:00.000', '2026-01-01 00:00:00.000'),
  ('STK0003', 'UNIT', 'GALSARO', 'SN-0003', 'HQ', 1, 0, 1, '2026-01-01 00:00:00.000', '2026-01-01 00:00:00.000');
+
+-- Suppliers: the user-defined group a new supplier is put in.
+INSERT INTO AcSupUDGroup (AcSupUDGroupID, AcSupUDGroupDesc, CreateBy, CreateDate) VALUES ('GENERAL', 'General Supplier', 'SMART', '2026-01-01 00:00:00.000');
+
+-- Member pricing at OUTLET1: a price book of the two stocks for member 300-C0002; a discount plan (off the POS price, more
+-- off for members) and a member-group plan on the two stocks, running from 2026 on.
+INSERT INTO AcStockPriceBookM (AcStockPriceBookMID, AcStockPriceBookMDesc, AcCompanyID, IsApplyToAllCustomer, IsApplyToAllLocation, IsPriceExclusive, IsActive, CreateBy, CreateDate, EditDate)
+VALUES ('PB-MEMBER', 'Member Price Book', 'GALSARO', 'N', 'N', 'N', 'Y', 'SMART', '2026-01-01 00:00:00.000', '2026-01-01 00:00:00.000');
+INSERT INTO AcStockPriceBookD (AcStockPriceBookDID, AcStockPriceBookMID, ItemNo, ItemDisplaySeq, AcCompanyID, AcStockID, AcStockUOMID, PriceBookPrice, PriceBookIsTaxInclusive, CreateBy, CreateDate) VALUES
+ ('PB-MEMBER-1', 'PB-MEMBER', 1, 1, 'GALSARO', 'STK0001', 'UNIT', 47, 'N', 'SMART', '2026-01-01 00:00:00.000'),
+ ('PB-MEMBER-2', 'PB-MEMBER', 2, 2, 'GALSARO', 'STK0002', 'UNIT', 16.5, 'N', 'SMART', '2026-01-01 00:00:00.000');
+INSERT INTO AcStockPriceBookCustomerAs (AcStockPriceBookCustomerAsID, AcStockPriceBookMID, AcCustomerID, IsActive, CreateBy, CreateDate) VALUES ('PB-MEMBER-300-C0002', 'PB-MEMBER', '300-C0002', 'Y', 'SMART', '2026-01-01 00:00:00.000');
+INSERT INTO AcStockPriceBookLocationAs (AcStockPriceBookLocationAsID, AcStockPriceBookMID, AcLocationID, IsActive, CreateBy, CreateDate) VALUES ('PB-MEMBER-OUTLET1', 'PB-MEMBER', 'OUTLET1', 'Y', 'SMART', '2026-01-01 00:00:00.000');
+INSERT INTO AcPromotionPlanSchStock (AcPromotionPlanSchStockID, AcPromotionPlanID, AcPromotionPlanRefNo, AcPromotionPlanDesc, PromotionPlanType, AcLocationID, AcStockID, AcStockUOMID, SchPromoStartDate, SchPromoEndDate, DiscountAmount, DiscountAmountForMember, EditDate) VALUES
+ ('PROMO1-STK0001', 'PROMO1', 'PR-0001', 'Outlet Drinks Sale', 'DISCOUNT', 'OUTLET1', 'STK0001', 'UNIT', '2026-01-01 00:00:00.000', '2099-12-31 00:00:00.000', 4, 6, '2026-01-01 00:00:00.000'),
+ ('PROMO1-STK0002', 'PROMO1', 'PR-0001', 'Outlet Drinks Sale', 'DISCOUNT', 'OUTLET1', 'STK0002', 'UNIT', '2026-01-01 00:00:00.000', '2099-12-31 00:00:00.000', 2, 3, '2026-01-01 00:00:00.000'),
+ ('MGPROMO1-STK0001', 'MGPROMO1', 'PR-0002', 'Member Group Drinks Sale', 'MEMBERGROUP', 'OUTLET1', 'STK0001', 'UNIT', '2026-01-01 00:00:00.000', '2099-12-31 00:00:00.000', 5, 5, '2026-01-01 00:00:00.000'),
+ ('MGPROMO1-STK0002', 'MGPROMO1', 'PR-0002', 'Member Group Drinks Sale', 'MEMBERGROUP', 'OUTLET1', 'STK0002', 'UNIT', '2026-01-01 00:00:00.000', '2099-12-31 00:00:00.000', 1, 1, '2026-01-01 00:00:00.000');
+
+-- An API client for POST /auth/token: client galsaro-client, secret galsaro-secret (kept as its SHA-256 in hex), with
+-- permissions from the Web API's security catalogue, which the program's upgrade creates.
+INSERT INTO AcApiClientCredential (AcClientID, SecretHash, Permissions, IsActive, ExpiresAt, CreatedAt)
+VALUES ('galsaro-client', '63637295f300d166ce1673dabe5836e95496aea427044ce0f362e957ab84f6db', 'Hello.GET StockPriceBookList-Enquiry.GET PromotionPlanStockByLocationListing-Enquiry.GET PromotionMemberGroupPlanStockByLocation-Enquiry.GET', 'Y', '2099-12-31 00:00:00.000', '2026-01-01 00:00:00.000');

@@ -9,7 +9,7 @@ namespace SelreVik.Tests
 {
     /// <summary>
     /// Read-only API jobs through HTTP: reference look-ups, stocks, balances and prices, price books, promotions,
-    /// POS menus, customer enquiries and the anonymous AutoQuery requests, over rows the tests put in.
+    /// POS menus, customer enquiries and the anonymous AutoQuery requests, over the seed's rows and rows the tests put in.
     /// </summary>
     [Collection("Program")]
     public class LookupEnquiryTests
@@ -131,42 +131,30 @@ namespace SelreVik.Tests
         [Fact]
         public void Stock_price_book_is_read_with_its_customers_locations_and_stocks()
         {
-            MakeStock();
-            Sql(@"INSERT INTO AcStockPriceBookM (AcStockPriceBookMID, AcStockPriceBookMDesc, AcCompanyID, IsApplyToAllCustomer, IsApplyToAllLocation, IsPriceExclusive, IsActive, EditDate)
-					VALUES ('MDQ-PB1', 'Members Price Book', 'GALSARO', 'N', 'N', 'N', 'Y', '2026-04-01 00:00:00.000'), ('MDQ-PB2', 'Old Price Book', 'GALSARO', 'Y', 'Y', 'N', 'Y', '2026-01-01 00:00:00.000');
-				INSERT INTO AcStockPriceBookD (AcStockPriceBookDID, AcStockPriceBookMID, ItemNo, ItemDisplaySeq, AcCompanyID, AcStockID, AcStockUOMID, PriceBookPrice, PriceBookIsTaxInclusive)
-					VALUES ('MDQ-PB1-1', 'MDQ-PB1', 1, 1, 'GALSARO', 'MDQ-STK', 'UNIT', 25.5, 'N');
-				INSERT INTO AcStockPriceBookCustomerAs (AcStockPriceBookCustomerAsID, AcStockPriceBookMID, AcCustomerID, IsActive) VALUES ('MDQ-PB1-C', 'MDQ-PB1', '300-C0002', 'Y');
-				INSERT INTO AcStockPriceBookLocationAs (AcStockPriceBookLocationAsID, AcStockPriceBookMID, AcLocationID, IsActive) VALUES ('MDQ-PB1-L', 'MDQ-PB1', 'OUTLET1', 'Y')");
-            var book = Call(FClient, HttpStatusCode.OK, "GET", "StockPriceBooks/AcStockPriceBookMID/MDQ-PB1");
-
-            Assert.Contains("Members Price Book", book);
-            Assert.Contains("25.5", book);
-            Assert.Contains("300-C0002", book);
-            Assert.Contains("OUTLET1", book);
-            var recent = Call(FClient, HttpStatusCode.OK, "GET", "StockPriceBooks/EditDate/2026-03-01");
-            Assert.Contains("MDQ-PB1", recent);
-            Assert.DoesNotContain("MDQ-PB2", recent);
+            var book = Ok(FClient, "GET", "StockPriceBooks/AcStockPriceBookMID/PB-MEMBER").ArrayObjects("StockPriceBooks").Single();
+            Assert.Equal("Member Price Book", book.Object("PriceBook").Get("AcStockPriceBookMDesc"));
+            Assert.Equal(new[] { "STK0001", "STK0002" }, Values(book, "PriceBookStockList", "AcStockID"));
+            Assert.Equal(new[] { 47m, 16.5m }, book.ArrayObjects("PriceBookStockList").Select(d => decimal.Parse(d.Get("PriceBookPrice"))));
+            Assert.Equal(new[] { "300-C0002" }, Values(book, "PriceBookCustomerList", "AcCustomerID"));
+            Assert.Equal(new[] { "OUTLET1" }, Values(book, "PriceBookLocationList", "AcLocationID"));
+            Assert.Contains("PB-MEMBER", Call(FClient, HttpStatusCode.OK, "GET", "StockPriceBooks/EditDate/2025-12-31"));
+            Assert.DoesNotContain("PB-MEMBER", Call(FClient, HttpStatusCode.OK, "GET", "StockPriceBooks/EditDate/2026-03-01"));
         }
 
         [Fact]
         public void Promotions_running_at_a_location_price_the_stock()
         {
-            MakeStock();
-            Sql(@"INSERT INTO AcPromotionPlanSchStock (AcPromotionPlanSchStockID, AcPromotionPlanID, AcPromotionPlanRefNo, AcPromotionPlanDesc, PromotionPlanType, AcLocationID, AcStockID, AcStockUOMID,
-					SchPromoStartDate, SchPromoEndDate, DiscountAmount, DiscountAmountForMember, EditDate) VALUES
-				('MDQ-P1', 'MDQ-PLAN1', 'PR-001', 'Outlet Sale', 'DISCOUNT', 'OUTLET1', 'MDQ-STK', 'UNIT', '2026-01-01 00:00:00.000', '2099-12-31 00:00:00.000', 4, 6, '2026-04-02 00:00:00.000'),
-				('MDQ-P2', 'MDQ-PLAN2', 'PR-002', 'Ended Sale', 'DISCOUNT', 'OUTLET1', 'MDQ-STK', 'UNIT', '2020-01-01 00:00:00.000', '2020-12-31 00:00:00.000', 9, 9, '2026-04-02 00:00:00.000'),
-				('MDQ-P3', 'MDQ-PLAN3', 'PR-003', 'Member Group Sale', 'MEMBERGROUP', 'OUTLET1', 'MDQ-STK', 'UNIT', '2026-01-01 00:00:00.000', '2099-12-31 00:00:00.000', 3, 3, '2026-04-02 00:00:00.000')");
-            var plan = Ok(FClient, "GET", "Promotion/Stock/OUTLET1/MDQ-STK/UNIT").ArrayObjects("PromotionPlanStockByLocation").Single();
-            Assert.Equal("MDQ-PLAN1", plan.Get("AcPromotionPlanID"));
-            Assert.Equal(28m, decimal.Parse(plan.Get("POSPromoPrice")));
-            Assert.Equal(26m, decimal.Parse(plan.Get("PosPromoMemberPrice")));
-            Assert.Equal(new[] { "MDQ-PLAN1" }, Values(Ok(FClient, "GET", "Promotion/Stock/StockArticleNo/OUTLET1/MDQ-ART"), "PromotionPlanStockByLocation", "AcPromotionPlanID"));
-            Assert.Empty(Values(Ok(FClient, "GET", "Promotion/Stock/HQ/MDQ-STK/UNIT"), "PromotionPlanStockByLocation", "AcPromotionPlanID"));
-            var group = Ok(FClient, "GET", "Promotion/MemberGroup/OUTLET1/MDQ-STK/UNIT").ArrayObjects("PromotionMemberGroupPlanStockByLocation").Single();
-            Assert.Equal(29m, decimal.Parse(group.Get("POSPromoPrice")));
-            Assert.Equal(new[] { "PR-001" }, Values(Ok(FClient, "GET", "Promotion/Listing/Stock/OUTLET1/2026-04-01/1/10"), "PromotionPlanStockByLocationListing", "AcPromotionPlanRefNo"));
+            var plan = Ok(FClient, "GET", "Promotion/Stock/OUTLET1/STK0001/UNIT").ArrayObjects("PromotionPlanStockByLocation").Single();
+            Assert.Equal("PROMO1", plan.Get("AcPromotionPlanID"));
+            Assert.Equal(48m, decimal.Parse(plan.Get("POSPromoPrice")));
+            Assert.Equal(46m, decimal.Parse(plan.Get("PosPromoMemberPrice")));
+            Assert.Equal(new[] { "STK0002" }, Values(Ok(FClient, "GET", "Promotion/Stock/StockArticleNo/OUTLET1/ART-0002"), "PromotionPlanStockByLocation", "AcStockID"));
+            Assert.Empty(Values(Ok(FClient, "GET", "Promotion/Stock/HQ/STK0001/UNIT"), "PromotionPlanStockByLocation", "AcPromotionPlanID"));
+            var group = Ok(FClient, "GET", "Promotion/MemberGroup/OUTLET1/STK0002/UNIT").ArrayObjects("PromotionMemberGroupPlanStockByLocation").Single();
+            Assert.Equal(18m, decimal.Parse(group.Get("POSPromoPrice")));
+            var listing = Ok(FClient, "GET", "Promotion/Listing/Stock/OUTLET1/2025-12-31/1/10").ArrayObjects("PromotionPlanStockByLocationListing");
+            Assert.Equal(new[] { "STK0001", "STK0002" }, listing.Select(l => l.Get("AcStockID")));
+            Assert.Equal(new[] { 48m, 17m }, listing.Select(l => decimal.Parse(l.Get("POSPromoPrice"))));
         }
 
         [Fact]

@@ -99,26 +99,29 @@ namespace SelreVik.Tests
             var key = Ok(FClient, "GET", "apikeys").ArrayObjects("Results")[0].Get("Key");
             Assert.Equal("Hello, Key!", Ok(FProgram.Client(null), "GET", "hello/Key?apikey=" + key).Get("Result"));
 
-            // Client credential: a token carrying exactly the credential's permissions.
-            var token = ClientToken("md-client-1", "Hello.GET CustomerArea-Setup.GET");
-            var bearer = Bearer(token);
+            // The seed's client credential: a token carrying exactly the credential's permissions.
+            var bearer = Bearer(ClientToken("galsaro-client", "galsaro-secret"));
             Assert.Equal("Hello, Token!", Ok(bearer, "GET", "hello/Token").Get("Result"));
-            Assert.NotNull(Ok(bearer, "GET", "CustomerAreas").ArrayObjects("CustomerAreas"));
+            Assert.Contains("PB-MEMBER", Call(bearer, HttpStatusCode.OK, "GET", "StockPriceBooks"));
             Call(bearer, HttpStatusCode.Forbidden, "GET", "CustomerGroups");
             Assert.Contains("invalid_client", Call(FProgram.Client(null), HttpStatusCode.Unauthorized, "POST", "auth/token",
-                new { grant_type = "client_credentials", client_id = "md-client-1", client_secret = "wrong" }));
+                new { grant_type = "client_credentials", client_id = "galsaro-client", client_secret = "wrong" }));
             // The request's registered validator answers before the service.
-            var refused = JsonObject.Parse(Call(FProgram.Client(null), HttpStatusCode.BadRequest, "POST", "auth/token", new { grant_type = "password", client_id = "md-client-1" }));
+            var refused = JsonObject.Parse(Call(FProgram.Client(null), HttpStatusCode.BadRequest, "POST", "auth/token", new { grant_type = "password", client_id = "galsaro-client" }));
             Assert.Equal(new[] { "grant_type", "client_secret" }, refused.Object("ResponseStatus").ArrayObjects("Errors").Select(e => e.Get("FieldName")));
         }
 
-        private string ClientToken(string clientId, string permissions)
+        /// <summary>A token for the client; with permissions, its credential is put in first.</summary>
+        private string ClientToken(string clientId, string secret, string permissions = null)
         {
-            string hash;
-            using (var sha = SHA256.Create())
-                hash = string.Concat(sha.ComputeHash(Encoding.UTF8.GetBytes(clientId + "-secret")).Select(b => b.ToString("x2")));
-            Sql("INSERT INTO AcApiClientCredential (AcClientID, SecretHash, Permissions, IsActive, ExpiresAt, CreatedAt) VALUES ('" + clientId + "', '" + hash + "', '" + permissions + "', 'Y', '2099-01-01', '2026-01-01')");
-            var response = Ok(FProgram.Client(null), "POST", "auth/token", new { grant_type = "client_credentials", client_id = clientId, client_secret = clientId + "-secret" });
+            if (permissions != null)
+            {
+                string hash;
+                using (var sha = SHA256.Create())
+                    hash = string.Concat(sha.ComputeHash(Encoding.UTF8.GetBytes(secret)).Select(b => b.ToString("x2")));
+                Sql("INSERT INTO AcApiClientCredential (AcClientID, SecretHash, Permissions, IsActive, ExpiresAt, CreatedAt) VALUES ('" + clientId + "', '" + hash + "', '" + permissions + "', 'Y', '2099-01-01', '2026-01-01')");
+            }
+            var response = Ok(FProgram.Client(null), "POST", "auth/token", new { grant_type = "client_credentials", client_id = clientId, client_secret = secret });
             Assert.Equal("Bearer", response.Get("token_type"));
             Assert.Equal("3600", response.Get("expires_in"));
             return response.Get("access_token");
@@ -134,7 +137,7 @@ namespace SelreVik.Tests
         [Fact]
         public void A_token_client_is_refused_with_429_after_100_requests_in_a_minute()
         {
-            var bearer = Bearer(ClientToken("md-client-2", "Hello.GET"));
+            var bearer = Bearer(ClientToken("md-client-2", "md-client-2-secret", "Hello.GET"));
             for (int i = 0; i < 100; i++)
                 Call(bearer, HttpStatusCode.OK, "GET", "hello/Again");
             var refused = ProgramFixture.Send(bearer, HttpMethod.Get, "hello/Again");
@@ -274,21 +277,20 @@ namespace SelreVik.Tests
         [Fact]
         public void Suppliers_are_created_and_read_back_with_their_groups()
         {
-            Sql("INSERT INTO AcSupUDGroup (AcSupUDGroupID, AcSupUDGroupDesc) VALUES ('MDS-UD1', 'Supplier UD One'), ('MDS-UD2', 'Supplier UD Two')");
             Sql("INSERT INTO AcSupGroup (AcSupGroupID, AcSupGroupDesc) VALUES ('MDS-GRP', 'Overseas Supplier')");
             foreach (var n in new[] { "1", "2" })
             {
-                var supplier = new { AcSupplierID = "MDS-" + n, AcSupplierName = "Supplier MD " + n, AcTermID = "30DAYS", AcSupGroupID = "MDS-GRP", AcSupUDGroupID = "MDS-UD" + n, AcCurrencyID = "MYR", IsActive = "Y", AcTaxIDSST = "PSLT10", EditDate = "2026-03-01" };
+                var supplier = new { AcSupplierID = "MDS-" + n, AcSupplierName = "Supplier MD " + n, AcTermID = "30DAYS", AcSupGroupID = "MDS-GRP", AcSupUDGroupID = "GENERAL", AcCurrencyID = "MYR", IsActive = "Y", AcTaxIDSST = "PSLT10", EditDate = "2026-03-01" };
                 var created = Ok(FClient, "POST", "Suppliers/simple/create", Wrap("Supplier", new { SupplierRecord = supplier }));
                 Assert.Equal("Supplier MD " + n, created.Object("Supplier").Object("SupplierRecord").Get("AcSupplierName"));
             }
-            Assert.Equal(new[] { "MDS-UD2" }, Values(Ok(FClient, "GET", "Suppliers/simple/SupplierID/MDS-2"), "Suppliers", "AcSupUDGroupID"));
+            Assert.Equal(new[] { "GENERAL" }, Values(Ok(FClient, "GET", "Suppliers/simple/SupplierID/MDS-2"), "Suppliers", "AcSupUDGroupID"));
             Assert.Contains("MDS-1", Values(Ok(FClient, "GET", "Suppliers/simple"), "Suppliers", "AcSupplierID"));
             Assert.Equal(new[] { "Overseas Supplier" }, Values(Ok(FClient, "GET", "SupplierGroups/AcSupGroupID/MDS-GRP"), "SupplierGroups", "AcSupGroupDesc"));
-            Assert.Contains("MDS-UD1", Values(Ok(FClient, "GET", "SupplierUDGroups"), "SupplierUDGroups", "AcSupUDGroupID"));
+            Assert.Contains("GENERAL", Values(Ok(FClient, "GET", "SupplierUDGroups"), "SupplierUDGroups", "AcSupUDGroupID"));
 
             var text = Call(FClient, HttpStatusCode.BadRequest, "POST", "Suppliers/simple/create", Wrap("Supplier", new { SupplierRecord = new
-                { AcSupplierID = "MDS-1", AcSupplierName = "Supplier Again", AcTermID = "30DAYS", AcSupGroupID = "NO-GROUP", AcSupUDGroupID = "MDS-UD1", AcCurrencyID = "MYR", IsActive = "Y", EditDate = "2026-03-01" } }));
+                { AcSupplierID = "MDS-1", AcSupplierName = "Supplier Again", AcTermID = "30DAYS", AcSupGroupID = "NO-GROUP", AcSupUDGroupID = "GENERAL", AcCurrencyID = "MYR", IsActive = "Y", EditDate = "2026-03-01" } }));
             var codes = JsonObject.Parse(text).Object("ResponseStatus").ArrayObjects("Errors").Select(e => e.Get("ErrorCode")).ToList();
             Assert.Contains("RecordExists", codes);
             Assert.Contains("RecordNotExists", codes);
