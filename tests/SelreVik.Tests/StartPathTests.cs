@@ -32,6 +32,12 @@ namespace SelreVik.Tests
         private readonly Process FSql;
         private AppDomain FDomain;
         public MainWindow Window { get; private set; }
+        // The browser and file-explorer stand-ins on PATH as start.sh puts them; Mono runs a URL as the program named after it.
+        private static readonly string FDesktop = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "desktop");
+        static ProgramStart()
+        {
+            Environment.SetEnvironmentVariable("PATH", FDesktop + ":" + Path.Combine(ProgramFixture.RepoRoot, "stubs", "Desktop") + ":" + Environment.GetEnvironmentVariable("PATH"));
+        }
 
         /// <param name="answers">"dialog title=DialogResult" for the dialogs the start will show</param>
         public ProgramStart(bool databaseUp, params string[] answers)
@@ -45,6 +51,9 @@ namespace SelreVik.Tests
                 add.SetAttributeValue("value", BaseUrl);
             config.Root.Element("connectionStrings").Element("add").SetAttributeValue("connectionString", ConnectionString);
             config.Save(ConfigFile);
+            var site = Directory.CreateDirectory(Path.Combine(FDesktop, "http:", new Uri(BaseUrl).Authority)).FullName;
+            foreach (var page in new[] { "ApiExplorer.html", "IntegrationGuide.html" })
+                File.Copy(Path.Combine(ProgramFixture.RepoRoot, "stubs", "Desktop", "browser"), Path.Combine(site, page), true);
             StartAgain();
         }
 
@@ -372,6 +381,20 @@ namespace SelreVik.Tests
             FStart.Window.Press("btnCheckUpdate_ItemClick");
             // SmartUpdater.exe is not rebuilt: the program's own Process.Start call reports it missing.
             Assert.Contains("SmartUpdater.exe Not Found: OK | Cannot find the specified file", FStart.Window.DialogText);
+        }
+
+        [Fact]
+        public void Api_explorer_and_request_logs_hand_the_page_and_the_folder_to_the_browser_and_file_explorer()
+        {
+            var log = Path.Combine(Path.GetTempPath(), "selrevik-desktop-" + Guid.NewGuid().ToString("N") + ".log");
+            Environment.SetEnvironmentVariable("DESKTOP_LOG", log);
+            FStart.Window.Press("btnOpenSwaggerUI_ItemClick");
+            FStart.Window.Press("btnOpenRequestLogsFolder_ItemClick");
+            ScreenDriver.Pump(() => File.Exists(log) && File.ReadAllLines(log).Length == 2);
+            // The page's status comes from the program's own host, still serving after the clicks.
+            Assert.Contains("browser: " + FStart.BaseUrl + "ApiExplorer.html HTTP 200", File.ReadAllLines(log));
+            Assert.Contains("explorer.exe: " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "requestlogs"), File.ReadAllLines(log));
+            File.Delete(log);
         }
     }
 }
