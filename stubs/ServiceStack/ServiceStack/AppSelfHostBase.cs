@@ -100,6 +100,7 @@ namespace ServiceStack.Host
             if (basePath.Length > 1 && path.StartsWith(basePath.TrimEnd('/'), StringComparison.OrdinalIgnoreCase))
                 path = path.Substring(basePath.TrimEnd('/').Length);
             PathInfo = path.Length == 0 ? "/" : path;
+            UserHostAddress = request.RemoteEndPoint?.Address.ToString();
         }
 
         public object OriginalRequest => context;
@@ -113,7 +114,7 @@ namespace ServiceStack.Host
         public string RawUrl => request.RawUrl;
         public string ContentType => request.ContentType;
         public string UserAgent => request.UserAgent;
-        public string UserHostAddress => request.RemoteEndPoint?.Address.ToString();
+        public string UserHostAddress { get; }
         public string RemoteIp => GetHeader("X-Forwarded-For")?.Split(',')[0].Trim() ?? UserHostAddress;
         public bool IsLocal => request.IsLocal;
         public NameValueCollection Headers => request.Headers;

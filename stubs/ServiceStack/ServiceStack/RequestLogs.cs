@@ -57,7 +57,8 @@ namespace ServiceStack
         public bool LimitToServiceRequests { get; set; } = true;
         public string[] RequiredRoles { get; set; } = { "Admin" };
         public Type[] ExcludeRequestDtoTypes { get; set; }
-        public Type[] HideRequestBodyForRequestDtoTypes { get; set; }
+        // Sign-in bodies are hidden by default; Authenticate is declared in ServiceStack.Auth, which builds on this assembly.
+        public Type[] HideRequestBodyForRequestDtoTypes { get; set; } = { Type.GetType("ServiceStack.Authenticate, ServiceStack.Auth") };
         public int? Capacity { get; set; }
 
         public void Register(IAppHost appHost)

@@ -112,6 +112,19 @@ namespace SelreVik.Tests
             Assert.Equal(new[] { "grant_type", "client_secret" }, refused.Object("ResponseStatus").ArrayObjects("Errors").Select(e => e.Get("FieldName")));
         }
 
+        // The request log (EnableRequestLogging = Y) holds requests refused by validation, and no sign-in password.
+        [Fact]
+        public void Request_log_holds_refused_requests_but_no_sign_in_password()
+        {
+            var marker = "md-log-" + Guid.NewGuid().ToString("N");
+            Call(FProgram.Client(null), HttpStatusCode.BadRequest, "POST", "auth/token", new { grant_type = "password", client_id = marker });
+            Call(FProgram.Client(null), HttpStatusCode.Unauthorized, "POST", "auth/credentials", new { UserName = "smart", Password = marker + "-pw" });
+            var logs = FProgram.Host.Container.Resolve<ServiceStack.Web.IRequestLogger>().GetLatestLogs(10);
+            Assert.Contains(logs, e => e.PathInfo == "/auth/token" && e.StatusCode == 400 && e.RequestBody.Contains(marker));
+            Assert.Contains(logs, e => e.PathInfo == "/auth/credentials");
+            Assert.DoesNotContain(marker + "-pw", logs.ToJson());
+        }
+
         private string ClientToken(string clientId, string permissions)
         {
             string hash;
