@@ -355,6 +355,7 @@ namespace ServiceStack.OrmLite
                     return new Part { Sql = "COALESCE(" + AsPart(Visit(co.Left)).Sql + ", " + AsPart(Visit(co.Right)).Sql + ")" };
                 case ExpressionType.Conditional:
                     var ce = (ConditionalExpression)e;
+                    if (!DependsOnParam(ce.Test)) return Visit((bool)Evaluate(ce.Test) ? ce.IfTrue : ce.IfFalse);
                     return new Part { Sql = "(CASE WHEN " + AsCondition(Visit(ce.Test)) + " THEN " + AsPart(Visit(ce.IfTrue)).Sql + " ELSE " + AsPart(Visit(ce.IfFalse)).Sql + " END)" };
             }
             throw new NotSupportedException("OrmLite: expression not supported in SQL: " + e);
@@ -443,7 +444,7 @@ namespace ServiceStack.OrmLite
                 var target = AsPart(Visit(m.Object));
                 return m.Object.Type == typeof(string) ? target : new Part { Sql = "CAST(" + target.Sql + " AS NVARCHAR(4000))" };
             }
-            if (m.Object != null && m.Object.Type == typeof(string) && DependsOnParam(m.Object))
+            if (m.Object != null && m.Object.Type == typeof(string) && (DependsOnParam(m.Object) || name == "CompareTo"))
             {
                 var target = AsPart(Visit(m.Object));
                 string Arg(int i) => AsPart(Visit(m.Arguments[i])).Sql;

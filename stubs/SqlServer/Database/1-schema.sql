@@ -2617,6 +2617,13 @@ CREATE TABLE AcCusSalesOrderM (
   TotalMatchQuantity DECIMAL(18,4),
   PRIMARY KEY (AcCusSalesOrderMID)
 );
+-- The database fills SortKey on every insert and update with a number that grows with each change (fixed width, so it also sorts as text).
+CREATE TRIGGER AcCusSalesOrderM_SortKeyInsert AFTER INSERT ON AcCusSalesOrderM BEGIN
+  UPDATE AcCusSalesOrderM SET SortKey = (SELECT printf('%016d', COALESCE(MAX(CAST(SortKey AS INTEGER)), 0) + 1) FROM AcCusSalesOrderM) WHERE rowid = NEW.rowid;
+END;
+CREATE TRIGGER AcCusSalesOrderM_SortKeyUpdate AFTER UPDATE ON AcCusSalesOrderM BEGIN
+  UPDATE AcCusSalesOrderM SET SortKey = (SELECT printf('%016d', COALESCE(MAX(CAST(SortKey AS INTEGER)), 0) + 1) FROM AcCusSalesOrderM) WHERE rowid = NEW.rowid;
+END;
 CREATE TABLE AcCusSalesOrderMatchH (
   DocumentNo NVARCHAR(4000) COLLATE MSSQL,
   DocumentType NVARCHAR(4000) COLLATE MSSQL,
