@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using ServiceStack;
 using SelreVik.ServiceModel.Types;
@@ -32,11 +31,7 @@ namespace SelreVik.ServiceModel
         public string toDocumentDate { get; set; }
         public string fromEditDate { get; set; }
         public string toEditDate { get; set; }
-        public DateTime? FromDocumentDate { get; set; }
-        public DateTime? FromEditDate { get; set; }
         public string Key { get; set; }
-        public DateTime? ToDocumentDate { get; set; }
-        public DateTime? ToEditDate { get; set; }
     }
     public class CustomerSalesOrdersResponse : IHasResponseStatus
     {
@@ -50,7 +45,6 @@ namespace SelreVik.ServiceModel
 
         public List<CustomerSalesOrder> SalesOrders { get; set; }
         public ResponseStatus ResponseStatus { get; set; }
-        public List<CustomerSalesOrder> Contents { get; set; }
         public int Days { get; set; }
         public string Key { get; set; }
         public int RecordCounts { get; set; }

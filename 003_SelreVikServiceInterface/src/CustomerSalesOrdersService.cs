@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlTypes;
 using System.Linq;
 using ServiceStack;
 using ServiceStack.OrmLite;
@@ -25,12 +26,12 @@ namespace SelreVik.ServiceInterface
         /// <returns>レスポンス</returns>
         public object Get(CustomerSalesOrders request)
         {
-            // A missing bound becomes MinValue or MaxValue, leaving that side open. Both ends are
-            // inclusive.
-            var fromDocumentDate = request.FromDocumentDate ?? DateTime.MinValue;
-            var toDocumentDate = request.ToDocumentDate ?? DateTime.MaxValue;
-            var fromEditDate = request.FromEditDate ?? DateTime.MinValue;
-            var toEditDate = request.ToEditDate ?? DateTime.MaxValue;
+            // A missing bound becomes the smallest or largest date a SQL Server datetime holds,
+            // leaving that side open. Both ends are inclusive.
+            var fromDocumentDate = request.fromDocumentDate != null ? Convert.ToDateTime(request.fromDocumentDate) : SqlDateTime.MinValue.Value;
+            var toDocumentDate = request.toDocumentDate != null ? Convert.ToDateTime(request.toDocumentDate) : SqlDateTime.MaxValue.Value;
+            var fromEditDate = request.fromEditDate != null ? Convert.ToDateTime(request.fromEditDate) : SqlDateTime.MinValue.Value;
+            var toEditDate = request.toEditDate != null ? Convert.ToDateTime(request.toEditDate) : SqlDateTime.MaxValue.Value;
             // An empty Key accepts any order with a non-empty SortKey. Otherwise only SortKeys
             // strictly greater than Key are returned.
             var orders = Db.Select<AcCusSalesOrderM>(o =>
@@ -39,8 +40,8 @@ namespace SelreVik.ServiceInterface
                                                         : request.Key.CompareTo(o.SortKey) < 0) &&
                                                     o.DocumentDate >= fromDocumentDate &&
                                                     o.DocumentDate <= toDocumentDate &&
-                                                    o.EditorDate >= fromEditDate &&
-                                                    o.EditorDate <= toEditDate);
+                                                    o.EditDate >= fromEditDate &&
+                                                    o.EditDate <= toEditDate);
             // ToLookup yields an empty sequence for a header with no detail rows, so the indexer
             // below never throws.
             var orderDetailsLookup = Db.Select<AcCusSalesOrderD>(q => q.Where(o => orders.Select(p => p.AcCusSalesOrderMID).Contains(o.AcCusSalesOrderMID))).ToLookup(o => o.AcCusSalesOrderMID);
@@ -52,7 +53,7 @@ namespace SelreVik.ServiceInterface
                 Key = orders.OrderByDescending(o => o.SortKey).Select(o => o.SortKey).FirstOrDefault(),
                 Days = (int)(toDocumentDate - fromDocumentDate).TotalDays,
                 RecordCounts = orders.Count,
-                Contents = orders.Select(o => new CustomerSalesOrder
+                SalesOrders = orders.Select(o => new CustomerSalesOrder
                 {
                     DocumentHeader = o,
                     DocumentDetails = orderDetailsLookup[o.AcCusSalesOrderMID].ToList(),

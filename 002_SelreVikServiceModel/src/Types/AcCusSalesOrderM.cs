@@ -14,7 +14,6 @@ namespace SelreVik.ServiceModel.Types
         public string AcCusSalesOrderMID { get; set; }
         public string SortKey { get; set; }
         public DateTime DocumentDate { get; set; }
-        public DateTime? EditorDate { get; set; }
         public string AcAccountDepartmentID { get; set; }
         public string AcAccountJobID { get; set; }
         public string AcCompanyID { get; set; }

@@ -402,6 +402,28 @@ namespace SelreVik.Tests.Api
             Assert.Empty(serials("&ItemNo=2"));
         }
 
+        // The deprecated sales order listing: every order with its lines and the highest SortKey as Key; sending the Key
+        // back lists only newer orders; the document-date and edit-date routes filter.
+        [Fact]
+        public void Sales_order_listing_resumes_after_its_key_and_filters_by_date()
+        {
+            string first = NewNo("SL"), second = NewNo("SL"), day = DateTime.Today.ToString("yyyy-MM-dd"), before = DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd");
+            foreach (var no in new[] { first, second })
+                Stored(Send(HttpMethod.Post, "CustomerSalesOrders/simple", Payload("CustomerSalesOrders/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", no)), "CustomerSalesOrder");
+            Func<string, List<string>> listed = path => Send(HttpMethod.Get, path).ArrayObjects("SalesOrders").Select(o => o.Object("DocumentHeader")["AcCusSalesOrderMID"]).ToList();
+            Func<string, string> sortKey = no => (string)Scalar("SELECT SortKey FROM AcCusSalesOrderM WHERE AcCusSalesOrderMID = @p0", no);
+
+            var all = Send(HttpMethod.Get, "CustomerSalesOrders");
+            var order = all.ArrayObjects("SalesOrders").Single(o => o.Object("DocumentHeader")["AcCusSalesOrderMID"] == second);
+            Assert.Equal(new[] { 1, 2 }, order.ArrayObjects("DocumentDetails").Select(d => d.Get<int>("ItemNo")));
+            Assert.Equal(sortKey(second), all["Key"]);
+            Assert.Empty(new[] { first, second }.Except(listed("CustomerSalesOrders")));
+            Assert.Equal(new[] { second }, listed("CustomerSalesOrders?Key=" + sortKey(first)));
+            Assert.Empty(new[] { first, second }.Except(listed("CustomerSalesOrders/DocumentDate/" + day + "/" + day)));
+            Assert.Empty(new[] { first, second }.Intersect(listed("CustomerSalesOrders/DocumentDate/" + before + "/" + before)));
+            Assert.Empty(new[] { first, second }.Except(listed("CustomerSalesOrders/EditDate/" + day + "/" + DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"))));
+        }
+
         // Foreign currency: the local amounts are the sums of the local line amounts sent (plus local GST), the cent balance
         // is converted at the document rate (-0.03 x 3.3 = -0.10); an unknown currency is refused.
         [Theory]
