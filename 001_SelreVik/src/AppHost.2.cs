@@ -33,7 +33,7 @@ namespace SelreVik
         private const string APPSETTINGKEY_ENABLE_REQUEST_LOGGING = "EnableRequestLogging";
 
         public AppHost()
-            : base(string.Format("SmartAcc {0} v{1} Build {2} - {3}", "GalsaRo Web API", "2024.3", "0000", ConfigurationManager.AppSettings["CustomerName"].ToString()), typeof(MyServices).Assembly)
+            : base(string.Format("SmartAcc {0} v{1} Build {2} - {3}", "GalsaRo Web API", "2024.3", "0000", ConfigurationManager.AppSettings["CustomerName"]), typeof(MyServices).Assembly)
         {
             EnsureAppSettingNotNull();
             _Username = ConfigurationManager.AppSettings.Get(APPSETTINGKEY_WEBAPI_USERNAME);
