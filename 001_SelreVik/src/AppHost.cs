@@ -47,7 +47,7 @@ namespace SelreVik
 
         //Tell Service Stack the name of your application
         public AppHost()
-            : base(string.Format("SmartAcc {0} v{1} Build {2} - {3}", "GalsaRo Web API", "2026.2", "0001", ConfigurationManager.AppSettings["CustomerName"].ToString()), new Assembly[] { typeof(MyServices).Assembly })
+            : base(string.Format("SmartAcc {0} v{1} Build {2} - {3}", "GalsaRo Web API", "2026.2", "0001", ConfigurationManager.AppSettings["CustomerName"]), new Assembly[] { typeof(MyServices).Assembly })
         {
             EnsureAppSettingNotNull();
             _Username = ConfigurationManager.AppSettings.Get(APPSETTINGKEY_WEBAPI_USERNAME);
@@ -159,7 +159,7 @@ namespace SelreVik
                         ExpireTokensIn = TimeSpan.FromHours(1),
                         SetBearerTokenOnAuthenticateResponse = true,   // optional (informational only)
                         AuthKeyBase64 = string.IsNullOrEmpty(AppSettings.GetString("jwt.AuthKeyBase64"))
-                            ? System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("DEV-ONLY-CHANGE-ME-0123456789ABCD"))
+                            ? CreateRandomAuthKeyBase64()
                             : AppSettings.GetString("jwt.AuthKeyBase64")
                     }
 
@@ -256,6 +256,14 @@ namespace SelreVik
         {
             string value = ConfigurationManager.AppSettings[APPSETTINGKEY_ENABLE_REQUEST_LOGGING];
             return string.Equals(value, "Y", StringComparison.OrdinalIgnoreCase);
+        }
+
+        private static string CreateRandomAuthKeyBase64()
+        {
+            var key = new byte[32];
+            using (var rng = RandomNumberGenerator.Create())
+                rng.GetBytes(key);
+            return System.Convert.ToBase64String(key);
         }
     }
 
