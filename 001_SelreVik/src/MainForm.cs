@@ -21,8 +21,8 @@ namespace SelreVik
 
             this.ShowInTaskbar = false;
             DoMinimizeToTray();
-            // Until a confirmed exit or restart sets this, FormClosing cancels every close and the
-            // window stays in the tray.
+            // Until a confirmed exit or restart sets this, FormClosing cancels every close except a
+            // Windows logoff or shutdown, and the window stays in the tray.
             FCanCloseApplication = false;
 
             var strMySelfHostIPAddress = ConfigurationManager.AppSettings["MySelfHostIPAddress"].ToString();
@@ -189,13 +189,13 @@ namespace SelreVik
 
         private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            if (!FCanCloseApplication)
+            if (!FCanCloseApplication && e.CloseReason != CloseReason.WindowsShutDown)
             {
                 e.Cancel = true;
             }
             else
             {
-                // The host is stopped only on a real exit or restart, never on a cancelled close.
+                // The host is stopped only on a real exit, restart or session end, never on a cancelled close.
                 FappHost.Stop();
             }
         }
@@ -243,7 +243,7 @@ namespace SelreVik
 
         private void SetTrayNotifyIconText()
         {
-            var strCustomerName = ConfigurationManager.AppSettings["CustomerName"].ToString();
+            var strCustomerName = ConfigurationManager.AppSettings["CustomerName"];
             var strMySelfHostIPAddress = GetPortNumberStringFromConfig();
             var strTrayNotifyIconText = string.Format("{0} v{1} {2} {3}", "GalsaroWebAPI", "2024.3" + "B" + "0000", strMySelfHostIPAddress, strCustomerName);
 
