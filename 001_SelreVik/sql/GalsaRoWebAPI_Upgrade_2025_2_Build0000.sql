@@ -1,3 +1,3 @@
 -- GalsaRo Web API database upgrade to 2025.2 Build 0000.
--- Run by SmartUpdaterInfo.RunUpdateScript: batches split on lines starting with GO.
+-- Run by SmartUpdaterInfo.RunUpdateScript: batches split on lines holding only GO.
 UPDATE AcSystemWebAPI SET SystemVersion = N'2025.2', SystemBuildNumber = N'0000', EditDate = GETDATE() WHERE AcSystemID = N'GalsaRoWebAPI'

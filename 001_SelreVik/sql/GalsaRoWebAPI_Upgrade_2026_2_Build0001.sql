@@ -1,5 +1,5 @@
 -- GalsaRo Web API database upgrade to 2026.2 Build 0001.
--- Run by SmartUpdaterInfo.RunUpdateScript: batches split on lines starting with GO.
+-- Run by SmartUpdaterInfo.RunUpdateScript: batches split on lines holding only GO.
 -- The Web API's own security catalogue: modules (access-right tree), one object security row per permission the
 -- services check, and the per-user allow flags (filled by pfapiUserSecurityAddNewOnly).
 IF not exists (select * from dbo.sysobjects where id = object_id(N'[dbo].[AcWebApiModuleD]') and OBJECTPROPERTY(id, N'IsUserTable') = 1)

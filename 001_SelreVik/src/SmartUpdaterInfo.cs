@@ -747,7 +747,7 @@ namespace SelreVik
                             string FileNameWithPath = Path.GetDirectoryName(SmartUpdaterInfo.Instance().ProgramPath) + @"\" + row["ScriptFileName"].ToString();
                             if (File.Exists(FileNameWithPath))
                             {
-                                Regex regex = new Regex("^GO", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+                                Regex regex = new Regex(@"^[ \t]*GO[ \t]*\r?$", RegexOptions.IgnoreCase | RegexOptions.Multiline);
                                 string[] sqlStatementContent = regex.Split(File.ReadAllText(FileNameWithPath));
                                 string errorLog_string = string.Empty;
 
