@@ -675,8 +675,7 @@ namespace SelreVik
         }
 
         /// <summary>
-        /// Only updates the existing entry named by CONNECTIONSTRING_NAME; no entry is created
-        /// here.
+        /// Updates the entry named by CONNECTIONSTRING_NAME, creating it when it is missing.
         /// </summary>
         private static void SaveConnectionString(string connectionString)
         {
@@ -687,7 +686,11 @@ namespace SelreVik
             ConnectionStringsSection csSection = config.GetSection("connectionStrings") as ConnectionStringsSection;
             if (csSection != null)
             {
-                csSection.ConnectionStrings[CONNECTIONSTRING_NAME].ConnectionString = connectionString;
+                var entry = csSection.ConnectionStrings[CONNECTIONSTRING_NAME];
+                if (entry == null)
+                    csSection.ConnectionStrings.Add(new ConnectionStringSettings(CONNECTIONSTRING_NAME, connectionString));
+                else
+                    entry.ConnectionString = connectionString;
                 // Save the configuration file.
                 config.Save();
 
@@ -697,7 +700,7 @@ namespace SelreVik
         }
 
         /// <summary>
-        /// Each key must already exist in appSettings; this only overwrites values. The file is
+        /// Existing keys in appSettings are overwritten and missing ones are added. The file is
         /// saved once after all keys are set.
         /// </summary>
         public static void UpdateAppSetting(Dictionary<string, string> keyValuePairs)
@@ -707,7 +710,11 @@ namespace SelreVik
             {
                 string key = keyValuePair.Key;
                 string value = keyValuePair.Value;
-                config.AppSettings.Settings[key].Value = value;
+                var setting = config.AppSettings.Settings[key];
+                if (setting == null)
+                    config.AppSettings.Settings.Add(key, value);
+                else
+                    setting.Value = value;
             }
             config.Save();
 
