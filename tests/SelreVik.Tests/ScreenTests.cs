@@ -308,9 +308,9 @@ namespace SelreVik.Tests
         }
 
         [Theory]
-        [InlineData("pass-1")]
-        [InlineData("smart123")] // the WebAPIPassword setting stands for any user's old password, as the code says
-        public void Change_password_refuses_a_wrong_old_password_and_the_new_one_then_signs_in(string oldPassword)
+        [InlineData("wrong")]
+        [InlineData("smart123")] // the WebAPIPassword setting is not another user's old password
+        public void Change_password_refuses_a_wrong_old_password_and_the_new_one_then_signs_in(string wrongPassword)
         {
             ScreenDriver.OnUiThread(() =>
             {
@@ -319,12 +319,12 @@ namespace SelreVik.Tests
                 using (var form = new dwa00070ChangePassword(name))
                 {
                     form.Show();
-                    Type(form, "tb_OldPassword", "wrong");
+                    Type(form, "tb_OldPassword", wrongPassword);
                     Type(form, "tb_NewPassword", "pass-9");
                     Type(form, "tb_ConfirmPassword", "pass-9");
                     ScreenDriver.Press(form, "btn_ChangePassword_Click");
                     Assert.Contains("Current password is incorrect", driver.LogText);
-                    Type(form, "tb_OldPassword", oldPassword);
+                    Type(form, "tb_OldPassword", "pass-1");
                     ScreenDriver.Press(form, "btn_ChangePassword_Click");
                     Assert.Contains("Password updated", driver.LogText);
                 }

@@ -47,7 +47,7 @@ namespace SelreVik.lib
             isPasswordCorrect_onDB = oldPassword.Equals(webAPIPassword);
 
             if (isPasswordCorrect_onDB)
-                Succeed = true;
+                Succeed = user.VerifyPassword(oldPassword, out isPasswordCorrect);
             else
                 Succeed = user.VerifyPassword(oldPassword, out isPasswordCorrect);
 
