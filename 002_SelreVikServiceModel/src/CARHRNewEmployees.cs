@@ -140,15 +140,15 @@ namespace SelreVik.ServiceModel
                 RuleFor(f => f.Employee.JoinDate).NotEmpty();
                 RuleFor(f => f.Employee.mDate).NotEmpty();
 
-                RuleFor(f => f.Employee.UserID.Length).LessThanOrEqualTo(20);
-                RuleFor(f => f.Employee.UserName.Length).LessThanOrEqualTo(100);
-                RuleFor(f => f.Employee.UserPassword.Length).LessThanOrEqualTo(100);
-                RuleFor(f => f.Employee.AcLocationID.Length).LessThanOrEqualTo(20);
-                RuleFor(f => f.Employee.LocationName.Length).LessThanOrEqualTo(100);
-                RuleFor(f => f.Employee.AcLocationID02.Length).LessThanOrEqualTo(20);
-                RuleFor(f => f.Employee.Location02Name.Length).LessThanOrEqualTo(100);
-                RuleFor(f => f.Employee.Grade.Length).LessThanOrEqualTo(100);
-                RuleFor(f => f.Employee.PositionName.Length).LessThanOrEqualTo(100);
+                RuleFor(f => f.Employee.UserID.Length).LessThanOrEqualTo(20).When(x => x.Employee.UserID != null);
+                RuleFor(f => f.Employee.UserName.Length).LessThanOrEqualTo(100).When(x => x.Employee.UserName != null);
+                RuleFor(f => f.Employee.UserPassword.Length).LessThanOrEqualTo(100).When(x => x.Employee.UserPassword != null);
+                RuleFor(f => f.Employee.AcLocationID.Length).LessThanOrEqualTo(20).When(x => x.Employee.AcLocationID != null);
+                RuleFor(f => f.Employee.LocationName.Length).LessThanOrEqualTo(100).When(x => x.Employee.LocationName != null);
+                RuleFor(f => f.Employee.AcLocationID02.Length).LessThanOrEqualTo(20).When(x => x.Employee.AcLocationID02 != null);
+                RuleFor(f => f.Employee.Location02Name.Length).LessThanOrEqualTo(100).When(x => x.Employee.Location02Name != null);
+                RuleFor(f => f.Employee.Grade.Length).LessThanOrEqualTo(100).When(x => x.Employee.Grade != null);
+                RuleFor(f => f.Employee.PositionName.Length).LessThanOrEqualTo(100).When(x => x.Employee.PositionName != null);
 
                 RuleFor(f => f.Employee.UserID.Length).LessThanOrEqualTo(20).When(x => x.Employee.UserID != null);
                 RuleFor(f => f.Employee.UserName.Length).LessThanOrEqualTo(100).When(x => x.Employee.UserName != null);
