@@ -609,10 +609,10 @@ namespace SelreVik.ServiceModel
         {
             public string name { get; set; }
             /// <summary>
-            /// This is held as a number here but as the string ReceiverPhones in the table, so the
-            /// mapping converts it.
+            /// This is held as a string here, as in the ReceiverPhones column, so leading zeros and
+            /// plus signs are kept.
             /// </summary>
-            public long phones { get; set; }
+            public string phones { get; set; }
             public ReceiverAddresses address { get; set; }
         }
 
