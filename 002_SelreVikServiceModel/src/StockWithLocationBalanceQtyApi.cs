@@ -22,7 +22,7 @@ namespace SelreVik.ServiceModel
     [Route("/StocksWithLocationBalance/{EditDate}", "GET", 
         Summary = "Get specific stock record's location balance quantity",
         Notes = "Stock's location balance quantity would be return if found. Pass in list of AcLocationID (Optional). Pass in EditDate (Compulsory) if only want to return for those info and quantity changed since the given date. Default return 20 records per page. Not recommended due to tentative very long query time needed.")]
-    public class StocksWithLocationBalance : IReturn<StocksResponse>
+    public class StocksWithLocationBalance : IReturn<StocksWithLocationBalanceResponse>
     {
         public string StockArticleNo { get; set; }
         public string AcStockID { get; set; }
