@@ -15,7 +15,7 @@ namespace SelreVik.ServiceModel
     [Route("/SupplierCreditNotes/Currency/simple/page/{Page}", "GET", Summary = "Get records by given a page number", Notes = ("Each page consists of 20 records"))]
     [Route("/SupplierCreditNotes/Currency/simple/CreditNote/{AcSupCreditNoteMID}", "GET", Summary = "Get a record by given a Document Number", Notes = ("Header and Detail record would be return if found."))]
     [Route("/SupplierCreditNotes/Currency/simple/EditDate/{fromEditDate}/{toEditDate}", "GET", Summary = "Get a record by given a Edit Date", Notes = ("Date format yyyy-MM-dd "))]
-    public class SupplierCreditNotesSimple_Currency : IReturn<CreateSupplierCreditNotesSimple_Currency_Response>
+    public class SupplierCreditNotesSimple_Currency : IReturn<SupplierCreditNotesSimple_Currency_Response>
     {
         /// <summary>
         /// Null unless the page route is used.
