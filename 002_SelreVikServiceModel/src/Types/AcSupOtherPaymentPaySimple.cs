@@ -5,18 +5,20 @@ using ServiceStack.DataAnnotations;
 namespace SelreVik.ServiceModel.Types
 {
     /// <summary>
-    /// Reads and writes the AcSupPaymentPay table with fewer columns; it declares no PrimaryKey, so
-    /// OrmLite takes AcSupPaymentMID, the first property, as the key by convention.
+    /// Reads and writes the AcSupPaymentPay table with fewer columns; AcSupPaymentMID and ItemNo
+    /// are both marked PrimaryKey, so OrmLite keys each row on the pair.
     /// </summary>
     [Alias("AcSupPaymentPay")]
     public class AcSupOtherPaymentPaySimple
     {
         [ApiMember(Description = "Payment Number", DataType = "NVARCHAR(20)", IsRequired = true)]
         [DataMember]
+        [PrimaryKey]
         public string AcSupPaymentMID { get; set; }
 
         [ApiMember(Description = "Item Number", DataType = "INT", IsRequired = true)]
         [DataMember]
+        [PrimaryKey]
         public int ItemNo { get; set; }
 
         /// <summary>
