@@ -16,6 +16,9 @@ namespace SelreVik.ServiceModel.Types
         {
             // These header fields must be present; NotEmpty also rejects empty strings and default
             // values.
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(f => f.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcCusDebitNoteMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcCustomerID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
@@ -53,6 +56,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
 
             // Each entry in DocumentDetails is checked with these rules; an empty list produces no
