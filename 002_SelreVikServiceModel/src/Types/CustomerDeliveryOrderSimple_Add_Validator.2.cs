@@ -15,6 +15,8 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerDeliveryOrderSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () => {
             RuleFor(f => f.DocumentHeader.AcCusDeliveryOrderMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcCustomerID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
@@ -47,6 +49,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
             // A serial number repeated anywhere across the order is rejected, whether the repeats
             // sit on different lines or within one line.
