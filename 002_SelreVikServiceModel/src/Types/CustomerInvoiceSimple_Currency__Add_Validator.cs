@@ -11,6 +11,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerInvoiceSimple_Currency__Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, blank strings and the type's default value, so an unset
             // DocumentDate fails here too.
             RuleFor(f => f.DocumentHeader.AcCusInvoiceMID).NotEmpty();
@@ -20,10 +23,10 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.AcCurrencyID).NotEmpty();
 
 
-            RuleFor(f => f.DocumentHeader.AcCusInvoiceMID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcCustomerID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcCurrencyID.Length).LessThanOrEqualTo(5);
+            RuleFor(f => f.DocumentHeader.AcCusInvoiceMID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcCusInvoiceMID != null);
+            RuleFor(f => f.DocumentHeader.AcCustomerID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcCustomerID != null);
+            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcLocationID != null);
+            RuleFor(f => f.DocumentHeader.AcCurrencyID.Length).LessThanOrEqualTo(5).When(x => x.DocumentHeader.AcCurrencyID != null);
 
 
             // Optional fields are checked only when present: the When guard skips null, because
@@ -47,6 +50,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
 
             // Each detail line is checked on its own; an empty DocumentDetails list passes with no
