@@ -17,6 +17,9 @@ namespace SelreVik.ServiceModel.Types
         public CustomerInvoiceSimple_GST_SGP_Add_Validator()
         {
             
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, empty and whitespace-only text. For a value type it also
             // rejects the type's default value.
             RuleFor(f => f.DocumentHeader.AcCusInvoiceMID).NotEmpty();
@@ -24,9 +27,9 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
             // These three required keys are capped at 20 characters. A 21-character ID fails.
-            RuleFor(f => f.DocumentHeader.AcCusInvoiceMID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcCustomerID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.DocumentHeader.AcCusInvoiceMID.Length).LessThanOrEqualTo(20).Unless(x => x.DocumentHeader.AcCusInvoiceMID == null);
+            RuleFor(f => f.DocumentHeader.AcCustomerID.Length).LessThanOrEqualTo(20).Unless(x => x.DocumentHeader.AcCustomerID == null);
+            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20).Unless(x => x.DocumentHeader.AcLocationID == null);
             // The Unless guard skips the length check when the text is null, so optional fields
             // may be omitted. An empty string has length 0 and always passes. Length counts UTF-16
             // code units, so a 51-unit reference fails.
@@ -47,6 +50,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).Unless(x => x.DocumentHeader.ShipToFax == null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).Unless(x => x.DocumentHeader.ShipToContact1 == null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).Unless(x => x.DocumentHeader.ShipToContact2 == null);
+            });
             // Each detail line is checked on its own, and failures are reported per line. An empty
             // detail list adds no errors.
             RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails =>
