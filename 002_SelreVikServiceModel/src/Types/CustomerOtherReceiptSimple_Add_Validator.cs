@@ -8,15 +8,18 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerOtherReceiptSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcCusReceiptMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
 
-            RuleFor(f => f.DocumentHeader.AcCusReceiptMID.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.DocumentHeader.AcCusReceiptMID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcCusReceiptMID != null);
             // Optional field: the When guard skips the limit when the value is null, so Length is
             // read only on a value that exists.
             RuleFor(f => f.DocumentHeader.AcCustomerID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcCustomerID != null);
-            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcLocationID != null);
             RuleFor(f => f.DocumentHeader.RefDocumentNo.Length).LessThanOrEqualTo(50).When(x => x.DocumentHeader.RefDocumentNo != null);
             RuleFor(f => f.DocumentHeader.DocumentRemark.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.DocumentRemark != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark1 != null);
@@ -29,6 +32,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f)
                    .Must(f => !string.IsNullOrEmpty(f.DocumentHeader.AcCustomerID) || !string.IsNullOrEmpty(f.DocumentHeader.Payee))
                    .WithMessage("Either AcsutomerId or PayeeName must be provided.");
+            });
 
             RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails =>
             {
