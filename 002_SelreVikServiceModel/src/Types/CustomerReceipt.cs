@@ -48,6 +48,10 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerReceiptSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+
+            When(x => x.DocumentHeader != null, () =>
+            {
             // Required header fields. NotEmpty fails on null, an empty or whitespace-only string,
             // or a default value.
             RuleFor(f => f.DocumentHeader.AcCusReceiptMID).NotEmpty();
@@ -71,6 +75,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+            });
 
             // Each knock-off line is checked on its own, and an empty list gives no errors from
             // these rules.
