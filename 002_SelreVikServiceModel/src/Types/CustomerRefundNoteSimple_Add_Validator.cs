@@ -15,6 +15,8 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerRefundNoteSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(f => f.DocumentHeader != null, () => {
             // These header fields are required. NotEmpty also rejects empty strings and default
             // values.
             RuleFor(f => f.DocumentHeader.AcCusRefundNoteMID).NotEmpty();
@@ -24,11 +26,11 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.AcCusInvoiceMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentReason).NotEmpty();
 
-            RuleFor(f => f.DocumentHeader.AcCusRefundNoteMID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcCustomerID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcCusInvoiceMID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.DocumentReason.Length).LessThanOrEqualTo(100);
+            RuleFor(f => f.DocumentHeader.AcCusRefundNoteMID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcCusRefundNoteMID != null);
+            RuleFor(f => f.DocumentHeader.AcCustomerID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcCustomerID != null);
+            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcLocationID != null);
+            RuleFor(f => f.DocumentHeader.AcCusInvoiceMID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcCusInvoiceMID != null);
+            RuleFor(f => f.DocumentHeader.DocumentReason.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.DocumentReason != null);
 
             // Optional fields are limited only when present, so null passes.
             RuleFor(f => f.DocumentHeader.RefDocumentNo.Length).LessThanOrEqualTo(50).When(x => x.DocumentHeader.RefDocumentNo != null);
@@ -49,6 +51,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
             // Each detail line is checked on its own, and an empty list adds no errors.
             RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails =>
