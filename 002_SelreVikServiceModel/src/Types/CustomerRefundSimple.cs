@@ -11,15 +11,18 @@ namespace SelreVik.ServiceModel.Types
         public CustomerOtherReceiptSimple_Add_Validator()
         {
 
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcCusReceiptMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
 
-            RuleFor(f => f.DocumentHeader.AcCusReceiptMID.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.DocumentHeader.AcCusReceiptMID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcCusReceiptMID != null);
             // These length checks apply only when the optional field is present, so a null field
             // passes.
             RuleFor(f => f.DocumentHeader.AcCustomerID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcCustomerID != null);
-            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcLocationID != null);
 
             RuleFor(f => f.DocumentHeader.RefDocumentNo.Length).LessThanOrEqualTo(50).When(x => x.DocumentHeader.RefDocumentNo != null);
             RuleFor(f => f.DocumentHeader.DocumentRemark.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.DocumentRemark != null);
@@ -32,6 +35,7 @@ namespace SelreVik.ServiceModel.Types
             // whitespace-only value counts as given because only null or empty fail.
             RuleFor(f => f).Must(f => !string.IsNullOrEmpty(f.DocumentHeader.AcCustomerID) || !string.IsNullOrEmpty(f.DocumentHeader.Payee))
                            .WithMessage("Either AcsutomerId or PayeeName must be provided.");
+            });
 
             // Each detail line is checked on its own, so failures are reported per item in the
             // list.
