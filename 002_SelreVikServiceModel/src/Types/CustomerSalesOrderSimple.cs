@@ -13,6 +13,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerSalesOrderSimple_Currency_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, empty or whitespace-only text and default values.
             RuleFor(f => f.DocumentHeader.AcCusSalesOrderMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcCustomerID).NotEmpty();
@@ -24,12 +27,16 @@ namespace SelreVik.ServiceModel.Types
             //
             // Header
             //
-            RuleFor(f => f.DocumentHeader.AcCusSalesOrderMID.Length).LessThanOrEqualTo(20);
-            // These length rules have no null guard, unlike the optional fields below; the
+            RuleFor(f => f.DocumentHeader.AcCusSalesOrderMID.Length).LessThanOrEqualTo(20)
+                .When(x => x.DocumentHeader.AcCusSalesOrderMID != null);
+            // These length rules have a null guard, like the optional fields below; the
             // NotEmpty rules above are what require these fields to be present.
-            RuleFor(f => f.DocumentHeader.AcCustomerID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcCurrencyID.Length).LessThanOrEqualTo(5);
+            RuleFor(f => f.DocumentHeader.AcCustomerID.Length).LessThanOrEqualTo(20)
+                .When(x => x.DocumentHeader.AcCustomerID != null);
+            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20)
+                .When(x => x.DocumentHeader.AcLocationID != null);
+            RuleFor(f => f.DocumentHeader.AcCurrencyID.Length).LessThanOrEqualTo(5)
+                .When(x => x.DocumentHeader.AcCurrencyID != null);
 
             //
             // Optional (If not Null)
@@ -72,6 +79,7 @@ namespace SelreVik.ServiceModel.Types
                 .When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100)
                 .When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
             // Each detail line is checked separately, and an empty DocumentDetails list passes
             // with no detail errors.
