@@ -11,14 +11,17 @@ namespace SelreVik.ServiceModel.Types
     { 
         public CustomerSalesOrderSimple_GST_SGP_Currency_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             //Header
             RuleFor(f => f.DocumentHeader.AcCusSalesOrderMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcCustomerID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
-            RuleFor(f => f.DocumentHeader.AcCusSalesOrderMID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcCustomerID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.DocumentHeader.AcCusSalesOrderMID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcCusSalesOrderMID != null);
+            RuleFor(f => f.DocumentHeader.AcCustomerID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcCustomerID != null);
+            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcLocationID != null);
             // Optional text fields are length-checked only when present, so a null value passes
             // and never reaches the Length access. An empty string also passes, with length 0.
             When(x => x.DocumentHeader.RefDocumentNo != null, () => RuleFor(f => f.DocumentHeader.RefDocumentNo.Length).LessThanOrEqualTo(50));
@@ -42,6 +45,7 @@ namespace SelreVik.ServiceModel.Types
             When(x => x.DocumentHeader.ShipToFax != null, () => RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100));
             When(x => x.DocumentHeader.ShipToContact1 != null, () => RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100));
             When(x => x.DocumentHeader.ShipToContact2 != null, () => RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100));
+            });
 
             
             //Details
