@@ -393,9 +393,9 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.CustomerRecord.AcSalesmanID).NotEmpty();
             RuleFor(f => f.CustomerRecord.AcCustomerIDParentID).NotEmpty();
 
-            RuleFor(f => f.CustomerRecord.AcCustomerID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.CustomerRecord.AcSalesmanID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.CustomerRecord.AcCustomerIDParentID.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.CustomerRecord.AcCustomerID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcCustomerID != null);
+            RuleFor(f => f.CustomerRecord.AcSalesmanID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcSalesmanID != null);
+            RuleFor(f => f.CustomerRecord.AcCustomerIDParentID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcCustomerIDParentID != null);
         }
     }
     #endregion AACustomers_Simple
@@ -502,7 +502,7 @@ namespace SelreVik.ServiceModel.Types
             INCardCustomerGenderValidator genderCodeValidator = new INCardCustomerGenderValidator();
 
             RuleFor(f => f.INCardCustomerRecord.CardNumber).NotEmpty();
-            RuleFor(f => f.INCardCustomerRecord.CardNumber.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.INCardCustomerRecord.CardNumber.Length).LessThanOrEqualTo(20).When(x => x.INCardCustomerRecord.CardNumber != null);
 
             // ValidGender returns false for null, so this rule rejects a missing Gender as well as
             // an unknown code.
