@@ -11,15 +11,18 @@ namespace SelreVik.ServiceModel.Types
     {
         public SupplierDebitNoteSimple_Currency_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcSupDebitNoteMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcSupplierID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcCurrencyID).NotEmpty();
-            RuleFor(f => f.DocumentHeader.AcSupDebitNoteMID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcSupplierID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcCurrencyID.Length).LessThanOrEqualTo(5);
+            RuleFor(f => f.DocumentHeader.AcSupDebitNoteMID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcSupDebitNoteMID != null);
+            RuleFor(f => f.DocumentHeader.AcSupplierID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcSupplierID != null);
+            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcLocationID != null);
+            RuleFor(f => f.DocumentHeader.AcCurrencyID.Length).LessThanOrEqualTo(5).When(x => x.DocumentHeader.AcCurrencyID != null);
             // Optional header text is length-checked only when present, so a null reference or
             // remark passes.
             RuleFor(f => f.DocumentHeader.RefDocumentNo.Length).LessThanOrEqualTo(50).When(x => x.DocumentHeader.RefDocumentNo != null);
@@ -28,6 +31,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+            });
 
 
             // Each detail line is checked on its own; an empty detail list adds no errors.
