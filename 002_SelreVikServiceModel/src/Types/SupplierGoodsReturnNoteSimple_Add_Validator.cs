@@ -14,6 +14,8 @@ namespace SelreVik.ServiceModel.Types
 
             public SupplierGoodsReturnNoteSimple_Add_Validator()
             {
+                RuleFor(f => f.DocumentHeader).NotNull();
+                When(x => x.DocumentHeader != null, () => {
                 RuleFor(f => f.DocumentHeader.AcSupGoodsReturnNoteMID).NotEmpty();
                 RuleFor(f => f.DocumentHeader.AcSupplierID).NotEmpty();
                 RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
@@ -33,6 +35,7 @@ namespace SelreVik.ServiceModel.Types
                 RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
                 RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
                 RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+                });
 
                 // Runs for every detail line, so an empty list passes.
                 RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails => 
