@@ -16,15 +16,18 @@ public class SupplierOtherPaymentSimple_Add_Validator : AbstractValidator<Suppli
     {
         public SupplierOtherPaymentSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcSupPaymentMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
 
-            RuleFor(f => f.DocumentHeader.AcSupPaymentMID.Length).LessThanOrEqualTo(20);
-            // Optional text fields are length-checked only when present, so null passes. Unlike
-            // these, the ID and location lengths are checked on every request.
+            RuleFor(f => f.DocumentHeader.AcSupPaymentMID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcSupPaymentMID != null);
+            // Optional text fields are length-checked only when present, so null passes. The ID
+            // and location lengths are likewise checked only when present; NotEmpty reports a missing value.
             RuleFor(f => f.DocumentHeader.AcSupplierID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcSupplierID != null);
-            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20);           
+            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcLocationID != null);           
             RuleFor(f => f.DocumentHeader.RefDocumentNo.Length).LessThanOrEqualTo(50).When(x => x.DocumentHeader.RefDocumentNo != null); 
             RuleFor(f => f.DocumentHeader.DocumentRemark.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.DocumentRemark != null); 
             RuleFor(f => f.DocumentHeader.ExtraRemark1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark1 != null); 
@@ -35,6 +38,7 @@ public class SupplierOtherPaymentSimple_Add_Validator : AbstractValidator<Suppli
             // message text is returned to callers as it stands.
             RuleFor(f => f).Must(f => !string.IsNullOrEmpty(f.DocumentHeader.AcSupplierID) || !string.IsNullOrEmpty(f.DocumentHeader.Payee))
             .WithMessage("Either AcsutomerId or PayeeName must be provided.");
+            });
 
             // Each detail line needs a payment ID, account and first remark; a null list item is
             // not checked here.
