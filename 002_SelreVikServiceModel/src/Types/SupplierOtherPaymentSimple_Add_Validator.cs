@@ -12,26 +12,27 @@ namespace SelreVik.ServiceModel.Types
         public SupplierOtherPaymentSimple_Add_Validator()
         {
             // Validate DocumentHeader fields
-            RuleFor(f => f.DocumentHeader.AcSupPaymentMID).NotEmpty();
-            RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
-            RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
+            RuleFor(f => f.DocumentHeader).NotNull();
+            RuleFor(f => f.DocumentHeader.AcSupPaymentMID).NotEmpty().When(x => x.DocumentHeader != null);
+            RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty().When(x => x.DocumentHeader != null);
+            RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty().When(x => x.DocumentHeader != null);
 
             // Length constraints for DocumentHeader fields
-            RuleFor(f => f.DocumentHeader.AcSupPaymentMID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcSupPaymentMID != null);
+            RuleFor(f => f.DocumentHeader.AcSupPaymentMID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader != null && x.DocumentHeader.AcSupPaymentMID != null);
             // Each length rule runs only when the text is present, because reading Length on a
             // null string would throw. AcSupplierID may be missing when a Payee is given.
-            RuleFor(f => f.DocumentHeader.AcSupplierID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcSupplierID != null);
-            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcLocationID != null);
-            RuleFor(f => f.DocumentHeader.RefDocumentNo.Length).LessThanOrEqualTo(50).When(x => x.DocumentHeader.RefDocumentNo != null);
-            RuleFor(f => f.DocumentHeader.DocumentRemark.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.DocumentRemark != null);
-            RuleFor(f => f.DocumentHeader.ExtraRemark1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark1 != null);
-            RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
-            RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
-            RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+            RuleFor(f => f.DocumentHeader.AcSupplierID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader != null && x.DocumentHeader.AcSupplierID != null);
+            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader != null && x.DocumentHeader.AcLocationID != null);
+            RuleFor(f => f.DocumentHeader.RefDocumentNo.Length).LessThanOrEqualTo(50).When(x => x.DocumentHeader != null && x.DocumentHeader.RefDocumentNo != null);
+            RuleFor(f => f.DocumentHeader.DocumentRemark.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader != null && x.DocumentHeader.DocumentRemark != null);
+            RuleFor(f => f.DocumentHeader.ExtraRemark1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader != null && x.DocumentHeader.ExtraRemark1 != null);
+            RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader != null && x.DocumentHeader.ExtraRemark2 != null);
+            RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader != null && x.DocumentHeader.ExtraRemark3 != null);
+            RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader != null && x.DocumentHeader.ExtraRemark4 != null);
 
             // Validate that either AcSupplierID or Payee must be provided
             RuleFor(f => f)
-                .Must(f => !string.IsNullOrEmpty(f.DocumentHeader.AcSupplierID) || !string.IsNullOrEmpty(f.DocumentHeader.Payee))
+                .Must(f => f.DocumentHeader == null || !string.IsNullOrEmpty(f.DocumentHeader.AcSupplierID) || !string.IsNullOrEmpty(f.DocumentHeader.Payee))
                 .WithMessage("Either AcsutomerId or PayeeName must be provided.");
 
             // Validate each item in DocumentDetails
