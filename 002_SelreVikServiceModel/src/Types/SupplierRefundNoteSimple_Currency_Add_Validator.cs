@@ -13,6 +13,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public SupplierRefundNoteSimple_Currency_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcSupRefundNoteMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcSupplierID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
@@ -21,14 +24,14 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.AcSupInvoiceMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentReason).NotEmpty();
 
-            // Unguarded Length rules assume the NotEmpty rules above; a null field here fails with
-            // an exception inside the rule rather than as a validation error.
-            RuleFor(f => f.DocumentHeader.AcSupRefundNoteMID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcSupplierID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.SupplierRefundNoteNumber.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcSupInvoiceMID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.DocumentReason.Length).LessThanOrEqualTo(100);
+            // Required text fields are length-checked only when present; a null field is reported
+            // by the NotEmpty rules above.
+            When(f => f.DocumentHeader.AcSupRefundNoteMID != null, () => { RuleFor(f => f.DocumentHeader.AcSupRefundNoteMID.Length).LessThanOrEqualTo(20); });
+            When(f => f.DocumentHeader.AcSupplierID != null, () => { RuleFor(f => f.DocumentHeader.AcSupplierID.Length).LessThanOrEqualTo(20); });
+            When(f => f.DocumentHeader.AcLocationID != null, () => { RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20); });
+            When(f => f.DocumentHeader.SupplierRefundNoteNumber != null, () => { RuleFor(f => f.DocumentHeader.SupplierRefundNoteNumber.Length).LessThanOrEqualTo(20); });
+            When(f => f.DocumentHeader.AcSupInvoiceMID != null, () => { RuleFor(f => f.DocumentHeader.AcSupInvoiceMID.Length).LessThanOrEqualTo(20); });
+            When(f => f.DocumentHeader.DocumentReason != null, () => { RuleFor(f => f.DocumentHeader.DocumentReason.Length).LessThanOrEqualTo(100); });
             // Optional text fields are length-checked only when present; null passes.
             When(f => f.DocumentHeader.RefDocumentNo != null, () => { RuleFor(f => f.DocumentHeader.RefDocumentNo.Length).LessThanOrEqualTo(50); });
             When(f => f.DocumentHeader.DocumentRemark != null, () => { RuleFor(f => f.DocumentHeader.DocumentRemark.Length).LessThanOrEqualTo(100); });
@@ -38,6 +41,7 @@ namespace SelreVik.ServiceModel.Types
             When(f => f.DocumentHeader.ExtraRemark4 != null, () => { RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100); });
             // Repeats the DocumentReason limit above, so an overlong reason reports two failures.
             When(f => f.DocumentHeader.DocumentReason != null, () => { RuleFor(f => f.DocumentHeader.DocumentReason.Length).LessThanOrEqualTo(100); });
+            });
 
             RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails =>
             {
