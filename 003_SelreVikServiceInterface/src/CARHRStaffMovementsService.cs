@@ -82,14 +82,16 @@ namespace SelreVik.ServiceInterface
             var new_StaffMovements = new List<SelreVik.ServiceModel.Types.CARHRStaffMovement>();
 
             // Proejct RECORD level validation
+            using (var trans = Db.OpenTransaction())
+            {
             foreach (var employeeMovement in staffMovementParams)
             {
                 // validate the input record(s), apply each record validator
                 CARHRStaffMovement_Add_Validator v_stfMove_rule = new CARHRStaffMovement_Add_Validator();
                 ValidationResult v_stfMove_result = new ValidationResult();
                 v_stfMove_result = v_stfMove_rule.Validate(employeeMovement);
-                // The first invalid record stops the upload, but the records before it have
-                // already gone through the stored procedure.
+                // The first invalid record stops the upload, and the records before it are
+                // rolled back with the transaction.
                 if (!v_stfMove_result.IsValid)
                     throw v_stfMove_result.ToException();
 
@@ -109,6 +111,7 @@ namespace SelreVik.ServiceInterface
                 try
                 {
                     IDbCommand cmd = Db.CreateCommand();
+                    cmd.Transaction = trans.ToDbTransaction();
 
                     // Each @ name must match a parameter added below. The procedure adds new
                     // movements and updates existing ones.
@@ -160,6 +163,8 @@ namespace SelreVik.ServiceInterface
                     if (!v.IsValid)
                         throw v.ToException();
                 }
+            }
+            trans.Commit();
             }
 
             // ============================================================================
