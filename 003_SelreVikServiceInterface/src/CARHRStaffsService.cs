@@ -79,20 +79,23 @@ namespace SelreVik.ServiceInterface
             var staffParams = request.Staffs;
             // truncate table 
             string strPostingSteps_Delete = "";
+            IDbTransaction dbtranAll = Db.OpenTransaction();
             try
             {
                 strPostingSteps_Delete = "Truncate Staff (AcCARHRStaff)";
 
                 IDbCommand cmd_1 = Db.CreateCommand();
                 // The table is emptied before any incoming record is validated or saved, so if a
-                // later record fails, the table holds only the records saved before it.
+                // later record fails, the transaction is rolled back and the table keeps its previous rows.
                 cmd_1.CommandText = "TRUNCATE TABLE AcCARHRStaff ";
                 cmd_1.CommandType = System.Data.CommandType.Text;
+                cmd_1.Transaction = dbtranAll.ToDbTransaction();
 
                 cmd_1.ExecNonQuery();
             }
             catch (Exception ex)
             {
+                dbtranAll.Rollback();
                 // raise error if any compliance issue occur
                 SelreVik.ServiceModel.Types.CARHRStaffValidator vStaff = new SelreVik.ServiceModel.Types.CARHRStaffValidator();
                 vStaff.RuleFor(r => r).Custom((r, context) =>
@@ -121,10 +124,13 @@ namespace SelreVik.ServiceInterface
                 CARHRStaff_Add_Validator v_stf_rule = new CARHRStaff_Add_Validator();
                 ValidationResult v_stf_result = new ValidationResult();
                 v_stf_result = v_stf_rule.Validate(employee);
-                // The first invalid record stops the upload. The table was already truncated and
-                // earlier records are committed.
+                // The first invalid record stops the upload. The truncate and earlier records are
+                // rolled back.
                 if (!v_stf_result.IsValid)
+                {
+                    dbtranAll.Rollback();
                     throw v_stf_result.ToException();
+                }
 
                 new_Staffs.Add(employee);
 
@@ -137,7 +143,7 @@ namespace SelreVik.ServiceInterface
                 // set command timeout to 10 minutes
                 Db.SetCommandTimeout(600);
                 // set saving point before record saving
-                IDbTransaction dbtran = Db.OpenTransaction();
+                IDbTransaction dbtran = dbtranAll;
 
                 try
                 {
@@ -145,13 +151,11 @@ namespace SelreVik.ServiceInterface
                     // otherwise.
                     Db.Save(employee.Staff);
 
-                    dbtran.Commit();
-
                 }
                 catch (Exception updEx)
                 {
                     var ex = updEx;
-                    // Rolling back undoes only the current record's save.
+                    // Rolling back undoes the truncate and every record saved so far.
                     dbtran.Rollback();
 
                     vUser.RuleFor(r => r).Custom((r, context) =>
@@ -173,6 +177,9 @@ namespace SelreVik.ServiceInterface
                         throw v.ToException();
                 }
             }
+
+            dbtranAll.Commit();
+            dbtranAll.Dispose();
 
             // ============================================================================
             // posting staffs
