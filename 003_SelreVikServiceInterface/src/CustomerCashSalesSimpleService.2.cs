@@ -184,12 +184,6 @@ namespace SelreVik.ServiceInterface
             recHeader.TableNo = "";
             recHeader.PaxCount = 1;
 
-            // amounts
-            recHeader.AmountCash = detPayments.Where(x => x.PaymentType == "CASH").Sum(x => x.Amount);
-            recHeader.AmountCard = detPayments.Where(x => x.PaymentType == "CARD").Sum(x => x.Amount);
-            // Any type other than CASH or CARD, including null, counts as other. The comparisons
-            // are case-sensitive.
-            recHeader.AmountOther = detPayments.Where(x => x.PaymentType != "CASH" && x.PaymentType != "CARD").Sum(x => x.Amount);
             recHeader.AmountChange = docHeader.AmountChange;
             recHeader.AmountGross = detItems.Sum(item => item.ItemTotalPrice);
             recHeader.AmountDiscount = 0;
@@ -595,7 +589,7 @@ namespace SelreVik.ServiceInterface
 
                 // INSERT TO REQUEST TABLES
                 AcCSMPayment recPayment = new AcCSMPayment();
-                recPayment.DocumentNo = detPaymentRow.DocumentNo;
+                recPayment.DocumentNo = docHeader.DocumentNo;
                 recPayment.ItemNo = detPaymentRow.ItemNo;
                 recPayment.AcPaymentCode = detPaymentRow.AcPaymentCode;
                 recPayment.Amount = detPaymentRow.Amount;
@@ -608,6 +602,12 @@ namespace SelreVik.ServiceInterface
 
                 recPayments.Add(recPayment);
             }
+            // amounts, by the PaymentType the loop above took from the payment master
+            recHeader.AmountCash = detPayments.Where(x => x.PaymentType == "CASH").Sum(x => x.Amount);
+            recHeader.AmountCard = detPayments.Where(x => x.PaymentType == "CARD").Sum(x => x.Amount);
+            // Any type other than CASH or CARD, including null, counts as other. The comparisons
+            // are case-sensitive.
+            recHeader.AmountOther = detPayments.Where(x => x.PaymentType != "CASH" && x.PaymentType != "CARD").Sum(x => x.Amount);
 
             // Request Details
             var customerCashSaleSimpleValidatorDetail = new CustomerCashSaleSimpleValidator();
@@ -1083,8 +1083,8 @@ namespace SelreVik.ServiceInterface
         public void ValidateTaxInRequest(CreateCustomerCashSaleSimple request, CustomerCashSaleSimpleValidator validateCheck)
         {
             var csdSimpleList = request.CustomerCashSale.DocumentDetails;
-            // Caches each tax ID's existence, so AcTax is queried once per distinct ID. A repeated
-            // unknown ID still reports a failure on each row.
+            // Caches each unknown tax ID, so AcTax is queried once for it; a known ID is checked
+            // again on every row. A repeated unknown ID still reports a failure on each row.
             var taxList = new Dictionary<string, bool>();
             for (var i = 0; i < csdSimpleList.Count; i++)
             {
@@ -1093,11 +1093,11 @@ namespace SelreVik.ServiceInterface
                 var rowNo = i;
                 var taxID = csdSimple.AcTaxID;
                 if (string.IsNullOrEmpty(taxID))
-                    break;
+                    continue;
 
                 // Checked and being added
                 bool isExist = false;
-                if (taxList.TryGetValue(taxID, out isExist))
+                if (taxList.TryGetValue(taxID, out isExist) && !isExist)
                 {
                     if (!isExist)
                     {
@@ -1124,7 +1124,7 @@ namespace SelreVik.ServiceInterface
                         dbDocChkCmd.Parameters.Add(pmDocChk);
                         isExist = dbDocChkCmd.ExecuteScalar() != null;
                         // add into reference list
-                        taxList.Add(taxID, isExist);
+                        taxList[taxID] = isExist;
                     }
 
                     // Not Exist
