@@ -196,15 +196,6 @@ namespace SelreVik.ServiceInterface
             recHeader.TableNo = "";
             recHeader.PaxCount = 1;
 
-            // The cash, card and other split groups payments by the PaymentType sent in the
-            // request. It runs before the payment loop, which replaces each row's PaymentType with
-            // the value from the payment master.
-            recHeader.AmountCash = (from x in detPaymentRecords where (x.PaymentType == "CASH") select x.Amount).Sum();
-            recHeader.AmountCard = (from x in detPaymentRecords where (x.PaymentType == "CARD") select x.Amount).Sum();
-            // Any payment type other than exactly "CASH" or "CARD" counts as other, including a
-            // null or empty type.
-            recHeader.AmountOther = (from x in detPaymentRecords where (x.PaymentType != "CASH" && x.PaymentType != "CARD") select x.Amount).Sum();
-
             recHeader.AmountChange = docHeader.AmountChange;
 
             // Gross and item totals are sums of ItemTotalPrice as sent. Header discount, service
@@ -774,7 +765,7 @@ namespace SelreVik.ServiceInterface
                 // ---- Populate rec 'AcCSMPayment' record variables from CyraLia Model CustomerCashSaleSimple 'CustomerCashSale.DocumentPaymentDetails' > STARTS ----
                 AcCSMPayment recPayment = new AcCSMPayment();
 
-                recPayment.DocumentNo = detPaymentRow.DocumentNo;
+                recPayment.DocumentNo = docHeader.DocumentNo;
                 recPayment.ItemNo = detPaymentRow.ItemNo;
                 recPayment.AcPaymentCode = detPaymentRow.AcPaymentCode;
                 recPayment.Amount = detPaymentRow.Amount;
@@ -789,6 +780,13 @@ namespace SelreVik.ServiceInterface
 
                 recPaymentRecords.Add(recPayment);
             }
+            // The cash, card and other split groups payments by the PaymentType the loop above
+            // took from the payment master.
+            recHeader.AmountCash = (from x in detPaymentRecords where (x.PaymentType == "CASH") select x.Amount).Sum();
+            recHeader.AmountCard = (from x in detPaymentRecords where (x.PaymentType == "CARD") select x.Amount).Sum();
+            // Any payment type other than exactly "CASH" or "CARD" counts as other, including a
+            // null or empty type.
+            recHeader.AmountOther = (from x in detPaymentRecords where (x.PaymentType != "CASH" && x.PaymentType != "CARD") select x.Amount).Sum();
             //---- Handle Payment Details ENDS ----
 
             //---- Handle Details Records STARTS ----
@@ -1316,8 +1314,8 @@ namespace SelreVik.ServiceInterface
         public void ValidateTaxInRequest(CreateCustomerCashSaleSimple request, CustomerCashSaleSimpleValidator validateCheck)
         {
             List<AcCSDSimple> detailRecords = request.CustomerCashSale.DocumentDetails;
-            // Remembers whether each AcTaxID exists, so an ID repeated across lines hits the AcTax
-            // table only once.
+            // Remembers whether each AcTaxID exists, so a missing ID repeated across lines hits the
+            // AcTax table only once.
             Dictionary<string, bool> taxCache = new Dictionary<string, bool>();
 
             for (int i = 0; i < detailRecords.Count; i++)
@@ -1329,7 +1327,7 @@ namespace SelreVik.ServiceInterface
 
                 //Section 1 : Check AcTaxID Exists in AcTax Table
                 bool taxExists = false;
-                if (taxCache.TryGetValue(taxID, out taxExists))
+                if (taxCache.TryGetValue(taxID, out taxExists) && !taxExists)
                 {
                     if (!taxExists)
                     {
@@ -1352,7 +1350,7 @@ namespace SelreVik.ServiceInterface
 
                         taxExists = dbCmdFindTaxID.ExecuteScalar() != null;
                     }
-                    taxCache.Add(taxID, taxExists);
+                    taxCache[taxID] = taxExists;
 
                     if (!taxExists)
                     {
