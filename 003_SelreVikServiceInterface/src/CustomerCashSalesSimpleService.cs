@@ -816,7 +816,7 @@ namespace SelreVik.ServiceInterface
 
 
                 var recCSMPayment = new AcCSMPayment();
-                recCSMPayment.DocumentNo = detPaymentRow.DocumentNo;
+                recCSMPayment.DocumentNo = docHeader.DocumentNo;
                 recCSMPayment.ItemNo = detPaymentRow.ItemNo;
                 recCSMPayment.AcPaymentCode = detPaymentRow.AcPaymentCode;
                 recCSMPayment.Amount = detPaymentRow.Amount;
@@ -829,6 +829,9 @@ namespace SelreVik.ServiceInterface
 
                 recPayment.Add(recCSMPayment);
             }
+            recHeader.AmountCash = detPayments.Where(x => x.PaymentType == "CASH").Sum(x => x.Amount);
+            recHeader.AmountCard = detPayments.Where(x => x.PaymentType == "CARD").Sum(x => x.Amount);
+            recHeader.AmountOther = detPayments.Where(x => x.PaymentType != "CASH" && x.PaymentType != "CARD").Sum(x => x.Amount);
             #endregion
 
             #region Set Detail
@@ -1438,8 +1441,8 @@ namespace SelreVik.ServiceInterface
         /// <summary>
         /// Checks the detail tax IDs. Each ID must exist in AcTax and have TaxType "SVT". Its
         /// ItemGSTAmount must also fit the rate: positive when the rate is above zero, and zero
-        /// when the rate is zero. Existence is cached per distinct ID, so AcTax is queried once per
-        /// ID for it.
+        /// when the rate is zero. An unknown ID is cached, so AcTax is queried once for it; a known
+        /// ID is checked again on every line.
         /// </summary>
         public void ValidateTaxInRequest(CreateCustomerCashSaleSimple request, CustomerCashSaleSimpleValidator validateCheck)
         {
@@ -1452,7 +1455,7 @@ namespace SelreVik.ServiceInterface
 
                 // for non-tax posting, directly proceed
                 if (string.IsNullOrEmpty(taxID)) {
-                    return;
+                    continue;
                 }
 
                 bool isExistDetailTax = false;
@@ -1461,7 +1464,7 @@ namespace SelreVik.ServiceInterface
                 foundInCache = TaxIDInfoMap.TryGetValue(taxID, out isExistDetailTax);
 
                 // in cache
-                if (foundInCache)
+                if (foundInCache && !isExistDetailTax)
                 {
                     // TaxID is invalid
                     if (!isExistDetailTax)
@@ -1490,7 +1493,7 @@ namespace SelreVik.ServiceInterface
                     }
 
                     // add into cache
-                    TaxIDInfoMap.Add(taxID, isInDb);
+                    TaxIDInfoMap[taxID] = isInDb;
 
                     // TaxID is invalid
                     if (!isInDb)
