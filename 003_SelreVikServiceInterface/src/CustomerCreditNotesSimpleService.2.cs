@@ -50,7 +50,7 @@ namespace SelreVik.ServiceInterface
             // ConvertTo maps the request's DTOs onto the simple entity types by property name.
             var docHeader = request.CustomerCreditNote.DocumentHeader.ConvertTo<AcCusCreditNoteMSimple>();
             var docDetails = request.CustomerCreditNote.DocumentDetails.ConvertTo<List<AcCusCreditNoteDSimple>>();
-            var docKnockOffDetails = request.CustomerCreditNote.DocumentKnockOffDetails.ConvertTo<List<AcCusCreditNoteAsSimple>>();
+            var docKnockOffDetails = request.CustomerCreditNote.DocumentKnockOffDetails.ConvertTo<List<AcCusCreditNoteAsSimple>>() ?? new List<AcCusCreditNoteAsSimple>();
 
             var docHeaderNew = new AcCusCreditNoteM();
             var docDetailsNew = new List<AcCusCreditNoteD>();
@@ -271,8 +271,8 @@ namespace SelreVik.ServiceInterface
             docHeaderNew.ExportDeclarationNumber = "";
             docHeaderNew.ExtraRemark1 = docHeader.ExtraRemark1;
             docHeaderNew.ExtraRemark2 = docHeader.ExtraRemark2;
-            docHeaderNew.ExtraRemark3 = docHeader.ExtraRemark2;
-            docHeaderNew.ExtraRemark4 = docHeader.ExtraRemark3;
+            docHeaderNew.ExtraRemark3 = docHeader.ExtraRemark3;
+            docHeaderNew.ExtraRemark4 = docHeader.ExtraRemark4;
             docHeaderNew.IsCancel = "N";
             docHeaderNew.IsEnableGST = "N";
             docHeaderNew.IsEnableSLT = "N";
@@ -749,7 +749,7 @@ namespace SelreVik.ServiceInterface
             docHeaderNew.AcEInvoiceBillingFrequencyID = null;
             docHeaderNew.EInvoiceBillingPeriodStartDate = null;
             docHeaderNew.EInvoiceBillingPeriodEndDate = null;
-            docHeaderNew.AcEInvoiceItemTaxTypeID_Document = string.Empty;
+            docHeaderNew.AcEInvoiceItemTaxTypeID_Document = docHeaderNew.AcEInvoiceItemTaxTypeID_Document ?? string.Empty;
             docHeaderNew.EInvoiceDocumentTaxAmountPerTaxType = 0.000000000000000000000000000000M;
             docHeaderNew.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0.000000000000000000000000000000M;
             docHeaderNew.EInvoiceDocumentTaxExemptionDetails = null;
@@ -1125,9 +1125,9 @@ namespace SelreVik.ServiceInterface
 
                 else
                 {
-                    // The applied amount may equal the document amount but not exceed it. With an
-                    // amount of 500, applying 500 passes and applying 500.01 fails.
-                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyAmount)
+                    // The applied amount may equal the document's balance amount but not exceed
+                    // it. With a balance of 500, applying 500 passes and applying 500.01 fails.
+                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyBalanceAmount)
                     {
                         customValidator.RuleFor(r => r).Custom((r, context) =>
                         {
@@ -1204,7 +1204,7 @@ namespace SelreVik.ServiceInterface
                 docKnockOffDetailsNewNew.MatchDocumentAcLocationID = matchDoc.MatchDocumentAcLocationID;
                 docKnockOffDetailsNewNew.ItemAmount = detRow.ItemCurrencyAmount;
                 docKnockOffDetailsNewNew.ItemAppliedAmount = detRow.ItemCurrencyAppliedAmount;
-                docKnockOffDetailsNewNew.ItemBalanceAmount = detRow.ItemCurrencyBalanceAmount;
+                docKnockOffDetailsNewNew.ItemBalanceAmount = docKnockOffDetailsNewNew.ItemCurrencyBalanceAmount;
 
                 docKnockOffDetailsNew.Add(docKnockOffDetailsNewNew);
             }
