@@ -28,7 +28,7 @@ namespace SelreVik.ServiceInterface
 
             AcCusCreditNoteMSimple docHeader = request.CustomerCreditNote.DocumentHeader.ConvertTo<AcCusCreditNoteMSimple>();
             List<AcCusCreditNoteDSimple> docDetails = request.CustomerCreditNote.DocumentDetails.ConvertTo<List<AcCusCreditNoteDSimple>>();
-            List<AcCusCreditNoteAsSimple> docMatchingDetails = request.CustomerCreditNote.DocumentKnockOffDetails.ConvertTo<List<AcCusCreditNoteAsSimple>>();
+            List<AcCusCreditNoteAsSimple> docMatchingDetails = request.CustomerCreditNote.DocumentKnockOffDetails.ConvertTo<List<AcCusCreditNoteAsSimple>>() ?? new List<AcCusCreditNoteAsSimple>();
 
             AcCusCreditNoteM docHeaderSave = new AcCusCreditNoteM();
             List<AcCusCreditNoteD> docDetailsSave = new List<AcCusCreditNoteD>();
@@ -221,8 +221,8 @@ namespace SelreVik.ServiceInterface
                 docHeaderSave.ExportDeclarationNumber = "";
                 docHeaderSave.ExtraRemark1 = docHeader.ExtraRemark1;
                 docHeaderSave.ExtraRemark2 = docHeader.ExtraRemark2;
-                docHeaderSave.ExtraRemark3 = docHeader.ExtraRemark2;
-                docHeaderSave.ExtraRemark4 = docHeader.ExtraRemark3;
+                docHeaderSave.ExtraRemark3 = docHeader.ExtraRemark3;
+                docHeaderSave.ExtraRemark4 = docHeader.ExtraRemark4;
                 docHeaderSave.IsCancel = "N";
                 docHeaderSave.IsEnableGST = "N";
                 docHeaderSave.IsEnableSLT = "N";
@@ -297,8 +297,8 @@ namespace SelreVik.ServiceInterface
                 docHeaderSave.ExportDeclarationNumber = "";
                 docHeaderSave.ExtraRemark1 = docHeader.ExtraRemark1;
                 docHeaderSave.ExtraRemark2 = docHeader.ExtraRemark2;
-                docHeaderSave.ExtraRemark3 = docHeader.ExtraRemark2;
-                docHeaderSave.ExtraRemark4 = docHeader.ExtraRemark3;
+                docHeaderSave.ExtraRemark3 = docHeader.ExtraRemark3;
+                docHeaderSave.ExtraRemark4 = docHeader.ExtraRemark4;
                 docHeaderSave.IsCancel = "N";
                 docHeaderSave.IsEnableGST = "N";
                 docHeaderSave.IsEnableSLT = "N";
@@ -730,7 +730,7 @@ namespace SelreVik.ServiceInterface
             docHeaderSave.AcEInvoiceBillingFrequencyID = null;
             docHeaderSave.EInvoiceBillingPeriodStartDate = null;
             docHeaderSave.EInvoiceBillingPeriodEndDate = null;
-            docHeaderSave.AcEInvoiceItemTaxTypeID_Document = string.Empty;
+            docHeaderSave.AcEInvoiceItemTaxTypeID_Document = docHeaderSave.AcEInvoiceItemTaxTypeID_Document ?? string.Empty;
             docHeaderSave.EInvoiceDocumentTaxAmountPerTaxType = decimal.Zero;
             docHeaderSave.EInvoiceDocumentTotalTaxableAmountPerTaxType = decimal.Zero;
             docHeaderSave.EInvoiceDocumentTaxExemptionDetails = null;
@@ -948,8 +948,8 @@ namespace SelreVik.ServiceInterface
                 docDet.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 docDet.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 docDet.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                docDet.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                docDet.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                docDet.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                docDet.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 docDet.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 docDet.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 docDet.ItemGSTAmount = 0;
@@ -1059,7 +1059,7 @@ namespace SelreVik.ServiceInterface
                 else
                 {
                     //Check overmatching
-                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyAmount)
+                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyBalanceAmount)
                     {
                         validator.RuleFor(r => r).Custom((r, context) =>
                         {
@@ -1124,9 +1124,7 @@ namespace SelreVik.ServiceInterface
                 docMatch.MatchDocumentAcLocationID = matchDoc.MatchDocumentAcLocationID;
                 docMatch.ItemAmount = detRow.ItemCurrencyAmount;
                 docMatch.ItemAppliedAmount = detRow.ItemCurrencyAppliedAmount;
-                // This balance comes from the request, unlike ItemCurrencyBalanceAmount above,
-                // which is worked out from the database amount.
-                docMatch.ItemBalanceAmount = detRow.ItemCurrencyBalanceAmount;
+                docMatch.ItemBalanceAmount = docMatch.ItemCurrencyBalanceAmount;
                 docMatchingDetailsSave.Add(docMatch);
             }
             #endregion
