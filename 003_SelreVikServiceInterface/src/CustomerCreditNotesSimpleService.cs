@@ -256,8 +256,8 @@ namespace SelreVik.ServiceInterface
             recHeader.ExportDeclarationNumber = "";
             recHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             recHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            recHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            recHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            recHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            recHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             recHeader.IsCancel = "N";
             recHeader.IsEnableGST = "N";
             recHeader.IsEnableSLT = "N";
@@ -721,7 +721,7 @@ namespace SelreVik.ServiceInterface
             recHeader.EInvoiceBillingPeriodStartDate = null;
             recHeader.EInvoiceBillingPeriodEndDate = null;
 
-            recHeader.AcEInvoiceItemTaxTypeID_Document = string.Empty;
+            recHeader.AcEInvoiceItemTaxTypeID_Document = recHeader.AcEInvoiceItemTaxTypeID_Document ?? string.Empty;
 
             recHeader.EInvoiceDocumentTaxAmountPerTaxType = 0.00M;
             recHeader.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0.00M;
@@ -1170,7 +1170,7 @@ namespace SelreVik.ServiceInterface
 
             // The listing is filtered by header customer, header currency, which comes from the
             // customer record, and the company of the location.
-            foreach (var detRow in docKnockOff)
+            foreach (var detRow in docKnockOff ?? new List<AcCusCreditNoteAsSimple>())
             {
                 // Type and number are compared exactly, without trimming, against the outstanding
                 // listing for the header customer, header currency and company. A document missing
@@ -1188,9 +1188,9 @@ namespace SelreVik.ServiceInterface
                 }
                 else
                 {
-                    // An applied amount equal to the document amount passes; only a larger one
-                    // fails.
-                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyAmount)
+                    // An applied amount equal to the document's balance amount passes; only a
+                    // larger one fails.
+                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyBalanceAmount)
                     {
                         customValidator.RuleFor(r => r).Custom((r, context) => {
                             var propName = context.ParentContext.PropertyChain.BuildPropertyName("ItemCurrencyAppliedAmount");
@@ -1283,7 +1283,7 @@ namespace SelreVik.ServiceInterface
                 // Local currency amounts
                 recKnockOff.ItemAmount = detRow.ItemCurrencyAmount;
                 recKnockOff.ItemAppliedAmount = detRow.ItemCurrencyAppliedAmount;
-                recKnockOff.ItemBalanceAmount = detRow.ItemCurrencyBalanceAmount;
+                recKnockOff.ItemBalanceAmount = recKnockOff.ItemCurrencyBalanceAmount;
 
                 recKnockOffs.Add(recKnockOff);
             }
