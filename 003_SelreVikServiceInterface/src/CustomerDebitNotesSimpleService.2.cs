@@ -314,8 +314,8 @@ namespace SelreVik.ServiceInterface
             fullDocHeader.ExportDeclarationNumber = "";
             fullDocHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             fullDocHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            fullDocHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            fullDocHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            fullDocHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            fullDocHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             fullDocHeader.IsCancel = "N";
             fullDocHeader.IsEnableGST = "N";
             fullDocHeader.IsEnableSLT = "N";
@@ -781,7 +781,7 @@ namespace SelreVik.ServiceInterface
             fullDocHeader.AcEInvoiceBillingFrequencyID = null;
             fullDocHeader.EInvoiceBillingPeriodStartDate = null;
             fullDocHeader.EInvoiceBillingPeriodEndDate = null;
-            fullDocHeader.AcEInvoiceItemTaxTypeID_Document = string.Empty;
+            fullDocHeader.AcEInvoiceItemTaxTypeID_Document = fullDocHeader.AcEInvoiceItemTaxTypeID_Document ?? string.Empty;
             fullDocHeader.EInvoiceDocumentTaxAmountPerTaxType = 0.00M;
             fullDocHeader.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0.00M;
             fullDocHeader.EInvoiceDocumentTaxExemptionDetails = null;
