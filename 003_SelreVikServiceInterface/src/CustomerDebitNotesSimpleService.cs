@@ -272,8 +272,8 @@ namespace SelreVik.ServiceInterface
             ctx.ExportDeclarationNumber = "";
             ctx.ExtraRemark1 = docHeader.ExtraRemark1;
             ctx.ExtraRemark2 = docHeader.ExtraRemark2;
-            ctx.ExtraRemark3 = docHeader.ExtraRemark2;
-            ctx.ExtraRemark4 = docHeader.ExtraRemark3;
+            ctx.ExtraRemark3 = docHeader.ExtraRemark3;
+            ctx.ExtraRemark4 = docHeader.ExtraRemark4;
             ctx.IsCancel = "N";
             ctx.IsEnableGST = "N";
             ctx.IsEnableSLT = "N";
@@ -677,7 +677,7 @@ namespace SelreVik.ServiceInterface
             ctx.AcEInvoiceBillingFrequencyID = null;
             ctx.EInvoiceBillingPeriodStartDate = null;
             ctx.EInvoiceBillingPeriodEndDate = null;
-            ctx.AcEInvoiceItemTaxTypeID_Document = string.Empty;
+            ctx.AcEInvoiceItemTaxTypeID_Document = ctx.AcEInvoiceItemTaxTypeID_Document ?? string.Empty;
             ctx.EInvoiceDocumentTaxAmountPerTaxType = 0;
             ctx.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0;
             ctx.EInvoiceDocumentTaxExemptionDetails = null;
