@@ -116,6 +116,9 @@ namespace SelreVik.ServiceInterface
                     var docDetail = Db.First<AcCusDeliveryOrderD>(
                         m => m.AcCusDeliveryOrderMID == docHeader.AcCusDeliveryOrderMID && m.ItemNo == request.ItemNo);
 
+                    if (docDetail == null)
+                        return new CustomerDeliveryOrderSerialNosResponse();
+
                     var serials = Db.Select(Db.From<AcCusDeliveryOrderDSerialSimple>()
                         .Where(s => s.AcCusDeliveryOrderMID == docDetail.AcCusDeliveryOrderMID 
                         && s.ItemNo == docDetail.ItemNo));
