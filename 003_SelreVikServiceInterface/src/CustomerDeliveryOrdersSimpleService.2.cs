@@ -230,7 +230,7 @@ namespace SelreVik.ServiceInterface
 			acCusDelM.DocumentLocalItemGrossTotalWithGST = acCusDelM.DocumentItemGrossTotal;
 			acCusDelM.DocumentLocalItemGrossTotalWithoutGST = acCusDelM.DocumentItemGrossTotal;
 			acCusDelM.DocumentLocalItemTotalPrice = acCusDelM.DocumentItemTotalPrice;
-			acCusDelM.DocumentLocalNetAmount = docHeader.DocumentNetAmount;
+			acCusDelM.DocumentLocalNetAmount = acCusDelM.DocumentNetAmount;
 			acCusDelM.DocumentNote = "";
 			acCusDelM.DocumentRemark = docHeader.DocumentRemark;
 			acCusDelM.DocumentYourReference = docHeader.DocumentYourReference;
@@ -239,8 +239,8 @@ namespace SelreVik.ServiceInterface
 			acCusDelM.ExportDeclarationNumber = "";
 			acCusDelM.ExtraRemark1 = docHeader.ExtraRemark1;
 			acCusDelM.ExtraRemark2 = docHeader.ExtraRemark2;
-			acCusDelM.ExtraRemark3 = docHeader.ExtraRemark2;
-			acCusDelM.ExtraRemark4 = docHeader.ExtraRemark3;
+			acCusDelM.ExtraRemark3 = docHeader.ExtraRemark3;
+			acCusDelM.ExtraRemark4 = docHeader.ExtraRemark4;
 			acCusDelM.IsCancel = "N";
 			acCusDelM.IsEnableGST = "N";
 			acCusDelM.IsEnableSLT = "N";
@@ -474,8 +474,8 @@ namespace SelreVik.ServiceInterface
 				localRow.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
 				localRow.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
 				localRow.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-				localRow.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-				localRow.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+				localRow.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+				localRow.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
 				localRow.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
 				localRow.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
 				localRow.ItemGSTAmount = 0;
