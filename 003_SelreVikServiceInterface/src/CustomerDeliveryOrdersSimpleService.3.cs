@@ -194,8 +194,8 @@ namespace SelreVik.ServiceInterface
             acCusDeliveryOrderM.ExportDeclarationNumber = "";
             acCusDeliveryOrderM.ExtraRemark1 = docHeader.ExtraRemark1;
             acCusDeliveryOrderM.ExtraRemark2 = docHeader.ExtraRemark2;
-            acCusDeliveryOrderM.ExtraRemark3 = docHeader.ExtraRemark2;
-            acCusDeliveryOrderM.ExtraRemark4 = docHeader.ExtraRemark3;
+            acCusDeliveryOrderM.ExtraRemark3 = docHeader.ExtraRemark3;
+            acCusDeliveryOrderM.ExtraRemark4 = docHeader.ExtraRemark4;
             acCusDeliveryOrderM.IsCancel = "N";
             acCusDeliveryOrderM.IsEnableGST = "N";
             acCusDeliveryOrderM.IsEnableSLT = "N";
@@ -313,8 +313,8 @@ namespace SelreVik.ServiceInterface
                 itemLineD.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 itemLineD.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 itemLineD.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                itemLineD.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                itemLineD.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                itemLineD.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                itemLineD.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 itemLineD.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 itemLineD.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 itemLineD.ItemGSTAmount = 0;
@@ -371,6 +371,7 @@ namespace SelreVik.ServiceInterface
             //Save with Transaction Scope
             using (System.Data.IDbTransaction dbTran = Db.OpenTransaction())
             {
+                bool isCommitted = false;
                 try
                 {
                     // references: false stores only the header row. The lines are saved one by one
@@ -383,6 +384,7 @@ namespace SelreVik.ServiceInterface
 
                     //Since all OK and valid, commit all the changes
                     dbTran.Commit();
+                    isCommitted = true;
 
                     //Post the delivery order
                     using (IDbCommand cmd = Db.CreateCommand())
@@ -401,7 +403,10 @@ namespace SelreVik.ServiceInterface
                     // Any exception from the save, commit or posting is caught here. It is turned
                     // into a "DocumentPosting" validation failure that carries the exception
                     // message.
-                    dbTran.Rollback();
+                    if (!isCommitted)
+                    {
+                        dbTran.Rollback();
+                    }
 
                     customerDeliveryOrderSimpleValidator.RuleFor(r => r).Custom((r, context) =>
                     {
