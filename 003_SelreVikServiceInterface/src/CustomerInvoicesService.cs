@@ -24,6 +24,8 @@ namespace SelreVik.ServiceInterface
 
             // The header is stored first, because its AcCusInvoiceMID is passed to the posting
             // procedure and used to read back the lines.
+            using (var trans = Db.OpenTransaction())
+            {
             Db.Save(docHeader);
 
             foreach (AcCusInvoiceD d in docDetailList)
@@ -32,11 +34,14 @@ namespace SelreVik.ServiceInterface
             }
 
             var command = Db.CreateCommand();
+            command.Transaction = trans.ToDbTransaction();
             command.CommandText = "pfPostCusInvoice";
             command.CommandType = System.Data.CommandType.StoredProcedure;                
             command.Parameters.Add(Db.CreateParam("DocumentNumber", docHeader.AcCusInvoiceMID));
             // Posting runs only after the header and every line are saved.
             command.ExecNonQuery();
+            trans.Commit();
+            }
 
             CustomerInvoice newDoc = new CustomerInvoice();
             // Reading back after posting returns what the database holds once the procedure has
