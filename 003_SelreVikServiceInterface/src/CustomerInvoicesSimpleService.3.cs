@@ -225,8 +225,8 @@ namespace SelreVik.ServiceInterface
             Create_AcCusInvoiceM.ExportDeclarationNumber = "";
             Create_AcCusInvoiceM.ExtraRemark1 = docHeader.ExtraRemark1;
             Create_AcCusInvoiceM.ExtraRemark2 = docHeader.ExtraRemark2;
-            Create_AcCusInvoiceM.ExtraRemark3 = docHeader.ExtraRemark2;
-            Create_AcCusInvoiceM.ExtraRemark4 = docHeader.ExtraRemark3;
+            Create_AcCusInvoiceM.ExtraRemark3 = docHeader.ExtraRemark3;
+            Create_AcCusInvoiceM.ExtraRemark4 = docHeader.ExtraRemark4;
             Create_AcCusInvoiceM.IsCancel = "N";
             Create_AcCusInvoiceM.IsEnableGST = "N";
             Create_AcCusInvoiceM.IsEnableSLT = "N";
@@ -406,6 +406,7 @@ namespace SelreVik.ServiceInterface
             // Update database
             //================
             var trans = Db.OpenTransaction();
+            var committed = false;
 
             try
             {
@@ -419,6 +420,7 @@ namespace SelreVik.ServiceInterface
                 // The commit happens before posting, so the stored procedure runs against rows
                 // that are already committed.
                 trans.Commit();
+                committed = true;
 
                 // Post
                 dbCmd = Db.CreateCommand();
@@ -434,7 +436,7 @@ namespace SelreVik.ServiceInterface
             catch (Exception ex)
             {
                 // Posting fail
-                trans.Rollback();
+                if (!committed) trans.Rollback();
 
                 // Any exception from saving or posting becomes a validation failure whose message
                 // includes the exception text. The validator therefore always fails here and
