@@ -211,7 +211,7 @@ namespace SelreVik.ServiceInterface
             // Rows from acCompSysSetting are read by index [0] with no count check, so the company
             // must have a settings row or the indexing throws. Only the listed columns are
             // selected, and any other property keeps its default.
-            acCompSysSetting = Db.SqlList<AcCompanySystemSetting>("SELECT AcCompanyID, AccountNoTradeDebtorControl, AccountNoSales, AccountNoSalesReturn, AccountNoSalesTax, AccountNoSalesDiscount, AccountNoGSTOutputControl, AcAccountDepartmentID, AcAccountJobID FROM AcCompanySystemSetting WHERE AcCompanyID = @AcCompanyID", new[] { param02 });
+            acCompSysSetting = Db.SqlList<AcCompanySystemSetting>("SELECT AcCompanyID, AccountNoTradeDebtorControl, AccountNoSales, AccountNoSalesReturn, AccountNoSalesTax, AccountNoSalesDiscount, AccountNoGSTOutputControl, AcAccountDepartmentID, AcAccountJobID, EInvoiceMYSConsolidateByDaysAfterMonth FROM AcCompanySystemSetting WHERE AcCompanyID = @AcCompanyID", new[] { param02 });
 
             List<AcCustomer> acCustomer = null;
             var param03 = Db.CreateParam("AcCustomerID", docHeader.AcCustomerID, dbType: System.Data.DbType.String);
@@ -295,8 +295,8 @@ namespace SelreVik.ServiceInterface
             header.ExportDeclarationNumber = "";
             header.ExtraRemark1 = docHeader.ExtraRemark1;
             header.ExtraRemark2 = docHeader.ExtraRemark2;
-            header.ExtraRemark3 = docHeader.ExtraRemark2;
-            header.ExtraRemark4 = docHeader.ExtraRemark3;
+            header.ExtraRemark3 = docHeader.ExtraRemark3;
+            header.ExtraRemark4 = docHeader.ExtraRemark4;
             header.IsCancel = "N";
             header.IsEnableGST = "N";
             header.IsEnableSLT = "N";
@@ -587,7 +587,6 @@ namespace SelreVik.ServiceInterface
             header.AcEInvoiceBillingFrequencyID = null;
             header.EInvoiceBillingPeriodStartDate = null;
             header.EInvoiceBillingPeriodEndDate = null;
-            header.AcEInvoiceItemTaxTypeID_Document = string.Empty;
             header.EInvoiceDocumentTaxAmountPerTaxType = 0.00M;
             header.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0.00M;
             header.EInvoiceDocumentTaxExemptionDetails = null;
@@ -673,7 +672,7 @@ namespace SelreVik.ServiceInterface
                 {
                     param01 = Db.CreateParam("AcStockID", detRow.AcStockID, dbType: System.Data.DbType.String);
                     var param02a = Db.CreateParam("AcStockUOMID", detRow.AcStockUOMID, dbType: System.Data.DbType.String);
-                    stkComp = Db.SqlList<Acvw_AcStockCompany>("SELECT AcStockID, AcStockUOMID, StockBarcode, AccountNoSales, AccountNoSalesReturn FROM Acvw_AcStockCompany WHERE AcCompanyID = @AcCompanyID AND AcStockID = @AcStockID AND AcStockUOMID = @AcStockUOMID", new[] { param02, param01, param02a });
+                    stkComp = Db.SqlList<Acvw_AcStockCompany>("SELECT AcStockID, AcStockUOMID, StockBarcode, AccountNoSales, AccountNoSalesReturn, AcEInvoiceItemTaxTypeID, AcEInvoiceItemClassificationID FROM Acvw_AcStockCompany WHERE AcCompanyID = @AcCompanyID AND AcStockID = @AcStockID AND AcStockUOMID = @AcStockUOMID", new[] { param02, param01, param02a });
                 }
 
                 // No row means this stock and UOM pair does not exist for this company.
@@ -795,8 +794,8 @@ namespace SelreVik.ServiceInterface
                 tbl2.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 tbl2.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 tbl2.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                tbl2.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                tbl2.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                tbl2.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                tbl2.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 tbl2.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 tbl2.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 tbl2.ItemGSTAmount = 0.00M;
