@@ -196,7 +196,7 @@ namespace SelreVik.ServiceInterface
             // Every later [0] index into this list expects the company to have a system setting
             // row. With no row, those index reads throw an ArgumentOutOfRangeException instead of
             // a validation error.
-            AcCompanySystemSetting_Obj = Db.SqlList<AcCompanySystemSetting>("SELECT AcCompanyID, AccountNoTradeDebtorControl, AccountNoSales, AccountNoSalesReturn, AccountNoSalesTax, AccountNoSalesDiscount, AccountNoGSTOutputControl, AcAccountDepartmentID, AcAccountJobID FROM AcCompanySystemSetting WHERE AcCompanyID = @AcCompanyID", new[] { paramAcCompanyIDFilter });
+            AcCompanySystemSetting_Obj = Db.SqlList<AcCompanySystemSetting>("SELECT AcCompanyID, AccountNoTradeDebtorControl, AccountNoSales, AccountNoSalesReturn, AccountNoSalesTax, AccountNoSalesDiscount, AccountNoGSTOutputControl, AcAccountDepartmentID, AcAccountJobID, EInvoiceMYSConsolidateByDaysAfterMonth FROM AcCompanySystemSetting WHERE AcCompanyID = @AcCompanyID", new[] { paramAcCompanyIDFilter });
 
             // Get 'Term & Salesman' From Customer
             List<AcCustomer> AcCustomer_Obj = null;
@@ -304,8 +304,8 @@ namespace SelreVik.ServiceInterface
             custHeader.ExportDeclarationNumber = "";
             custHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             custHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            custHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            custHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            custHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            custHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             custHeader.IsCancel = "N";
             custHeader.IsEnableGST = "N";
             custHeader.IsEnableSLT = "N";
@@ -770,7 +770,6 @@ namespace SelreVik.ServiceInterface
             custHeader.EInvoiceBillingPeriodEndDate = null;
 
             // E-Invoice - Part 8
-            custHeader.AcEInvoiceItemTaxTypeID_Document = string.Empty;
             custHeader.EInvoiceDocumentTaxAmountPerTaxType = 0;
             custHeader.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0;
             custHeader.EInvoiceDocumentTaxExemptionDetails = null;
@@ -859,7 +858,7 @@ namespace SelreVik.ServiceInterface
                     var paramAcStockUOMID = Db.CreateParam("AcStockUOMID", detRow.AcStockUOMID, dbType: System.Data.DbType.String);
                     // Reuses the company filter parameter from the settings query, so a stock is
                     // found only when it is set up for this invoice's company.
-                    Acvw_AcStockCompany_Obj = Db.SqlList<Acvw_AcStockCompany>("SELECT AcStockID, AcStockUOMID, StockBarcode, AccountNoSales, AccountNoSalesReturn FROM Acvw_AcStockCompany WHERE AcCompanyID = @AcCompanyID AND AcStockID = @AcStockID AND AcStockUOMID = @AcStockUOMID", new[] { paramAcCompanyIDFilter, paramAcStockID, paramAcStockUOMID });
+                    Acvw_AcStockCompany_Obj = Db.SqlList<Acvw_AcStockCompany>("SELECT AcStockID, AcStockUOMID, StockBarcode, AccountNoSales, AccountNoSalesReturn, AcEInvoiceItemTaxTypeID, AcEInvoiceItemClassificationID FROM Acvw_AcStockCompany WHERE AcCompanyID = @AcCompanyID AND AcStockID = @AcStockID AND AcStockUOMID = @AcStockUOMID", new[] { paramAcCompanyIDFilter, paramAcStockID, paramAcStockUOMID });
                 };
 
                 // The list is empty only when a real stock/UOM pair is not found for the company.
