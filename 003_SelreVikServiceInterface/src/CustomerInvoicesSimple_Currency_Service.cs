@@ -261,8 +261,8 @@ namespace SelreVik.ServiceInterface
             docHeaderRow.ExportDeclarationNumber = "";
             docHeaderRow.ExtraRemark1 = docHeader.ExtraRemark1;
             docHeaderRow.ExtraRemark2 = docHeader.ExtraRemark2;
-            docHeaderRow.ExtraRemark3 = docHeader.ExtraRemark2;
-            docHeaderRow.ExtraRemark4 = docHeader.ExtraRemark3;
+            docHeaderRow.ExtraRemark3 = docHeader.ExtraRemark3;
+            docHeaderRow.ExtraRemark4 = docHeader.ExtraRemark4;
 
             docHeaderRow.IsCancel = "N";
             docHeaderRow.IsEnableGST = "N";
@@ -772,7 +772,7 @@ namespace SelreVik.ServiceInterface
             docHeaderRow.AcEInvoiceBillingFrequencyID = null;
             docHeaderRow.EInvoiceBillingPeriodStartDate = null;
             docHeaderRow.EInvoiceBillingPeriodEndDate = null;
-            docHeaderRow.AcEInvoiceItemTaxTypeID_Document = string.Empty;
+            docHeaderRow.AcEInvoiceItemTaxTypeID_Document = docHeaderRow.AcEInvoiceItemTaxTypeID_Document ?? string.Empty;
             docHeaderRow.EInvoiceDocumentTaxAmountPerTaxType = 0;
             docHeaderRow.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0;
             docHeaderRow.EInvoiceDocumentTaxExemptionDetails = null;
@@ -861,7 +861,7 @@ namespace SelreVik.ServiceInterface
                 {
                     IDbDataParameter stocPara1 = Db.CreateParam("AcStockID", detRow.AcStockID, dbType: DbType.String);
                     IDbDataParameter stocPara2 = Db.CreateParam("AcStockUOMID", detRow.AcStockUOMID, dbType: DbType.String);
-                    acstockcompanyList = Db.SqlList<Acvw_AcStockCompany>("SELECT AcStockID, AcStockUOMID, StockBarcode, AccountNoSales, AccountNoSalesReturn FROM Acvw_AcStockCompany WHERE AcCompanyID = @AcCompanyID AND AcStockID = @AcStockID AND AcStockUOMID = @AcStockUOMID", param2, stocPara1, stocPara2);
+                    acstockcompanyList = Db.SqlList<Acvw_AcStockCompany>("SELECT AcStockID, AcStockUOMID, StockBarcode, AccountNoSales, AccountNoSalesReturn, AcEInvoiceItemTaxTypeID, AcEInvoiceItemClassificationID FROM Acvw_AcStockCompany WHERE AcCompanyID = @AcCompanyID AND AcStockID = @AcStockID AND AcStockUOMID = @AcStockUOMID", param2, stocPara1, stocPara2);
                 }
 
                 // Any row with a stock or UOM that has no company match returns before
