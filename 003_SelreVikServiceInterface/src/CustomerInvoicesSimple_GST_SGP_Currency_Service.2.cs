@@ -213,8 +213,8 @@ namespace SelreVik.ServiceInterface
             newAcCusInvoiceM.ExportDeclarationNumber = "";
             newAcCusInvoiceM.ExtraRemark1 = docHeader.ExtraRemark1;
             newAcCusInvoiceM.ExtraRemark2 = docHeader.ExtraRemark2;
-            newAcCusInvoiceM.ExtraRemark3 = docHeader.ExtraRemark2;
-            newAcCusInvoiceM.ExtraRemark4 = docHeader.ExtraRemark3;
+            newAcCusInvoiceM.ExtraRemark3 = docHeader.ExtraRemark3;
+            newAcCusInvoiceM.ExtraRemark4 = docHeader.ExtraRemark4;
             newAcCusInvoiceM.IsCancel = "N";
             newAcCusInvoiceM.IsEnableGST = docHeader.IsEnableGST;
             newAcCusInvoiceM.IsEnableSLT = "N";
