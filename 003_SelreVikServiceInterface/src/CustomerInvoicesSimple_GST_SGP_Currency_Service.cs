@@ -274,8 +274,8 @@ namespace SelreVik.ServiceInterface
             obj.ExportDeclarationNumber = "";
             obj.ExtraRemark1 = docHeader.ExtraRemark1;
             obj.ExtraRemark2 = docHeader.ExtraRemark2;
-            obj.ExtraRemark3 = docHeader.ExtraRemark2;
-            obj.ExtraRemark4 = docHeader.ExtraRemark3;
+            obj.ExtraRemark3 = docHeader.ExtraRemark3;
+            obj.ExtraRemark4 = docHeader.ExtraRemark4;
             obj.IsCancel = "N";
             obj.IsEnableGST = docHeader.IsEnableGST;
             obj.IsEnableSLT = "N";
