@@ -308,8 +308,8 @@ namespace SelreVik.ServiceInterface
                 dbHeader.ExportDeclarationNumber = "";
                 dbHeader.ExtraRemark1 = docHeader.ExtraRemark1;
                 dbHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-                dbHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-                dbHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+                dbHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+                dbHeader.ExtraRemark4 = docHeader.ExtraRemark4;
                 dbHeader.IsCancel = "N";
                 dbHeader.IsEnableGST = docHeader.IsEnableGST;
                 dbHeader.IsEnableSLT = "N";
