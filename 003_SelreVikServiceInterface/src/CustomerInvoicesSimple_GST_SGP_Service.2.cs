@@ -248,8 +248,8 @@ namespace SelreVik.ServiceInterface
             header.ExportDeclarationNumber = "";
             header.ExtraRemark1 = docHeader.ExtraRemark1;
             header.ExtraRemark2 = docHeader.ExtraRemark2;
-            header.ExtraRemark3 = docHeader.ExtraRemark2;
-            header.ExtraRemark4 = docHeader.ExtraRemark3;
+            header.ExtraRemark3 = docHeader.ExtraRemark3;
+            header.ExtraRemark4 = docHeader.ExtraRemark4;
             header.IsCancel = "N";
             header.IsEnableGST = docHeader.IsEnableGST;
             header.IsEnableSLT = "N";
