@@ -261,8 +261,8 @@ namespace SelreVik.ServiceInterface
 			dbDocHeader.ExportDeclarationNumber = "";
 			dbDocHeader.ExtraRemark1 = docHeader.ExtraRemark1;
 			dbDocHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-			dbDocHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-			dbDocHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+			dbDocHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+			dbDocHeader.ExtraRemark4 = docHeader.ExtraRemark4;
 			dbDocHeader.IsCancel = "N";
 			dbDocHeader.IsEnableGST = docHeader.IsEnableGST;
 			dbDocHeader.IsEnableSLT = "N";
