@@ -288,8 +288,8 @@ namespace SelreVik.ServiceInterface
             docHeaderNew.ExportDeclarationNumber = "";
             docHeaderNew.ExtraRemark1 = docHeader.ExtraRemark1;
             docHeaderNew.ExtraRemark2 = docHeader.ExtraRemark2;
-            docHeaderNew.ExtraRemark3 = docHeader.ExtraRemark2;
-            docHeaderNew.ExtraRemark4 = docHeader.ExtraRemark3;
+            docHeaderNew.ExtraRemark3 = docHeader.ExtraRemark3;
+            docHeaderNew.ExtraRemark4 = docHeader.ExtraRemark4;
 
             #region Hardcoding
 
@@ -411,8 +411,8 @@ namespace SelreVik.ServiceInterface
                 docDetailNew.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 docDetailNew.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 docDetailNew.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                docDetailNew.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                docDetailNew.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                docDetailNew.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                docDetailNew.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 docDetailNew.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 docDetailNew.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 docDetailNew.ItemGSTAmount = 0;
@@ -977,8 +977,8 @@ namespace SelreVik.ServiceInterface
             docHeaderNew.ExportDeclarationNumber = "";
             docHeaderNew.ExtraRemark1 = docHeader.ExtraRemark1;
             docHeaderNew.ExtraRemark2 = docHeader.ExtraRemark2;
-            docHeaderNew.ExtraRemark3 = docHeader.ExtraRemark2;
-            docHeaderNew.ExtraRemark4 = docHeader.ExtraRemark3;
+            docHeaderNew.ExtraRemark3 = docHeader.ExtraRemark3;
+            docHeaderNew.ExtraRemark4 = docHeader.ExtraRemark4;
 
             #region Hardcoding
 
@@ -1083,8 +1083,8 @@ namespace SelreVik.ServiceInterface
                 docDetailNew.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 docDetailNew.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 docDetailNew.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                docDetailNew.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                docDetailNew.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                docDetailNew.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                docDetailNew.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 docDetailNew.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 docDetailNew.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 docDetailNew.ItemGSTAmount = 0;
@@ -1139,6 +1139,8 @@ namespace SelreVik.ServiceInterface
 
             // Delete Original Doc
 
+            var transaction = Db.OpenTransaction();
+
             try
             {
                 // The delete runs as one SQL batch with its own BEGIN TRAN and COMMIT TRAN.
@@ -1158,14 +1160,14 @@ namespace SelreVik.ServiceInterface
                 IDbDataParameter param_DeleteOriginDoc = Db.CreateParam("DocumentNumber", docHeader.AcCusQuotationMID);
                 cmd_DeleteOriginDoc.Parameters.Add(param_DeleteOriginDoc);
 
-                // This batch commits before the new rows are saved below, in a separate
-                // transaction. If that save fails, the old rows are already gone and the quotation
-                // number has no rows until the request is sent again.
+                // This batch runs inside the outer transaction that also saves the new rows
+                // below. If that save fails, the delete is rolled back with it.
                 cmd_DeleteOriginDoc.ExecNonQuery();
             }
             catch (Exception ex)
             {
                 // A delete failure ends the request here, before any new rows are saved.
+                transaction.Rollback();
                 validator
                     .RuleFor(r => r)
                     .Custom((r, context) =>
@@ -1189,10 +1191,9 @@ namespace SelreVik.ServiceInterface
 
             Db.SetCommandTimeout(600);
 
-            // The new header and lines are saved in one transaction, as in create, and keep the
-            // original quotation number. CreateBy and CreateDate are set afresh rather than
-            // carried over.
-            var transaction = Db.OpenTransaction();
+            // The new header and lines are saved in the transaction opened before the delete, and
+            // keep the original quotation number. CreateBy and CreateDate are set afresh rather
+            // than carried over.
 
             try
             {
