@@ -250,8 +250,8 @@ namespace SelreVik.ServiceInterface
             docSales.ExportDeclarationNumber = "";
             docSales.ExtraRemark1 = docHeader.ExtraRemark1;  
             docSales.ExtraRemark2 = docHeader.ExtraRemark2;  
-            docSales.ExtraRemark3 = docHeader.ExtraRemark2;  
-            docSales.ExtraRemark4 = docHeader.ExtraRemark3;  
+            docSales.ExtraRemark3 = docHeader.ExtraRemark3;  
+            docSales.ExtraRemark4 = docHeader.ExtraRemark4;  
             docSales.IsCancel = "N";
             docSales.IsEnableGST = "N";
             docSales.IsEnableSLT = "N";
@@ -884,8 +884,8 @@ namespace SelreVik.ServiceInterface
              docSales.ExportDeclarationNumber = "";
              docSales.ExtraRemark1 = docHeader.ExtraRemark1;  
              docSales.ExtraRemark2 = docHeader.ExtraRemark2;  
-             docSales.ExtraRemark3 = docHeader.ExtraRemark2;  
-             docSales.ExtraRemark4 = docHeader.ExtraRemark3;  
+             docSales.ExtraRemark3 = docHeader.ExtraRemark3;  
+             docSales.ExtraRemark4 = docHeader.ExtraRemark4;  
              docSales.IsCancel = "N";
              docSales.IsEnableGST = "N";
              docSales.IsEnableSLT = "N";
@@ -1048,6 +1048,7 @@ namespace SelreVik.ServiceInterface
                 detailList.Add(det);
             }
 
+            var transaction = Db.OpenTransaction();
             //Delete existing document
             try
             {
@@ -1061,9 +1062,8 @@ namespace SelreVik.ServiceInterface
                 deleteSqlTransaction.AppendLine("DELETE AcCusQuotationFile WHERE AcCusQuotationMID = @DocumentNumber ");
                 deleteSqlTransaction.AppendLine("DELETE AcCusQuotationD WHERE AcCusQuotationMID = @DocumentNumber ");
                 deleteSqlTransaction.AppendLine("DELETE AcCusQuotationM WHERE AcCusQuotationMID = @DocumentNumber ");
-                // The delete runs as its own BEGIN TRAN/COMMIT batch before the save transaction
-                // is opened, so if the later save fails the old quotation is already gone and is
-                // not restored.
+                // The delete batch runs inside the save transaction, so if the later save fails
+                // the rollback restores the old quotation.
                 deleteSqlTransaction.AppendLine("COMMIT TRAN");
 
                 IDbCommand cmd = Db.CreateCommand();
@@ -1075,6 +1075,8 @@ namespace SelreVik.ServiceInterface
             }
             catch (Exception ex)
             {
+                transaction.Rollback();
+
                 //Popuplate error
                 caseValidator.RuleFor(r => r).Custom((r, context) =>
                 {
@@ -1098,7 +1100,6 @@ namespace SelreVik.ServiceInterface
 
             // The header and every line are saved together, so a failure in any line save rolls
             // back the header as well.
-            var transaction = Db.OpenTransaction();
             try
             {
                 Db.Save(docSales);
