@@ -282,8 +282,8 @@ namespace SelreVik.ServiceInterface
             acCusQuotationM.ExportDeclarationNumber = "";
             acCusQuotationM.ExtraRemark1 = docHeader.ExtraRemark1;
             acCusQuotationM.ExtraRemark2 = docHeader.ExtraRemark2;
-            acCusQuotationM.ExtraRemark3 = docHeader.ExtraRemark2;
-            acCusQuotationM.ExtraRemark4 = docHeader.ExtraRemark3;
+            acCusQuotationM.ExtraRemark3 = docHeader.ExtraRemark3;
+            acCusQuotationM.ExtraRemark4 = docHeader.ExtraRemark4;
             acCusQuotationM.IsCancel = "N";
             acCusQuotationM.IsEnableGST = "N";
             acCusQuotationM.IsEnableSLT = "N";
@@ -423,8 +423,8 @@ namespace SelreVik.ServiceInterface
                 acCusQuotationD.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 acCusQuotationD.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 acCusQuotationD.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                acCusQuotationD.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                acCusQuotationD.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                acCusQuotationD.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                acCusQuotationD.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 acCusQuotationD.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 acCusQuotationD.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 acCusQuotationD.ItemGSTAmount = 0;
@@ -957,8 +957,8 @@ namespace SelreVik.ServiceInterface
             acCusQuotationM.ExportDeclarationNumber = "";
             acCusQuotationM.ExtraRemark1 = docHeader.ExtraRemark1;
             acCusQuotationM.ExtraRemark2 = docHeader.ExtraRemark2;
-            acCusQuotationM.ExtraRemark3 = docHeader.ExtraRemark2;
-            acCusQuotationM.ExtraRemark4 = docHeader.ExtraRemark3;
+            acCusQuotationM.ExtraRemark3 = docHeader.ExtraRemark3;
+            acCusQuotationM.ExtraRemark4 = docHeader.ExtraRemark4;
             acCusQuotationM.IsCancel = "N";
             acCusQuotationM.IsEnableGST = "N";
             acCusQuotationM.IsEnableSLT = "N";
@@ -1080,8 +1080,8 @@ namespace SelreVik.ServiceInterface
                 acCusQuotationD.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 acCusQuotationD.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 acCusQuotationD.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                acCusQuotationD.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                acCusQuotationD.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                acCusQuotationD.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                acCusQuotationD.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 acCusQuotationD.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 acCusQuotationD.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 acCusQuotationD.ItemGSTAmount = 0;
@@ -1129,9 +1129,13 @@ namespace SelreVik.ServiceInterface
 
             #region Post transaction
 
-            // The old quotation is deleted in its own SQL batch transaction, before the new rows
-            // are built into a save transaction. If the save below fails and rolls back, the old
-            // rows are already gone.
+            // The old quotation is deleted inside the same transaction as the save below, so a
+            // failed save rolls the deletion back as well.
+            Db.SetCommandTimeout(600);
+
+            // Open transaction
+            var trans = Db.OpenTransaction();
+
             try
             {
                 StringBuilder sql = new StringBuilder();
@@ -1152,6 +1156,8 @@ namespace SelreVik.ServiceInterface
             }
             catch (Exception ex)
             {
+                trans.Rollback();
+
                 validator.RuleFor(r => r).Custom((r, context) =>
                 {
                     var name = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
@@ -1172,11 +1178,6 @@ namespace SelreVik.ServiceInterface
 
             // The old rows were removed above, so this transaction inserts the quotation afresh
             // under the same number.
-            Db.SetCommandTimeout(600);
-
-            // Open transaction
-            var trans = Db.OpenTransaction();
-
             try
             {
                 // Mandatory to save master first before detail
