@@ -638,7 +638,7 @@ namespace SelreVik.ServiceInterface
                     #region Check Applied Amount is not greater than outstanding amount
                     // Equality is allowed, so a row may settle the whole outstanding amount but no
                     // more.
-                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyAmount)
+                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyBalanceAmount)
                     {
                         validator.RuleFor(r => r).Custom((r, context) =>
                         {
