@@ -547,9 +547,9 @@ namespace SelreVik.ServiceInterface
                 }
                 else
                 {
-                    // The applied amount is checked against the document's full amount,
-                    // ItemCurrencyAmount, even though the message reports the balance amount.
-                    if(detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyAmount)
+                    // The applied amount is checked against the document's balance amount,
+                    // ItemCurrencyBalanceAmount, which is also the amount the message reports.
+                    if(detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyBalanceAmount)
                     {
                         ValidationRules.RuleFor(r => r).Custom((r, context) =>
                         {
