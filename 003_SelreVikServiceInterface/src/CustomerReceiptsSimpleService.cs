@@ -569,7 +569,7 @@ namespace SelreVik.ServiceInterface
                 }
                 else
                 {
-                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyAmount)
+                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyBalanceAmount)
                     {
                         validator.RuleFor(r => r).Custom((r, context) =>
                         {
