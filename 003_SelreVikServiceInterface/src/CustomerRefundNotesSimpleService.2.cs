@@ -285,8 +285,8 @@ namespace SelreVik.ServiceInterface
             recHeader.ExportDeclarationNumber = "";
             recHeader.ExtraRemark1 = request.CustomerRefundNote.DocumentHeader.ExtraRemark1;
             recHeader.ExtraRemark2 = request.CustomerRefundNote.DocumentHeader.ExtraRemark2;
-            recHeader.ExtraRemark3 = request.CustomerRefundNote.DocumentHeader.ExtraRemark2;
-            recHeader.ExtraRemark4 = request.CustomerRefundNote.DocumentHeader.ExtraRemark3;
+            recHeader.ExtraRemark3 = request.CustomerRefundNote.DocumentHeader.ExtraRemark3;
+            recHeader.ExtraRemark4 = request.CustomerRefundNote.DocumentHeader.ExtraRemark4;
             recHeader.IsCancel = "N";
             recHeader.IsEnableGST = "N";
             recHeader.IsEnableSLT = "N";
@@ -698,7 +698,7 @@ namespace SelreVik.ServiceInterface
             recHeader.AcEInvoiceBillingFrequencyID = null;
             recHeader.EInvoiceBillingPeriodStartDate = null;
             recHeader.EInvoiceBillingPeriodEndDate = null;
-            recHeader.AcEInvoiceItemTaxTypeID_Document = String.Empty;
+            recHeader.AcEInvoiceItemTaxTypeID_Document = recHeader.AcEInvoiceItemTaxTypeID_Document ?? String.Empty;
             recHeader.EInvoiceDocumentTaxAmountPerTaxType = 0;
             recHeader.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0;
             recHeader.EInvoiceDocumentTaxExemptionDetails = null;
