@@ -59,10 +59,11 @@ namespace SelreVik.ServiceInterface
             IDbDataParameter fromDateParam = Db.CreateParam("FromDate", fromDate, null, DbType.DateTime);
 
 
-            // Both branches run the same call, so Page has no effect on which orders are returned.
+            // When Page is set, only that page of PageCount orders is returned.
             if (request.Page != null)
             {
-                orders = Db.SqlList<AcCusSalesOrderM>("EXEC dbo.pfapi80060CustomerSODeliveryHistory @AcCustomerID, @DepartmentID, @AccCurrencyID, @FromDate", new IDbDataParameter[] { acCustomerIDParam, departmentIDParam, accCurrencyIDParam, fromDateParam });
+                orders = Db.SqlList<AcCusSalesOrderM>("EXEC dbo.pfapi80060CustomerSODeliveryHistory @AcCustomerID, @DepartmentID, @AccCurrencyID, @FromDate", new IDbDataParameter[] { acCustomerIDParam, departmentIDParam, accCurrencyIDParam, fromDateParam })
+                    .Skip(((int)request.Page - 1) * PageCount).Take(PageCount).ToList();
             }
             else
             {
