@@ -142,7 +142,7 @@ namespace SelreVik.ServiceInterface
             //Company System Setting
             bool isEnableAcDepartment = !string.IsNullOrWhiteSpace(docHeader.AcAccountDepartmentID);
             // Department checks run only when the header names a department. They then cover the
-            // header and every detail row, so each detail row also needs a department that exists.
+            // header and every detail row that names a department.
             if (isEnableAcDepartment == true)
             {
                 CheckDepartmentIDIsExist(request.CustomerSalesOrder, ref cusSalesOrderSimpleValidator);
@@ -151,7 +151,7 @@ namespace SelreVik.ServiceInterface
             //Check DetailAccountNoItem
             bool isDetailAccountNoItem = false;
             // Account checks start as soon as any one detail row supplies an account.
-            // CheckDetailAccountNoItemIsExist then looks up every row's account, including rows
+            // CheckDetailAccountNoItemIsExist then looks up every row's account, skipping rows
             // left blank.
             foreach (AcCusSalesOrderDSimple docDetail in docDetails)
             {
@@ -386,8 +386,8 @@ namespace SelreVik.ServiceInterface
                 cusSalesOrderD.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 cusSalesOrderD.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 cusSalesOrderD.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                cusSalesOrderD.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                cusSalesOrderD.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                cusSalesOrderD.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                cusSalesOrderD.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 cusSalesOrderD.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 cusSalesOrderD.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 cusSalesOrderD.ItemGSTAmount = 0;
@@ -1001,8 +1001,8 @@ namespace SelreVik.ServiceInterface
                 cusSalesOrderD.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 cusSalesOrderD.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 cusSalesOrderD.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                cusSalesOrderD.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                cusSalesOrderD.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                cusSalesOrderD.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                cusSalesOrderD.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 cusSalesOrderD.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 cusSalesOrderD.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 cusSalesOrderD.ItemGSTAmount = 0;
@@ -1064,12 +1064,13 @@ namespace SelreVik.ServiceInterface
             }
 
             //Delete Orginal Document and Redraft
+            var mTrans = Db.OpenTransaction();
             try
             {
                 // Every check runs before this point, so a rejected request never deletes the
                 // original. The unposting procedure runs first, while the order rows still exist.
-                // Files, details and header are then removed inside one database transaction,
-                // which commits on its own, apart from the save below.
+                // Files, details and header are then removed inside the transaction of the save
+                // below.
                 StringBuilder sb = new StringBuilder();
                 sb.AppendLine("BEGIN TRAN");
                 sb.AppendLine("EXEC dbo.pfPostCusSalesOrderDelete @DocumentNumber ");
@@ -1087,6 +1088,7 @@ namespace SelreVik.ServiceInterface
             }
             catch (Exception ex)
             {
+                mTrans.Rollback();
                 cusSalesOrderSimpleValidator.RuleFor(r => r).Custom((r, context) =>
                 {
                     string PN = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
@@ -1103,9 +1105,7 @@ namespace SelreVik.ServiceInterface
 
             //Save Document
             Db.SetCommandTimeout(600);
-            // The new header and details are saved in their own transaction, separate from the
-            // delete batch above.
-            var mTrans = Db.OpenTransaction();
+            // The new header and details are saved in the transaction of the delete batch above.
             try
             {
                 Db.Save(cusSalesOrderM);
@@ -1182,8 +1182,8 @@ namespace SelreVik.ServiceInterface
 
         /// <summary>
         /// Adds a failing rule for the header department and for each detail department that does
-        /// not exist. Blank or null detail departments are not skipped; they are looked up like any
-        /// other value. Callers use it only when the header names a department.
+        /// not exist. Blank or null detail departments are skipped. Callers use it only when the
+        /// header names a department.
         /// </summary>
         void CheckDepartmentIDIsExist(CustomerSalesOrderSimple salesOrderSimple, ref CustomerSalesOrderSimpleValidator validator)
         {
@@ -1211,7 +1211,7 @@ namespace SelreVik.ServiceInterface
                 var itemNo = detailRow.ItemNo;
                 var detailAcAccountDepartmentID = detailRow.AcAccountDepartmentID;
 
-                if (DatabaseIsExist_AcAccountDepartmentID(detailAcAccountDepartmentID) == null)
+                if (!string.IsNullOrWhiteSpace(detailAcAccountDepartmentID) && DatabaseIsExist_AcAccountDepartmentID(detailAcAccountDepartmentID) == null)
                 {
                     validator.RuleFor(r => r).Custom((r, context) =>
                     {
@@ -1226,7 +1226,7 @@ namespace SelreVik.ServiceInterface
 
         /// <summary>
         /// Adds a failing rule for every detail account that is not in the chart of accounts of the
-        /// location's company. Every row is checked, including rows with no account of their own.
+        /// location's company. Rows with no account of their own are skipped.
         /// </summary>
         void CheckDetailAccountNoItemIsExist(CustomerSalesOrderSimple salesOrderSimple, ref CustomerSalesOrderSimpleValidator validator)
         {
@@ -1243,7 +1243,7 @@ namespace SelreVik.ServiceInterface
                 var detailAccountNoItem = detailRow.AccountNoItem;
                 var AcCompanyID = companyID;
 
-                if (DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, AcCompanyID) == null)
+                if (!string.IsNullOrWhiteSpace(detailAccountNoItem) && DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, AcCompanyID) == null)
                 {
                     validator.RuleFor(r => r).Custom((r, context) =>
                     {
