@@ -194,8 +194,8 @@ namespace SelreVik.ServiceInterface
 			acCusSalesOrderM.ExportDeclarationNumber = "";
 			acCusSalesOrderM.ExtraRemark1 = docHeader.ExtraRemark1;
 			acCusSalesOrderM.ExtraRemark2 = docHeader.ExtraRemark2;
-			acCusSalesOrderM.ExtraRemark3 = docHeader.ExtraRemark2;
-			acCusSalesOrderM.ExtraRemark4 = docHeader.ExtraRemark3;
+			acCusSalesOrderM.ExtraRemark3 = docHeader.ExtraRemark3;
+			acCusSalesOrderM.ExtraRemark4 = docHeader.ExtraRemark4;
 			acCusSalesOrderM.IsCancel = "N";
 			acCusSalesOrderM.IsDepositTransaction = "N";
 			acCusSalesOrderM.IsEnableGST = "N";
@@ -369,10 +369,8 @@ namespace SelreVik.ServiceInterface
 					Db.Save(Row);
 				}
 
-				trans.Commit();
-
-				// Posting runs through the stored procedure, keyed by the order number, only after
-				// the header and lines have been committed.
+				// Posting runs through the stored procedure, keyed by the order number, inside the
+				// same transaction, which is committed only once posting succeeds.
 				var command = Db.CreateCommand();
 				command.CommandText = "pfPostCusSalesOrder";
 				command.CommandType = CommandType.StoredProcedure;
@@ -382,6 +380,7 @@ namespace SelreVik.ServiceInterface
 
 				command.ExecNonQuery();
 
+				trans.Commit();
 			}
 			catch (Exception ex)
 			{
