@@ -407,8 +407,8 @@ namespace SelreVik.ServiceInterface
                 detailModel.ItemUnitPriceWithoutGST                     = detRow.ItemUnitPrice;
                 detailModel.ItemGrossTotalWithGST                       = detRow.ItemGrossTotal;
                 detailModel.ItemGrossTotalWithoutGST                    = detRow.ItemGrossTotal;
-                detailModel.ItemDiscountAmountWithGST                   = detRow.ItemGrossTotal;
-                detailModel.ItemDiscountAmountWithoutGST                = detRow.ItemGrossTotal;
+                detailModel.ItemDiscountAmountWithGST                   = detRow.ItemDiscountAmount;
+                detailModel.ItemDiscountAmountWithoutGST                = detRow.ItemDiscountAmount;
                 detailModel.ItemTotalPriceWithGST                       = detRow.ItemTotalPrice;
                 detailModel.ItemTotalPriceWithoutGST                    = detRow.ItemTotalPrice;
                 detailModel.ItemGSTAmount                               = decimal.Zero;
@@ -1062,8 +1062,8 @@ namespace SelreVik.ServiceInterface
                 detailModel.ItemUnitPriceWithoutGST             = detRow.ItemUnitPrice;
                 detailModel.ItemGrossTotalWithGST               = detRow.ItemGrossTotal;
                 detailModel.ItemGrossTotalWithoutGST            = detRow.ItemGrossTotal;
-                detailModel.ItemDiscountAmountWithGST           = detRow.ItemGrossTotal;
-                detailModel.ItemDiscountAmountWithoutGST        = detRow.ItemGrossTotal;
+                detailModel.ItemDiscountAmountWithGST           = detRow.ItemDiscountAmount;
+                detailModel.ItemDiscountAmountWithoutGST        = detRow.ItemDiscountAmount;
                 detailModel.ItemTotalPriceWithGST               = detRow.ItemTotalPrice;
                 detailModel.ItemTotalPriceWithoutGST            = detRow.ItemTotalPrice;
                 detailModel.ItemGSTAmount                       = decimal.Zero;
@@ -1116,7 +1116,7 @@ namespace SelreVik.ServiceInterface
                 detailModel.AcDocumentChannelOrderID            = "";
                 detailModel.AcDocumentChannelOrderItemID        = "";
                 detailModel.StockBarcode                        = aCStockCompany[0].StockBarcode;
-                detailModel.ItemRemark3                         = "";
+                detailModel.ItemRemark3                         = detRow.ItemRemark3;
 
                 detailModels.Add(detailModel);
             }
@@ -1406,6 +1406,7 @@ namespace SelreVik.ServiceInterface
                 // Copied into locals so each rule's message keeps this row's item number.
                 int itemNo              = detRow.ItemNo;
                 var detailDepartmentID  = detRow.AcAccountDepartmentID;
+                if (string.IsNullOrWhiteSpace(detailDepartmentID)) continue;
                 var exists = DatabaseIsExist_AcAccountDepartmentID(detailDepartmentID);
 
                 if (exists == null)
@@ -1456,6 +1457,7 @@ namespace SelreVik.ServiceInterface
                 // number.
                 int itemNo              = detRow.ItemNo;
                 var detailAccountNoItem = detRow.AccountNoItem;
+                if (string.IsNullOrWhiteSpace(detailAccountNoItem)) continue;
                 var companyID           = paraCompanyID;
 
                 var exists              = DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, companyID);
