@@ -320,8 +320,8 @@ namespace SelreVik.ServiceInterface
             dbModelHeader.ExportDeclarationNumber = "";
             dbModelHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             dbModelHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            dbModelHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            dbModelHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            dbModelHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            dbModelHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             dbModelHeader.IsCancel = "N";
             dbModelHeader.IsDepositTransaction = "N";
             dbModelHeader.IsEnableGST = "N";
@@ -1058,8 +1058,8 @@ namespace SelreVik.ServiceInterface
             dbModelHeader.ExportDeclarationNumber = "";
             dbModelHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             dbModelHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            dbModelHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            dbModelHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            dbModelHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            dbModelHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             dbModelHeader.IsCancel = "N";
             dbModelHeader.IsDepositTransaction = "N";
             dbModelHeader.IsEnableGST = "N";
@@ -1239,10 +1239,11 @@ namespace SelreVik.ServiceInterface
                 dbModelDetails.Add(dbModelDetail);
             }
 
-            // The delete batch runs and commits before the save transaction below is opened. If
-            // saving then fails, the old order's rows have already been deleted.
+            // The delete batch runs in the save transaction below, so if saving fails the old
+            // order's rows are restored.
             // pfPostCusSalesOrderDelete runs first, and the lines and files are deleted before the
             // header.
+            var trans = Db.OpenTransaction();
             try
             {
                 StringBuilder strSql = new StringBuilder();
@@ -1264,6 +1265,7 @@ namespace SelreVik.ServiceInterface
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 headerValidations.RuleFor(r => r).Custom((r, context) =>
                 {
                     string fieldName = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
@@ -1284,7 +1286,7 @@ namespace SelreVik.ServiceInterface
             OrmLiteConfig.SetCommandTimeout(Db, 600);
 
             // Saving
-            using (var trans = Db.OpenTransaction())
+            using (trans)
             {
                 try
                 {
@@ -1410,12 +1412,15 @@ namespace SelreVik.ServiceInterface
             #endregion
 
             #region Detail AcAccountDepartmentID
-            // Each line's department is looked up exactly as sent, without a blank check of its
-            // own.
+            // Each non-blank line department is looked up exactly as sent; blank ones are skipped.
             foreach (var detail in docDetails)
             {
                 int itemNo = detail.ItemNo;
                 var detailAcAccountDepartmentID = detail.AcAccountDepartmentID;
+                if (string.IsNullOrWhiteSpace(detailAcAccountDepartmentID))
+                {
+                    continue;
+                }
                 object isExist = DatabaseIsExist_AcAccountDepartmentID(detailAcAccountDepartmentID);
 
                 if (isExist == null)
@@ -1449,6 +1454,10 @@ namespace SelreVik.ServiceInterface
             {
                 int itemNo = detail.ItemNo;
                 var detailAccountNoItem = detail.AccountNoItem;
+                if (string.IsNullOrWhiteSpace(detailAccountNoItem))
+                {
+                    continue;
+                }
                 string strCompanyID = strAcCompanyID;
                 object isExist = DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, strCompanyID);
 
