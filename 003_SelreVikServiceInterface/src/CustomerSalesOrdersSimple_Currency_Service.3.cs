@@ -153,14 +153,14 @@ namespace SelreVik.ServiceInterface
             {
 
                 // Department checks run only when the header names a department. Once it does,
-                // every detail line must also name an existing department.
+                // every non-blank detail line department must exist.
                 this.CheckDepartmentIDIsExist(request.CustomerSalesOrder, ref validator);
             }
 
             //New Fields 09-Feb-2022
             bool hasDetailAccountItemNo = false;
-            // If any line supplies its own item account, every line's account is checked against
-            // the company's chart of accounts. This pass only finds out whether that check is
+            // If any line supplies its own item account, every non-blank line account is checked
+            // against the company's chart of accounts. This pass only finds out whether that check is
             // needed.
             foreach (var detRow in docDetails)
             {
@@ -286,8 +286,8 @@ namespace SelreVik.ServiceInterface
             record.ExportDeclarationNumber = "";
             record.ExtraRemark1 = docHeader.ExtraRemark1;
             record.ExtraRemark2 = docHeader.ExtraRemark2;
-            record.ExtraRemark3 = docHeader.ExtraRemark2;
-            record.ExtraRemark4 = docHeader.ExtraRemark3;
+            record.ExtraRemark3 = docHeader.ExtraRemark3;
+            record.ExtraRemark4 = docHeader.ExtraRemark4;
             // Flags are written as "Y"/"N" strings. The order starts active, not cancelled, and
             // with cent rounding on.
             record.IsCancel = "N";
@@ -950,8 +950,8 @@ namespace SelreVik.ServiceInterface
             record.ExportDeclarationNumber = "";
             record.ExtraRemark1 = docHeader.ExtraRemark1;
             record.ExtraRemark2 = docHeader.ExtraRemark2;
-            record.ExtraRemark3 = docHeader.ExtraRemark2;
-            record.ExtraRemark4 = docHeader.ExtraRemark3;
+            record.ExtraRemark3 = docHeader.ExtraRemark3;
+            record.ExtraRemark4 = docHeader.ExtraRemark4;
             record.IsCancel = "N";
             record.IsDepositTransaction = "N";
             record.IsEnableGST = "N";
@@ -1121,6 +1121,7 @@ namespace SelreVik.ServiceInterface
             }
 
             //Document Delete in Database
+            var trans = Db.OpenTransaction();
             try
             {
                 StringBuilder sbDocumentDelete = new StringBuilder();
@@ -1146,6 +1147,7 @@ namespace SelreVik.ServiceInterface
             {
                 // Failures here are reported as DocumentPosting, with the same message the cancel
                 // path uses.
+                trans.Rollback();
                 validator.RuleFor(r => r).Custom((r, context) =>
                 {
                     string errorField = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
@@ -1165,9 +1167,9 @@ namespace SelreVik.ServiceInterface
             //Document Save to Database
             Db.SetCommandTimeout(600); //600s = 10 minutes
 
-            // This is the same single transaction for the header and lines as on create. It runs
-            // only after the delete has committed.
-            using (var trans = Db.OpenTransaction())
+            // This is the transaction of the delete above, so a failed save restores the old
+            // order.
+            using (trans)
             {
 
                 try
@@ -1265,8 +1267,7 @@ namespace SelreVik.ServiceInterface
         #region "Helpers"
         /// <summary>
         /// Adds department existence rules to the validator passed in. The header department is
-        /// checked when it is not blank. Every detail line's department is always checked, so a
-        /// blank or null line department fails once this method runs.
+        /// checked when it is not blank, and so is every non-blank detail line department.
         /// </summary>
         private void CheckDepartmentIDIsExist(CustomerSalesOrderSimple_Currency salesOrderSimple, ref CustomerSalesOrderSimple_Currency_Validator validator)
         {
@@ -1293,9 +1294,8 @@ namespace SelreVik.ServiceInterface
                 int ItemNo = detRow.ItemNo;
                 string AcAccountDepartmentIDItem = detRow.AcAccountDepartmentID;
 
-                // There is no blank check on the line value, so every line must carry an existing
-                // department.
-                if (this.DatabaseIsExist_AcAccountDepartmentID(AcAccountDepartmentIDItem) == null)
+                // A blank line department takes the company default, so it is not looked up.
+                if (!string.IsNullOrWhiteSpace(AcAccountDepartmentIDItem) && this.DatabaseIsExist_AcAccountDepartmentID(AcAccountDepartmentIDItem) == null)
                 {
                     validator.RuleFor(request => request).Custom((r, context) =>
                     {
@@ -1308,9 +1308,8 @@ namespace SelreVik.ServiceInterface
             }
         }
         /// <summary>
-        /// Adds account existence rules for every detail line. The account must exist in the chart
-        /// of the company derived from the header location. A line with no account fails once any
-        /// line supplies one.
+        /// Adds account existence rules for every detail line with an account. The account must
+        /// exist in the chart of the company derived from the header location.
         /// </summary>
         private void CheckDetailAccountNoItemIsExist(CustomerSalesOrderSimple_Currency salesOrderSimple, ref CustomerSalesOrderSimple_Currency_Validator validator)
         {
@@ -1328,7 +1327,7 @@ namespace SelreVik.ServiceInterface
                 // built, because the lambda captures it.
                 string acCompanyID = AcCompanyID;
 
-                if (this.DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, acCompanyID) == null)
+                if (!string.IsNullOrWhiteSpace(detailAccountNoItem) && this.DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, acCompanyID) == null)
                 {
                     validator.RuleFor(request => request).Custom((r, context) =>
                     {
