@@ -291,8 +291,8 @@ namespace SelreVik.ServiceInterface
             docAddHeader.ExportDeclarationNumber = "";
             docAddHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             docAddHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            docAddHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            docAddHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            docAddHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            docAddHeader.ExtraRemark4 = docHeader.ExtraRemark4;
 
             docAddHeader.IsCancel = "N";
             docAddHeader.IsDepositTransaction = "N";
@@ -966,8 +966,8 @@ namespace SelreVik.ServiceInterface
             docAddHeader.ExportDeclarationNumber = "";
             docAddHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             docAddHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            docAddHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            docAddHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            docAddHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            docAddHeader.ExtraRemark4 = docHeader.ExtraRemark4;
 
             docAddHeader.IsCancel = "N";
             docAddHeader.IsDepositTransaction = "N";
@@ -1154,7 +1154,8 @@ namespace SelreVik.ServiceInterface
 
             // The old order is removed only after every line has been built and validated above. A
             // bad stock or account reference therefore throws while the existing order is still
-            // intact.
+            // intact. The delete runs in the transaction that also saves the new rows below.
+            IDbTransaction dbTrans = Db.OpenTransaction();
             try
             {
                 StringBuilder docSql = new StringBuilder();
@@ -1179,6 +1180,7 @@ namespace SelreVik.ServiceInterface
             }
             catch (Exception ex)
             {
+                dbTrans.Rollback();
                 validator.RuleFor(r => r).Custom((r, context) =>
                 {
                     string propertyName = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
@@ -1194,11 +1196,10 @@ namespace SelreVik.ServiceInterface
 
             #region Save Document Details
 
-            // This save runs in a transaction separate from the delete batch. If it fails, the
-            // order stays deleted with nothing saved in its place, and the error comes back as a
-            // DocumentSaving failure.
+            // This save runs in the transaction of the delete batch. If it fails, the rollback
+            // restores the old order, and the error comes back as a DocumentSaving failure.
             Db.SetCommandTimeout(600);
-            using (IDbTransaction dbTrans = Db.OpenTransaction())
+            using (dbTrans)
             {
                 try
                 {
