@@ -149,21 +149,21 @@ namespace SelreVik.ServiceInterface
             }
 
             // The header department is checked only when the request gives one. The helper also
-            // checks the department ID on every line.
+            // runs when any line gives one, and checks every non-blank line department ID.
             var isValidateHeaderDepartment = !string.IsNullOrWhiteSpace(docHeader.AcAccountDepartmentID);
-            if (isValidateHeaderDepartment)
+            if (isValidateHeaderDepartment || docDetails.Any(d => !string.IsNullOrWhiteSpace(d.AcAccountDepartmentID)))
             {
                 CheckDepartmentIDIsExist(request.CustomerSalesOrder, ref validator);
             }
 
             var isValidateHeaderJob = !string.IsNullOrWhiteSpace(docHeader.AcAccountJobID);
-            if (isValidateHeaderJob)
+            if (isValidateHeaderJob || docDetails.Any(d => !string.IsNullOrWhiteSpace(d.AcAccountJobID)))
             {
                 CheckJobIDIsExist(request.CustomerSalesOrder, ref validator);
             }
 
-            // One non-blank AccountNoItem on any line turns on the account check. Once on, the
-            // account on every line is checked against the company's chart.
+            // One non-blank AccountNoItem on any line turns on the account check. Once on, every
+            // non-blank line account is checked against the company's chart.
             var isValidateDetailAccountNoItem = false;
             foreach (var detRow in docDetails)
             {
@@ -328,8 +328,8 @@ namespace SelreVik.ServiceInterface
             docHeaderMain.ExportDeclarationNumber = "";
             docHeaderMain.ExtraRemark1 = docHeader.ExtraRemark1;
             docHeaderMain.ExtraRemark2 = docHeader.ExtraRemark2;
-            docHeaderMain.ExtraRemark3 = docHeader.ExtraRemark2;
-            docHeaderMain.ExtraRemark4 = docHeader.ExtraRemark3;
+            docHeaderMain.ExtraRemark3 = docHeader.ExtraRemark3;
+            docHeaderMain.ExtraRemark4 = docHeader.ExtraRemark4;
             docHeaderMain.IsCancel = "N";
             docHeaderMain.IsEnableGST = docHeader.IsEnableGST;
             docHeaderMain.IsEnableSLT = "N";
@@ -834,13 +834,13 @@ namespace SelreVik.ServiceInterface
             }
 
             var isValidateHeaderDepartment = !string.IsNullOrWhiteSpace(docHeader.AcAccountDepartmentID);
-            if (isValidateHeaderDepartment)
+            if (isValidateHeaderDepartment || docDetails.Any(d => !string.IsNullOrWhiteSpace(d.AcAccountDepartmentID)))
             {
                 CheckDepartmentIDIsExist(request.CustomerSalesOrder, ref validator);
             }
 
             var isValidateHeaderJob = !string.IsNullOrWhiteSpace(docHeader.AcAccountJobID);
-            if (isValidateHeaderJob)
+            if (isValidateHeaderJob || docDetails.Any(d => !string.IsNullOrWhiteSpace(d.AcAccountJobID)))
             {
                 CheckJobIDIsExist(request.CustomerSalesOrder, ref validator);
             }
@@ -982,8 +982,8 @@ namespace SelreVik.ServiceInterface
             docHeaderMain.ExportDeclarationNumber = "";
             docHeaderMain.ExtraRemark1 = docHeader.ExtraRemark1;
             docHeaderMain.ExtraRemark2 = docHeader.ExtraRemark2;
-            docHeaderMain.ExtraRemark3 = docHeader.ExtraRemark2;
-            docHeaderMain.ExtraRemark4 = docHeader.ExtraRemark3;
+            docHeaderMain.ExtraRemark3 = docHeader.ExtraRemark3;
+            docHeaderMain.ExtraRemark4 = docHeader.ExtraRemark4;
             docHeaderMain.IsCancel = "N";
             docHeaderMain.IsEnableGST = docHeader.IsEnableGST;
             docHeaderMain.IsEnableSLT = "N";
@@ -1236,9 +1236,10 @@ namespace SelreVik.ServiceInterface
                 docDetailsMain.Add(cusSalesOrderD);
             }
 
-            // The old order is removed in its own SQL transaction, before the new one is saved.
+            // The old order is removed in the transaction that also saves the new one below.
             // Its ledger posting is reversed first. Then its files, lines and header are deleted,
             // with child rows before the header.
+            var myTrans = Db.OpenTransaction();
             try
             {
                 StringBuilder strSB = new StringBuilder();
@@ -1254,12 +1255,12 @@ namespace SelreVik.ServiceInterface
                 cmdDel.CommandType = CommandType.Text;
                 var cmdDel1 = Db.CreateParam("DocumentNumber", docHeader.AcCusSalesOrderMID, null, null, null, null, null);
                 cmdDel.Parameters.Add(cmdDel1);
-                // Once this commits, the old order is gone. A later save failure does not bring it
-                // back.
+                // A later save failure rolls this delete back.
                 cmdDel.ExecNonQuery();
             }
             catch (Exception ex)
             {
+                myTrans.Rollback();
                 validator.RuleFor(r => r).Custom((r, context) =>
                 {
                     var property = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
@@ -1278,7 +1279,6 @@ namespace SelreVik.ServiceInterface
 
             // Saving the replacement works the same way as saving in create: the header and all
             // lines go in one transaction.
-            var myTrans = Db.OpenTransaction();
             try
             {
                 Db.Save(docHeaderMain);
@@ -1349,8 +1349,8 @@ namespace SelreVik.ServiceInterface
         }
 
         /// <summary>
-        /// Adds a rule when the header's department does not exist. It also looks up the department
-        /// ID of every line and adds a rule for each line where the lookup returns no row.
+        /// Adds a rule when the header's department does not exist. It also looks up each non-blank
+        /// line department ID and adds a rule for each line where the lookup returns no row.
         /// </summary>
         private void CheckDepartmentIDIsExist(CustomerSalesOrderSimple_GST_SGP_Currency salesOrderSimple, ref CustomerSalesOrderSimple_GST_SGP_Currency_Validator validator)
         {
@@ -1378,8 +1378,8 @@ namespace SelreVik.ServiceInterface
             {
                 int itemNo = detRow.ItemNo;
                 var detailDepartmentID = detRow.AcAccountDepartmentID;
-                // Every line is looked up here, whatever its department value is.
-                if (DatabaseIsExist_AcAccountDepartmentID(detailDepartmentID) == null)
+                // A blank line department takes a default, so only given values are looked up.
+                if (!string.IsNullOrWhiteSpace(detailDepartmentID) && DatabaseIsExist_AcAccountDepartmentID(detailDepartmentID) == null)
                 {
                     validator.RuleFor(r => r).Custom((r, context) =>
                     {
@@ -1422,7 +1422,7 @@ namespace SelreVik.ServiceInterface
             {
                 int itemNo = detRow.ItemNo;
                 var detailJobID = detRow.AcAccountJobID;
-                if (DatabaseIsExist_AcAccountJobID(detailJobID) == null)
+                if (!string.IsNullOrWhiteSpace(detailJobID) && DatabaseIsExist_AcAccountJobID(detailJobID) == null)
                 {
                     validator.RuleFor(r => r).Custom((r, context) =>
                     {
@@ -1437,7 +1437,7 @@ namespace SelreVik.ServiceInterface
         }
 
         /// <summary>
-        /// Checks every line's AccountNoItem against the chart of accounts of the company that owns
+        /// Checks every non-blank line AccountNoItem against the chart of accounts of the company that owns
         /// the header's location.
         /// </summary>
         private void CheckDetailAccountNoItemIsExist(CustomerSalesOrderSimple_GST_SGP_Currency salesOrderSimple, ref CustomerSalesOrderSimple_GST_SGP_Currency_Validator validator)
@@ -1455,7 +1455,7 @@ namespace SelreVik.ServiceInterface
             {
                 int itemNo = detRow.ItemNo;
                 var detailAccountNoItem = detRow.AccountNoItem;
-                if (DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, companyID) == null)
+                if (!string.IsNullOrWhiteSpace(detailAccountNoItem) && DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, companyID) == null)
                 {
                     validator.RuleFor(r => r).Custom((r, context) =>
                     {
