@@ -156,19 +156,20 @@ namespace SelreVik.ServiceInterface
 
             //Check Department If Provided Is Exist
             var headerDepartment = docHeader.AcAccountDepartmentID;
-            // When the header names a department, the helper checks that department and the
-            // department on each line.
+            // When the header or a line names a department, the helper checks the header
+            // department and the department on each line.
             var isHeaderDepartment = !string.IsNullOrWhiteSpace(headerDepartment);
-            if (isHeaderDepartment)
+            if (isHeaderDepartment || DocDetails.Any(d => !string.IsNullOrWhiteSpace(d.AcAccountDepartmentID)))
             {
                 CheckDepartmentIDIsExist(request.CustomerSalesOrder, ref justOneValidator);
             }
 
             //Check Job If Provided Is Exist
             var HeaderJob = docHeader.AcAccountJobID;
-            // When the header names a job, the helper checks that job and the job on each line.
+            // When the header or a line names a job, the helper checks the header job and the job
+            // on each line.
             var isHeaderJob = !string.IsNullOrWhiteSpace(HeaderJob);
-            if (isHeaderJob)
+            if (isHeaderJob || DocDetails.Any(d => !string.IsNullOrWhiteSpace(d.AcAccountJobID)))
             {
                 CheckJobIDIsExist(request.CustomerSalesOrder, ref justOneValidator);
             }
@@ -348,8 +349,8 @@ namespace SelreVik.ServiceInterface
             resHeader.ExportDeclarationNumber = "";
             resHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             resHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            resHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            resHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            resHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            resHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             resHeader.IsCancel = "N";
             // Only the GST flag comes from the request; the other tax flags are fixed off and cent
             // rounding is always on.
@@ -889,10 +890,9 @@ namespace SelreVik.ServiceInterface
 
             //Check Department If Provided Is Exist
             var headerDepartment = docHeader.AcAccountDepartmentID;
-            // The header department, when present, triggers the check of header and line
-            // departments.
+            // A header or line department triggers the check of header and line departments.
             var isHeaderDepartment = !string.IsNullOrWhiteSpace(headerDepartment);
-            if (isHeaderDepartment)
+            if (isHeaderDepartment || DocDetails.Any(d => !string.IsNullOrWhiteSpace(d.AcAccountDepartmentID)))
             {
                 CheckDepartmentIDIsExist(request.CustomerSalesOrder, ref justOneValidator);
             }
@@ -900,7 +900,7 @@ namespace SelreVik.ServiceInterface
             //Check Job If Provided Is Exist
             var HeaderJob = docHeader.AcAccountJobID;
             var isHeaderJob = !string.IsNullOrWhiteSpace(HeaderJob);
-            if (isHeaderJob)
+            if (isHeaderJob || DocDetails.Any(d => !string.IsNullOrWhiteSpace(d.AcAccountJobID)))
             {
                 CheckJobIDIsExist(request.CustomerSalesOrder, ref justOneValidator);
             }
@@ -1066,8 +1066,8 @@ namespace SelreVik.ServiceInterface
             resHeader.ExportDeclarationNumber = "";
             resHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             resHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            resHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            resHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            resHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            resHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             resHeader.IsCancel = "N";
             resHeader.IsEnableGST = docHeader.IsEnableGST;
             resHeader.IsEnableSLT = "N";
@@ -1358,7 +1358,8 @@ namespace SelreVik.ServiceInterface
 
             // Undoing the posting comes first, inside the same batch transaction as the deletes.
             // Files and lines are removed before the header they refer to by AcCusSalesOrderMID.
-            // This batch commits on its own before the new rows are saved below.
+            // This batch runs in the transaction that also saves the new rows below.
+            var trans = Db.OpenTransaction();
             try
             {
                 // Unpost and delete the existing document before saving it again
@@ -1381,6 +1382,7 @@ namespace SelreVik.ServiceInterface
             {
                 // A failure anywhere in the batch is reported with the database message, under the
                 // DocumentPosting code.
+                trans.Rollback();
                 justOneValidator.RuleFor(r => r).Custom((r, context) =>
                 {
                     var failureError = new ValidationFailure(context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting"), String.Format("Document failed to post. Document Number: {0}{1}{1}{2}", docHeader.AcCusSalesOrderMID, Environment.NewLine, ex.Message), docHeader.AcCusSalesOrderMID, "DocumentPosting");
@@ -1397,8 +1399,9 @@ namespace SelreVik.ServiceInterface
 
 
             // The header is saved again under the same document number, so the posting procedure
-            // below finds it by that number. A failure rolls back header and lines together.
-            using (var trans = Db.OpenTransaction())
+            // below finds it by that number. A failure rolls back header, lines and the delete
+            // together.
+            using (trans)
             {
 
                 try
@@ -1504,6 +1507,8 @@ namespace SelreVik.ServiceInterface
             {
                 var itemNo = detRow.ItemNo;
                 var detailDepartmentID = detRow.AcAccountDepartmentID;
+                if (string.IsNullOrWhiteSpace(detailDepartmentID))
+                    continue;
                 object c5 = DatabaseIsExist_AcAccountDepartmentID(detailDepartmentID);
                 if (c5 == null)
                 {
@@ -1544,6 +1549,8 @@ namespace SelreVik.ServiceInterface
             {
                 var itemNo = detRow.ItemNo;
                 var detailDepartmentID = detRow.AcAccountJobID;
+                if (string.IsNullOrWhiteSpace(detailDepartmentID))
+                    continue;
                 object c5 = DatabaseIsExist_AcAccountJobID(detailDepartmentID);
                 if (c5 == null)
                 {
@@ -1573,6 +1580,8 @@ namespace SelreVik.ServiceInterface
                 var itemNo = detRow.ItemNo;
                 var detailAccountNoItem = detRow.AccountNoItem;
                 var id = AcCompanyID;
+                if (string.IsNullOrWhiteSpace(detailAccountNoItem))
+                    continue;
                 object c5 = DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, id);
                 if (c5 == null)
                 {
