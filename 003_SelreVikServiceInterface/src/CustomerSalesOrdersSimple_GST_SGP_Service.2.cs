@@ -148,24 +148,24 @@ namespace SelreVik.ServiceInterface
 
             // AccountDepartmentIDProvided
             bool hasProvidedAcAccountDepartmentID = !string.IsNullOrWhiteSpace(docHeader.AcAccountDepartmentID);
-            // A non-blank header department triggers the department lookup for the header and for
-            // every detail row. Without one, no department is looked up here.
-            if (hasProvidedAcAccountDepartmentID)
+            // A non-blank department on the header or on any detail row triggers the department
+            // lookup. Blank departments are not looked up.
+            if (hasProvidedAcAccountDepartmentID || docDetails.Any(d => !string.IsNullOrWhiteSpace(d.AcAccountDepartmentID)))
             {
                 CheckDepartmentIDIsExist(request.CustomerSalesOrder, ref validatorDatabase);
             }
 
             // AcAccountJobIDProvided
             bool hasProvidedAcAccountJobID = !string.IsNullOrWhiteSpace(docHeader.AcAccountJobID);
-            if (hasProvidedAcAccountJobID)
+            if (hasProvidedAcAccountJobID || docDetails.Any(d => !string.IsNullOrWhiteSpace(d.AcAccountJobID)))
             {
                 CheckJobIDIsExist(request.CustomerSalesOrder, ref validatorDatabase);
             }
 
             // DetailAccountNoItemProvided
             bool hasProvidedDetailAccountNoItem = false;
-            // One non-blank AccountNoItem on any row is enough to look up every row's account
-            // against the chart of the order's company.
+            // One non-blank AccountNoItem on any row is enough to look up every non-blank row
+            // account against the chart of the order's company.
             foreach (AcCusSalesOrderDSimple_GST_SGP detRow in docDetails)
             {
                 if (!string.IsNullOrWhiteSpace(detRow.AccountNoItem))
@@ -332,8 +332,8 @@ namespace SelreVik.ServiceInterface
             AcCusSalesOrderMItem.ExportDeclarationNumber = "";
             AcCusSalesOrderMItem.ExtraRemark1 = docHeader.ExtraRemark1;
             AcCusSalesOrderMItem.ExtraRemark2 = docHeader.ExtraRemark2;
-            AcCusSalesOrderMItem.ExtraRemark3 = docHeader.ExtraRemark2;
-            AcCusSalesOrderMItem.ExtraRemark4 = docHeader.ExtraRemark3;
+            AcCusSalesOrderMItem.ExtraRemark3 = docHeader.ExtraRemark3;
+            AcCusSalesOrderMItem.ExtraRemark4 = docHeader.ExtraRemark4;
             AcCusSalesOrderMItem.IsCancel = "N";
             AcCusSalesOrderMItem.IsEnableGST = docHeader.IsEnableGST;
             AcCusSalesOrderMItem.IsEnableSLT = "N";
@@ -849,14 +849,14 @@ namespace SelreVik.ServiceInterface
 
             // AccountDepartmentIDProvided
             bool hasProvidedAcAccountDepartmentID = !string.IsNullOrWhiteSpace(docHeader.AcAccountDepartmentID);
-            if (hasProvidedAcAccountDepartmentID)
+            if (hasProvidedAcAccountDepartmentID || docDetails.Any(d => !string.IsNullOrWhiteSpace(d.AcAccountDepartmentID)))
             {
                 CheckDepartmentIDIsExist(request.CustomerSalesOrder, ref validatorDatabase);
             }
 
             // AcAccountJobIDProvided
             bool hasProvidedAcAccountJobID = !string.IsNullOrWhiteSpace(docHeader.AcAccountJobID);
-            if (hasProvidedAcAccountJobID)
+            if (hasProvidedAcAccountJobID || docDetails.Any(d => !string.IsNullOrWhiteSpace(d.AcAccountJobID)))
             {
                 CheckJobIDIsExist(request.CustomerSalesOrder, ref validatorDatabase);
             }
@@ -1000,8 +1000,8 @@ namespace SelreVik.ServiceInterface
             AcCusSalesOrderMItem.ExportDeclarationNumber = "";
             AcCusSalesOrderMItem.ExtraRemark1 = docHeader.ExtraRemark1;
             AcCusSalesOrderMItem.ExtraRemark2 = docHeader.ExtraRemark2;
-            AcCusSalesOrderMItem.ExtraRemark3 = docHeader.ExtraRemark2;
-            AcCusSalesOrderMItem.ExtraRemark4 = docHeader.ExtraRemark3;
+            AcCusSalesOrderMItem.ExtraRemark3 = docHeader.ExtraRemark3;
+            AcCusSalesOrderMItem.ExtraRemark4 = docHeader.ExtraRemark4;
             AcCusSalesOrderMItem.IsCancel = "N";
             AcCusSalesOrderMItem.IsEnableGST = docHeader.IsEnableGST;
             AcCusSalesOrderMItem.IsEnableSLT = "N";
@@ -1268,6 +1268,7 @@ namespace SelreVik.ServiceInterface
 
             // This runs only after every header and row check has passed and all new lines are
             // built, so a rejected request leaves the existing order untouched.
+            System.Data.IDbTransaction AcDocTran = Db.OpenTransaction();
             try
             {
                 IDbCommand dbCmd = Db.CreateCommand();
@@ -1281,6 +1282,7 @@ namespace SelreVik.ServiceInterface
             {
                 // A failure while unposting or deleting is reported under DocumentPosting, with
                 // the database message.
+                AcDocTran.Rollback();
                 validatorDatabase.RuleFor(r => r).Custom((r, context) =>
                 {
                     var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
@@ -1294,9 +1296,8 @@ namespace SelreVik.ServiceInterface
                 if (!validResult.IsValid) { throw validResult.ToException(); }
             }
 
-            // The delete batch has already committed when this transaction opens. The new header
-            // and lines are then written as in create, under the same order number.
-            System.Data.IDbTransaction AcDocTran = Db.OpenTransaction();
+            // The delete batch ran in this transaction, so a failed save restores the old order.
+            // The new header and lines are then written as in create, under the same order number.
             try
             {
                 Db.Save(AcCusSalesOrderMItem);
@@ -1398,9 +1399,9 @@ namespace SelreVik.ServiceInterface
             {
                 int detItemNo = detRow.ItemNo;
                 string detailAccountNoItem = detRow.AcAccountDepartmentID;
-                // Each detail row's department is looked up as given. A failure names the row's
-                // ItemNo and carries the header department as the attempted value.
-                if (DatabaseIsExist_AcAccountDepartmentID(detailAccountNoItem) == null)
+                // Each non-blank detail row's department is looked up as given. A failure names the
+                // row's ItemNo and carries the header department as the attempted value.
+                if (!string.IsNullOrWhiteSpace(detailAccountNoItem) && DatabaseIsExist_AcAccountDepartmentID(detailAccountNoItem) == null)
                 {
                     validator.RuleFor(r => r).Custom((r, context) =>
                     {
@@ -1444,7 +1445,7 @@ namespace SelreVik.ServiceInterface
             {
                 int detItemNo = detRow.ItemNo;
                 string detailAccountNoItem = detRow.AcAccountJobID;
-                if (DatabaseIsExist_AcAccountJobID(detailAccountNoItem) == null)
+                if (!string.IsNullOrWhiteSpace(detailAccountNoItem) && DatabaseIsExist_AcAccountJobID(detailAccountNoItem) == null)
                 {
                     validator.RuleFor(r => r).Custom((r, context) =>
                     {
@@ -1459,7 +1460,7 @@ namespace SelreVik.ServiceInterface
         }
 
         /// <summary>
-        /// Checks every row's AccountNoItem against AcAccountChart for the company of the order's
+        /// Checks every non-blank AccountNoItem against AcAccountChart for the company of the order's
         /// location. The company is read here on its own, because this runs before the main company
         /// lookup.
         /// </summary>
@@ -1477,7 +1478,7 @@ namespace SelreVik.ServiceInterface
                 string detailAccountNoItem = detRow.AccountNoItem;
                 string companyID = AcCompanyID;
                 // A failure names the row's ItemNo and its account number.
-                if (DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, companyID) == null)
+                if (!string.IsNullOrWhiteSpace(detailAccountNoItem) && DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, companyID) == null)
                 {
                     validator.RuleFor(r => r).Custom((r, context) =>
                     {
