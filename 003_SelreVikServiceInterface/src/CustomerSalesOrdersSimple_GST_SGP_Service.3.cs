@@ -165,11 +165,11 @@ namespace SelreVik.ServiceInterface
             bool isAcAccountDepartmentIDDefined = !string.IsNullOrWhiteSpace(docHeader.AcAccountDepartmentID);
             // The header department is checked only when it is non-blank. When it is blank, the
             // company default is used further down.
-            if (isAcAccountDepartmentIDDefined) { CheckDepartmentIDIsExist(request.CustomerSalesOrder, ref validator); }
+            if (isAcAccountDepartmentIDDefined || arrDocDetail.Any(d => !string.IsNullOrWhiteSpace(d.AcAccountDepartmentID))) { CheckDepartmentIDIsExist(request.CustomerSalesOrder, ref validator); }
 
             //AdvanceValidation_Header: AcAccountJobID
             bool isAcAccountJobIDDefined = !string.IsNullOrWhiteSpace(docHeader.AcAccountJobID);
-            if (isAcAccountJobIDDefined) { CheckJobIDIsExist(request.CustomerSalesOrder, ref validator); }
+            if (isAcAccountJobIDDefined || arrDocDetail.Any(d => !string.IsNullOrWhiteSpace(d.AcAccountJobID))) { CheckJobIDIsExist(request.CustomerSalesOrder, ref validator); }
 
             //AdvanceValidation_Header: Detail.AccountNoItem
             bool isDetailAccountNoItemDefined = false;
@@ -344,8 +344,8 @@ namespace SelreVik.ServiceInterface
             newDocHeader.ExportDeclarationNumber = "";
             newDocHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             newDocHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            newDocHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            newDocHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            newDocHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            newDocHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             newDocHeader.IsCancel = "N";
             newDocHeader.IsEnableGST = docHeader.IsEnableGST;
             newDocHeader.IsEnableSLT = "N";
@@ -889,11 +889,11 @@ namespace SelreVik.ServiceInterface
 
             //AdvanceValidation_Header: AcAccountDepartmentID
             bool isAcAccountDepartmentIDDefined = !string.IsNullOrWhiteSpace(docHeader.AcAccountDepartmentID);
-            if (isAcAccountDepartmentIDDefined) { CheckDepartmentIDIsExist(request.CustomerSalesOrder, ref validator); }
+            if (isAcAccountDepartmentIDDefined || arrDocDetail.Any(d => !string.IsNullOrWhiteSpace(d.AcAccountDepartmentID))) { CheckDepartmentIDIsExist(request.CustomerSalesOrder, ref validator); }
 
             //AdvanceValidation_Header: AcAccountJobID
             bool isAcAccountJobIDDefined = !string.IsNullOrWhiteSpace(docHeader.AcAccountJobID);
-            if (isAcAccountJobIDDefined) { CheckJobIDIsExist(request.CustomerSalesOrder, ref validator); }
+            if (isAcAccountJobIDDefined || arrDocDetail.Any(d => !string.IsNullOrWhiteSpace(d.AcAccountJobID))) { CheckJobIDIsExist(request.CustomerSalesOrder, ref validator); }
 
             //AdvanceValidation_Header: Detail.AccountNoItem
             bool isDetailAccountNoItemDefined = false;
@@ -1046,8 +1046,8 @@ namespace SelreVik.ServiceInterface
             newDocHeader.ExportDeclarationNumber = "";
             newDocHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             newDocHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            newDocHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            newDocHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            newDocHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            newDocHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             newDocHeader.IsCancel = "N";
             newDocHeader.IsEnableGST = docHeader.IsEnableGST;
             newDocHeader.IsEnableSLT = "N";
@@ -1309,8 +1309,9 @@ namespace SelreVik.ServiceInterface
             #region "Deleting"
 
             // The delete runs as its own batch: first the reversal of the posting, then
-            // attachments, lines and header, inside the batch's own transaction. This commits
-            // before the new copy is saved.
+            // attachments, lines and header, inside the batch's own transaction, nested in the
+            // transaction that also saves the new copy.
+            var trans = Db.OpenTransaction();
             try
             {
                 StringBuilder sbSQLd = new StringBuilder();
@@ -1334,6 +1335,7 @@ namespace SelreVik.ServiceInterface
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 validator.RuleFor(r => r)
                     .Custom((r, context) =>
                     {
@@ -1351,9 +1353,8 @@ namespace SelreVik.ServiceInterface
             }
             #endregion
 
-            // This save transaction is separate from the delete above. If the save fails, the old
-            // order has already been deleted and is not restored.
-            var trans = Db.OpenTransaction();
+            // This save runs in the transaction of the delete above. If the save fails, the old
+            // order is restored.
             try
             {
                 //Header Save
@@ -1434,8 +1435,8 @@ namespace SelreVik.ServiceInterface
 
         /// <summary>
         /// Adds a failure when the header department is not in AcAccountDepartment. It also looks
-        /// up every line's department value, adding one failure per line whose lookup returns no
-        /// row.
+        /// up every non-blank line's department value, adding one failure per line whose lookup
+        /// returns no row.
         /// </summary>
         private void CheckDepartmentIDIsExist(CustomerSalesOrderSimple_GST_SGP salesOrderSimple, ref CustomerSalesOrderSimple_GST_SGP_Validator validator)
         {
@@ -1462,8 +1463,8 @@ namespace SelreVik.ServiceInterface
                 int isUsingItemNo = detRow.ItemNo;
                 string isUsingDtAcAccountDepartmentID = detRow.AcAccountDepartmentID;
 
-                // Unlike the header check, line values are looked up without a blank check.
-                if (DatabaseIsExist_AcAccountDepartmentID(isUsingDtAcAccountDepartmentID) == null)
+                // As in the header check, blank line values are skipped.
+                if (!string.IsNullOrWhiteSpace(isUsingDtAcAccountDepartmentID) && DatabaseIsExist_AcAccountDepartmentID(isUsingDtAcAccountDepartmentID) == null)
                 {
                     validator.RuleFor(r => r)
                     .Custom((r, context) =>
@@ -1478,8 +1479,8 @@ namespace SelreVik.ServiceInterface
         }
 
         /// <summary>
-        /// Adds a failure when the header job is not in AcAccountJob. It also looks up every line's
-        /// job value, adding one failure per line whose lookup returns no row.
+        /// Adds a failure when the header job is not in AcAccountJob. It also looks up every
+        /// non-blank line's job value, adding one failure per line whose lookup returns no row.
         /// </summary>
         private void CheckJobIDIsExist(CustomerSalesOrderSimple_GST_SGP salesOrderSimple, ref CustomerSalesOrderSimple_GST_SGP_Validator validator)
         {
@@ -1504,7 +1505,7 @@ namespace SelreVik.ServiceInterface
                 int isUsingItemNo = detRow.ItemNo;
                 string isUsingDtAcAccountJobID = detRow.AcAccountJobID;
 
-                if (DatabaseIsExist_AcAccountJobID(isUsingDtAcAccountJobID) == null)
+                if (!string.IsNullOrWhiteSpace(isUsingDtAcAccountJobID) && DatabaseIsExist_AcAccountJobID(isUsingDtAcAccountJobID) == null)
                 {
                     validator.RuleFor(r => r)
                     .Custom((r, context) =>
