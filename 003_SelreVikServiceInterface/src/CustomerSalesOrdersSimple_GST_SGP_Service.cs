@@ -146,15 +146,15 @@ namespace SelreVik.ServiceInterface
 
             // AcAccountDepartmentID
             String deparmentID = docHeader.AcAccountDepartmentID;
-            // Department and job checks run only for a non-blank header value. A blank value means
-            // the company default is used.
-            if (!String.IsNullOrWhiteSpace(deparmentID))
+            // Department and job checks run for a non-blank header or line value. A blank value
+            // means the company default is used.
+            if (!String.IsNullOrWhiteSpace(deparmentID) || reqDetails.Any(d => !String.IsNullOrWhiteSpace(d.AcAccountDepartmentID)))
             {
                 CheckDepartmentIDIsExist(request.CustomerSalesOrder, ref validator);
             }
             // AcAccountJOBID
             String jobID = docHeader.AcAccountJobID;
-            if (!String.IsNullOrWhiteSpace(jobID))
+            if (!String.IsNullOrWhiteSpace(jobID) || reqDetails.Any(d => !String.IsNullOrWhiteSpace(d.AcAccountJobID)))
             {
                 CheckJobIDIsExist(request.CustomerSalesOrder, ref validator);
             }
@@ -336,8 +336,8 @@ namespace SelreVik.ServiceInterface
             sqlHeader.ExportDeclarationNumber = "";
             sqlHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             sqlHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            sqlHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            sqlHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            sqlHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            sqlHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             sqlHeader.IsCancel = "N";
             sqlHeader.IsEnableGST = docHeader.IsEnableGST;
             sqlHeader.IsEnableSLT = "N";
@@ -831,13 +831,13 @@ namespace SelreVik.ServiceInterface
 
             // AcAccountDepartmentID
             String deparmentID = docHeader.AcAccountDepartmentID;
-            if (!String.IsNullOrWhiteSpace(deparmentID))
+            if (!String.IsNullOrWhiteSpace(deparmentID) || reqDetails.Any(d => !String.IsNullOrWhiteSpace(d.AcAccountDepartmentID)))
             {
                 CheckDepartmentIDIsExist(request.CustomerSalesOrder, ref validator);
             }
             // AcAccountJOBID
             String jobID = docHeader.AcAccountJobID;
-            if (!String.IsNullOrWhiteSpace(jobID))
+            if (!String.IsNullOrWhiteSpace(jobID) || reqDetails.Any(d => !String.IsNullOrWhiteSpace(d.AcAccountJobID)))
             {
                 CheckJobIDIsExist(request.CustomerSalesOrder, ref validator);
             }
@@ -1002,8 +1002,8 @@ namespace SelreVik.ServiceInterface
             sqlHeader.ExportDeclarationNumber = "";
             sqlHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             sqlHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            sqlHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            sqlHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            sqlHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            sqlHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             sqlHeader.IsCancel = "N";
             sqlHeader.IsEnableGST = docHeader.IsEnableGST;
             sqlHeader.IsEnableSLT = "N";
@@ -1277,6 +1277,7 @@ namespace SelreVik.ServiceInterface
             sb.AppendLine("COMMIT TRAN");
             // A failure here throws before anything new is saved. The error code reports it as a
             // posting failure.
+            IDbTransaction dbTrans = Db.OpenTransaction();
             try
             {
                 IDbCommand cmdPostDelete = Db.CreateCommand();
@@ -1287,6 +1288,7 @@ namespace SelreVik.ServiceInterface
             }
             catch (Exception ex)
             {
+                dbTrans.Rollback();
                 validator.RuleFor(r => r).Custom((r, context) =>
                 {
                     String propertyName = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
@@ -1305,10 +1307,8 @@ namespace SelreVik.ServiceInterface
 
 
             // Saving Section
-            IDbTransaction dbTrans = Db.OpenTransaction();
-            // At this point the old order has already been deleted and committed. A failure here
-            // rolls back only the new header and rows, which leaves neither the old order nor the
-            // new one in the database.
+            // The old order was deleted in this same transaction, so a failure here rolls back the
+            // delete as well and leaves the old order in place.
             try
             {
                 Db.Save<AcCusSalesOrderM>(sqlHeader);
@@ -1402,13 +1402,15 @@ namespace SelreVik.ServiceInterface
                 }
             }
 
-            // Once the header has a department, every row is looked up, including rows whose
-            // department is blank. When the header has none, this method is not called, and row
-            // departments are saved without this check.
+            // Every row with a non-blank department is looked up.
             foreach (AcCusSalesOrderDSimple_GST_SGP detailRow in reqDetails)
             {
                 int intItemNo = detailRow.ItemNo;
                 String AcAccountDepartmentID = detailRow.AcAccountDepartmentID;
+                if (String.IsNullOrWhiteSpace(AcAccountDepartmentID))
+                {
+                    continue;
+                }
                 Object exist0Salesman = DatabaseIsExist_AcAccountDepartmentID(AcAccountDepartmentID);
                 if (exist0Salesman == null)
                 {
@@ -1451,13 +1453,15 @@ namespace SelreVik.ServiceInterface
                 }
             }
 
-            // Once the header has a job, every row is looked up, including rows whose job is
-            // blank. When the header has none, this method is not called, and row jobs are saved
-            // without this check.
+            // Every row with a non-blank job is looked up.
             foreach (AcCusSalesOrderDSimple_GST_SGP detailRow in reqDetails)
             {
                 int intItemNo = detailRow.ItemNo;
                 String AcAccountJobID = detailRow.AcAccountJobID;
+                if (String.IsNullOrWhiteSpace(AcAccountJobID))
+                {
+                    continue;
+                }
                 Object exist0Salesman = DatabaseIsExist_AcAccountJobID(AcAccountJobID);
                 if (exist0Salesman == null)
                 {
@@ -1488,12 +1492,15 @@ namespace SelreVik.ServiceInterface
             IDbDataParameter param0AcCompanyID = Db.CreateParam(name: "AcLocationID", value: salesOrderSimple.DocumentHeader.AcLocationID, dbType: DbType.String);
             String compid = Db.Scalar<String>("SELECT AcCompanyID FROM AcLocation WHERE AcLocationID = @AcLocationID", param0AcCompanyID);
 
-            // Once any row has an AccountNoItem, every row is looked up, including rows where it
-            // is blank.
+            // Once any row has an AccountNoItem, every row where it is non-blank is looked up.
             foreach (AcCusSalesOrderDSimple_GST_SGP detailRow in reqDetails)
             {
                 int intItemNo = detailRow.ItemNo;
                 String detailAccountNoItem = detailRow.AccountNoItem;
+                if (String.IsNullOrWhiteSpace(detailAccountNoItem))
+                {
+                    continue;
+                }
                 String strCompanyID = compid;
                 Object exist0Salesman = DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, strCompanyID);
                 if (exist0Salesman == null)
