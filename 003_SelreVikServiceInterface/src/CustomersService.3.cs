@@ -8,6 +8,7 @@ using SelreVik.ServiceModel.Types;
 
 namespace SelreVik.ServiceInterface
 {
+    [Authenticate]
     public class CustomersService : Service
     {
         const int PageCount = 20;
