@@ -121,7 +121,7 @@ namespace SelreVik.ServiceInterface.Helpers
             Action<string, string> dua = (key, targetDesc) =>
             {
                 var target = states.FirstOrDefault(x =>
-                    x.AcEInvoiceAddressStateDesc.Equals(targetDesc, StringComparison.OrdinalIgnoreCase));
+                    string.Equals(x.AcEInvoiceAddressStateDesc, targetDesc, StringComparison.OrdinalIgnoreCase));
 
                 map[Normalize(key)] = target?.AcEInvoiceAddressStateID ?? "17";
             };
