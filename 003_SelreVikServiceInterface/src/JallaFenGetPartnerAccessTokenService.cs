@@ -46,10 +46,12 @@ public class JallaFenGetPartnerAccessTokenService : Service
 
         // Fetch live API key for user    
         var user = Db.Single<UserAuth>(ua => ua.UserName == request.client_id);
-        // Only a key whose Environment is exactly "live" qualifies. The token lifetime is ten
+        // Only an uncancelled, unexpired key whose Environment is exactly "live" qualifies. The token lifetime is ten
         // years from the key's CreatedDate, so a key created four years ago gives an expires_in of
         // about six years in seconds.
-        var apiKey = Db.Single<ServiceStack.Auth.ApiKey>(ak => ak.UserAuthId.ToString() == user.Id.ToString() && ak.Environment == "live");
+        var now = DateTime.UtcNow;
+        var apiKey = Db.Single<ServiceStack.Auth.ApiKey>(ak => ak.UserAuthId.ToString() == user.Id.ToString() && ak.Environment == "live"
+            && ak.CancelledDate == null && (ak.ExpiryDate == null || ak.ExpiryDate > now));
 
         if (apiKey == null)
         {
