@@ -112,7 +112,7 @@ namespace SelreVik.ServiceInterface
 
                 // Receiver
                 ReceiverName = request.receiver?.name,
-                ReceiverPhones = request.receiver?.phones.ToString(),
+                ReceiverPhones = request.receiver?.phones,
                 ReceiverAddress = request.receiver?.address?.address,
                 ReceiverPostcode = request.receiver?.address?.postcode,
                 ReceiverLatitude = request.receiver?.address?.coordinates.latitude.ToString(),
@@ -123,7 +123,7 @@ namespace SelreVik.ServiceInterface
                 ReceiverPoiID = request.receiver?.address?.poiID,
 
                 // Order Ready Estimation
-                AllowChange = request.orderReadyEstimation.allowChange ? "Y" : "N",
+                AllowChange = request.orderReadyEstimation?.allowChange == true ? "Y" : "N",
                 EstimatedOrderReadyTime = ParseDateTime(request.orderReadyEstimation?.estimatedOrderReadyTime),
                 MaxOrderReadyTime = ParseDateTime(request.orderReadyEstimation?.maxOrderReadyTime),
                 NewOrderReadyTime = ParseDateTime(request.orderReadyEstimation?.newOrderReadyTime),
@@ -165,9 +165,10 @@ namespace SelreVik.ServiceInterface
                 new { MerchantID = request.merchantID }
             );
 
-            // The modifier menu must be non-empty even when the order has no modifiers, otherwise
-            // the order is rejected.
-            if (modifiersResult == null || modifiersResult.Count == 0)
+            // The modifier menu must be non-empty when an item carries modifiers, otherwise the
+            // order is rejected.
+            if ((modifiersResult == null || modifiersResult.Count == 0) &&
+                request.items.Any(i => i.modifiers != null && i.modifiers.Count > 0))
             {
                 throw new Exception("No modifiers found for the given MerchantID.");
             }
@@ -185,13 +186,14 @@ namespace SelreVik.ServiceInterface
                     throw new Exception($"Item with ID '{item.id}' not found.");
                 }
 
-                // The existing row is matched by order, menu item and platform item ID, so a
-                // repeated submit updates that row in place. Two lines with the same pair would
-                // both resolve to the same record.
+                // The existing row is matched by order, menu item, platform item ID and ItemNo, so
+                // a repeated submit updates that row in place. Two lines with the same pair keep
+                // separate records.
                 var existingOrderItem = Db.Single<JallaFenOrderItem>(x =>
                     x.OrderId == request.orderID &&
                     x.AcJallaFenItemID == item.id &&
-                    x.JallaFenItemID == item.grabItemID);
+                    x.JallaFenItemID == item.grabItemID &&
+                    x.ItemNo == itemNo);
 
                 string orderItemId = existingOrderItem?.AcJallaFenOrderItemId ?? Guid.NewGuid().ToString();
 
