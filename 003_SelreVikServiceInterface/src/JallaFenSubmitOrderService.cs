@@ -166,7 +166,7 @@ namespace SelreVik.ServiceInterface
                 
                 // Receiver data
                 ReceiverName = request.receiver?.name,
-                ReceiverPhones = request.receiver?.phones.ToString(),
+                ReceiverPhones = request.receiver?.phones,
                 ReceiverAddress = request.receiver?.address?.address,
                 ReceiverPostcode = request.receiver?.address?.postcode,
                 ReceiverLatitude = request.receiver?.address?.coordinates.latitude.ToString(),
@@ -177,7 +177,7 @@ namespace SelreVik.ServiceInterface
                 ReceiverPoiID = request.receiver?.address?.poiID,
 
                 // Order ready estimation
-                AllowChange = request.orderReadyEstimation.allowChange ? "Y" : "N",
+                AllowChange = request.orderReadyEstimation?.allowChange == true ? "Y" : "N",
                 EstimatedOrderReadyTime = ParseDateTime(request.orderReadyEstimation?.estimatedOrderReadyTime),
                 MaxOrderReadyTime = ParseDateTime(request.orderReadyEstimation?.maxOrderReadyTime),
                 NewOrderReadyTime = ParseDateTime(request.orderReadyEstimation?.newOrderReadyTime),
@@ -228,7 +228,7 @@ namespace SelreVik.ServiceInterface
                 "EXEC dbo.pfGetJallaFenMenuCategoriesAndItems @MerchantID", 
                 new { MerchantID = request.merchantID });
 
-            // An empty menu or an empty modifier list throws. This aborts the whole order, and the
+            // An empty menu throws, as does an empty modifier list when an item carries modifiers. This aborts the whole order, and the
             // transaction rolls back because it is disposed without Commit.
             if (itemsResult == null || itemsResult.Count == 0)
                 throw new Exception("No items found for the given MerchantID.");
@@ -237,7 +237,8 @@ namespace SelreVik.ServiceInterface
                 "EXEC dbo.pfGetJallaFenMenuModifiers @MerchantID", 
                 new { MerchantID = request.merchantID });
 
-            if (modifiersResult == null || modifiersResult.Count == 0)
+            if ((modifiersResult == null || modifiersResult.Count == 0) &&
+                request.items.Any(i => i.modifiers != null && i.modifiers.Count > 0))
                 throw new Exception("No modifiers found for the given MerchantID.");
 
             // Get existing items to track ItemStatus (DELETED, UPDATED, etc.)
@@ -255,12 +256,14 @@ namespace SelreVik.ServiceInterface
                 if (itemResult == null)
                     throw new Exception($"Item with ID '{item.id}' not found.");
 
-                // Existing items are matched on OrderId plus both item IDs, not on ItemNo. Items
-                // left out of a resubmission are never removed and keep their old rows.
+                // Existing items are matched on OrderId, both item IDs and ItemNo, so two lines of
+                // the same item keep separate rows. Items left out of a resubmission are never
+                // removed and keep their old rows.
                 var existingItem = Db.Single<JallaFenOrderItem>(x => 
                     x.OrderId == request.orderID && 
                     x.AcJallaFenItemID == item.id && 
-                    x.JallaFenItemID == item.grabItemID);
+                    x.JallaFenItemID == item.grabItemID &&
+                    x.ItemNo == itemNo);
 
                 // Use existing ID if available, otherwise generate a new one
                 string itemId = existingItem?.AcJallaFenOrderItemId ?? Guid.NewGuid().ToString();
