@@ -152,7 +152,7 @@ namespace SelreVik.ServiceInterface
                 DineInTableId = request.dineIn?.tableID,
                 DineInEaterCount = request.dineIn?.eaterCount ?? 0,
                 ReceiverName = request.receiver?.name,
-                ReceiverPhones = request.receiver?.phones.ToString(),
+                ReceiverPhones = request.receiver?.phones,
                 ReceiverAddress = request.receiver?.address?.address,
                 ReceiverPostcode = request.receiver?.address?.postcode,
                 ReceiverLatitude = request.receiver?.address?.coordinates.latitude.ToString(),
@@ -187,12 +187,14 @@ namespace SelreVik.ServiceInterface
             }
 
             var modifiersResult = Db.SqlList<ModifierGroupResult>("EXEC dbo.pfGetJallaFenMenuModifiers @MerchantID", new { MerchantID = request.merchantID });
-            if (modifiersResult == null || modifiersResult.Count == 0)
+            if ((modifiersResult == null || modifiersResult.Count == 0) &&
+                request.items.Any(i => i.modifiers != null && i.modifiers.Count > 0))
             {
                 throw new Exception("No modifiers found for the given MerchantID.");
             }
 
             int itemNo = 1;
+            var savedItemIds = new List<string>();
             foreach (var item in request.items)
             {
                 var matchedItem = itemsResult.FirstOrDefault(x => x.AcJallaFenItemID == item.id);
@@ -202,7 +204,7 @@ namespace SelreVik.ServiceInterface
                 }
 
                 // Check if the order item already exists
-                var existingOrderItem = Db.Single<JallaFenOrderItem>(x => x.OrderId == request.orderID && x.AcJallaFenItemID == item.id);
+                var existingOrderItem = Db.Single<JallaFenOrderItem>(x => x.OrderId == request.orderID && x.AcJallaFenItemID == item.id && x.ItemNo == itemNo);
                 var itemId = existingOrderItem?.AcJallaFenOrderItemId ?? Guid.NewGuid().ToString();
 
                 var orderItem = new JallaFenOrderItem
@@ -223,9 +225,14 @@ namespace SelreVik.ServiceInterface
                 };
 
                 Db.Save(orderItem, references: false);
+                savedItemIds.Add(itemId);
                 SaveOrderItemModifiers(request, orderMId, itemId, itemNo, item.modifiers, modifiersResult);
                 itemNo++;
             }
+
+            // Remove items (and their modifiers) that are no longer part of the order
+            Db.Delete<JallaFenOrderItemModifier>(x => x.AcJallaFenOrderMId == orderMId && !savedItemIds.Contains(x.AcJallaFenOrderItemId));
+            Db.Delete<JallaFenOrderItem>(x => x.AcJallaFenOrderMId == orderMId && !savedItemIds.Contains(x.AcJallaFenOrderItemId));
         }
 
         private void SaveOrderItemModifiers(SubmitOrderRequest request, string orderMId, string itemId, int itemNo, List<SubmitOrderRequest.Modifier> modifiers, List<ModifierGroupResult> modifiersResult)
