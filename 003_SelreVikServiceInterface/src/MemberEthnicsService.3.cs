@@ -17,9 +17,8 @@ namespace SelreVik.ServiceInterface
             var memberEthnic = request.MemberEthnic.ConvertTo<AcMemberEthnic>();
             Db.Save(memberEthnic);
 
-            // The row is read back by the id from the request. Without a client-supplied id the
-            // lookup can return null.
-            var newMemberEthnic = Db.Single<AcMemberEthnic>(x => x.AcMemberEthnicID == request.MemberEthnic.AcMemberEthnicID);
+            // The row is read back by the id assigned on save.
+            var newMemberEthnic = Db.Single<AcMemberEthnic>(x => x.AcMemberEthnicID == memberEthnic.AcMemberEthnicID);
             var response = new CreateMemberEthnicResponse
             {
                 MemberEthnic = newMemberEthnic.ConvertTo<ServiceModel.Types.AcMemberEthnic>()
