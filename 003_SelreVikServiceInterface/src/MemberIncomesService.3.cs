@@ -17,9 +17,9 @@ namespace SelreVik.ServiceInterface
             var memberIncome = request.MemberIncome.ConvertTo<AcMemberIncome>();
             Db.Save(memberIncome);
 
-            // The row is looked up again by the request's id. A missing or absent id makes Single
-            // return null.
-            var newMemberIncome = Db.Single<AcMemberIncome>(x => x.AcMemberIncomeID == request.MemberIncome.AcMemberIncomeID);
+            // The row is looked up again by the saved id, which Save fills in when the database
+            // assigns one.
+            var newMemberIncome = Db.Single<AcMemberIncome>(x => x.AcMemberIncomeID == memberIncome.AcMemberIncomeID);
             var response = new CreateMemberIncomeResponse
             {
                 MemberIncome = newMemberIncome.ConvertTo<ServiceModel.Types.AcMemberIncome>()
