@@ -17,9 +17,9 @@ namespace SelreVik.ServiceInterface
             var memberOccupation = request.MemberOccupation.ConvertTo<AcMemberOccupation>();
             Db.Save(memberOccupation);
 
-            // Reading back uses the id the client supplied, so the response holds null when no row
-            // has that id.
-            var newMemberOccupation = Db.Single<AcMemberOccupation>(x => x.AcMemberOccupationID == request.MemberOccupation.AcMemberOccupationID);
+            // Reading back uses the id of the saved row, which Save fills in for a new insert.
+            var savedId = memberOccupation.AcMemberOccupationID;
+            var newMemberOccupation = Db.Single<AcMemberOccupation>(x => x.AcMemberOccupationID == savedId);
             var response = new CreateMemberOccupationResponse
             {
                 MemberOccupation = newMemberOccupation.ConvertTo<ServiceModel.Types.AcMemberOccupation>()
