@@ -127,6 +127,12 @@ namespace SelreVik.ServiceInterface
                 return ApiResponseFactory.ServerError<CreateMeterReadingResponse>(
                     "No GalsaRo user found in AcUser. Create a user (e.g. 'WEB API') in GalsaRo, or set appSetting 'MeterReadingApi.GalsaRoUserID' to an existing AcUserID. The invoice running-number proc records the requesting user and requires a valid AcUser row.");
 
+            // Number allocation is serialised per company until the number is reserved.
+            var numberLock = "CusInvoiceNo:" + CusInvoiceDocumentDID + ":" + machine.AcCompanyID;
+            Db.ExecuteSql("EXEC sp_getapplock @Resource = @res, @LockMode = 'Exclusive', @LockOwner = 'Session'", new { res = numberLock });
+            string invoiceNumber;
+            try
+            {
             // Obtain the running invoice number for the new invoice.
             var docNum = _docNum.Resolve(Db, CusInvoiceDocumentDID, machine.AcCompanyID, galsaRoUser, readingDate);
             if (docNum == null || string.IsNullOrEmpty(docNum.Number))
@@ -134,7 +140,7 @@ namespace SelreVik.ServiceInterface
                     "Could not obtain a running invoice number for company '" + machine.AcCompanyID + "'.");
 
             // Ensure each line points to the pre-allocated invoice number.
-            var invoiceNumber = docNum.Number;
+            invoiceNumber = docNum.Number;
             foreach (var ln in lines) ln.AcCusInvoiceMID = invoiceNumber;
 
             var invoiceRequest = new CreateCustomerInvoiceSimple
@@ -180,6 +186,11 @@ namespace SelreVik.ServiceInterface
 
             // Reserve the next running number now that the invoice exists.
             ReserveDocumentNumber(docNum.AcDocumentAsID, machine.AcCompanyID, readingDate);
+            }
+            finally
+            {
+                Db.ExecuteSql("EXEC sp_releaseapplock @Resource = @res, @LockOwner = 'Session'", new { res = numberLock });
+            }
 
             var newReadingId = Guid.NewGuid().ToString();
             // The first mono and first colour config supply the baselines. If there is no config
