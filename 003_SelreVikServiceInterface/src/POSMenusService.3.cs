@@ -160,10 +160,10 @@ namespace SelreVik.ServiceInterface
                     // Binding POSModifierGroupCompanyItem
                     foreach (AcPOSMenuCategoryItemAs imenucategoryitemas in ACPOSMenuCategoryItemAsList)
                     {
-                        // Equals is called on the flag itself, so a null IsModifierItemFlow throws
+                        // Equals is called on the literal, so a null IsModifierItemFlow skips
                         // here. Only the exact value "Y" loads modifier groups; any other value,
                         // lowercase included, skips them.
-                        if (imenucategoryitemas.IsModifierItemFlow.Equals("Y"))
+                        if ("Y".Equals(imenucategoryitemas.IsModifierItemFlow))
                         {
                             StringBuilder strSQL_AcPOSModifierGroupCompanyItem = new StringBuilder();
                             // One SQL text is built here and reused for all ten modifier group
