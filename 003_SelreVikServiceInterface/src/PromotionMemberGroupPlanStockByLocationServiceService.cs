@@ -6,6 +6,7 @@ using SelreVik.ServiceModel.Types;
 
 namespace SelreVik.ServiceInterface
 {
+  [Authenticate]
   public class PromotionMemberGroupPlanStockByLocationServiceService:Service
   {
     public PromotionMemberGroupPlanStockByLocationResponse Get(PromotionMemberGroupPlanStockByLocation request)
