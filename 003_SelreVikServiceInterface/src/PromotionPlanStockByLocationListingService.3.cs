@@ -7,6 +7,7 @@ using SelreVik.ServiceModel.Types;
 
 namespace SelreVik.ServiceInterface
 {
+  [Authenticate]
   public class PromotionPlanStockByLocationListingService:Service
   {
     public PromotionPlanStockByLocationListingResponse Get(PromotionPlanStockByLocationListing request)
