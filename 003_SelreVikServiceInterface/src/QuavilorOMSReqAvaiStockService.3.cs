@@ -17,6 +17,8 @@ namespace SelreVik.ServiceInterface
     [Authenticate]
     public class QuavilorOMSReqAvaiStockService : Service
     {
+        private static readonly object oDocumentNumberLock = new object();
+
         public QuavilorOMSReqAvaiStockService()
         {
         }
@@ -156,6 +158,8 @@ namespace SelreVik.ServiceInterface
             // Only confirm flag "R" reserves a document number and later saves a document. Any
             // other value runs the same checks as a dry run and answers with an empty reservation
             // number.
+            lock (oDocumentNumberLock)
+            {
             if (ReqHeader_ConfirmFlag == "R")
             {
                 IDbCommand iDbCmdPON = Db.CreateCommand();
@@ -356,6 +360,7 @@ namespace SelreVik.ServiceInterface
                     available_res.available_res_items = Response_available_res_items;
                     return new QuavilorOMSReqAvaiStockResponse { available_res = available_res };
                 }
+            }
             }
         }
 
