@@ -168,7 +168,6 @@ namespace SelreVik.ServiceInterface
                     {
                         Db.Save<AcStockIssueD>(_AcStockIssueD);
                     }
-                    _dbTransaction.Commit();
                 }
                 catch (Exception ex)
                 {
@@ -180,9 +179,8 @@ namespace SelreVik.ServiceInterface
 
 
                 #region Quavilor OMS Request
-                // From here the stock issue is already committed. The fulfilment save runs outside
-                // any transaction, and a failure in the second transaction below does not undo the
-                // committed issue.
+                // The stock issue is not committed yet. The fulfilment and the copied rows below
+                // join its transaction, so a failure below undoes the issue as well.
                 AcQuavilorOMSV2Fulfillment _AcQuavilorOMSV2Fulfillment = new AcQuavilorOMSV2Fulfillment();
                 _AcQuavilorOMSV2Fulfillment = Construct_AcQuavilorOMSV2Fulfillment(quavilorOMS_ExtraRemark2, ReserveDocumentNumberDID);
                 Db.Save<AcQuavilorOMSV2Fulfillment>(_AcQuavilorOMSV2Fulfillment);
@@ -198,9 +196,6 @@ namespace SelreVik.ServiceInterface
                     request_message_id,
                     quavilorOMS_ExtraRemark2);
 
-                // A new transaction with the default isolation level; the copied master and
-                // details are saved all or nothing.
-                _dbTransaction = Db.OpenTransaction();
                 try
                 {
                     Db.Save<AcQuavilorOMSV2_AcStockIssueM>(_AcQuavilorOMSV2_AcStockIssueM);
@@ -219,8 +214,8 @@ namespace SelreVik.ServiceInterface
                 }
                 #endregion
 
-                // Posting runs only after both transactions committed, so the posting procedure
-                // sees the saved document lines.
+                // Posting runs only after the transaction committed, so the posting procedure sees
+                // the saved document lines.
                 DoDocumentPosting(ReserveDocumentNumberDID);
 
                 _responseBuilder = new QuavilorOMSReqAvaiStockV2Response_Builder().SetReserveSuccessCode(ReserveDocumentNumberDID, availableItems);
