@@ -120,7 +120,7 @@ namespace SelreVik.ServiceInterface
             // 1.0 Attach Basic
             callbackResult.nbcb = request.nbcb;
 
-            float fltNumberResult = float.Parse(request.amount);
+            float fltNumberResult = float.Parse(request.amount, CultureInfo.InvariantCulture);
             callbackResult.amount = fltNumberResult;
 
             callbackResult.orderid = request.orderid;
