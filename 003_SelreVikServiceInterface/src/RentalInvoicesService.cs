@@ -149,6 +149,15 @@ namespace SelreVik.ServiceInterface
                 return ApiResponseFactory.ServerError<CreateRentalInvoiceResponse>(
                     "No GalsaRo user found in AcUser. Create a user (e.g. 'WEB API') in GalsaRo, or set appSetting 'MeterReadingApi.GalsaRoUserID' to an existing AcUserID.");
 
+            // Requests for the same company's invoice numbers run one at a time from reading the
+            // number until it has been advanced.
+            var numberLock = "CusInvoiceNo:" + CusInvoiceDocumentDID + ":" + ctx.AcCompanyID;
+            var lockResult = Db.Scalar<int>("DECLARE @res int; EXEC @res = sp_getapplock @Resource = @r, @LockMode = 'Exclusive', @LockOwner = 'Session'; SELECT @res", new { r = numberLock });
+            if (lockResult < 0)
+                return ApiResponseFactory.ServerError<CreateRentalInvoiceResponse>(
+                    "Could not obtain a running invoice number for company '" + ctx.AcCompanyID + "'.");
+            try
+            {
             // Running invoice number for the document.
             var numbers = _docNum.Resolve(Db, CusInvoiceDocumentDID, ctx.AcCompanyID, user, accYear);
             // The number is only read at this point, not advanced. A null result or an empty
@@ -254,6 +263,11 @@ namespace SelreVik.ServiceInterface
             resp.HttpStatusCode = 201;
 
             return resp;
+            }
+            finally
+            {
+                Db.ExecuteSql("EXEC sp_releaseapplock @Resource = @r, @LockOwner = 'Session'", new { r = numberLock });
+            }
         }
 
         /// <summary>
