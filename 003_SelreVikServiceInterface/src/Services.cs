@@ -125,8 +125,8 @@ namespace SelreVik.ServiceInterface
 			DocInsertToSave.DocumentRemark = docHeader.DocumentRemark;
 			DocInsertToSave.ExtraRemark1 = docHeader.ExtraRemark1;
 			DocInsertToSave.ExtraRemark2 = docHeader.ExtraRemark2;
-			DocInsertToSave.ExtraRemark3 = docHeader.ExtraRemark2;
-			DocInsertToSave.ExtraRemark4 = docHeader.ExtraRemark3;
+			DocInsertToSave.ExtraRemark3 = docHeader.ExtraRemark3;
+			DocInsertToSave.ExtraRemark4 = docHeader.ExtraRemark4;
 			DocInsertToSave.DocumentNote = "";
 			DocInsertToSave.IsCancel = "N";
 			DocInsertToSave.CreateBy = CreateEditBy;
@@ -169,6 +169,7 @@ namespace SelreVik.ServiceInterface
 											var fail = new ValidationFailure(propertyName, message, docHeader.AcStockIssueMID, "RecordNotExists");
 											context.AddFailure(fail);
 										});
+					continue;
 				}
 
 				var docDetInsertToSave = new AcStockIssueD();
@@ -211,6 +212,12 @@ namespace SelreVik.ServiceInterface
 				docDetInsertToSave.StockBarcode = validatedAcStockCompany[0].StockBarcode;
 				docDetInsertToSave.ItemRemark3 = "";
 				DetInsertToSave.Add(docDetInsertToSave);
+			}
+
+			validationResults = stockIssueSimpleValidator.Validate(request.StockIssue);
+			if (!validationResults.IsValid)
+			{
+				throw validationResults.ToException(); // This exception will be caught by ValidationFeature.
 			}
 
 			// The 600-second timeout is set on this connection before the transaction, so it also
