@@ -114,8 +114,8 @@ namespace SelreVik.ServiceInterface
             stockAdjustmentM.DocumentRemark = docHeader.DocumentRemark;
             stockAdjustmentM.ExtraRemark1 = docHeader.ExtraRemark1;
             stockAdjustmentM.ExtraRemark2 = docHeader.ExtraRemark2;
-            stockAdjustmentM.ExtraRemark3 = docHeader.ExtraRemark2;
-            stockAdjustmentM.ExtraRemark4 = docHeader.ExtraRemark3;
+            stockAdjustmentM.ExtraRemark3 = docHeader.ExtraRemark3;
+            stockAdjustmentM.ExtraRemark4 = docHeader.ExtraRemark4;
             stockAdjustmentM.DocumentNote = "";
             stockAdjustmentM.IsCancel = "N";
             stockAdjustmentM.CreateBy = bizSessionID;
@@ -209,7 +209,7 @@ namespace SelreVik.ServiceInterface
                 stockAdjustmentD.ItemPlusMinus = adjustmentTypes[0].PlusMinus;
                 stockAdjustmentD.ItemAdjustmentFactor = adjustmentTypes[0].AdjustmentFactor;
                 stockAdjustmentD.ItemUnitCost = stocks[0].StockCost;
-                stockAdjustmentD.ItemAdjustmentFactor = 0;
+                stockAdjustmentD.ItemAdjustmentFactor = adjustmentTypes[0].AdjustmentFactor;
 
                 List<StockWithItemUnitPrice> stockSellingPriceds = null;
                 stockAdjustmentD.ItemUnitPrice = 0;
