@@ -114,8 +114,8 @@ namespace SelreVik.ServiceInterface
             addUpdDoc.DocumentRemark = docHeader.DocumentRemark; //string
             addUpdDoc.ExtraRemark1 = docHeader.ExtraRemark1; //string
             addUpdDoc.ExtraRemark2 = docHeader.ExtraRemark2; //string
-            addUpdDoc.ExtraRemark3 = docHeader.ExtraRemark2; //string
-            addUpdDoc.ExtraRemark4 = docHeader.ExtraRemark3; //string
+            addUpdDoc.ExtraRemark3 = docHeader.ExtraRemark3; //string
+            addUpdDoc.ExtraRemark4 = docHeader.ExtraRemark4; //string
             addUpdDoc.DocumentNote = ""; //string
             // New documents start as not cancelled.
             addUpdDoc.IsCancel = "N"; //string
@@ -204,10 +204,10 @@ namespace SelreVik.ServiceInterface
                 addUpdOrder_D1.AcStockID = detRow.AcStockID; //string
                 addUpdOrder_D1.AcStockUOMID = detRow.AcStockUOMID; //string
                 addUpdOrder_D1.AcRFIDCyrivelStockAdjustmentTypeID = docHeader.DefaultAcRFIDCyrivelStockAdjustmentTypeID.ToUpper(); //string
+                addUpdOrder_D1.ItemAdjustmentFactor = 0;
                 addUpdOrder_D1.ItemPlusMinus = tmpStockAdjustmentType_UnitCost[0].PlusMinus; //int
                 addUpdOrder_D1.ItemAdjustmentFactor = tmpStockAdjustmentType_UnitCost[0].AdjustmentFactor; //int
                 addUpdOrder_D1.ItemUnitCost = acvw_AcStockCompanys[0].StockCost; //decimal
-                addUpdOrder_D1.ItemAdjustmentFactor = 0;
                 List<StockWithItemUnitPrice> sWIUP = null;
                 addUpdOrder_D1.ItemUnitPrice = Decimal.Zero; //decimal
                 addUpdOrder_D1.ItemQuantity = detRow.ItemQuantity; //decimal
