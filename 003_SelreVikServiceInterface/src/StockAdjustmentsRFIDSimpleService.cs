@@ -171,7 +171,7 @@ namespace SelreVik.ServiceInterface
                         AcStockUOMID = item.AcStockUOMID,
                         AcRFIDCyrivelStockAdjustmentTypeID = dataHeader.DefaultAcRFIDCyrivelStockAdjustmentTypeID,
                         ItemPlusMinus = itemTypePlusMinus.PlusMinus,
-                        ItemAdjustmentFactor = 0,
+                        ItemAdjustmentFactor = itemTypePlusMinus.AdjustmentFactor,
                         ItemUnitCost = currentStockItem.StockCost,
                         ItemUnitPrice = 0,
                         ItemQuantity = item.ItemQuantity,
