@@ -699,7 +699,7 @@ namespace SelreVik
 
         private void SetTrayNotifyIconText()
         {
-            string strCompanyName = System.Configuration.ConfigurationManager.AppSettings["CustomerName"].ToString();
+            string strCompanyName = System.Configuration.ConfigurationManager.AppSettings["CustomerName"];
             string strPortNumber = this.GetPortNumberStringFromConfig();
 
             string strTrayIconText =
