@@ -25,7 +25,7 @@ namespace SelreVik
             new AppHost().Init().Start(selfHostIP_Init);
 
             string solutionProviderCompanyName = ConfigurationManager.AppSettings["SolutionProviderCompanyName"].ToString();
-            string customerName = ConfigurationManager.AppSettings["CustomerName"].ToString();
+            string customerName = ConfigurationManager.AppSettings["CustomerName"];
             string databaseName = ConfigurationManager.AppSettings["DatabaseName"].ToString();
             string strConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
 
