@@ -715,7 +715,7 @@ namespace SelreVik
                             // A batch ends at each line that starts with GO, in any letter case.
                             // Those two letters are dropped, and the rest of that line begins the
                             // next piece.
-                            Regex splitter = new Regex(@"^GO", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+                            Regex splitter = new Regex(@"^[ \t]*GO[ \t]*\r?$", RegexOptions.IgnoreCase | RegexOptions.Multiline);
                             string[] commands = splitter.Split(System.IO.File.ReadAllText(aFileName));
 
                             string aErrorMessage = string.Empty;
