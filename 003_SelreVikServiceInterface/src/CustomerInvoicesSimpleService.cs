@@ -277,8 +277,8 @@ namespace SelreVik.ServiceInterface
             headerRow.ExportDeclarationNumber = "";
             headerRow.ExtraRemark1 = docHeader.ExtraRemark1;
             headerRow.ExtraRemark2 = docHeader.ExtraRemark2;
-            headerRow.ExtraRemark3 = docHeader.ExtraRemark2;
-            headerRow.ExtraRemark4 = docHeader.ExtraRemark3;
+            headerRow.ExtraRemark3 = docHeader.ExtraRemark3;
+            headerRow.ExtraRemark4 = docHeader.ExtraRemark4;
             headerRow.IsCancel = "N";
             headerRow.IsEnableGST = "N";
             headerRow.IsEnableSLT = "N";
@@ -642,7 +642,6 @@ namespace SelreVik.ServiceInterface
                 headerRow.EInvoiceBillingPeriodStartDate = null;
                 headerRow.EInvoiceBillingPeriodEndDate = null;
 
-                headerRow.AcEInvoiceItemTaxTypeID_Document = string.Empty;
                 headerRow.EInvoiceDocumentTaxAmountPerTaxType = 0;
                 headerRow.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0;
                 headerRow.EInvoiceDocumentTaxExemptionDetails = null;
