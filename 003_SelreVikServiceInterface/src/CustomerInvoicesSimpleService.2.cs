@@ -245,8 +245,8 @@ namespace SelreVik.ServiceInterface
             doc.ExportDeclarationNumber = "";
             doc.ExtraRemark1 = docHeader.ExtraRemark1;
             doc.ExtraRemark2 = docHeader.ExtraRemark2;
-            doc.ExtraRemark3 = docHeader.ExtraRemark2;
-            doc.ExtraRemark4 = docHeader.ExtraRemark3;
+            doc.ExtraRemark3 = docHeader.ExtraRemark3;
+            doc.ExtraRemark4 = docHeader.ExtraRemark4;
             doc.IsCancel = "N";
             // GST, SLT and SVT are all disabled, which is why each with-GST and without-GST pair
             // below holds the same value and the GST amounts are zero.
@@ -670,9 +670,6 @@ namespace SelreVik.ServiceInterface
             doc.AcEInvoiceBillingFrequencyID = null;
             doc.EInvoiceBillingPeriodStartDate = null;
             doc.EInvoiceBillingPeriodEndDate = null;
-            // The document-level tax type is set to empty here whatever the flow branch above
-            // assigned to it.
-            doc.AcEInvoiceItemTaxTypeID_Document = string.Empty;
             doc.EInvoiceDocumentTaxAmountPerTaxType = 0m;
             doc.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0m;
             doc.EInvoiceDocumentTaxExemptionDetails = null;
