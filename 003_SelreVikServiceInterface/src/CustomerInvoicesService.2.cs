@@ -19,6 +19,8 @@ namespace SelreVik.ServiceInterface
             var docHeader = request.CustomerInvoice.DocumentHeader.ConvertTo<AcCusInvoiceM>();
             var docDetails = request.CustomerInvoice.DocumentDetails.ConvertTo<List<AcCusInvoiceD>>();
 
+            using (var trans = Db.OpenTransaction())
+            {
             Db.Save(docHeader, references: false);
 
 
@@ -30,12 +32,15 @@ namespace SelreVik.ServiceInterface
 
             //Call Post Customer Invoice stored procedure to post customer invoice
             var cmd = Db.CreateCommand();
+            cmd.Transaction = trans.ToDbTransaction();
             cmd.CommandText = "pfPostCusInvoice";
             cmd.CommandType = CommandType.StoredProcedure;
 
             var param = Db.CreateParam("DocumentNumber", docHeader.AcCusInvoiceMID);
             cmd.Parameters.Add(param as System.Data.IDbDataParameter);
             cmd.ExecNonQuery();
+            trans.Commit();
+            }
 
 
             var customerInvoice = new CustomerInvoice();
