@@ -321,6 +321,26 @@ namespace SelreVik.Tests.Api
             Assert.Equal("SLT10 10", Scalar("SELECT AcTaxID || ' ' || CAST(ItemGSTPercent AS INT) FROM AcCusInvoiceD WHERE AcCusInvoiceMID = @p0 AND ItemNo = 2", no));
         }
 
+        // Invoice: the four extra remarks are stored as sent; with e-invoicing (plain and currency invoice) the document keeps
+        // the tax type of its flow (06 for the seeded customer's "Ready to Submit") and a line takes its stock's tax type (01).
+        [Theory]
+        [InlineData("CustomerInvoices/simple", true)]
+        [InlineData("CustomerInvoices/Currency/simple", true)]
+        [InlineData("CustomerInvoices/GST/SGP/simple", false)]
+        [InlineData("CustomerInvoices/GST/SGP/Currency/simple", false)]
+        public void Invoice_keeps_extra_remarks_and_e_invoice_tax_types(string path, bool eInvoice)
+        {
+            var no = NewNo("ER");
+            var body = Payload(path, "CustomerInvoice", "AcCusInvoiceMID", no);
+            var header = (Dictionary<string, object>)((Dictionary<string, object>)body["CustomerInvoice"])["DocumentHeader"];
+            for (int i = 1; i <= 4; i++) header["ExtraRemark" + i] = "Remark " + i;
+            Stored(Send(HttpMethod.Post, path, body), "CustomerInvoice");
+            Assert.Equal("Remark 1|Remark 2|Remark 3|Remark 4", Scalar("SELECT ExtraRemark1 || '|' || ExtraRemark2 || '|' || ExtraRemark3 || '|' || ExtraRemark4 FROM AcCusInvoiceM WHERE AcCusInvoiceMID = @p0", no));
+            if (!eInvoice) return;
+            Assert.Equal("06", Scalar("SELECT AcEInvoiceItemTaxTypeID_Document FROM AcCusInvoiceM WHERE AcCusInvoiceMID = @p0", no));
+            Assert.Equal("01", Scalar("SELECT AcEInvoiceItemTaxTypeID FROM AcCusInvoiceD WHERE AcCusInvoiceMID = @p0 AND ItemNo = 1", no));
+        }
+
         // Cash sale: service tax on top of each line makes the bill (100 + 8, 50 + 4); the payments must cover the bill sent.
         [Theory]
         [InlineData(162, "200")]
