@@ -229,6 +229,51 @@ namespace SelreVik.Tests.Api
             Assert.Equal(0, Count(headerTable, key, "NONE" + no));
         }
 
+        // Create and re-create store the four extra remarks in their own fields and the line discount (4.00) as the discount.
+        [Theory]
+        [MemberData(nameof(ReCreates))]
+        public void ReCreate_keeps_the_extra_remarks_and_line_discounts(string path, string recreate, string wrapper, string key, string headerTable, string detailTable)
+        {
+            var no = NewNo("K");
+            foreach (var run in new[] { "A", "B" })
+            {
+                var body = Payload(path, wrapper, key, no);
+                var header = (Dictionary<string, object>)((Dictionary<string, object>)body[wrapper])["DocumentHeader"];
+                for (int i = 1; i <= 4; i++) header["ExtraRemark" + i] = run + i;
+                Stored(Send(HttpMethod.Post, run == "A" ? path : recreate + no, body), wrapper);
+                Assert.Equal(run + "1 " + run + "2 " + run + "3 " + run + "4", Scalar("SELECT ExtraRemark1 || ' ' || ExtraRemark2 || ' ' || ExtraRemark3 || ' ' || ExtraRemark4 FROM " + headerTable + " WHERE " + key + " = @p0", no));
+                Assert.Equal(4m, Convert.ToDecimal(Scalar("SELECT ItemDiscountAmountWithoutGST FROM " + detailTable + " WHERE " + key + " = @p0 AND ItemNo = 2", no)));
+            }
+        }
+
+        // A line that leaves its department, job or account blank takes the company default while another line names
+        // them; an unknown line department or job is refused even with a blank header (where lines may set their own).
+        [Theory]
+        [InlineData("CustomerSalesOrders/simple", "blank", "200")]
+        [InlineData("CustomerSalesOrders/GST/SGP/simple", "blank", "200")]
+        [InlineData("CustomerSalesOrders/GST/SGP/Currency/simple", "blank", "200")]
+        [InlineData("CustomerSalesOrders/GST/SGP/simple", "unknown", "400")]
+        [InlineData("CustomerSalesOrders/GST/SGP/Currency/simple", "unknown", "400")]
+        public void Sales_order_line_department_job_and_account(string path, string kind, string status)
+        {
+            var no = NewNo("D");
+            var body = Payload(path, "CustomerSalesOrder", "AcCusSalesOrderMID", no);
+            var doc = (Dictionary<string, object>)body["CustomerSalesOrder"];
+            var line = ((List<Dictionary<string, object>>)doc["DocumentDetails"])[0];
+            var header = (Dictionary<string, object>)doc["DocumentHeader"];
+            if (kind == "blank")
+            {
+                header["AcAccountDepartmentID"] = "GEN"; header["AcAccountJobID"] = "GEN";
+                line["AcAccountDepartmentID"] = "GEN"; line["AcAccountJobID"] = "GEN"; line["AccountNoItem"] = "500-000";
+            }
+            else { line["AcAccountDepartmentID"] = "NODEPT"; line["AcAccountJobID"] = "NOJOB"; }
+            var answer = Send(HttpMethod.Post, path, body);
+            Assert.Equal(status, answer["Status"]);
+            if (kind == "unknown") Assert.Contains("AcAccountDepartmentID ID: NODEPT", answer.ToJson());
+            if (kind == "unknown") Assert.Contains("AcAccountJobID ID: NOJOB", answer.ToJson());
+            Assert.Equal(status == "200" ? 2 : 0, Count("AcCusSalesOrderD", "AcCusSalesOrderMID", no));
+        }
+
         [Theory]
         [InlineData("CustomerSalesOrders/simple", "CustomerSalesOrders/simple/cancel/", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM")]
         [InlineData("CustomerSalesOrders/Currency/simple", "CustomerSalesOrders/Currency/simple/cancel/", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM")]
