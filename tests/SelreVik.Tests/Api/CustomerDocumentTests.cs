@@ -163,6 +163,49 @@ namespace SelreVik.Tests.Api
             Assert.Equal(2, Count(detailTable, key, no));
         }
 
+        // The four extra remarks are stored each in its own field.
+        [Theory]
+        [InlineData("CustomerCreditNotes/simple", "CustomerCreditNote", "AcCusCreditNoteMID", "AcCusCreditNoteM")]
+        [InlineData("CustomerDebitNotes/simple", "CustomerDebitNote", "AcCusDebitNoteMID", "AcCusDebitNoteM")]
+        [InlineData("CustomerRefundNotes/simple", "CustomerRefundNote", "AcCusRefundNoteMID", "AcCusRefundNoteM")]
+        [InlineData("CustomerDeliveryOrders/simple", "CustomerDeliveryOrder", "AcCusDeliveryOrderMID", "AcCusDeliveryOrderM")]
+        public void Create_keeps_the_four_extra_remarks(string path, string wrapper, string key, string headerTable)
+        {
+            var no = NewNo("RM");
+            var body = Payload(path, wrapper, key, no);
+            var header = (Dictionary<string, object>)((Dictionary<string, object>)body[wrapper])["DocumentHeader"];
+            for (int i = 1; i <= 4; i++) header["ExtraRemark" + i] = "Remark " + i;
+            Stored(Send(HttpMethod.Post, path, body), wrapper);
+            Assert.Equal("Remark 1|Remark 2|Remark 3|Remark 4", Scalar("SELECT ExtraRemark1 || '|' || ExtraRemark2 || '|' || ExtraRemark3 || '|' || ExtraRemark4 FROM " + headerTable + " WHERE " + key + " = @p0", no));
+        }
+
+        // A note sent in the Ready to Submit flow keeps that flow's document tax type (06).
+        [Theory]
+        [InlineData("CustomerCreditNotes/simple", "CustomerCreditNote", "AcCusCreditNoteMID", "AcCusCreditNoteM")]
+        [InlineData("CustomerDebitNotes/simple", "CustomerDebitNote", "AcCusDebitNoteMID", "AcCusDebitNoteM")]
+        [InlineData("CustomerRefundNotes/simple", "CustomerRefundNote", "AcCusRefundNoteMID", "AcCusRefundNoteM")]
+        public void Note_keeps_the_document_tax_type_of_its_e_invoice_flow(string path, string wrapper, string key, string headerTable)
+        {
+            var no = NewNo("ET");
+            var body = Payload(path, wrapper, key, no);
+            ((Dictionary<string, object>)((Dictionary<string, object>)body[wrapper])["DocumentHeader"])["AcEInvoiceDocumentFlowID"] = "Ready to Submit";
+            Stored(Send(HttpMethod.Post, path, body), wrapper);
+            Assert.Equal("Ready to Submit 06", Scalar("SELECT AcEInvoiceDocumentFlowID || ' ' || AcEInvoiceItemTaxTypeID_Document FROM " + headerTable + " WHERE " + key + " = @p0", no));
+        }
+
+        // A delivery order line stores its discount (4.00) as the discount with and without tax, and the local net
+        // amount is the net amount of the lines even when the header's net amount is not sent.
+        [Fact]
+        public void Delivery_order_stores_the_line_discount_and_the_local_net_amount()
+        {
+            var no = NewNo("DD");
+            var body = Payload("CustomerDeliveryOrders/simple", "CustomerDeliveryOrder", "AcCusDeliveryOrderMID", no);
+            ((Dictionary<string, object>)((Dictionary<string, object>)body["CustomerDeliveryOrder"])["DocumentHeader"]).Remove("DocumentNetAmount");
+            Stored(Send(HttpMethod.Post, "CustomerDeliveryOrders/simple", body), "CustomerDeliveryOrder");
+            Assert.Equal("4 4", Scalar("SELECT CAST(ItemDiscountAmountWithGST AS TEXT) || ' ' || CAST(ItemDiscountAmountWithoutGST AS TEXT) FROM AcCusDeliveryOrderD WHERE AcCusDeliveryOrderMID = @p0 AND ItemNo = 2", no));
+            Assert.Equal(150m, Convert.ToDecimal(Scalar("SELECT DocumentLocalNetAmount FROM AcCusDeliveryOrderM WHERE AcCusDeliveryOrderMID = @p0", no)));
+        }
+
         public static IEnumerable<object[]> Rejections() => Creates().SelectMany(c => new[] { "duplicate", "customer", "stock" }.Select(k => new[] { c[0], c[1], c[2], c[3], c[4], k }));
 
         // A duplicate number, an unknown customer or an unknown stock: the service's own validation error, nothing (more) written.
@@ -315,6 +358,55 @@ namespace SelreVik.Tests.Api
         }
 
 
+        // After a receipt applied 100.00 of a 150.00 invoice, a receipt or a credit note may apply the 50.00 left, not 60.00.
+        [Theory]
+        [InlineData("CustomerReceipts/simple", "CustomerReceipt", "AcCusReceiptMID", "DocumentDetails")]
+        [InlineData("CustomerCreditNotes/simple", "CustomerCreditNote", "AcCusCreditNoteMID", "DocumentKnockOffDetails")]
+        public void Knock_off_cannot_apply_more_than_the_balance_left(string path, string wrapper, string key, string rows)
+        {
+            string invoice = NewInvoice(), first = NewNo("OR");
+            var header = new Dictionary<string, object> { { "AcCusReceiptMID", first }, { "AcCustomerID", "300-C0001" }, { "AcLocationID", "HQ" }, { "DocumentDate", DateTime.Today }, { "AcSalesmanID", "S01" },
+                { "DocumentItemCurrencyAmount", 150m }, { "DocumentItemCurrencyAppliedAmount", 100m }, { "DocumentPaymentCurrencyAmount", 100m } };
+            Func<string, string, decimal, Dictionary<string, object>> line = (k, no, applied) => new Dictionary<string, object> { { k, no }, { "ItemNo", 1 }, { "MatchType", "Customer Invoice" }, { "MatchDocumentNo", invoice }, { "ItemRemark1", "Pay " + invoice },
+                { "ItemCurrencyAmount", 150m }, { "ItemCurrencyAppliedAmount", applied }, { "ItemCurrencyBalanceAmount", 150m - applied } };
+            var pay = new[] { new Dictionary<string, object> { { "AcCusReceiptMID", first }, { "ItemNo", 1 }, { "AcBillPaymentMethodID", "BANK" }, { "ItemRemark1", "Transfer" }, { "ItemCurrencyPaymentAmount", 100m } } };
+            Stored(Send(HttpMethod.Post, "CustomerReceipts/simple", Doc("CustomerReceipt", header, new[] { line("AcCusReceiptMID", first, 100m) }, pay)), "CustomerReceipt");
+
+            foreach (var applied in new[] { 60m, 50m })
+            {
+                var no = NewNo("KO");
+                Dictionary<string, object> body;
+                if (wrapper == "CustomerReceipt")
+                {
+                    header["AcCusReceiptMID"] = no; header["DocumentItemCurrencyAppliedAmount"] = applied; header["DocumentPaymentCurrencyAmount"] = applied;
+                    body = Doc(wrapper, header, new[] { line(key, no, applied) }, new[] { new Dictionary<string, object> { { key, no }, { "ItemNo", 1 }, { "AcBillPaymentMethodID", "BANK" }, { "ItemRemark1", "Transfer" }, { "ItemCurrencyPaymentAmount", applied } } });
+                }
+                else
+                {
+                    body = Payload(path, wrapper, key, no);
+                    ((Dictionary<string, object>)body[wrapper])[rows] = new[] { line(key, no, applied) };
+                }
+                var answer = Send(HttpMethod.Post, path, body);
+                if (applied == 60m)
+                {
+                    Assert.Contains("Applied amount shouldn't greater than outstanding amount. Match Type: Customer Invoice; Match Doucment Number: " + invoice + "; Balance Amount: 50.00", answer.ToJson());
+                    Assert.Equal(0, Count(wrapper == "CustomerReceipt" ? "AcCusReceiptM" : "AcCusCreditNoteM", key, no));
+                }
+                else Stored(answer, wrapper);
+            }
+        }
+
+        // A credit note sent without any knock-off list is saved with its lines.
+        [Fact]
+        public void Credit_note_without_knock_offs_is_saved()
+        {
+            var no = NewNo("CN");
+            var body = Payload("CustomerCreditNotes/simple", "CustomerCreditNote", "AcCusCreditNoteMID", no);
+            ((Dictionary<string, object>)body["CustomerCreditNote"]).Remove("DocumentKnockOffDetails");
+            Stored(Send(HttpMethod.Post, "CustomerCreditNotes/simple", body), "CustomerCreditNote");
+            Assert.Equal(2, Count("AcCusCreditNoteD", "AcCusCreditNoteMID", no));
+        }
+
         // The deprecated full invoice saves the rows as sent (the caller fills every column) and posts them with pfPostCusInvoice.
         [Fact]
         public void Deprecated_full_invoice_is_saved_as_sent()
@@ -414,6 +506,41 @@ namespace SelreVik.Tests.Api
             Assert.Equal(12m, Convert.ToDecimal(Scalar("SELECT AmountGST FROM AcCSM WHERE DocumentNo = @p0", no)));
         }
 
+        // Every taxed line is checked, also after an untaxed line and for a tax code already seen on an earlier line.
+        [Theory]
+        [InlineData(null, 0, "BOGUS", 4, "value do not exist in AcTax. AcTaxID: BOGUS")]
+        [InlineData("SVT8", 8, "SVT8", 0, "have tax percent, but 'ItemTotalWithTax' is not more than 'ItemTotalPrice'")]
+        public void Cash_sale_checks_the_tax_of_every_line(string firstTax, int firstAmount, string secondTax, int secondAmount, string message)
+        {
+            var no = NewNo("CT");
+            var body = Payload("CustomerCashSales/simple", "CustomerCashSale", "DocumentNo", no);
+            var doc = (Dictionary<string, object>)body["CustomerCashSale"];
+            var lines = (List<Dictionary<string, object>>)doc["DocumentDetails"];
+            lines[0]["AcTaxID"] = firstTax; lines[0]["ItemGSTAmount"] = (decimal)firstAmount;
+            lines[1]["AcTaxID"] = secondTax; lines[1]["ItemGSTAmount"] = (decimal)secondAmount;
+            var bill = 150m + firstAmount + secondAmount;
+            ((Dictionary<string, object>)doc["DocumentHeader"])["AmountNet"] = bill;
+            ((Dictionary<string, object>[])doc["DocumentPaymentDetails"])[0]["Amount"] = bill;
+            var answer = Send(HttpMethod.Post, "CustomerCashSales/simple", body);
+            Assert.Equal("400", answer["Status"]);
+            Assert.Contains(message, answer.ToJson());
+            Assert.Equal(0, Count("AcCSM", "DocumentNo", no));
+        }
+
+        // A payment row is stored under the sale's number even when it names another, and counts as the type of its
+        // payment code (CARD), not the type the row names.
+        [Fact]
+        public void Cash_sale_payment_takes_the_sale_number_and_the_type_of_its_code()
+        {
+            var no = NewNo("CP");
+            var body = Payload("CustomerCashSales/simple", "CustomerCashSale", "DocumentNo", no);
+            var payment = ((Dictionary<string, object>[])((Dictionary<string, object>)body["CustomerCashSale"])["DocumentPaymentDetails"])[0];
+            payment["DocumentNo"] = "X" + no; payment["AcPaymentCode"] = "CARD";
+            var stored = Stored(Send(HttpMethod.Post, "CustomerCashSales/simple", body), "CustomerCashSale");
+            Assert.Equal("CARD", Assert.Single(stored.ArrayObjects("DocumentPaymentDetails"))["AcPaymentCode"]);
+            Assert.Equal("0 150 0", Scalar("SELECT CAST(AmountCash AS INT) || ' ' || CAST(AmountCard AS INT) || ' ' || CAST(AmountOther AS INT) FROM AcCSM WHERE DocumentNo = @p0", no));
+        }
+
         // A serial-numbered stock (seeded STK0003) needs one serial per unit; the serials are saved with the document.
         [Theory]
         [InlineData("CustomerDeliveryOrders/simple", "CustomerDeliveryOrder", "AcCusDeliveryOrderMID", "AcCusDeliveryOrderDSerial", "SN-0001", "200")]
@@ -465,6 +592,7 @@ namespace SelreVik.Tests.Api
             Assert.Equal(new[] { "SN-0001", "SN-0002" }, serials(""));
             Assert.Equal(new[] { "SN-0001", "SN-0002" }, serials("&ItemNo=1"));
             Assert.Empty(serials("&ItemNo=2"));
+            Assert.Equal("200", Send(HttpMethod.Get, "json/reply/CustomerDeliveryOrderSerialNos?AcCusDeliveryOrderMID=" + serial + "&ItemNo=9")["Status"]);
         }
 
         // The deprecated sales order listing: every order with its lines and the highest SortKey as Key; sending the Key
