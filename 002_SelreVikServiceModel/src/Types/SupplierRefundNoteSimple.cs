@@ -47,8 +47,10 @@ namespace SelreVik.ServiceModel.Types
     {
         public SupplierRefundNoteSimple_Add_Validator()
         {
-            // Header rules for adding a note. They reach into DocumentHeader without a null check,
-            // so a request with no header is not covered by these rules.
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
+            // Header rules for adding a note.
             RuleFor(f => f.DocumentHeader.AcSupRefundNoteMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcSupplierID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
@@ -58,14 +60,14 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.DocumentReason).NotEmpty();
 
             // Length
-            RuleFor(f => f.DocumentHeader.AcSupRefundNoteMID.Length).LessThanOrEqualTo(20);
-            // Unlike the optional fields below, these length rules have no null guard, so they
-            // lean on the NotEmpty rules above to reject missing values first.
-            RuleFor(f => f.DocumentHeader.AcSupplierID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.SupplierRefundNoteNumber.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.AcSupInvoiceMID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.DocumentHeader.DocumentReason.Length).LessThanOrEqualTo(100);
+            RuleFor(f => f.DocumentHeader.AcSupRefundNoteMID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcSupRefundNoteMID != null);
+            // Like the optional fields below, these length rules skip null; the NotEmpty rules
+            // above report missing values.
+            RuleFor(f => f.DocumentHeader.AcSupplierID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcSupplierID != null);
+            RuleFor(f => f.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcLocationID != null);
+            RuleFor(f => f.DocumentHeader.SupplierRefundNoteNumber.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.SupplierRefundNoteNumber != null);
+            RuleFor(f => f.DocumentHeader.AcSupInvoiceMID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcSupInvoiceMID != null);
+            RuleFor(f => f.DocumentHeader.DocumentReason.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.DocumentReason != null);
 
             // Optional header fields are only length-checked when present, so null passes but an
             // over-long string fails.
@@ -78,6 +80,7 @@ namespace SelreVik.ServiceModel.Types
             // Repeats the unguarded DocumentReason rule above with a null guard, so an over-long
             // reason can be reported twice.
             RuleFor(f => f.DocumentHeader.DocumentReason.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.DocumentReason != null);
+            });
 
             // Each detail line is checked on its own, and an empty DocumentDetails list passes
             // with no line rules run.
