@@ -108,42 +108,42 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.CustomerRecord.PriceCode).NotEmpty();
             RuleFor(f => f.CustomerRecord.AcSalesmanID).NotEmpty();
             // Caps count characters: a 20-character ID passes, 21 fails.
-            RuleFor(f => f.CustomerRecord.AcCustomerID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.CustomerRecord.AcCustomerName.Length).LessThanOrEqualTo(100);
-            RuleFor(f => f.CustomerRecord.AcTermID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.CustomerRecord.AcAreaID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.CustomerRecord.AcCusGroupID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.CustomerRecord.AcCusUDGroupID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.CustomerRecord.BillingAddress1.Length).LessThanOrEqualTo(100);
-            RuleFor(f => f.CustomerRecord.BillingAddress2.Length).LessThanOrEqualTo(100);
-            RuleFor(f => f.CustomerRecord.BillingAddress3.Length).LessThanOrEqualTo(100);
-            RuleFor(f => f.CustomerRecord.BillingAddress4.Length).LessThanOrEqualTo(100);
-            RuleFor(f => f.CustomerRecord.BillingTel1.Length).LessThanOrEqualTo(100);
-            RuleFor(f => f.CustomerRecord.BillingTel2.Length).LessThanOrEqualTo(100);
-            RuleFor(f => f.CustomerRecord.BillingFax1.Length).LessThanOrEqualTo(100);
-            RuleFor(f => f.CustomerRecord.BillingFax2.Length).LessThanOrEqualTo(100);
-            RuleFor(f => f.CustomerRecord.BillingPostalCode.Length).LessThanOrEqualTo(10);
-            RuleFor(f => f.CustomerRecord.BillingContact1.Length).LessThanOrEqualTo(100);
-            RuleFor(f => f.CustomerRecord.BillingContact2.Length).LessThanOrEqualTo(100);
-            RuleFor(f => f.CustomerRecord.BillingEmail.Length).LessThanOrEqualTo(100);
-            RuleFor(f => f.CustomerRecord.BillingHomePage.Length).LessThanOrEqualTo(100);
+            RuleFor(f => f.CustomerRecord.AcCustomerID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcCustomerID != null);
+            RuleFor(f => f.CustomerRecord.AcCustomerName.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.AcCustomerName != null);
+            RuleFor(f => f.CustomerRecord.AcTermID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcTermID != null);
+            RuleFor(f => f.CustomerRecord.AcAreaID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcAreaID != null);
+            RuleFor(f => f.CustomerRecord.AcCusGroupID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcCusGroupID != null);
+            RuleFor(f => f.CustomerRecord.AcCusUDGroupID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcCusUDGroupID != null);
+            RuleFor(f => f.CustomerRecord.BillingAddress1.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingAddress1 != null);
+            RuleFor(f => f.CustomerRecord.BillingAddress2.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingAddress2 != null);
+            RuleFor(f => f.CustomerRecord.BillingAddress3.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingAddress3 != null);
+            RuleFor(f => f.CustomerRecord.BillingAddress4.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingAddress4 != null);
+            RuleFor(f => f.CustomerRecord.BillingTel1.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingTel1 != null);
+            RuleFor(f => f.CustomerRecord.BillingTel2.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingTel2 != null);
+            RuleFor(f => f.CustomerRecord.BillingFax1.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingFax1 != null);
+            RuleFor(f => f.CustomerRecord.BillingFax2.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingFax2 != null);
+            RuleFor(f => f.CustomerRecord.BillingPostalCode.Length).LessThanOrEqualTo(10).When(x => x.CustomerRecord.BillingPostalCode != null);
+            RuleFor(f => f.CustomerRecord.BillingContact1.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingContact1 != null);
+            RuleFor(f => f.CustomerRecord.BillingContact2.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingContact2 != null);
+            RuleFor(f => f.CustomerRecord.BillingEmail.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingEmail != null);
+            RuleFor(f => f.CustomerRecord.BillingHomePage.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingHomePage != null);
             // Every rule runs on its own, so one bad value can raise several messages; IsActive
             // "YES" fails both this cap and the Y/N rule.
-            RuleFor(f => f.CustomerRecord.IsActive.Length).LessThanOrEqualTo(1);
-            RuleFor(f => f.CustomerRecord.AcCustomerNickName.Length).LessThanOrEqualTo(100);
-            RuleFor(f => f.CustomerRecord.IsMember.Length).LessThanOrEqualTo(1);
-            RuleFor(f => f.CustomerRecord.Gender.Length).LessThanOrEqualTo(1);
-            RuleFor(f => f.CustomerRecord.MemberNo.Length).LessThanOrEqualTo(100);
-            RuleFor(f => f.CustomerRecord.MobileNo.Length).LessThanOrEqualTo(100);
+            RuleFor(f => f.CustomerRecord.IsActive.Length).LessThanOrEqualTo(1).When(x => x.CustomerRecord.IsActive != null);
+            RuleFor(f => f.CustomerRecord.AcCustomerNickName.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.AcCustomerNickName != null);
+            RuleFor(f => f.CustomerRecord.IsMember.Length).LessThanOrEqualTo(1).When(x => x.CustomerRecord.IsMember != null);
+            RuleFor(f => f.CustomerRecord.Gender.Length).LessThanOrEqualTo(1).When(x => x.CustomerRecord.Gender != null);
+            RuleFor(f => f.CustomerRecord.MemberNo.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.MemberNo != null);
+            RuleFor(f => f.CustomerRecord.MobileNo.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.MobileNo != null);
             // IdentityNo is optional: when it is null the length cap is skipped entirely.
             RuleFor(f => f.CustomerRecord.IdentityNo.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.IdentityNo != null);
-            RuleFor(f => f.CustomerRecord.AcMemberEthnicID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.CustomerRecord.AcMemberIncomeID.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.CustomerRecord.AcMemberOccupationID.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.CustomerRecord.AcMemberEthnicID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcMemberEthnicID != null);
+            RuleFor(f => f.CustomerRecord.AcMemberIncomeID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcMemberIncomeID != null);
+            RuleFor(f => f.CustomerRecord.AcMemberOccupationID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcMemberOccupationID != null);
             // With the 1 to 5 list below, this cap only adds a second message for longer values
             // such as "12".
-            RuleFor(f => f.CustomerRecord.PriceCode.Length).LessThanOrEqualTo(1);
-            RuleFor(f => f.CustomerRecord.AcSalesmanID.Length).LessThanOrEqualTo(20);
+            RuleFor(f => f.CustomerRecord.PriceCode.Length).LessThanOrEqualTo(1).When(x => x.CustomerRecord.PriceCode != null);
+            RuleFor(f => f.CustomerRecord.AcSalesmanID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcSalesmanID != null);
 
             // MUST follow YN setting
             RuleFor(x => x.CustomerRecord.IsActive).Must(v => this.YNValidator.ValidYesOrNo(v))
