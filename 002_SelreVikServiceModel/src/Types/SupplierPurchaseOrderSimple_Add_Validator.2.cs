@@ -9,22 +9,22 @@ namespace SelreVik.ServiceModel.Types
     public class SupplierPurchaseOrderSimple_Add_Validator : AbstractValidator<SupplierPurchaseOrderSimple>
     {
         /// <summary>
-        /// Header fields are read through DocumentHeader without a null guard, so a request with no
-        /// header fails with a null reference when the rules run instead of reporting a validation
-        /// error.
+        /// Header rules run only when DocumentHeader is present; a request without one fails NotNull.
         /// </summary>
         public SupplierPurchaseOrderSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null and empty strings; for DocumentDate and DeliveryDate it
             // rejects the type's default value.
             RuleFor(f => f.DocumentHeader.AcSupPurchaseOrderMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
             RuleFor(f => f.DocumentHeader.DeliveryDate).NotEmpty();
-            // The Length rules carry no null condition, so a missing MID or location ID hits a
-            // null reference even though NotEmpty above already flagged it.
-            RuleFor(f2 => f2.DocumentHeader.AcSupPurchaseOrderMID.Length).LessThanOrEqualTo(20);
-            RuleFor(f2 => f2.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20);
+            // The Length rules skip a missing MID or location ID, which NotEmpty above flags.
+            RuleFor(f2 => f2.DocumentHeader.AcSupPurchaseOrderMID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcSupPurchaseOrderMID != null);
+            RuleFor(f2 => f2.DocumentHeader.AcLocationID.Length).LessThanOrEqualTo(20).When(x => x.DocumentHeader.AcLocationID != null);
             // Optional texts are length-checked only when given, so null passes and an empty
             // string passes at length 0.
             When(x => x.DocumentHeader.RefDocumentNo != null, () =>
@@ -107,6 +107,7 @@ namespace SelreVik.ServiceModel.Types
             When(x => x.DocumentHeader.ShipToContact2 != null, () =>
             {
                 RuleFor(f2 => f2.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100);
+            });
             });
 
             // RuleForEach runs the child rules once per line item, so an empty DocumentDetails
