@@ -226,6 +226,25 @@ namespace SelreVik.Tests.Api
             Assert.Equal(kind == "duplicate" ? 2 : 0, Count(detailTable, key, no));
         }
 
+        // A header without one of its required IDs, or no header at all: a validation error naming it, nothing written.
+        [Theory]
+        [InlineData("CustomerInvoices/Currency/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceM", "AcCustomerID")]
+        [InlineData("CustomerInvoices/GST/SGP/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceM", "AcLocationID")]
+        [InlineData("CustomerSalesOrders/GST/SGP/Currency/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", "AcCustomerID")]
+        [InlineData("CustomerRefundNotes/simple", "CustomerRefundNote", "AcCusRefundNoteMID", "AcCusRefundNoteM", "AcLocationID")]
+        [InlineData("CustomerRefundNotes/simple", "CustomerRefundNote", "AcCusRefundNoteMID", "AcCusRefundNoteM", null)]
+        public void Create_without_a_header_id_or_header_answers_a_validation_error(string path, string wrapper, string key, string headerTable, string field)
+        {
+            var no = NewNo("H");
+            var body = Payload(path, wrapper, key, no);
+            var doc = (Dictionary<string, object>)body[wrapper];
+            if (field == null) doc.Remove("DocumentHeader"); else ((Dictionary<string, object>)doc["DocumentHeader"]).Remove(field);
+            var answer = Send(HttpMethod.Post, path, body);
+            Assert.Equal("400", answer["Status"]);
+            Assert.Contains("\"DocumentHeader" + (field == null ? "" : "." + field) + "\"", answer.ToJson());
+            Assert.Equal(0, Count(headerTable, key, no));
+        }
+
         // No service checks for an empty detail list: the header is stored with zero totals (a refund note then fails its payment tally).
         [Theory]
         [InlineData("CustomerInvoices/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceM", "200")]

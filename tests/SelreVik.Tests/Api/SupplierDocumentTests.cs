@@ -190,6 +190,24 @@ namespace SelreVik.Tests.Api
             }
         }
 
+        // A header without one of its required IDs, or no header at all: a validation error naming it, nothing written.
+        [Theory]
+        [InlineData("SupplierDebitNotes/Currency/simple", "SupplierDebitNote", "AcSupDebitNote", true, "AcSupplierID")]
+        [InlineData("SupplierRefundNotes/simple", "SupplierRefundNote", "AcSupRefundNote", true, "AcLocationID")]
+        [InlineData("SupplierGoodsReturnNotes/simple", "SupplierGoodsReturnNote", "AcSupGoodsReturnNote", false, null)]
+        public void Header_without_an_id_or_no_header_is_refused_and_writes_nothing(string path, string wrapper, string table, bool onInvoice, string field)
+        {
+            var key = table + "MID";
+            var no = NewNo("H");
+            var document = Document(wrapper, key, no, invoice: onInvoice ? Invoice() : null);
+            var parts = (Dictionary<string, object>)((Dictionary<string, object>)document)[wrapper];
+            if (field == null) parts.Remove("DocumentHeader"); else ((Dictionary<string, object>)parts["DocumentHeader"]).Remove(field);
+            var (status, json) = Post(path, document);
+            Assert.Equal(HttpStatusCode.BadRequest, status);
+            Assert.Contains("\"DocumentHeader" + (field == null ? "" : "." + field) + "\"", json.ToJson());
+            Assert.Equal(0, Count(table + "M", key, no));
+        }
+
         [Theory]
         [InlineData("")]
         [InlineData("Currency/")]
