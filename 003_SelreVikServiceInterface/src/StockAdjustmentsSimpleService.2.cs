@@ -123,8 +123,8 @@ namespace SelreVik.ServiceInterface
             documentM.DocumentRemark = docHeader.DocumentRemark;
             documentM.ExtraRemark1 = docHeader.ExtraRemark1;
             documentM.ExtraRemark2 = docHeader.ExtraRemark2;
-            documentM.ExtraRemark3 = docHeader.ExtraRemark2;
-            documentM.ExtraRemark4 = docHeader.ExtraRemark3;
+            documentM.ExtraRemark3 = docHeader.ExtraRemark3;
+            documentM.ExtraRemark4 = docHeader.ExtraRemark4;
             documentM.DocumentNote = "";
             documentM.IsCancel = "N";
             documentM.CreateBy = doneBy;
