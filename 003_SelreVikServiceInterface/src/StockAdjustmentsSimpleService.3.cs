@@ -96,10 +96,8 @@ namespace SelreVik.ServiceInterface
             oneModel.DocumentRemark = docHeader.DocumentRemark;
             oneModel.ExtraRemark1 = docHeader.ExtraRemark1;
             oneModel.ExtraRemark2 = docHeader.ExtraRemark2;
-            // ExtraRemark3 and ExtraRemark4 are filled from the header's ExtraRemark2 and
-            // ExtraRemark3.
-            oneModel.ExtraRemark3 = docHeader.ExtraRemark2;
-            oneModel.ExtraRemark4 = docHeader.ExtraRemark3;
+            oneModel.ExtraRemark3 = docHeader.ExtraRemark3;
+            oneModel.ExtraRemark4 = docHeader.ExtraRemark4;
             oneModel.DocumentNote = "";
             oneModel.IsCancel = "N";            
             oneModel.CreateBy = userName;
