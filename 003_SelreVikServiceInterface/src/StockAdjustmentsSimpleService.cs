@@ -152,8 +152,8 @@ namespace SelreVik.ServiceInterface
             objAcStockAdjustmentMain.DocumentRemark = docHeader.DocumentRemark;
             objAcStockAdjustmentMain.ExtraRemark1 = docHeader.ExtraRemark1;
             objAcStockAdjustmentMain.ExtraRemark2 = docHeader.ExtraRemark2;
-            objAcStockAdjustmentMain.ExtraRemark3 = docHeader.ExtraRemark2;
-            objAcStockAdjustmentMain.ExtraRemark4 = docHeader.ExtraRemark3;
+            objAcStockAdjustmentMain.ExtraRemark3 = docHeader.ExtraRemark3;
+            objAcStockAdjustmentMain.ExtraRemark4 = docHeader.ExtraRemark4;
             objAcStockAdjustmentMain.DocumentNote = "";
             objAcStockAdjustmentMain.IsCancel = strIsCancel;
             objAcStockAdjustmentMain.CreateBy = strUserId;
