@@ -131,8 +131,8 @@ namespace SelreVik.ServiceInterface
             objStockIssue.DocumentRemark = docHeader.DocumentRemark;
             objStockIssue.ExtraRemark1 = docHeader.ExtraRemark1;
             objStockIssue.ExtraRemark2 = docHeader.ExtraRemark2;
-            objStockIssue.ExtraRemark3 = docHeader.ExtraRemark2;
-            objStockIssue.ExtraRemark4 = docHeader.ExtraRemark3;
+            objStockIssue.ExtraRemark3 = docHeader.ExtraRemark3;
+            objStockIssue.ExtraRemark4 = docHeader.ExtraRemark4;
             objStockIssue.DocumentNote = "";
             objStockIssue.IsCancel = "N";
 
