@@ -126,8 +126,8 @@ namespace SelreVik.ServiceInterface
             acStockIssueM.DocumentRemark = docHeader.DocumentRemark;
             acStockIssueM.ExtraRemark1 = docHeader.ExtraRemark1;
             acStockIssueM.ExtraRemark2 = docHeader.ExtraRemark2;
-            acStockIssueM.ExtraRemark3 = docHeader.ExtraRemark2;
-            acStockIssueM.ExtraRemark4 = docHeader.ExtraRemark3;
+            acStockIssueM.ExtraRemark3 = docHeader.ExtraRemark3;
+            acStockIssueM.ExtraRemark4 = docHeader.ExtraRemark4;
             acStockIssueM.DocumentNote = "";
             acStockIssueM.IsCancel = "N";
             acStockIssueM.CreateBy = sysAdmin;
