@@ -124,8 +124,8 @@ namespace SelreVik.ServiceInterface
 			docDB_H.DocumentRemark = docHeader.DocumentRemark;	
 			docDB_H.ExtraRemark1 = docHeader.ExtraRemark1;
 			docDB_H.ExtraRemark2 = docHeader.ExtraRemark2;
-			docDB_H.ExtraRemark3 = docHeader.ExtraRemark2;
-			docDB_H.ExtraRemark4 = docHeader.ExtraRemark3;
+			docDB_H.ExtraRemark3 = docHeader.ExtraRemark3;
+			docDB_H.ExtraRemark4 = docHeader.ExtraRemark4;
 			docDB_H.DocumentNote = "";
 			docDB_H.IsCancel = "N";
 			docDB_H.CreateBy = dbUserID;
