@@ -119,8 +119,8 @@ namespace SelreVik.ServiceInterface
             SaveDocHeader.DocumentRemark = docHeader.DocumentRemark;
             SaveDocHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             SaveDocHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            SaveDocHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            SaveDocHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            SaveDocHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            SaveDocHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             SaveDocHeader.DocumentNote = "";
             SaveDocHeader.IsCancel = "N";
             SaveDocHeader.CreateBy = sPostBy;
