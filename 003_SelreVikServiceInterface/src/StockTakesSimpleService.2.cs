@@ -105,8 +105,8 @@ namespace SelreVik.ServiceInterface
             newDoc.DocumentRemark = docHeader.DocumentRemark;
             newDoc.ExtraRemark1 = docHeader.ExtraRemark1;
             newDoc.ExtraRemark2 = docHeader.ExtraRemark2;
-            newDoc.ExtraRemark3 = docHeader.ExtraRemark2;
-            newDoc.ExtraRemark4 = docHeader.ExtraRemark3;
+            newDoc.ExtraRemark3 = docHeader.ExtraRemark3;
+            newDoc.ExtraRemark4 = docHeader.ExtraRemark4;
             newDoc.DocumentNote = "";
             newDoc.IsCancel = "N";
             newDoc.CreateBy = midx;
