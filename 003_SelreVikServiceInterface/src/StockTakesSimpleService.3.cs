@@ -98,8 +98,8 @@ namespace SelreVik.ServiceInterface
             ac.DocumentRemark = docHeader.DocumentRemark;
             ac.ExtraRemark1 = docHeader.ExtraRemark1;
             ac.ExtraRemark2 = docHeader.ExtraRemark2;
-            ac.ExtraRemark3 = docHeader.ExtraRemark2;
-            ac.ExtraRemark4 = docHeader.ExtraRemark3;
+            ac.ExtraRemark3 = docHeader.ExtraRemark3;
+            ac.ExtraRemark4 = docHeader.ExtraRemark4;
             ac.DocumentNote = "";
             ac.IsCancel = "N";
             ac.CreateBy = strCreateByApp;
