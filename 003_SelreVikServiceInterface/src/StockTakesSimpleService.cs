@@ -111,8 +111,8 @@ namespace SelreVik.ServiceInterface
             acStockTakeMsg.DocumentRemark = docHeader.DocumentRemark;
             acStockTakeMsg.ExtraRemark1 = docHeader.ExtraRemark1;
             acStockTakeMsg.ExtraRemark2 = docHeader.ExtraRemark2;
-            acStockTakeMsg.ExtraRemark3 = docHeader.ExtraRemark2;
-            acStockTakeMsg.ExtraRemark4 = docHeader.ExtraRemark3;
+            acStockTakeMsg.ExtraRemark3 = docHeader.ExtraRemark3;
+            acStockTakeMsg.ExtraRemark4 = docHeader.ExtraRemark4;
             acStockTakeMsg.DocumentNote = "";
             acStockTakeMsg.IsCancel = "N";
             acStockTakeMsg.CreateBy = userName;
