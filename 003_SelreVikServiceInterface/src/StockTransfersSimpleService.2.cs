@@ -128,8 +128,8 @@ namespace SelreVik.ServiceInterface
             doc.DocumentRemark = docHeader.DocumentRemark;
             doc.ExtraRemark1 = docHeader.ExtraRemark1;
             doc.ExtraRemark2 = docHeader.ExtraRemark2;
-            doc.ExtraRemark3 = docHeader.ExtraRemark2;
-            doc.ExtraRemark4 = docHeader.ExtraRemark3;
+            doc.ExtraRemark3 = docHeader.ExtraRemark3;
+            doc.ExtraRemark4 = docHeader.ExtraRemark4;
             doc.DocumentNote = "";
             doc.IsCancel = "N";
             doc.AcVehicleID = "NA";
