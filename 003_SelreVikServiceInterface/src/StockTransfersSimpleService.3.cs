@@ -119,8 +119,8 @@ namespace SelreVik.ServiceInterface
             objStockTransfer.DocumentRemark = docHeader.DocumentRemark;
             objStockTransfer.ExtraRemark1 = docHeader.ExtraRemark1;
             objStockTransfer.ExtraRemark2 = docHeader.ExtraRemark2;
-            objStockTransfer.ExtraRemark3 = docHeader.ExtraRemark2;
-            objStockTransfer.ExtraRemark4 = docHeader.ExtraRemark3;
+            objStockTransfer.ExtraRemark3 = docHeader.ExtraRemark3;
+            objStockTransfer.ExtraRemark4 = docHeader.ExtraRemark4;
             objStockTransfer.DocumentNote = "";
             objStockTransfer.IsCancel = "N";
             objStockTransfer.AcVehicleID = "NA";
