@@ -230,8 +230,8 @@ namespace SelreVik.ServiceInterface
 			acStockTransferM.DocumentRemark = docHeader.DocumentRemark;
 			acStockTransferM.ExtraRemark1 = docHeader.ExtraRemark1;
 			acStockTransferM.ExtraRemark2 = docHeader.ExtraRemark2;
-			acStockTransferM.ExtraRemark3 = docHeader.ExtraRemark2;
-			acStockTransferM.ExtraRemark4 = docHeader.ExtraRemark3;
+			acStockTransferM.ExtraRemark3 = docHeader.ExtraRemark3;
+			acStockTransferM.ExtraRemark4 = docHeader.ExtraRemark4;
 			acStockTransferM.DocumentNote = "";
 			// New documents always start as not cancelled, with "NA" as the vehicle and driver.
 			acStockTransferM.IsCancel = "N";
