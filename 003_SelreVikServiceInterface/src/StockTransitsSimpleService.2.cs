@@ -103,8 +103,8 @@ namespace SelreVik.ServiceInterface
             docHeaderDto.DocumentRemark = docHeader.DocumentRemark;
             docHeaderDto.ExtraRemark1 = docHeader.ExtraRemark1;
             docHeaderDto.ExtraRemark2 = docHeader.ExtraRemark2;
-            docHeaderDto.ExtraRemark3 = docHeader.ExtraRemark2;
-            docHeaderDto.ExtraRemark4 = docHeader.ExtraRemark3;
+            docHeaderDto.ExtraRemark3 = docHeader.ExtraRemark3;
+            docHeaderDto.ExtraRemark4 = docHeader.ExtraRemark4;
             docHeaderDto.DocumentNote = "";
             // New documents are stored as not cancelled, with Stamp 0.
             docHeaderDto.IsCancel = "N";
