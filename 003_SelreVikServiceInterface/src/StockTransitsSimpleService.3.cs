@@ -117,8 +117,8 @@ namespace SelreVik.ServiceInterface
             oDocHdr.DocumentRemark = docHeader.DocumentRemark;
             oDocHdr.ExtraRemark1 = docHeader.ExtraRemark1;
             oDocHdr.ExtraRemark2 = docHeader.ExtraRemark2;
-            oDocHdr.ExtraRemark3 = docHeader.ExtraRemark2;
-            oDocHdr.ExtraRemark4 = docHeader.ExtraRemark3;
+            oDocHdr.ExtraRemark3 = docHeader.ExtraRemark3;
+            oDocHdr.ExtraRemark4 = docHeader.ExtraRemark4;
             oDocHdr.DocumentNote = "";
             oDocHdr.IsCancel = "N";
             oDocHdr.CreateBy = strCreateUser;
