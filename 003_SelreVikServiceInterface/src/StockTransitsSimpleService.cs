@@ -147,8 +147,8 @@ namespace SelreVik.ServiceInterface
             docHeaderMaster.DocumentRemark = docHeader.DocumentRemark;
             docHeaderMaster.ExtraRemark1 = docHeader.ExtraRemark1;
             docHeaderMaster.ExtraRemark2 = docHeader.ExtraRemark2;
-            docHeaderMaster.ExtraRemark3 = docHeader.ExtraRemark2;
-            docHeaderMaster.ExtraRemark4 = docHeader.ExtraRemark3;
+            docHeaderMaster.ExtraRemark3 = docHeader.ExtraRemark3;
+            docHeaderMaster.ExtraRemark4 = docHeader.ExtraRemark4;
             docHeaderMaster.DocumentNote = "";
             // New documents are never created as cancelled.
             docHeaderMaster.IsCancel = "N";
