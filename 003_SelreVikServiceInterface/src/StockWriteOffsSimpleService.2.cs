@@ -121,8 +121,8 @@ namespace SelreVik.ServiceInterface
             objDocHeader.DocumentRemark = docHeader.DocumentRemark;
             objDocHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             objDocHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            objDocHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            objDocHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            objDocHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            objDocHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             objDocHeader.DocumentNote = "";
             objDocHeader.IsCancel = "N";
             objDocHeader.CreateBy = strCreateEditByName;
