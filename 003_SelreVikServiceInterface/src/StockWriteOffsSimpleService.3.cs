@@ -134,8 +134,8 @@ namespace SelreVik.ServiceInterface
             dbItem.DocumentRemark = docHeader.DocumentRemark;
             dbItem.ExtraRemark1 = docHeader.ExtraRemark1;
             dbItem.ExtraRemark2 = docHeader.ExtraRemark2;
-            dbItem.ExtraRemark3 = docHeader.ExtraRemark2;
-            dbItem.ExtraRemark4 = docHeader.ExtraRemark3;
+            dbItem.ExtraRemark3 = docHeader.ExtraRemark3;
+            dbItem.ExtraRemark4 = docHeader.ExtraRemark4;
 
             dbItem.DocumentNote = "";
             dbItem.IsCancel = "N";
