@@ -131,8 +131,8 @@ namespace SelreVik.ServiceInterface
             transStockWriteOffM.DocumentRemark = docHeader.DocumentRemark;
             transStockWriteOffM.ExtraRemark1 = docHeader.ExtraRemark1;
             transStockWriteOffM.ExtraRemark2 = docHeader.ExtraRemark2;
-            transStockWriteOffM.ExtraRemark3 = docHeader.ExtraRemark2;
-            transStockWriteOffM.ExtraRemark4 = docHeader.ExtraRemark3;
+            transStockWriteOffM.ExtraRemark3 = docHeader.ExtraRemark3;
+            transStockWriteOffM.ExtraRemark4 = docHeader.ExtraRemark4;
 
             transStockWriteOffM.DocumentNote = "";
 
