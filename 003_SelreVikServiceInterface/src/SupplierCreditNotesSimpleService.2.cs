@@ -206,8 +206,8 @@ namespace SelreVik.ServiceInterface
             CreditNoteMaster.EditDate = DateTime.Now;
             CreditNoteMaster.ExtraRemark1 = docHeader.ExtraRemark1;
             CreditNoteMaster.ExtraRemark2 = docHeader.ExtraRemark2;
-            CreditNoteMaster.ExtraRemark3 = docHeader.ExtraRemark2;
-            CreditNoteMaster.ExtraRemark4 = docHeader.ExtraRemark3;
+            CreditNoteMaster.ExtraRemark3 = docHeader.ExtraRemark3;
+            CreditNoteMaster.ExtraRemark4 = docHeader.ExtraRemark4;
             CreditNoteMaster.IsCancel = "N";
             CreditNoteMaster.IsEnableGST = "N";
             CreditNoteMaster.IsEnableSLT = "N";
@@ -594,8 +594,8 @@ namespace SelreVik.ServiceInterface
                 CreditNoteDetail.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 CreditNoteDetail.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 CreditNoteDetail.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                CreditNoteDetail.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                CreditNoteDetail.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                CreditNoteDetail.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                CreditNoteDetail.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 CreditNoteDetail.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 CreditNoteDetail.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 CreditNoteDetail.ItemGSTAmount = 0.00M;
@@ -712,9 +712,9 @@ namespace SelreVik.ServiceInterface
                 }
                 else
                 {
-                    // An applied amount equal to the listing's ItemCurrencyAmount is accepted;
+                    // An applied amount equal to the listing's ItemCurrencyBalanceAmount is accepted;
                     // only a larger one fails.
-                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyAmount)
+                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyBalanceAmount)
                     {
                         dealValidator.RuleFor(r => r).Custom((r, context) =>
                         {
