@@ -230,8 +230,8 @@ namespace SelreVik.ServiceInterface
             docHeader_Save.EditDate = DateTime.Now;
             docHeader_Save.ExtraRemark1 = docHeader.ExtraRemark1;
             docHeader_Save.ExtraRemark2 = docHeader.ExtraRemark2;
-            docHeader_Save.ExtraRemark3 = docHeader.ExtraRemark2;
-            docHeader_Save.ExtraRemark4 = docHeader.ExtraRemark3;
+            docHeader_Save.ExtraRemark3 = docHeader.ExtraRemark3;
+            docHeader_Save.ExtraRemark4 = docHeader.ExtraRemark4;
             docHeader_Save.IsCancel = "N";
             docHeader_Save.IsEnableGST = "N";
             docHeader_Save.IsEnableSLT = "N";
@@ -541,9 +541,6 @@ namespace SelreVik.ServiceInterface
             docHeader_Save.AcEInvoiceBillingFrequencyID = null;
             docHeader_Save.EInvoiceBillingPeriodStartDate = null;
             docHeader_Save.EInvoiceBillingPeriodEndDate = null;
-            // This overrides the document tax type set by the flow branch above, so the saved
-            // header always holds null here.
-            docHeader_Save.AcEInvoiceItemTaxTypeID_Document = null;
             docHeader_Save.EInvoiceDocumentTaxAmountPerTaxType = 0;
             docHeader_Save.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0;
             docHeader_Save.EInvoiceDocumentTaxExemptionDetails = null;
@@ -887,7 +884,7 @@ namespace SelreVik.ServiceInterface
                 else
                 {
                     // Match Doc Validation
-                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyAmount)
+                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyBalanceAmount)
                     {
                         additionalValidator.RuleFor(r => r).Custom((r, context) =>
                         {
