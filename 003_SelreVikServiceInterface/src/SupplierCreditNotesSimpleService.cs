@@ -244,8 +244,8 @@ namespace SelreVik.ServiceInterface
             hdrInsert.EditDate = DateTime.Now;
             hdrInsert.ExtraRemark1 = docHeader.ExtraRemark1;
             hdrInsert.ExtraRemark2 = docHeader.ExtraRemark2;
-            hdrInsert.ExtraRemark3 = docHeader.ExtraRemark2;
-            hdrInsert.ExtraRemark4 = docHeader.ExtraRemark3;
+            hdrInsert.ExtraRemark3 = docHeader.ExtraRemark3;
+            hdrInsert.ExtraRemark4 = docHeader.ExtraRemark4;
             // New notes are saved uncancelled, with GST, SLT and SVT disabled.
             hdrInsert.IsCancel = "N";
             hdrInsert.IsEnableGST = "N";
@@ -649,7 +649,6 @@ namespace SelreVik.ServiceInterface
             hdrInsert.AcEInvoiceBillingFrequencyID = null;
             hdrInsert.EInvoiceBillingPeriodStartDate = null;
             hdrInsert.EInvoiceBillingPeriodEndDate = null;
-            hdrInsert.AcEInvoiceItemTaxTypeID_Document = null;
             hdrInsert.EInvoiceDocumentTaxAmountPerTaxType = 0.0m;
             hdrInsert.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0.0m;
             hdrInsert.EInvoiceDocumentTaxExemptionDetails = null;
@@ -907,8 +906,8 @@ namespace SelreVik.ServiceInterface
                 detailTable.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 detailTable.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 detailTable.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                detailTable.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                detailTable.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                detailTable.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                detailTable.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 detailTable.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 detailTable.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 detailTable.ItemGSTAmount = 0;
@@ -1066,7 +1065,7 @@ namespace SelreVik.ServiceInterface
                 }
                 else
                 {
-                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyAmount)
+                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyBalanceAmount)
                     {
                         validator
                         .RuleFor(r => r)
