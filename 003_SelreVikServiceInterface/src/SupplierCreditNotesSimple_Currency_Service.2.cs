@@ -254,8 +254,8 @@ namespace SelreVik.ServiceInterface
             docHeaderRow.EditDate = System.DateTime.Now;
             docHeaderRow.ExtraRemark1 = docHeader.ExtraRemark1;
             docHeaderRow.ExtraRemark2 = docHeader.ExtraRemark2;
-            docHeaderRow.ExtraRemark3 = docHeader.ExtraRemark2;
-            docHeaderRow.ExtraRemark4 = docHeader.ExtraRemark3;
+            docHeaderRow.ExtraRemark3 = docHeader.ExtraRemark3;
+            docHeaderRow.ExtraRemark4 = docHeader.ExtraRemark4;
             docHeaderRow.IsCancel = "N";
             docHeaderRow.IsEnableGST = "N";
             docHeaderRow.IsEnableSLT = "N";
@@ -774,9 +774,6 @@ namespace SelreVik.ServiceInterface
             docHeaderRow.AcEInvoiceBillingFrequencyID = null;
             docHeaderRow.EInvoiceBillingPeriodStartDate = null;
             docHeaderRow.EInvoiceBillingPeriodEndDate = null;
-            // This clears the document tax type set by the flow logic above, so it is null by the
-            // time the row is saved.
-            docHeaderRow.AcEInvoiceItemTaxTypeID_Document = null;
             // Header EInvoice per tax
             docHeaderRow.EInvoiceDocumentTaxAmountPerTaxType = 0;
             docHeaderRow.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0;
@@ -1156,8 +1153,8 @@ namespace SelreVik.ServiceInterface
                 }
                 else
                 {
-                    // The applied amount is capped by the matched document's currency amount.
-                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyAmount)
+                    // The applied amount is capped by the matched document's currency balance.
+                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyBalanceAmount)
                     {
                         v_Validator.RuleFor(r => r).Custom((r, context) =>
                         {
