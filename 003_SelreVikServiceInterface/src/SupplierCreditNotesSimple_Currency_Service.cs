@@ -242,8 +242,8 @@ namespace SelreVik.ServiceInterface
             docHeaderNew.EditDate = DateTime.Now;
             docHeaderNew.ExtraRemark1 = docHeader.ExtraRemark1;
             docHeaderNew.ExtraRemark2 = docHeader.ExtraRemark2;
-            docHeaderNew.ExtraRemark3 = docHeader.ExtraRemark2;
-            docHeaderNew.ExtraRemark4 = docHeader.ExtraRemark3;
+            docHeaderNew.ExtraRemark3 = docHeader.ExtraRemark3;
+            docHeaderNew.ExtraRemark4 = docHeader.ExtraRemark4;
             // GST, SLT and SVT are all off, so every GST amount is zero and each WithGST and
             // WithoutGST pair holds the same value.
             docHeaderNew.IsCancel = "N";
@@ -439,8 +439,8 @@ namespace SelreVik.ServiceInterface
                 docDetailsNewRow.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 docDetailsNewRow.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 docDetailsNewRow.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                docDetailsNewRow.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                docDetailsNewRow.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                docDetailsNewRow.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                docDetailsNewRow.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 docDetailsNewRow.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 docDetailsNewRow.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 docDetailsNewRow.ItemGSTAmount = 0.0000000000M;
@@ -616,8 +616,8 @@ namespace SelreVik.ServiceInterface
                 else
                 {
                     // The applied amount may equal but not exceed the outstanding row's
-                    // ItemCurrencyAmount.
-                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyAmount)
+                    // ItemCurrencyBalanceAmount.
+                    if (detRow.ItemCurrencyAppliedAmount > matchDoc.ItemCurrencyBalanceAmount)
                     {
                         commonValidatorAs.RuleFor(r => r).Custom((r, context) =>
                         {
@@ -968,7 +968,6 @@ namespace SelreVik.ServiceInterface
             docHeaderNew.EInvoiceBillingPeriodStartDate = null;
             docHeaderNew.EInvoiceBillingPeriodEndDate = null;
             
-            docHeaderNew.AcEInvoiceItemTaxTypeID_Document = null;
             docHeaderNew.EInvoiceDocumentTaxAmountPerTaxType = 0.0000000000M;
             docHeaderNew.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0.0000000000M;
             docHeaderNew.EInvoiceDocumentTaxExemptionDetails = null;
