@@ -209,8 +209,8 @@ namespace SelreVik.ServiceInterface
             newOrder.EditDate = System.DateTime.Now;
             newOrder.ExtraRemark1 = docHeader.ExtraRemark1;
             newOrder.ExtraRemark2 = docHeader.ExtraRemark2;
-            newOrder.ExtraRemark3 = docHeader.ExtraRemark2;
-            newOrder.ExtraRemark4 = docHeader.ExtraRemark3;
+            newOrder.ExtraRemark3 = docHeader.ExtraRemark3;
+            newOrder.ExtraRemark4 = docHeader.ExtraRemark4;
             newOrder.IsCancel = "N";
             newOrder.IsEnableGST = "N";
             newOrder.IsEnableSLT = "N";
@@ -493,9 +493,7 @@ namespace SelreVik.ServiceInterface
             newOrder.AcEInvoiceBillingFrequencyID = (String)null;
             newOrder.EInvoiceBillingPeriodStartDate = (DateTime?)null;
             newOrder.EInvoiceBillingPeriodEndDate = (DateTime?)null;
-            // This runs after the flow branch above, so the stored document-level tax type always
-            // ends up empty, whatever the branch set.
-            newOrder.AcEInvoiceItemTaxTypeID_Document = string.Empty;   // 01 Sales Tax, 02 Service Tax, 03 Tourism Tax, 04 SST, 05 HighTech Tax, E Not Applicable
+            newOrder.AcEInvoiceItemTaxTypeID_Document = newOrder.AcEInvoiceItemTaxTypeID_Document ?? string.Empty;   // 01 Sales Tax, 02 Service Tax, 03 Tourism Tax, 04 SST, 05 HighTech Tax, E Not Applicable
             newOrder.EInvoiceDocumentTaxAmountPerTaxType = 0;
             newOrder.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0;
             newOrder.EInvoiceDocumentTaxExemptionDetails = (String)null;
