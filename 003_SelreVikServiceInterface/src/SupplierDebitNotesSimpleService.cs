@@ -237,8 +237,8 @@ namespace SelreVik.ServiceInterface
             masterRow.EditDate = DateTime.Now;
             masterRow.ExtraRemark1 = docHeader.ExtraRemark1;
             masterRow.ExtraRemark2 = docHeader.ExtraRemark2;
-            masterRow.ExtraRemark3 = docHeader.ExtraRemark2;
-            masterRow.ExtraRemark4 = docHeader.ExtraRemark3;
+            masterRow.ExtraRemark3 = docHeader.ExtraRemark3;
+            masterRow.ExtraRemark4 = docHeader.ExtraRemark4;
             masterRow.IsCancel = "N";
             masterRow.IsEnableGST = "N";
             masterRow.IsEnableSLT = "N";
@@ -712,7 +712,7 @@ namespace SelreVik.ServiceInterface
             masterRow.AcEInvoiceBillingFrequencyID = null;
             masterRow.EInvoiceBillingPeriodStartDate = null;
             masterRow.EInvoiceBillingPeriodEndDate = null;
-            masterRow.AcEInvoiceItemTaxTypeID_Document = string.Empty;
+            masterRow.AcEInvoiceItemTaxTypeID_Document = masterRow.AcEInvoiceItemTaxTypeID_Document ?? string.Empty;
 
             masterRow.EInvoiceDocumentTaxAmountPerTaxType = 0.00m;
             masterRow.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0.00m;
