@@ -232,8 +232,8 @@ namespace SelreVik.ServiceInterface
             order.EditDate = DateTime.Now;
             order.ExtraRemark1 = docHeader.ExtraRemark1;
             order.ExtraRemark2 = docHeader.ExtraRemark2;
-            order.ExtraRemark3 = docHeader.ExtraRemark2;
-            order.ExtraRemark4 = docHeader.ExtraRemark3;
+            order.ExtraRemark3 = docHeader.ExtraRemark3;
+            order.ExtraRemark4 = docHeader.ExtraRemark4;
             // GST, SLT and SVT are all marked off. The GST fields on header and lines are
             // therefore filled with the plain amounts or with zero.
             order.IsCancel = "N";
@@ -723,7 +723,7 @@ namespace SelreVik.ServiceInterface
             order.AcEInvoiceBillingFrequencyID = null;
             order.EInvoiceBillingPeriodStartDate = null;
             order.EInvoiceBillingPeriodEndDate = null;
-            order.AcEInvoiceItemTaxTypeID_Document = string.Empty;
+            order.AcEInvoiceItemTaxTypeID_Document = order.AcEInvoiceItemTaxTypeID_Document ?? string.Empty;
             order.EInvoiceDocumentTaxAmountPerTaxType = 0.00m;
             order.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0.00m;
             order.EInvoiceDocumentTaxExemptionDetails = null;
