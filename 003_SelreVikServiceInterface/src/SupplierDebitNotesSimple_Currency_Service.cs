@@ -274,8 +274,8 @@ namespace SelreVik.ServiceInterface
 
             objAcSupDebitNoteM.ExtraRemark1 = docHeader.ExtraRemark1;
             objAcSupDebitNoteM.ExtraRemark2 = docHeader.ExtraRemark2;
-            objAcSupDebitNoteM.ExtraRemark3 = docHeader.ExtraRemark2;
-            objAcSupDebitNoteM.ExtraRemark4 = docHeader.ExtraRemark3;
+            objAcSupDebitNoteM.ExtraRemark3 = docHeader.ExtraRemark3;
+            objAcSupDebitNoteM.ExtraRemark4 = docHeader.ExtraRemark4;
             objAcSupDebitNoteM.IsCancel = "N";
             objAcSupDebitNoteM.IsEnableGST = "N";
             objAcSupDebitNoteM.IsEnableSLT = "N";
@@ -767,7 +767,7 @@ namespace SelreVik.ServiceInterface
             objAcSupDebitNoteM.AcEInvoiceBillingFrequencyID = null;
             objAcSupDebitNoteM.EInvoiceBillingPeriodStartDate = null;
             objAcSupDebitNoteM.EInvoiceBillingPeriodEndDate = null;
-            objAcSupDebitNoteM.AcEInvoiceItemTaxTypeID_Document = string.Empty;
+            objAcSupDebitNoteM.AcEInvoiceItemTaxTypeID_Document = objAcSupDebitNoteM.AcEInvoiceItemTaxTypeID_Document ?? string.Empty;
             objAcSupDebitNoteM.EInvoiceDocumentTaxAmountPerTaxType = 0;
             objAcSupDebitNoteM.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0;
             objAcSupDebitNoteM.EInvoiceDocumentTaxExemptionDetails = null;
