@@ -184,8 +184,8 @@ namespace SelreVik.ServiceInterface
             oDoc.EditDate = DateTime.Now;
             oDoc.ExtraRemark1 = docHeader.ExtraRemark1;
             oDoc.ExtraRemark2 = docHeader.ExtraRemark2;
-            oDoc.ExtraRemark3 = docHeader.ExtraRemark2;
-            oDoc.ExtraRemark4 = docHeader.ExtraRemark3;
+            oDoc.ExtraRemark3 = docHeader.ExtraRemark3;
+            oDoc.ExtraRemark4 = docHeader.ExtraRemark4;
             oDoc.IsCancel = "N";
             oDoc.IsEnableGST = "N";
             // The purchase group is fixed, so it is not taken from the request.
@@ -318,8 +318,8 @@ namespace SelreVik.ServiceInterface
                 oItem.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 oItem.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 oItem.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                oItem.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                oItem.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                oItem.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                oItem.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 oItem.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 oItem.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 oItem.ItemGSTAmount = 0;
