@@ -208,8 +208,8 @@ namespace SelreVik.ServiceInterface
             header.EditDate = DateTime.Now;
             header.ExtraRemark1 = docHeader.ExtraRemark1;
             header.ExtraRemark2 = docHeader.ExtraRemark2;
-            header.ExtraRemark3 = docHeader.ExtraRemark2;
-            header.ExtraRemark4 = docHeader.ExtraRemark3;
+            header.ExtraRemark3 = docHeader.ExtraRemark3;
+            header.ExtraRemark4 = docHeader.ExtraRemark4;
             header.IsCancel = "N";
             header.IsEnableGST = "N";
             header.AcPurchaseGroupMID = "SYSTEM";
@@ -350,8 +350,8 @@ namespace SelreVik.ServiceInterface
                     ItemUnitPriceWithoutGST = detRow.ItemUnitPrice,
                     ItemGrossTotalWithGST = detRow.ItemGrossTotal,
                     ItemGrossTotalWithoutGST = detRow.ItemGrossTotal,
-                    ItemDiscountAmountWithGST = detRow.ItemGrossTotal,
-                    ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal,
+                    ItemDiscountAmountWithGST = detRow.ItemDiscountAmount,
+                    ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount,
                     ItemTotalPriceWithGST = detRow.ItemTotalPrice,
                     ItemTotalPriceWithoutGST = detRow.ItemTotalPrice,
                     ItemGSTAmount = 0,
