@@ -154,8 +154,8 @@ namespace SelreVik.ServiceInterface
             acSupGoodsReceiveNoteM.EditDate = DateTime.Now;
             acSupGoodsReceiveNoteM.ExtraRemark1 = docHeader.ExtraRemark1;
             acSupGoodsReceiveNoteM.ExtraRemark2 = docHeader.ExtraRemark2;
-            acSupGoodsReceiveNoteM.ExtraRemark3 = docHeader.ExtraRemark2;
-            acSupGoodsReceiveNoteM.ExtraRemark4 = docHeader.ExtraRemark3;
+            acSupGoodsReceiveNoteM.ExtraRemark3 = docHeader.ExtraRemark3;
+            acSupGoodsReceiveNoteM.ExtraRemark4 = docHeader.ExtraRemark4;
             acSupGoodsReceiveNoteM.IsCancel = "N";
             acSupGoodsReceiveNoteM.IsEnableGST = "N";
             acSupGoodsReceiveNoteM.AcPurchaseGroupMID = "SYSTEM";
