@@ -181,8 +181,8 @@ namespace SelreVik.ServiceInterface
             m.EditDate = DateTime.Now;
             m.ExtraRemark1 = docHeader.ExtraRemark1;
             m.ExtraRemark2 = docHeader.ExtraRemark2;
-            m.ExtraRemark3 = docHeader.ExtraRemark2;
-            m.ExtraRemark4 = docHeader.ExtraRemark3;
+            m.ExtraRemark3 = docHeader.ExtraRemark3;
+            m.ExtraRemark4 = docHeader.ExtraRemark4;
             m.IsCancel = "N";
             m.IsEnableGST = "N";
             m.AcPurchaseGroupMID = "SYSTEM";
