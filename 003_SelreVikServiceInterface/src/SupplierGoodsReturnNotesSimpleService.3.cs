@@ -204,8 +204,8 @@ namespace SelreVik.ServiceInterface
             mProperty.EditDate = DateTime.Now;
             mProperty.ExtraRemark1 = docHeader.ExtraRemark1;
             mProperty.ExtraRemark2 = docHeader.ExtraRemark2;
-            mProperty.ExtraRemark3 = docHeader.ExtraRemark2;
-            mProperty.ExtraRemark4 = docHeader.ExtraRemark3;
+            mProperty.ExtraRemark3 = docHeader.ExtraRemark3;
+            mProperty.ExtraRemark4 = docHeader.ExtraRemark4;
             mProperty.IsCancel = "N";
             mProperty.IsEnableGST = "N";
             mProperty.AcPurchaseGroupMID = "SYSTEM";
