@@ -200,8 +200,8 @@ namespace SelreVik.ServiceInterface
             resultDocHeader.EditDate = DateTime.Now;
             resultDocHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             resultDocHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            resultDocHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            resultDocHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            resultDocHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            resultDocHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             resultDocHeader.IsCancel = "N";
             resultDocHeader.IsEnableGST = "N";
             resultDocHeader.AcPurchaseGroupMID = "SYSTEM";
@@ -297,8 +297,8 @@ namespace SelreVik.ServiceInterface
                 resultDocItem.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 resultDocItem.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 resultDocItem.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                resultDocItem.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                resultDocItem.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                resultDocItem.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                resultDocItem.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 resultDocItem.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 resultDocItem.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 resultDocItem.ItemGSTAmount = 0;
