@@ -179,8 +179,8 @@ namespace SelreVik.ServiceInterface
             acSupInvoiceM.EditDate = DateTime.Now;
             acSupInvoiceM.ExtraRemark1 = docHeader.ExtraRemark1;
             acSupInvoiceM.ExtraRemark2 = docHeader.ExtraRemark2;
-            acSupInvoiceM.ExtraRemark3 = docHeader.ExtraRemark2;
-            acSupInvoiceM.ExtraRemark4 = docHeader.ExtraRemark3;
+            acSupInvoiceM.ExtraRemark3 = docHeader.ExtraRemark3;
+            acSupInvoiceM.ExtraRemark4 = docHeader.ExtraRemark4;
             acSupInvoiceM.IsCancel = "N";
             acSupInvoiceM.IsEnableGST = "N";
             acSupInvoiceM.IsEnableSLT = "N";
