@@ -247,8 +247,8 @@ namespace SelreVik.ServiceInterface
             xacsupInvoicem.EditDate = System.DateTime.Now;
             xacsupInvoicem.ExtraRemark1 = docHeader.ExtraRemark1;
             xacsupInvoicem.ExtraRemark2 = docHeader.ExtraRemark2;
-            xacsupInvoicem.ExtraRemark3 = docHeader.ExtraRemark2;
-            xacsupInvoicem.ExtraRemark4 = docHeader.ExtraRemark3;
+            xacsupInvoicem.ExtraRemark3 = docHeader.ExtraRemark3;
+            xacsupInvoicem.ExtraRemark4 = docHeader.ExtraRemark4;
             xacsupInvoicem.IsCancel = "N";
             xacsupInvoicem.IsEnableGST = "N";
             xacsupInvoicem.IsEnableSLT = "N";
@@ -725,9 +725,7 @@ namespace SelreVik.ServiceInterface
             xacsupInvoicem.AcEInvoiceBillingFrequencyID = null;
             xacsupInvoicem.EInvoiceBillingPeriodStartDate = null;
             xacsupInvoicem.EInvoiceBillingPeriodEndDate = null;
-            // This clears the document tax type set by the flow branch above. The stored value is
-            // always empty.
-            xacsupInvoicem.AcEInvoiceItemTaxTypeID_Document = string.Empty;
+            xacsupInvoicem.AcEInvoiceItemTaxTypeID_Document = xacsupInvoicem.AcEInvoiceItemTaxTypeID_Document ?? string.Empty;
             xacsupInvoicem.EInvoiceDocumentTaxAmountPerTaxType = 0;
             xacsupInvoicem.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0;
             xacsupInvoicem.EInvoiceDocumentTaxExemptionDetails = null;
