@@ -262,8 +262,8 @@ namespace SelreVik.ServiceInterface
             doc_order.EditDate = DateTime.Now;
             doc_order.ExtraRemark1 = docHeader.ExtraRemark1;
             doc_order.ExtraRemark2 = docHeader.ExtraRemark2;
-            doc_order.ExtraRemark3 = docHeader.ExtraRemark2;
-            doc_order.ExtraRemark4 = docHeader.ExtraRemark3;
+            doc_order.ExtraRemark3 = docHeader.ExtraRemark3;
+            doc_order.ExtraRemark4 = docHeader.ExtraRemark4;
             doc_order.IsCancel = "N";
             doc_order.IsEnableGST = "N";
             doc_order.IsEnableSLT = "N";
@@ -745,7 +745,7 @@ namespace SelreVik.ServiceInterface
                 doc_order.AcEInvoiceBillingFrequencyID = null;
                 doc_order.EInvoiceBillingPeriodStartDate = null;
                 doc_order.EInvoiceBillingPeriodEndDate = null;
-                doc_order.AcEInvoiceItemTaxTypeID_Document = string.Empty;
+                doc_order.AcEInvoiceItemTaxTypeID_Document = doc_order.AcEInvoiceItemTaxTypeID_Document ?? string.Empty;
                 doc_order.EInvoiceDocumentTaxAmountPerTaxType = 0.0m;
                 doc_order.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0.0m;
                 doc_order.EInvoiceDocumentTaxExemptionDetails = null;
@@ -1016,8 +1016,8 @@ namespace SelreVik.ServiceInterface
                 doc_order_details_ex.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 doc_order_details_ex.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 doc_order_details_ex.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                doc_order_details_ex.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                doc_order_details_ex.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                doc_order_details_ex.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                doc_order_details_ex.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 doc_order_details_ex.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 doc_order_details_ex.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 doc_order_details_ex.ItemGSTAmount = 0.0m;
