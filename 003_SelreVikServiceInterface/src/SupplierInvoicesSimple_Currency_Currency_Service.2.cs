@@ -215,8 +215,8 @@ namespace SelreVik.ServiceInterface
             objDocHeader.EditDate = System.DateTime.Now;
             objDocHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             objDocHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            objDocHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            objDocHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            objDocHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            objDocHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             objDocHeader.IsCancel = "N";
             // GST, SLT and SVT are all switched off, so every tax amount on the header and lines
             // is zero.
@@ -511,9 +511,7 @@ namespace SelreVik.ServiceInterface
             objDocHeader.EInvoiceBillingPeriodStartDate = null;
             objDocHeader.EInvoiceBillingPeriodEndDate = null;
 
-            // This runs after the flow branch above, so the document-level tax type saved is
-            // always empty whichever flow was chosen.
-            objDocHeader.AcEInvoiceItemTaxTypeID_Document = String.Empty;
+            objDocHeader.AcEInvoiceItemTaxTypeID_Document = objDocHeader.AcEInvoiceItemTaxTypeID_Document ?? String.Empty;
             objDocHeader.EInvoiceDocumentTaxAmountPerTaxType = 0.0m;
             objDocHeader.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0.0m;
             objDocHeader.EInvoiceDocumentTaxExemptionDetails = null;
@@ -721,8 +719,8 @@ namespace SelreVik.ServiceInterface
                 objDocDetail.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 objDocDetail.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 objDocDetail.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                objDocDetail.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                objDocDetail.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                objDocDetail.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                objDocDetail.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 objDocDetail.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 objDocDetail.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 objDocDetail.ItemGSTAmount = 0.0m;
