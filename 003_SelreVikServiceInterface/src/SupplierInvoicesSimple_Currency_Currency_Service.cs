@@ -264,8 +264,8 @@ namespace SelreVik.ServiceInterface
             acSupInvoiceM.EditDate = DateTime.Now;
             acSupInvoiceM.ExtraRemark1 = docHeader.ExtraRemark1;
             acSupInvoiceM.ExtraRemark2 = docHeader.ExtraRemark2;
-            acSupInvoiceM.ExtraRemark3 = docHeader.ExtraRemark2;
-            acSupInvoiceM.ExtraRemark4 = docHeader.ExtraRemark3;
+            acSupInvoiceM.ExtraRemark3 = docHeader.ExtraRemark3;
+            acSupInvoiceM.ExtraRemark4 = docHeader.ExtraRemark4;
             acSupInvoiceM.IsCancel = "N";
             acSupInvoiceM.IsEnableGST = "N";
             acSupInvoiceM.IsEnableSLT = "N";
@@ -543,7 +543,7 @@ namespace SelreVik.ServiceInterface
             acSupInvoiceM.AcEInvoiceBillingFrequencyID = null;
             acSupInvoiceM.EInvoiceBillingPeriodStartDate = null;
             acSupInvoiceM.EInvoiceBillingPeriodEndDate = null;
-            acSupInvoiceM.AcEInvoiceItemTaxTypeID_Document = string.Empty;
+            acSupInvoiceM.AcEInvoiceItemTaxTypeID_Document = acSupInvoiceM.AcEInvoiceItemTaxTypeID_Document ?? string.Empty;
             acSupInvoiceM.EInvoiceDocumentTaxAmountPerTaxType = 0;
             acSupInvoiceM.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0;
             acSupInvoiceM.EInvoiceDocumentTaxExemptionDetails = null;
@@ -757,8 +757,8 @@ namespace SelreVik.ServiceInterface
                 acSupInvoiceD_SubData.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 acSupInvoiceD_SubData.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 acSupInvoiceD_SubData.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                acSupInvoiceD_SubData.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                acSupInvoiceD_SubData.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                acSupInvoiceD_SubData.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                acSupInvoiceD_SubData.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 acSupInvoiceD_SubData.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 acSupInvoiceD_SubData.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 acSupInvoiceD_SubData.ItemGSTAmount = 0;
