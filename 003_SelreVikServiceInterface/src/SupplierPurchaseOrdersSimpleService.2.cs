@@ -249,8 +249,8 @@ namespace SelreVik.ServiceInterface
             acSupPurchaseOrderM.EditDate = DateTime.Now;
             acSupPurchaseOrderM.ExtraRemark1 = docHeader.ExtraRemark1;
             acSupPurchaseOrderM.ExtraRemark2 = docHeader.ExtraRemark2;
-            acSupPurchaseOrderM.ExtraRemark3 = docHeader.ExtraRemark2;
-            acSupPurchaseOrderM.ExtraRemark4 = docHeader.ExtraRemark3;
+            acSupPurchaseOrderM.ExtraRemark3 = docHeader.ExtraRemark3;
+            acSupPurchaseOrderM.ExtraRemark4 = docHeader.ExtraRemark4;
             // New and replaced orders are always stored as not cancelled.
             acSupPurchaseOrderM.IsCancel = "N";
             acSupPurchaseOrderM.IsEnableGST = "N";
@@ -376,8 +376,8 @@ namespace SelreVik.ServiceInterface
                 acSupPurchaseOrderD.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 acSupPurchaseOrderD.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 acSupPurchaseOrderD.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                acSupPurchaseOrderD.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                acSupPurchaseOrderD.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                acSupPurchaseOrderD.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                acSupPurchaseOrderD.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 acSupPurchaseOrderD.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 acSupPurchaseOrderD.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 acSupPurchaseOrderD.ItemGSTAmount = 0;
@@ -913,8 +913,8 @@ namespace SelreVik.ServiceInterface
             acSupPurchaseOrderM.EditDate = DateTime.Now;
             acSupPurchaseOrderM.ExtraRemark1 = docHeader.ExtraRemark1;
             acSupPurchaseOrderM.ExtraRemark2 = docHeader.ExtraRemark2;
-            acSupPurchaseOrderM.ExtraRemark3 = docHeader.ExtraRemark2;
-            acSupPurchaseOrderM.ExtraRemark4 = docHeader.ExtraRemark3;
+            acSupPurchaseOrderM.ExtraRemark3 = docHeader.ExtraRemark3;
+            acSupPurchaseOrderM.ExtraRemark4 = docHeader.ExtraRemark4;
             acSupPurchaseOrderM.IsCancel = "N";
             acSupPurchaseOrderM.IsEnableGST = "N";
             acSupPurchaseOrderM.IsEnableSLT = "N";
@@ -1020,8 +1020,8 @@ namespace SelreVik.ServiceInterface
                 acSupPurchaseOrderD.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 acSupPurchaseOrderD.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 acSupPurchaseOrderD.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                acSupPurchaseOrderD.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                acSupPurchaseOrderD.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                acSupPurchaseOrderD.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                acSupPurchaseOrderD.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 acSupPurchaseOrderD.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 acSupPurchaseOrderD.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 acSupPurchaseOrderD.ItemGSTAmount = 0;
@@ -1085,9 +1085,9 @@ namespace SelreVik.ServiceInterface
             #endregion
 
             #region Delete
-            // The existing order is deleted here, before the new copy is saved in its own
-            // transaction further down. If that save then fails, no order remains under this
-            // number.
+            // The existing order is deleted here, before the new copy is saved in the same
+            // transaction further down. If that save then fails, the delete is rolled back too.
+            IDbTransaction dbTrans = Db.OpenTransaction();
             try
             {
                 // Start - Delete
@@ -1112,6 +1112,7 @@ namespace SelreVik.ServiceInterface
             }
             catch (Exception ex)
             {
+                dbTrans.Rollback();
                 validator.RuleFor(r => r)
                     .Custom((r, context) =>
                     {
@@ -1137,7 +1138,7 @@ namespace SelreVik.ServiceInterface
             #region Save into database
             // The header and all lines are committed together. A failure on any line rolls back
             // the header as well.
-            using (IDbTransaction dbTrans = Db.OpenTransaction())
+            using (dbTrans)
             {
                 try
                 {
