@@ -226,8 +226,8 @@ namespace SelreVik.ServiceInterface
             orderM.EditDate = DateTime.Now;
             orderM.ExtraRemark1 = docHeader.ExtraRemark1;
             orderM.ExtraRemark2 = docHeader.ExtraRemark2;
-            orderM.ExtraRemark3 = docHeader.ExtraRemark2;
-            orderM.ExtraRemark4 = docHeader.ExtraRemark3;
+            orderM.ExtraRemark3 = docHeader.ExtraRemark3;
+            orderM.ExtraRemark4 = docHeader.ExtraRemark4;
             orderM.IsCancel = "N";
             orderM.IsEnableGST = "N";
             orderM.IsEnableSLT = "N";
@@ -349,8 +349,8 @@ namespace SelreVik.ServiceInterface
                 orderD.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 orderD.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 orderD.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                orderD.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                orderD.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                orderD.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                orderD.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 orderD.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 orderD.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 orderD.ItemGSTAmount = Convert.ToDecimal(0);
@@ -879,8 +879,8 @@ namespace SelreVik.ServiceInterface
             orderM.EditDate = DateTime.Now;
             orderM.ExtraRemark1 = docHeader.ExtraRemark1;
             orderM.ExtraRemark2 = docHeader.ExtraRemark2;
-            orderM.ExtraRemark3 = docHeader.ExtraRemark2;
-            orderM.ExtraRemark4 = docHeader.ExtraRemark3;
+            orderM.ExtraRemark3 = docHeader.ExtraRemark3;
+            orderM.ExtraRemark4 = docHeader.ExtraRemark4;
             orderM.IsCancel = "N";
             orderM.IsEnableGST = "N";
             orderM.IsEnableSLT = "N";
@@ -989,8 +989,8 @@ namespace SelreVik.ServiceInterface
                 orderD.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 orderD.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 orderD.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                orderD.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                orderD.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                orderD.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                orderD.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 orderD.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 orderD.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 orderD.ItemGSTAmount = Convert.ToDecimal(0);
@@ -1055,8 +1055,9 @@ namespace SelreVik.ServiceInterface
             #endregion
 
             #region [Method._.Transaction.SupplierPurchaseOrder.Amend.DocumentDelete]
-            // Deletion happens before the new rows are saved. The batch commits on its own, so a
-            // later save failure does not bring the old rows back.
+            // Deletion happens before the new rows are saved, in the same transaction, so a later
+            // save failure brings the old rows back.
+            IDbTransaction trans = Db.OpenTransaction();
             try
             {
                 #region [Method._.Transaction.SupplierPurchaseOrder.Amend.ReCreate.DocumentDelete]
@@ -1084,6 +1085,7 @@ namespace SelreVik.ServiceInterface
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 #region [Method._.Transaction.SupplierPurchaseOrder.Amend.PostingError]
                 validator.RuleFor(r => r)
                     .Custom((r, context) =>
@@ -1103,7 +1105,6 @@ namespace SelreVik.ServiceInterface
 
             Db.SetCommandTimeout(600);
             // The new header and lines save in one transaction under the old order number.
-            IDbTransaction trans = Db.OpenTransaction();
             try
             {
                 Db.Save(orderM);
@@ -1233,6 +1234,7 @@ namespace SelreVik.ServiceInterface
             {
                 var itemNo = detail.ItemNo;
                 var departmentID_Detail = detail.AcAccountDepartmentID;
+                if (string.IsNullOrWhiteSpace(departmentID_Detail)) continue;
 
                 var RecordExists_Detail = DatabaseIsExist_AcAccountDepartmentID(departmentID_Detail);
                 if (RecordExists_Detail == null)
@@ -1265,11 +1267,12 @@ namespace SelreVik.ServiceInterface
             string strAcCompanyID = Db.Scalar<string>("SELECT AcCompanyID FROM AcLocation WHERE AcLocationID = @AcLocationID", param021_0);
 
             #region [Method._.Transaction.SupplierPurchaseOrder.DetailAccountNoItem.Details]
-            // Every line is checked, not only the ones that sent an account number.
+            // Only lines that sent an account number are checked; a blank one keeps the default.
             foreach (var detail in docDetails)
             {
                 var itemNo = detail.ItemNo;
                 var detailAccountNoItem = detail.AccountNoItem;
+                if (string.IsNullOrWhiteSpace(detailAccountNoItem)) continue;
                 // The copy is taken per iteration so the lambda below uses this line's values.
                 var strAcCompanyID2 = strAcCompanyID;
 
