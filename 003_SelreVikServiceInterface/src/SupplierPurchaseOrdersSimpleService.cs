@@ -247,8 +247,8 @@ namespace SelreVik.ServiceInterface
             purchaseOrder.EditDate = DateTime.Now;
             purchaseOrder.ExtraRemark1 = docHeader.ExtraRemark1;
             purchaseOrder.ExtraRemark2 = docHeader.ExtraRemark2;
-            purchaseOrder.ExtraRemark3 = docHeader.ExtraRemark2;
-            purchaseOrder.ExtraRemark4 = docHeader.ExtraRemark3;
+            purchaseOrder.ExtraRemark3 = docHeader.ExtraRemark3;
+            purchaseOrder.ExtraRemark4 = docHeader.ExtraRemark4;
             // A new document always starts active, with every tax scheme off.
             purchaseOrder.IsCancel = "N";
             purchaseOrder.IsEnableGST = "N";
@@ -379,8 +379,8 @@ namespace SelreVik.ServiceInterface
                 purchaseOrderD.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 purchaseOrderD.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 purchaseOrderD.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                purchaseOrderD.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                purchaseOrderD.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                purchaseOrderD.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                purchaseOrderD.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 purchaseOrderD.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 purchaseOrderD.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 purchaseOrderD.ItemGSTAmount = 0;
@@ -935,8 +935,8 @@ namespace SelreVik.ServiceInterface
             purchaseOrder.EditDate = DateTime.Now;
             purchaseOrder.ExtraRemark1 = docHeader.ExtraRemark1;
             purchaseOrder.ExtraRemark2 = docHeader.ExtraRemark2;
-            purchaseOrder.ExtraRemark3 = docHeader.ExtraRemark2;
-            purchaseOrder.ExtraRemark4 = docHeader.ExtraRemark3;
+            purchaseOrder.ExtraRemark3 = docHeader.ExtraRemark3;
+            purchaseOrder.ExtraRemark4 = docHeader.ExtraRemark4;
             purchaseOrder.IsCancel = "N";
             purchaseOrder.IsEnableGST = "N";
             purchaseOrder.IsEnableSLT = "N";
@@ -1042,8 +1042,8 @@ namespace SelreVik.ServiceInterface
                 purchaseOrderD.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 purchaseOrderD.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 purchaseOrderD.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                purchaseOrderD.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                purchaseOrderD.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                purchaseOrderD.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                purchaseOrderD.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 purchaseOrderD.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 purchaseOrderD.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 purchaseOrderD.ItemGSTAmount = 0;
@@ -1109,6 +1109,7 @@ namespace SelreVik.ServiceInterface
             #region Save and Post
             // The old order is removed before the new one is saved. A failure here is reported as
             // DocumentPosting, and nothing new is written.
+            var dbtran = Db.OpenTransaction();
             try
             {
                 var sql = new StringBuilder();
@@ -1136,6 +1137,7 @@ namespace SelreVik.ServiceInterface
             }
             catch (Exception ex)
             {
+                dbtran.Rollback();
                 validator.RuleFor(r => r)
                 .Custom((r, context) =>
                 {
@@ -1153,10 +1155,10 @@ namespace SelreVik.ServiceInterface
                 #endregion
             }
 
-            // The rebuilt header and lines are saved under the same number in one transaction, as
-            // in create.
+            // The rebuilt header and lines are saved under the same number in the transaction of the
+            // delete above, so a failed save rolls the delete back too.
             Db.SetCommandTimeout(600);
-            using (var dbtran = Db.OpenTransaction())
+            using (dbtran)
             {
                 try
                 {
@@ -1249,9 +1251,8 @@ namespace SelreVik.ServiceInterface
 
         /// <summary>
         /// Adds a failure for a non-blank header department that is not in AcAccountDepartment. It
-        /// also looks up the department of every detail row, whether or not that row names one.
-        /// Since this runs only when the header names a department, every row must then carry an
-        /// existing department too.
+        /// also looks up the department of every detail row that names one; a blank row keeps
+        /// the company default.
         /// </summary>
         private void CheckDepartmentIDIsExist(SupplierPurchaseOrderSimple purchaseOrderSimple, ref SupplierPurchaseOrderSimpleValidator validator)
         {
@@ -1275,11 +1276,12 @@ namespace SelreVik.ServiceInterface
                 }
             }
 
-            // Every row is looked up, including rows whose department is blank.
+            // Rows whose department is blank keep the company default and are not looked up.
             foreach (var detRow in docDetails)
             {
                 var itemNo = detRow.ItemNo;
                 departmentID = detRow.AcAccountDepartmentID;
+                if (string.IsNullOrWhiteSpace(departmentID)) continue;
                 var departmentIDIsExist = DatabaseIsExist_AcAccountDepartmentID(departmentID);
                 if (departmentIDIsExist == null)
                 {
@@ -1295,7 +1297,7 @@ namespace SelreVik.ServiceInterface
             }
         }
         /// <summary>
-        /// The company is looked up again from the header location. Each row's AccountNoItem must
+        /// The company is looked up again from the header location. Each non-blank AccountNoItem must
         /// exist in AcAccountChart for that company, and each missing account adds its own failure,
         /// naming the account and ItemNo.
         /// </summary>
@@ -1308,6 +1310,7 @@ namespace SelreVik.ServiceInterface
             {
                 var itemNo = detRow.ItemNo;
                 var detailAccountNoItem = detRow.AccountNoItem;
+                if (string.IsNullOrWhiteSpace(detailAccountNoItem)) continue;
                 var AcCompanyIDFill = AcCompanyID;
                 var detailAccountNoItemIsExist = DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, AcCompanyIDFill);
                 if (detailAccountNoItemIsExist == null)
