@@ -235,8 +235,8 @@ namespace SelreVik.ServiceInterface
             acSupPurchaseOrderM.EditDate = DateTime.Now;
             acSupPurchaseOrderM.ExtraRemark1 = docHeader.ExtraRemark1;
             acSupPurchaseOrderM.ExtraRemark2 = docHeader.ExtraRemark2;
-            acSupPurchaseOrderM.ExtraRemark3 = docHeader.ExtraRemark2;
-            acSupPurchaseOrderM.ExtraRemark4 = docHeader.ExtraRemark3;
+            acSupPurchaseOrderM.ExtraRemark3 = docHeader.ExtraRemark3;
+            acSupPurchaseOrderM.ExtraRemark4 = docHeader.ExtraRemark4;
             // A new document starts uncancelled with GST, SLT and SVT off, in line with the zero
             // tax amounts.
             acSupPurchaseOrderM.IsCancel = "N";
@@ -355,8 +355,8 @@ namespace SelreVik.ServiceInterface
                 acSupPurchaseOrderD.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 acSupPurchaseOrderD.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 acSupPurchaseOrderD.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                acSupPurchaseOrderD.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                acSupPurchaseOrderD.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                acSupPurchaseOrderD.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                acSupPurchaseOrderD.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 acSupPurchaseOrderD.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 acSupPurchaseOrderD.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 acSupPurchaseOrderD.ItemGSTAmount = 0;
@@ -871,8 +871,8 @@ namespace SelreVik.ServiceInterface
             acSupPurchaseOrderM.EditDate = DateTime.Now;
             acSupPurchaseOrderM.ExtraRemark1 = docHeader.ExtraRemark1;
             acSupPurchaseOrderM.ExtraRemark2 = docHeader.ExtraRemark2;
-            acSupPurchaseOrderM.ExtraRemark3 = docHeader.ExtraRemark2;
-            acSupPurchaseOrderM.ExtraRemark4 = docHeader.ExtraRemark3;
+            acSupPurchaseOrderM.ExtraRemark3 = docHeader.ExtraRemark3;
+            acSupPurchaseOrderM.ExtraRemark4 = docHeader.ExtraRemark4;
             acSupPurchaseOrderM.IsCancel = "N";
             acSupPurchaseOrderM.IsEnableGST = "N";
             acSupPurchaseOrderM.IsEnableSLT = "N";
@@ -979,8 +979,8 @@ namespace SelreVik.ServiceInterface
                 acSupPurchaseOrderD.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 acSupPurchaseOrderD.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 acSupPurchaseOrderD.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                acSupPurchaseOrderD.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                acSupPurchaseOrderD.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                acSupPurchaseOrderD.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                acSupPurchaseOrderD.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 acSupPurchaseOrderD.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 acSupPurchaseOrderD.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 acSupPurchaseOrderD.ItemGSTAmount = 0;
@@ -1041,14 +1041,14 @@ namespace SelreVik.ServiceInterface
             } // End Detail Row
 
             // -- Re-Create Document (Delete-Save) --
+            var trans = Db.OpenTransaction();
             try
             {
                 // Delete Document
                 var sbDelete = new StringBuilder();
                 // This batch carries its own BEGIN/COMMIT TRAN, so the matching rows, attached
-                // files, lines and header are removed together. The save below is a separate
-                // transaction: once this batch commits and that save fails, no document remains
-                // under this number.
+                // files, lines and header are removed together. The save below runs in the same
+                // transaction, so if it fails the delete is rolled back too.
                 sbDelete.AppendLine(@"BEGIN TRAN");
                 sbDelete.AppendLine(@"EXEC dbo.pfPostSupPurchaseOrderMatchingDelete @DocumentNumber ");
                 sbDelete.AppendLine(@"DELETE AcSupPurchaseOrderFile WHERE AcSupPurchaseOrderMID = @DocumentNumber ");
@@ -1068,6 +1068,7 @@ namespace SelreVik.ServiceInterface
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 // Delete failures are reported under DocumentPosting. None of the new document has
                 // been saved at this point.
                 validator_Currency.RuleFor(r => r).Custom((r, context) =>
@@ -1088,7 +1089,6 @@ namespace SelreVik.ServiceInterface
             Db.SetCommandTimeout(600);
 
             // --- Save Header & Detail with SQL Transaction ---
-            var trans = Db.OpenTransaction();
             try
             {
                 // Save header and detail data
@@ -1105,7 +1105,7 @@ namespace SelreVik.ServiceInterface
             }
             catch (Exception ex)
             {
-                // This rollback covers only the new rows; the delete above has already committed.
+                // This rollback covers the new rows and the delete above.
                 trans.Rollback();
 
                 validator_Currency.RuleFor(r => r).Custom((r, context) =>
@@ -1205,8 +1205,8 @@ namespace SelreVik.ServiceInterface
             {
                 var itemNo = detRow.ItemNo;
                 var acAccountDepartmentID = detRow.AcAccountDepartmentID;
-                // A line without a department is looked up as given.
-                if (DatabaseIsExist_AcAccountDepartmentID(acAccountDepartmentID) == null)
+                // A line without a department keeps the default and is not looked up.
+                if (!string.IsNullOrWhiteSpace(acAccountDepartmentID) && DatabaseIsExist_AcAccountDepartmentID(acAccountDepartmentID) == null)
                 {
                     validator.RuleFor(r => r).Custom((r, context) =>
                     {
@@ -1220,7 +1220,7 @@ namespace SelreVik.ServiceInterface
         }
 
         /// <summary>
-        /// Checks every line's AccountNoItem, blank ones included, against the chart of accounts of
+        /// Checks every line's non-blank AccountNoItem against the chart of accounts of
         /// the company that owns the header location. Callers run it once any line carries an
         /// account.
         /// </summary>
@@ -1240,7 +1240,7 @@ namespace SelreVik.ServiceInterface
                 var AcCompanyID = strAcCompanyID;
                 // Account numbers are scoped per company, so the same number under another company
                 // does not count.
-                if (DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, AcCompanyID) == null)
+                if (!string.IsNullOrWhiteSpace(detailAccountNoItem) && DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, AcCompanyID) == null)
                 {
                     validator.RuleFor(r => r).Custom((r, context) =>
                     {
