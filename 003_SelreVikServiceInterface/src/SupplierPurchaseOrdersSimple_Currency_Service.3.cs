@@ -251,8 +251,8 @@ namespace SelreVik.ServiceInterface
             sourceHeader.EditDate = DateTime.Now;
             sourceHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             sourceHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            sourceHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            sourceHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            sourceHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            sourceHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             sourceHeader.IsCancel = "N";
             sourceHeader.IsEnableGST = "N";
             sourceHeader.IsEnableSLT = "N";
@@ -388,8 +388,8 @@ namespace SelreVik.ServiceInterface
                 docRow.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 docRow.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 docRow.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                docRow.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                docRow.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                docRow.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                docRow.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 docRow.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 docRow.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 docRow.ItemGSTAmount = 0;
@@ -939,8 +939,8 @@ namespace SelreVik.ServiceInterface
             sourceHeader.EditDate = DateTime.Now;
             sourceHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             sourceHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            sourceHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            sourceHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            sourceHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            sourceHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             sourceHeader.IsCancel = "N";
             sourceHeader.IsEnableGST = "N";
             sourceHeader.IsEnableSLT = "N";
@@ -1050,8 +1050,8 @@ namespace SelreVik.ServiceInterface
                 docRow.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 docRow.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 docRow.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                docRow.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                docRow.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                docRow.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                docRow.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 docRow.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 docRow.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 docRow.ItemGSTAmount = 0;
@@ -1121,6 +1121,7 @@ namespace SelreVik.ServiceInterface
 
             // The delete happens only after every row has been built and validated, so a request
             // that fails validation leaves the stored order untouched.
+            IDbTransaction transHdl = Db.OpenTransaction();
             try
             {
                 StringBuilder preUpdateDocument = new StringBuilder();
@@ -1144,13 +1145,14 @@ namespace SelreVik.ServiceInterface
                 DelRecord.CommandType = CommandType.Text;
                 IDbDataParameter dpDelRecord = Db.CreateParam("DocumentNumber", docHeader.AcSupPurchaseOrderMID);
                 DelRecord.Parameters.Add(dpDelRecord);
-                // The delete commits on its own before the new rows are saved below. If the save
-                // then fails, the order is no longer stored.
+                // The delete commits only with the new rows saved below. If the save then fails,
+                // the delete is rolled back with it.
                 DelRecord.ExecNonQuery();
 
             }
             catch (Exception ex)
             {
+                transHdl.Rollback();
                 validator.RuleFor(r => r).Custom((r, context) =>
                 {
 
@@ -1173,9 +1175,8 @@ namespace SelreVik.ServiceInterface
             #region Save Record
 
             // Save and posting follow the same order as in create: one transaction for header and
-            // details, with posting after the commit.
+            // details (and the delete above), with posting after the commit.
             Db.SetCommandTimeout(600);
-            IDbTransaction transHdl = Db.OpenTransaction();
             try
             {
                 Db.Save(sourceHeader);
@@ -1273,8 +1274,8 @@ namespace SelreVik.ServiceInterface
         #region Account Number validator
         /// <summary>
         /// Adds a failure for the header department and for each detail department that is not
-        /// found. It is called only when the header department is non-blank. Every detail is
-        /// checked, so a blank or null detail department fails the lookup and is reported.
+        /// found. It is called only when the header department is non-blank. A blank or null
+        /// detail department keeps the default and is not looked up.
         /// </summary>
         private void CheckDepartmentIDIsExist(SupplierPurchaseOrderSimple_Currency purchaseOrderSimple, ref SupplierPurchaseOrderSimple_Currency_Validator validator)
         {
@@ -1302,9 +1303,8 @@ namespace SelreVik.ServiceInterface
             {
                 int intItemNo = detRow.ItemNo;
                 string strDetailDepartmentID = detRow.AcAccountDepartmentID;
-                // Detail values are looked up without a blank check, unlike the header value
-                // above.
-                if (DatabaseIsExist_AcAccountDepartmentID(strDetailDepartmentID) == null)
+                // Blank detail values are skipped, like the header value above.
+                if (!string.IsNullOrWhiteSpace(strDetailDepartmentID) && DatabaseIsExist_AcAccountDepartmentID(strDetailDepartmentID) == null)
                 {
                     validator.RuleFor(r => r).Custom((r, context) =>
                     {
@@ -1323,8 +1323,8 @@ namespace SelreVik.ServiceInterface
 
         /// <summary>
         /// Checks every detail's account number against the chart of accounts of the location's
-        /// company. It runs only when at least one detail has an account number, and it also looks
-        /// up rows whose account is blank.
+        /// company. It runs only when at least one detail has an account number, and it skips
+        /// rows whose account is blank.
         /// </summary>
         private void CheckDetailAccountNoItemIsExist(SupplierPurchaseOrderSimple_Currency purchaseOrderSimple, ref SupplierPurchaseOrderSimple_Currency_Validator validator)
         {
@@ -1340,7 +1340,7 @@ namespace SelreVik.ServiceInterface
                 int intItemNo = detRow.ItemNo;
                 string strDetailAccountNoItem = detRow.AccountNoItem;
                 string strHeaderCompanyID = strAcCompanyID;
-                if (DatabaseIsExist_DetailAccountNoItem(strDetailAccountNoItem, strHeaderCompanyID) == null)
+                if (!string.IsNullOrWhiteSpace(strDetailAccountNoItem) && DatabaseIsExist_DetailAccountNoItem(strDetailAccountNoItem, strHeaderCompanyID) == null)
                 {
                     validator.RuleFor(r => r).Custom((r, context) =>
                     {
