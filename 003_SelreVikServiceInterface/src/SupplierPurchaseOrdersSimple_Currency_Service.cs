@@ -236,8 +236,8 @@ namespace SelreVik.ServiceInterface
             newDocHeader.EditDate = System.DateTime.Now;
             newDocHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             newDocHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            newDocHeader.ExtraRemark3 = docHeader.ExtraRemark2; //temp set the same as remark 2
-            newDocHeader.ExtraRemark4 = docHeader.ExtraRemark3; //temp set the same as remark 3
+            newDocHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            newDocHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             newDocHeader.IsCancel = "N";
             // GST, SLT and SVT are all off for this document. The with-GST and without-GST figures
             // therefore equal the plain ones, and every tax amount is zero.
@@ -370,8 +370,8 @@ namespace SelreVik.ServiceInterface
                 newDetail.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 newDetail.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 newDetail.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                newDetail.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                newDetail.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                newDetail.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                newDetail.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 newDetail.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 newDetail.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 newDetail.ItemGSTAmount = 0;
@@ -886,8 +886,8 @@ namespace SelreVik.ServiceInterface
             newDocHeader.EditDate = System.DateTime.Now;
             newDocHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             newDocHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            newDocHeader.ExtraRemark3 = docHeader.ExtraRemark2; //temp set the same as remark 2
-            newDocHeader.ExtraRemark4 = docHeader.ExtraRemark3; //temp set the same as remark 3
+            newDocHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            newDocHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             newDocHeader.IsCancel = "N";
             newDocHeader.IsEnableGST = "N";
             newDocHeader.IsEnableSLT = "N";
@@ -997,8 +997,8 @@ namespace SelreVik.ServiceInterface
                 newDetail.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 newDetail.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 newDetail.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                newDetail.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                newDetail.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                newDetail.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                newDetail.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 newDetail.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 newDetail.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 newDetail.ItemGSTAmount = 0;
@@ -1056,13 +1056,14 @@ namespace SelreVik.ServiceInterface
             }
 
             // Void + Delete Main Document First to allow recreate
+            var dbTrans = Db.OpenTransaction();
             try
             {
                 // The old order is removed in one SQL batch inside its own BEGIN/COMMIT TRAN. The
                 // batch runs the unmatching procedure first, then deletes attached files, then
-                // lines, and the header last, so child rows go before their parent. This batch
-                // commits before the new header and lines are saved. If the save below fails,
-                // nothing remains under this order number.
+                // lines, and the header last, so child rows go before their parent. The outer
+                // transaction commits only with the new header and lines, so if the save below
+                // fails the delete is rolled back too.
                 StringBuilder strStatement = new StringBuilder();
                 strStatement.AppendLine("BEGIN TRAN");
                 strStatement.AppendLine("EXEC dbo.pfPostSupPurchaseOrderMatchingDelete @DocumentNumber ");
@@ -1082,6 +1083,7 @@ namespace SelreVik.ServiceInterface
             }
             catch (Exception ex)
             {
+                dbTrans.Rollback();
                 validator.RuleFor(r => r).Custom((r, context) =>
                 {
                     string error = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
@@ -1101,9 +1103,8 @@ namespace SelreVik.ServiceInterface
 
             OrmLiteConfig.SetCommandTimeout(Db, 600);  //10 minutes
 
-            // This is a separate transaction from the delete above. The old order is already
-            // committed as deleted, so a rollback here does not bring it back.
-            var dbTrans = Db.OpenTransaction();
+            // This is the transaction of the delete above, so a rollback here brings the old order
+            // back.
 
             try
             {
@@ -1189,7 +1190,7 @@ namespace SelreVik.ServiceInterface
 
         /// <summary>
         /// Adds a failure rule when the header department does not exist, and one for each line
-        /// whose department does not exist. It only adds rules; the caller's Validate reports them.
+        /// whose non-blank department does not exist. It only adds rules; the caller's Validate reports them.
         /// </summary>
         private void CheckDepartmentIDIsExist(SupplierPurchaseOrderSimple_Currency purchaseOrderSimple, ref SupplierPurchaseOrderSimple_Currency_Validator validator)
         {
@@ -1221,6 +1222,7 @@ namespace SelreVik.ServiceInterface
                 int detItemNo = detRow.ItemNo;
 
                 string detDepartmentID = detRow.AcAccountDepartmentID;
+                if (string.IsNullOrWhiteSpace(detDepartmentID)) continue;
                 object detDepartmentIDExist = DatabaseIsExist_AcAccountDepartmentID(detDepartmentID);
 
                 if (detDepartmentIDExist == null)
@@ -1237,7 +1239,7 @@ namespace SelreVik.ServiceInterface
         }
 
         /// <summary>
-        /// Adds a failure rule for each line whose AccountNoItem is not in the chart of accounts of
+        /// Adds a failure rule for each line whose non-blank AccountNoItem is not in the chart of accounts of
         /// the header location's company.
         /// </summary>
         private void CheckDetailAccountNoItemIsExist(SupplierPurchaseOrderSimple_Currency purchaseOrderSimple, ref SupplierPurchaseOrderSimple_Currency_Validator validator)
@@ -1257,6 +1259,7 @@ namespace SelreVik.ServiceInterface
                 int detItemNo = detRow.ItemNo;
 
                 string detailAccountNoItem = detRow.AccountNoItem;
+                if (string.IsNullOrWhiteSpace(detailAccountNoItem)) continue;
                 object accountNoItemExist = DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, strAcCompanyID);
 
                 if (accountNoItemExist == null)
