@@ -227,8 +227,8 @@ namespace SelreVik.ServiceInterface
             header.EditDate = DateTime.Now;
             header.ExtraRemark1 = docHeader.ExtraRemark1;
             header.ExtraRemark2 = docHeader.ExtraRemark2;
-            header.ExtraRemark3 = docHeader.ExtraRemark2;
-            header.ExtraRemark4 = docHeader.ExtraRemark3;
+            header.ExtraRemark3 = docHeader.ExtraRemark3;
+            header.ExtraRemark4 = docHeader.ExtraRemark4;
             header.IsCancel = "N";
             header.IsEnableGST = docHeader.IsEnableGST;
             header.IsEnableSLT = "N";
@@ -846,8 +846,8 @@ namespace SelreVik.ServiceInterface
             header.EditDate = DateTime.Now;
             header.ExtraRemark1 = docHeader.ExtraRemark1;
             header.ExtraRemark2 = docHeader.ExtraRemark2;
-            header.ExtraRemark3 = docHeader.ExtraRemark2;
-            header.ExtraRemark4 = docHeader.ExtraRemark3;
+            header.ExtraRemark3 = docHeader.ExtraRemark3;
+            header.ExtraRemark4 = docHeader.ExtraRemark4;
             header.IsCancel = "N";
             header.IsEnableGST = "N";
             header.IsEnableSLT = "N";
@@ -1010,13 +1010,13 @@ namespace SelreVik.ServiceInterface
             // SAVE DOCUMENT
             //***********************************//
 
+            IDbTransaction dbTrans = Db.OpenTransaction();
             try
             {
                 // The delete batch carries its own BEGIN TRAN/COMMIT TRAN. It removes the matching
                 // rows first, then the attached files, the details and finally the header. It
-                // commits before the save transaction below opens, so a later save failure does
-                // not bring the deleted rows back. The attached files are never re-created by this
-                // method.
+                // runs in the save transaction below, so a later save failure brings the deleted
+                // rows back. The attached files are never re-created by this method.
                 StringBuilder delete_Stmt = new StringBuilder();
                 delete_Stmt.AppendLine("BEGIN TRAN");
                 delete_Stmt.AppendLine("EXEC dbo.pfPostSupPurchaseOrderMatchingDelete @DocumentNumber ");
@@ -1034,6 +1034,7 @@ namespace SelreVik.ServiceInterface
             }
             catch (Exception ex)
             {
+                dbTrans.Rollback();
                 // A delete failure always throws from here, because a failing rule is added first.
                 // Nothing has been saved at this point.
                 validator.RuleFor(r => r).Custom((r, context) =>
@@ -1053,7 +1054,6 @@ namespace SelreVik.ServiceInterface
             }
 
             Db.SetCommandTimeout(600);
-            IDbTransaction dbTrans = Db.OpenTransaction();
             // This is the same single-transaction save as in create. The rows now carry new GUIDs
             // and a fresh CreateDate, because the old rows were deleted above.
             try
@@ -1150,7 +1150,7 @@ namespace SelreVik.ServiceInterface
         #region Method
         /// <summary>
         /// Queues a failure when the header department is non-blank and missing, and one for every
-        /// detail row whose department is missing. The lookups run immediately; failures surface
+        /// detail row whose non-blank department is missing. The lookups run immediately; failures surface
         /// only when the caller validates.
         /// </summary>
         private void CheckDepartmentIDIsExist(SupplierPurchaseOrderSimple_GST_SGP_Currency purchaseOrderSimple, ref SupplierPurchaseOrderSimple_GST_SGP_Currency_Validator validator)
@@ -1177,8 +1177,8 @@ namespace SelreVik.ServiceInterface
                 // Copied to locals so each queued rule reports its own row when it runs later.
                 int itemNo = detail.ItemNo;
                 string detailAccountDepartmentID = detail.AcAccountDepartmentID;
-                // Each detail row is looked up whatever its department value, blank included.
-                if (DatabaseIsExist_AcAccountDepartmentID(detailAccountDepartmentID) == null)
+                // A blank detail department keeps the default and is not looked up.
+                if (!string.IsNullOrWhiteSpace(detailAccountDepartmentID) && DatabaseIsExist_AcAccountDepartmentID(detailAccountDepartmentID) == null)
                 {
                     validator.RuleFor(r => r).Custom((r, context) =>
                     {
@@ -1194,7 +1194,7 @@ namespace SelreVik.ServiceInterface
         /// <summary>
         /// Checks every detail row's AccountNoItem against the chart of accounts of the company
         /// that owns the header's location. It is called only when at least one row supplies an
-        /// account number, but rows with a blank one are looked up too.
+        /// account number; rows with a blank one are skipped.
         /// </summary>
         private void CheckDetailAccountNoItemIsExist(SupplierPurchaseOrderSimple_GST_SGP_Currency purchaseOrderSimple, ref SupplierPurchaseOrderSimple_GST_SGP_Currency_Validator validator)
         {
@@ -1212,7 +1212,7 @@ namespace SelreVik.ServiceInterface
                 string detailAccountNoItem = detail.AccountNoItem;
                 string acCompanyID = stringAcCompanyID;
 
-                if (DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, acCompanyID) == null)
+                if (!string.IsNullOrWhiteSpace(detailAccountNoItem) && DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, acCompanyID) == null)
                 {
                     validator.RuleFor(r => r).Custom((r, context) =>
                     {
