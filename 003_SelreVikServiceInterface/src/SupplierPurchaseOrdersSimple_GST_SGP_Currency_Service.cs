@@ -239,8 +239,8 @@ namespace SelreVik.ServiceInterface
 			newDoc.EditDate = DateTime.Now;
 			newDoc.ExtraRemark1 = docHeader.ExtraRemark1;
 			newDoc.ExtraRemark2 = docHeader.ExtraRemark2;
-			newDoc.ExtraRemark3 = docHeader.ExtraRemark2;
-			newDoc.ExtraRemark4 = docHeader.ExtraRemark3;
+			newDoc.ExtraRemark3 = docHeader.ExtraRemark3;
+			newDoc.ExtraRemark4 = docHeader.ExtraRemark4;
 			newDoc.IsCancel = "N";
 			newDoc.IsEnableGST = docHeader.IsEnableGST;
 			newDoc.IsEnableSLT = "N";
@@ -858,8 +858,8 @@ namespace SelreVik.ServiceInterface
 			newDoc.EditDate = DateTime.Now;
 			newDoc.ExtraRemark1 = docHeader.ExtraRemark1;
 			newDoc.ExtraRemark2 = docHeader.ExtraRemark2;
-			newDoc.ExtraRemark3 = docHeader.ExtraRemark2;
-			newDoc.ExtraRemark4 = docHeader.ExtraRemark3;
+			newDoc.ExtraRemark3 = docHeader.ExtraRemark3;
+			newDoc.ExtraRemark4 = docHeader.ExtraRemark4;
 			newDoc.IsCancel = "N";
 			newDoc.IsEnableGST = "N";
 			newDoc.IsEnableSLT = "N";
@@ -1020,9 +1020,9 @@ namespace SelreVik.ServiceInterface
 
 			// The old order is deleted only after every check above has passed and all new rows
 			// have been built, so a validation failure never removes anything. The delete batch
-			// commits on its own, before the save below opens its transaction. Until that save
-			// commits, the document number has no rows, and a failed save leaves the old order
-			// deleted.
+			// runs in the transaction of the save below, so a failed save brings the old order
+			// back.
+			var txn = Db.OpenTransaction();
 			try
 			{
 				var sb = new System.Text.StringBuilder();
@@ -1045,6 +1045,7 @@ namespace SelreVik.ServiceInterface
 			}
 			catch (Exception ex)
 			{
+				txn.Rollback();
 				docHeaderIsExist
 					.RuleFor(r => r)
 					.Custom((r, context) =>
@@ -1065,7 +1066,6 @@ namespace SelreVik.ServiceInterface
 
 			Db.SetCommandTimeout(600);
 
-			var txn = Db.OpenTransaction();
 			try
 			{
 				Db.Save(newDoc, references: false);
@@ -1154,8 +1154,8 @@ namespace SelreVik.ServiceInterface
 
 		/// <summary>
 		/// Adds a failure when the header department is missing from AcAccountDepartment, then
-		/// checks every line's department. Each line must name an existing department, and a blank
-		/// one fails as not found.
+		/// checks every line's department. A line that names one must name an existing department;
+		/// a blank one keeps the default.
 		/// </summary>
 		private void CheckDepartmentIDIsExist(SupplierPurchaseOrderSimple_GST_SGP_Currency purchaseOrderSimple, ref SupplierPurchaseOrderSimple_GST_SGP_Currency_Validator validator)
 		{
@@ -1187,6 +1187,7 @@ namespace SelreVik.ServiceInterface
 				// ItemNo is read per line, so each failure message names its own line.
 				var ItemNo = detRow.ItemNo;
 				var detailAcAccountDepartmentID = detRow.AcAccountDepartmentID;
+				if (string.IsNullOrWhiteSpace(detailAcAccountDepartmentID)) continue;
 
 				var obj_AcAccountDepartmentIDIsExist = this.DatabaseIsExist_AcAccountDepartmentID(detailAcAccountDepartmentID);
 				if (obj_AcAccountDepartmentIDIsExist == null)
@@ -1208,7 +1209,7 @@ namespace SelreVik.ServiceInterface
 
 		/// <summary>
 		/// Resolves the company from the location again and looks up each line's account in
-		/// AcAccountChart for that company. Every line is checked, so blank accounts fail.
+		/// AcAccountChart for that company. Lines with a blank account are skipped.
 		/// </summary>
 		private void CheckDetailAccountNoItemIsExist(SupplierPurchaseOrderSimple_GST_SGP_Currency purchaseOrderSimple, ref SupplierPurchaseOrderSimple_GST_SGP_Currency_Validator validator)
 		{
@@ -1221,6 +1222,7 @@ namespace SelreVik.ServiceInterface
 			{
 				var ItemNo = detRow.ItemNo;
 				var detailAccountNoItem = detRow.AccountNoItem;
+				if (string.IsNullOrWhiteSpace(detailAccountNoItem)) continue;
 				var detailCompany = AcCompanyID;
 
 				var obj_AccountNoIsExist = this.DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, detailCompany);
