@@ -233,8 +233,8 @@ namespace SelreVik.ServiceInterface
 			objHeader.EditDate = DateTime.Now;
 			objHeader.ExtraRemark1 = docHeader.ExtraRemark1;
 			objHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-			objHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-			objHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+			objHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+			objHeader.ExtraRemark4 = docHeader.ExtraRemark4;
 			objHeader.IsCancel = "N";
 			objHeader.IsEnableGST = docHeader.IsEnableGST;
 			objHeader.IsEnableSLT = "N";
@@ -831,8 +831,8 @@ namespace SelreVik.ServiceInterface
 			objHeader.EditDate = DateTime.Now;
 			objHeader.ExtraRemark1 = docHeader.ExtraRemark1;
 			objHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-			objHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-			objHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+			objHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+			objHeader.ExtraRemark4 = docHeader.ExtraRemark4;
 			objHeader.IsCancel = "N";
 			objHeader.IsEnableGST = "N";
 			objHeader.IsEnableSLT = "N";
@@ -994,13 +994,13 @@ namespace SelreVik.ServiceInterface
 			}
 
 			// Start Create New Document
+			var trans = Db.OpenTransaction();
 			try
 			{
 				// Delete Document for Re-Create
 				StringBuilder sb = new StringBuilder();
-				// The delete batch carries its own BEGIN/COMMIT TRAN and commits before the save
-				// transaction below opens. If the save then fails, the rollback only undoes the
-				// new rows, not this delete. The matching-delete procedure runs first, then file,
+				// The delete batch runs in the save transaction below. If the save then fails, the
+				// rollback undoes the new rows and this delete. The matching-delete procedure runs first, then file,
 				// detail and header rows are removed in child-before-parent order.
 				sb.AppendLine("BEGIN TRAN");
 				sb.AppendLine("EXEC dbo.pfPostSupPurchaseOrderMatchingDelete @DocumentNumber ");
@@ -1017,6 +1017,7 @@ namespace SelreVik.ServiceInterface
 			}
 			catch (Exception ex)
 			{
+				trans.Rollback();
 				validator.RuleFor(r => r).Custom((r, context) =>
 				{
 					string propertyName = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
@@ -1037,7 +1038,6 @@ namespace SelreVik.ServiceInterface
 			// Get TimeOut
 			Db.SetCommandTimeout(600);
 			// Start Save Transaction
-			var trans = Db.OpenTransaction();
 
 			try
 			{
@@ -1150,7 +1150,7 @@ namespace SelreVik.ServiceInterface
 				
 				string strDetailAcAccountDepartmentID = rowDet.AcAccountDepartmentID;
 				
-				if (DatabaseIsExist_AcAccountDepartmentID(strDetailAcAccountDepartmentID) == null)
+				if (!String.IsNullOrWhiteSpace(strDetailAcAccountDepartmentID) && DatabaseIsExist_AcAccountDepartmentID(strDetailAcAccountDepartmentID) == null)
 				{
 					
 					validator.RuleFor(r => r).Custom((r, context) =>
@@ -1185,7 +1185,7 @@ namespace SelreVik.ServiceInterface
 				string strDetailAccountNoItem = rowDet.AccountNoItem;
 				string strAcCompany = strAcCompanyID;
 				
-				if(DatabaseIsExist_DetailAccountNoItem(strDetailAccountNoItem, strAcCompany) == null) 
+				if(!String.IsNullOrWhiteSpace(strDetailAccountNoItem) && DatabaseIsExist_DetailAccountNoItem(strDetailAccountNoItem, strAcCompany) == null) 
 				{
 					validator.RuleFor(r => r).Custom((r, context) =>
 					{
