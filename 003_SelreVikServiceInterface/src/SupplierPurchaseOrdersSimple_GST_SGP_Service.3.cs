@@ -195,8 +195,8 @@ namespace SelreVik.ServiceInterface
             o.EditDate = DateTime.Now;
             o.ExtraRemark1 = docHeader.ExtraRemark1;
             o.ExtraRemark2 = docHeader.ExtraRemark2;
-            o.ExtraRemark3 = docHeader.ExtraRemark2;
-            o.ExtraRemark4 = docHeader.ExtraRemark3;
+            o.ExtraRemark3 = docHeader.ExtraRemark3;
+            o.ExtraRemark4 = docHeader.ExtraRemark4;
             o.IsCancel = "N";
             o.IsEnableGST = docHeader.IsEnableGST;
             o.IsEnableSLT = "N";
@@ -761,8 +761,8 @@ namespace SelreVik.ServiceInterface
             o.EditDate = DateTime.Now;
             o.ExtraRemark1 = docHeader.ExtraRemark1;
             o.ExtraRemark2 = docHeader.ExtraRemark2;
-            o.ExtraRemark3 = docHeader.ExtraRemark2;
-            o.ExtraRemark4 = docHeader.ExtraRemark3;
+            o.ExtraRemark3 = docHeader.ExtraRemark3;
+            o.ExtraRemark4 = docHeader.ExtraRemark4;
             o.IsCancel = "N";
             // Re-create always stores GST as disabled, whatever the request holds. Create copies
             // IsEnableGST from the request.
@@ -918,12 +918,12 @@ namespace SelreVik.ServiceInterface
 
 
             //Void Document
+            var dbTran = Db.OpenTransaction();
             try
             {
                 // This delete runs only after every detail row has been built and every stock line
                 // has passed validation. A bad request therefore fails before the existing order
-                // is removed. Once this batch succeeds, the old order is gone even if the insert
-                // below fails.
+                // is removed. If the insert below fails, the delete is rolled back with it.
                 var stringBuilder = new StringBuilder();
                 stringBuilder.AppendLine(@"BEGIN TRAN");
                 // The matching rows are removed before the file, detail and header rows, all
@@ -944,6 +944,7 @@ namespace SelreVik.ServiceInterface
             }
             catch (Exception ex)
             {
+                dbTran.Rollback();
                 validator.RuleFor(r => r).Custom((r, context) =>
                 {
                     var property = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
@@ -960,9 +961,8 @@ namespace SelreVik.ServiceInterface
 
             //Begin Insert
             Db.SetCommandTimeout(600);
-            // The re-created header and details are saved in one transaction. A failure rolls back
-            // only this insert; the delete of the old order has already committed.
-            var dbTran = Db.OpenTransaction();
+            // The re-created header and details are saved in one transaction with the delete above.
+            // A failure rolls back this insert and the delete of the old order.
             try
             {
                 Db.Save(o, references: false);
