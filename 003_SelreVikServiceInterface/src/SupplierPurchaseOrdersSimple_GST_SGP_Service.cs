@@ -318,8 +318,8 @@ namespace SelreVik.ServiceInterface
             header.EditDate = System.DateTime.Now;
             header.ExtraRemark1 = docHeader.ExtraRemark1;
             header.ExtraRemark2 = docHeader.ExtraRemark2;
-            header.ExtraRemark3 = docHeader.ExtraRemark2;
-            header.ExtraRemark4 = docHeader.ExtraRemark3;
+            header.ExtraRemark3 = docHeader.ExtraRemark3;
+            header.ExtraRemark4 = docHeader.ExtraRemark4;
             header.IsCancel = "N";
             header.IsEnableGST = docHeader.IsEnableGST;
             header.IsEnableSLT = "N";
@@ -985,8 +985,8 @@ namespace SelreVik.ServiceInterface
             header.EditDate = System.DateTime.Now;
             header.ExtraRemark1 = docHeader.ExtraRemark1;
             header.ExtraRemark2 = docHeader.ExtraRemark2;
-            header.ExtraRemark3 = docHeader.ExtraRemark2;
-            header.ExtraRemark4 = docHeader.ExtraRemark3;
+            header.ExtraRemark3 = docHeader.ExtraRemark3;
+            header.ExtraRemark4 = docHeader.ExtraRemark4;
             header.IsCancel = "N";
             header.IsEnableGST = "N";
             header.IsEnableSLT = "N";
@@ -1163,9 +1163,9 @@ namespace SelreVik.ServiceInterface
             #endregion
 
             #region -- delete if exists --
-            // The old order is deleted in its own batch transaction, which commits before the new
-            // rows are saved below. If that save then fails, the old order stays deleted and only
-            // the error is returned.
+            // The old order is deleted in the transaction that also saves the new rows below. If
+            // that save then fails, the delete is rolled back and the error is returned.
+            var transaction = Db.OpenTransaction();
             try
             {
                 var strDeleteScript = new System.Text.StringBuilder();
@@ -1188,6 +1188,7 @@ namespace SelreVik.ServiceInterface
             }
             catch (Exception ex)
             {
+                transaction.Rollback();
                 validatorSPO.RuleFor(r => r)
                 .Custom(
                     (r, context) =>
@@ -1210,7 +1211,7 @@ namespace SelreVik.ServiceInterface
 
             #region -- save latest record --
             OrmLiteConfig.SetCommandTimeout(Db, 600);
-            using (var transaction = Db.OpenTransaction())
+            using (transaction)
             {
                 try
                 {
@@ -1225,7 +1226,7 @@ namespace SelreVik.ServiceInterface
                 }
                 catch (Exception ex)
                 {
-                    // Rolls back only the save; the delete above has already committed.
+                    // Rolls back the save and the delete above.
                     transaction.Rollback();
 
                     validatorSPO.RuleFor(r => r)
@@ -1313,7 +1314,7 @@ namespace SelreVik.ServiceInterface
 
         /// <summary>
         /// Adds one failing rule if the header department is unknown, and one for each detail row
-        /// whose department is unknown. Blank row departments are looked up as they stand.
+        /// whose department is unknown. Blank row departments keep the default and are skipped.
         /// </summary>
         private void CheckDepartmentIDIsExist(SupplierPurchaseOrderSimple_GST_SGP purchaseOrderSimple, ref SupplierPurchaseOrderSimple_GST_SGP_Validator validator)
         {
@@ -1343,6 +1344,7 @@ namespace SelreVik.ServiceInterface
             {
                 var itemNo = detRow.ItemNo;
                 var detailDepartmentID = detRow.AcAccountDepartmentID;
+                if (string.IsNullOrWhiteSpace(detailDepartmentID)) continue;
                 var dbCheckDetail = DatabaseIsExist_AcAccountDepartmentID(detailDepartmentID);
                 if (dbCheckDetail == null)
                 {
@@ -1362,7 +1364,7 @@ namespace SelreVik.ServiceInterface
 
         /// <summary>
         /// Resolves the company from the header location and adds one failing rule for each row
-        /// whose AccountNoItem is not in that company's chart of accounts, blank ones included.
+        /// whose AccountNoItem is not in that company's chart of accounts, blank ones skipped.
         /// </summary>
         private void CheckDetailAccountNoItemIsExist(SupplierPurchaseOrderSimple_GST_SGP purchaseOrderSimple, ref SupplierPurchaseOrderSimple_GST_SGP_Validator validator)
         {
@@ -1374,6 +1376,7 @@ namespace SelreVik.ServiceInterface
             {
                 var itemNo = detRow.ItemNo;
                 var detailAccountNoItem = detRow.AccountNoItem;
+                if (string.IsNullOrWhiteSpace(detailAccountNoItem)) continue;
                 var companyID = AcCompanyID;
                 var dbCheck = DatabaseIsExist_DetailAccountNoItem(detailAccountNoItem, companyID);
                 if (dbCheck == null)
