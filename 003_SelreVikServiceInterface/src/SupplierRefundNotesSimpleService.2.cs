@@ -267,8 +267,8 @@ namespace SelreVik.ServiceInterface
             recHeader.ImportDeclarationNumber = "";            
             recHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             recHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            recHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            recHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            recHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            recHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             recHeader.IsCancel = "N";
             recHeader.IsEnableGST = "N";
             recHeader.IsEnableSLT = "N";
@@ -723,9 +723,7 @@ namespace SelreVik.ServiceInterface
             recHeader.EInvoiceBillingPeriodStartDate = null;
             recHeader.EInvoiceBillingPeriodEndDate = null;
 
-            // This replaces whatever the flow branch above set, so the saved document-level tax
-            // type is always empty.
-            recHeader.AcEInvoiceItemTaxTypeID_Document = string.Empty;
+            recHeader.AcEInvoiceItemTaxTypeID_Document = recHeader.AcEInvoiceItemTaxTypeID_Document ?? string.Empty;
 
 
             recHeader.EInvoiceDocumentTaxAmountPerTaxType = 0.00M;
