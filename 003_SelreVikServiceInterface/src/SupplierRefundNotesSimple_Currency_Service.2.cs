@@ -233,8 +233,8 @@ namespace SelreVik.ServiceInterface
             recHeader.EditDate = System.DateTime.Now;
             recHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             recHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            recHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            recHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            recHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            recHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             recHeader.IsCancel = "N";
             recHeader.IsEnableGST = "N";
             recHeader.IsEnableSLT = "N";
@@ -474,7 +474,7 @@ namespace SelreVik.ServiceInterface
             recHeader.AcEInvoiceBillingFrequencyID = null;
             recHeader.EInvoiceBillingPeriodStartDate = null;
             recHeader.EInvoiceBillingPeriodEndDate = null;
-            recHeader.AcEInvoiceItemTaxTypeID_Document = string.Empty;
+            recHeader.AcEInvoiceItemTaxTypeID_Document = recHeader.AcEInvoiceItemTaxTypeID_Document ?? string.Empty;
             recHeader.EInvoiceDocumentTaxAmountPerTaxType = decimal.Zero;
             recHeader.EInvoiceDocumentTotalTaxableAmountPerTaxType = decimal.Zero;
             recHeader.EInvoiceDocumentTaxExemptionDetails = null;
