@@ -279,8 +279,8 @@ namespace SelreVik.ServiceInterface
             recHeader.EditDate = DateTime.Now;
             recHeader.ExtraRemark1 = docHeader.ExtraRemark1;
             recHeader.ExtraRemark2 = docHeader.ExtraRemark2;
-            recHeader.ExtraRemark3 = docHeader.ExtraRemark2;
-            recHeader.ExtraRemark4 = docHeader.ExtraRemark3;
+            recHeader.ExtraRemark3 = docHeader.ExtraRemark3;
+            recHeader.ExtraRemark4 = docHeader.ExtraRemark4;
             recHeader.IsCancel = "N";
             recHeader.IsEnableGST = "N";
             recHeader.IsEnableSLT = "N";
@@ -743,7 +743,7 @@ namespace SelreVik.ServiceInterface
             recHeader.AcEInvoiceBillingFrequencyID = null;
             recHeader.EInvoiceBillingPeriodStartDate = null;
             recHeader.EInvoiceBillingPeriodEndDate = null;
-            recHeader.AcEInvoiceItemTaxTypeID_Document = string.Empty;
+            recHeader.AcEInvoiceItemTaxTypeID_Document = recHeader.AcEInvoiceItemTaxTypeID_Document ?? string.Empty;
             recHeader.EInvoiceDocumentTaxAmountPerTaxType = 0;
             recHeader.EInvoiceDocumentTotalTaxableAmountPerTaxType = 0;
             recHeader.EInvoiceDocumentTaxExemptionDetails = null;
@@ -952,8 +952,8 @@ namespace SelreVik.ServiceInterface
                 recRow.ItemUnitPriceWithoutGST = detRow.ItemUnitPrice;
                 recRow.ItemGrossTotalWithGST = detRow.ItemGrossTotal;
                 recRow.ItemGrossTotalWithoutGST = detRow.ItemGrossTotal;
-                recRow.ItemDiscountAmountWithGST = detRow.ItemGrossTotal;
-                recRow.ItemDiscountAmountWithoutGST = detRow.ItemGrossTotal;
+                recRow.ItemDiscountAmountWithGST = detRow.ItemDiscountAmount;
+                recRow.ItemDiscountAmountWithoutGST = detRow.ItemDiscountAmount;
                 recRow.ItemTotalPriceWithGST = detRow.ItemTotalPrice;
                 recRow.ItemTotalPriceWithoutGST = detRow.ItemTotalPrice;
                 recRow.ItemGSTAmount = 0;
