@@ -81,6 +81,27 @@ namespace SelreVik.Tests.Api
         }
 
         [Theory]
+        [InlineData("Adjustment")]
+        [InlineData("Issue")]
+        [InlineData("Receive")]
+        [InlineData("WriteOff")]
+        [InlineData("Take")]
+        [InlineData("Transfer")]
+        [InlineData("Transit")]
+        public void Extra_remarks_are_stored_as_sent(string kind)
+        {
+            var no = NewNo(kind.Substring(0, 2).ToUpper());
+            var doc = Document(kind, no, "HQ");
+            doc.Header[doc.Key] = no;
+            for (var i = 1; i <= 4; i++) doc.Header["ExtraRemark" + i] = "Remark " + i;
+            var body = new Dictionary<string, object> { { doc.Wrapper, new Dictionary<string, object> { { "DocumentHeader", doc.Header }, { "DocumentDetails", new[] { doc.Line(1, "STK0001") } } } } };
+            var (status, text) = Send(HttpMethod.Post, doc.Path, body);
+            Assert.True(status == HttpStatusCode.OK, text);
+            var header = JsonObject.Parse(text).Object(doc.Wrapper).Object("DocumentHeader");
+            Assert.Equal(new[] { "Remark 1", "Remark 2", "Remark 3", "Remark 4" }, new[] { header.Get("ExtraRemark1"), header.Get("ExtraRemark2"), header.Get("ExtraRemark3"), header.Get("ExtraRemark4") });
+        }
+
+        [Theory]
         [InlineData("Adjustment", "HQ", "NOSUCH", "Stock not exists")]
         [InlineData("Issue", "HQ", "NOSUCH", "Stock not exists")]
         [InlineData("Receive", "HQ", "NOSUCH", "Stock not exists")]

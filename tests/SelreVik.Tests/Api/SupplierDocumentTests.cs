@@ -141,6 +141,38 @@ namespace SelreVik.Tests.Api
         }
 
         [Theory]
+        [InlineData("SupplierPurchaseOrders/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder")]
+        [InlineData("SupplierPurchaseOrders/Currency/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder")]
+        [InlineData("SupplierPurchaseOrders/GST/SGP/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder")]
+        [InlineData("SupplierPurchaseOrders/GST/SGP/Currency/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder")]
+        [InlineData("SupplierInvoices/simple", "SupplierInvoice", "AcSupInvoice")]
+        [InlineData("SupplierInvoices/Currency/simple", "SupplierInvoice", "AcSupInvoice")]
+        [InlineData("SupplierCreditNotes/simple", "SupplierCreditNote", "AcSupCreditNote")]
+        [InlineData("SupplierCreditNotes//Currency/simple", "SupplierCreditNote", "AcSupCreditNote")]
+        [InlineData("SupplierDebitNotes/simple", "SupplierDebitNote", "AcSupDebitNote")]
+        [InlineData("SupplierDebitNotes/Currency/simple", "SupplierDebitNote", "AcSupDebitNote")]
+        [InlineData("SupplierRefundNotes/simple", "SupplierRefundNote", "AcSupRefundNote")]
+        [InlineData("SupplierRefundNotes/Currency/simple", "SupplierRefundNote", "AcSupRefundNote")]
+        [InlineData("SupplierGoodsReceiveNotes/simple", "SupplierGoodsReceiveNote", "AcSupGoodsReceiveNote")]
+        [InlineData("SupplierGoodsReturnNotes/simple", "SupplierGoodsReturnNote", "AcSupGoodsReturnNote")]
+        public void Extra_remarks_and_line_discount_are_stored_as_sent(string path, string wrapper, string table)
+        {
+            var key = table + "MID";
+            var no = NewNo("D");
+            var body = Document(wrapper, key, no, invoice: table == "AcSupCreditNote" || table == "AcSupDebitNote" || table == "AcSupRefundNote" ? Invoice() : null);
+            var header = (Dictionary<string, object>)Part(body, wrapper, "DocumentHeader");
+            for (var i = 1; i <= 4; i++) header["ExtraRemark" + i] = "Remark " + i;
+            var line = Rows(body, wrapper)[1];
+            line["ItemQuantity"] = 3.5m; line["ItemGrossTotal"] = 35m; line["ItemDiscountAmount"] = 5m; line["ItemDiscountAmountWithGST"] = 5m; line["ItemDiscountAmountWithoutGST"] = 5m;
+            var (status, json) = Post(path, body);
+            Assert.True(status == HttpStatusCode.OK, path + " " + json.ToJson());
+            Assert.Equal("Remark 3", Scalar("SELECT ExtraRemark3 FROM " + table + "M WHERE " + key + " = @no", no));
+            Assert.Equal("Remark 4", Scalar("SELECT ExtraRemark4 FROM " + table + "M WHERE " + key + " = @no", no));
+            Assert.Equal(5m, decimal.Parse(Scalar("SELECT ItemDiscountAmountWithGST FROM " + table + "D WHERE " + key + " = @no AND ItemNo = 2", no)));
+            Assert.Equal(5m, decimal.Parse(Scalar("SELECT ItemDiscountAmountWithoutGST FROM " + table + "D WHERE " + key + " = @no AND ItemNo = 2", no)));
+        }
+
+        [Theory]
         [InlineData("")]
         [InlineData("Currency/")]
         [InlineData("GST/SGP/")]
@@ -271,6 +303,20 @@ namespace SelreVik.Tests.Api
             }
         }
 
+        [Theory]
+        [InlineData("SupplierCreditNotes/simple")]
+        [InlineData("SupplierCreditNotes//Currency/simple")]
+        public void Credit_note_knock_off_may_not_exceed_what_is_left_of_the_invoice(string path)
+        {
+            var invoice = Invoice();
+            Assert.Equal(HttpStatusCode.OK, Post(path, Document("SupplierCreditNote", "AcSupCreditNoteMID", NewNo("CN"), invoice: invoice)).Item1);
+            var no = NewNo("CN");
+            var (status, json) = Post(path, Document("SupplierCreditNote", "AcSupCreditNoteMID", no, invoice: invoice));
+            Assert.Equal(HttpStatusCode.BadRequest, status);
+            Assert.Equal("AppliedAmountViolation", json.Object("ResponseStatus")["ErrorCode"]);
+            Assert.Equal(0, Count("AcSupCreditNoteM", "AcSupCreditNoteMID", no));
+        }
+
         [Fact]
         public void Credit_note_is_listed_with_its_lines_and_knock_off()
         {
@@ -315,6 +361,25 @@ namespace SelreVik.Tests.Api
                 Assert.StartsWith(code, json.Object("ResponseStatus")["Message"]);
                 Assert.Equal(0, Count("AcSupPurchaseOrderM", "AcSupPurchaseOrderMID", no));
             }
+        }
+
+        [Theory]
+        [InlineData("")]
+        [InlineData("Currency/")]
+        [InlineData("GST/SGP/")]
+        [InlineData("GST/SGP/Currency/")]
+        public void Purchase_order_line_without_its_own_account_or_department_takes_the_default(string variant)
+        {
+            var no = NewNo("PO");
+            var body = Document("SupplierPurchaseOrder", "AcSupPurchaseOrderMID", no);
+            ((Dictionary<string, object>)Part(body, "SupplierPurchaseOrder", "DocumentHeader"))["AcAccountDepartmentID"] = "GEN";
+            var lines = Rows(body, "SupplierPurchaseOrder");
+            lines[0]["AcAccountDepartmentID"] = ""; lines[0]["AccountNoItem"] = "";
+            lines[1]["AcAccountDepartmentID"] = "GEN"; lines[1]["AccountNoItem"] = "610-000";
+            var (status, json) = Post("SupplierPurchaseOrders/" + variant + "simple", body);
+            Assert.True(status == HttpStatusCode.OK, json.ToJson());
+            Assert.Equal("600-000", Scalar("SELECT AccountNoItem FROM AcSupPurchaseOrderD WHERE AcSupPurchaseOrderMID = @no AND ItemNo = 1", no));
+            Assert.Equal("610-000", Scalar("SELECT AccountNoItem FROM AcSupPurchaseOrderD WHERE AcSupPurchaseOrderMID = @no AND ItemNo = 2", no));
         }
 
         [Theory]
