@@ -172,6 +172,27 @@ namespace SelreVik.Tests.Api
             Assert.Equal(5m, decimal.Parse(Scalar("SELECT ItemDiscountAmountWithoutGST FROM " + table + "D WHERE " + key + " = @no AND ItemNo = 2", no)));
         }
 
+        // A document sent in the Ready to Submit flow keeps that flow's document tax type (06).
+        [Theory]
+        [InlineData("SupplierInvoices/simple", "SupplierInvoice", "AcSupInvoice")]
+        [InlineData("SupplierInvoices/Currency/simple", "SupplierInvoice", "AcSupInvoice")]
+        [InlineData("SupplierCreditNotes/simple", "SupplierCreditNote", "AcSupCreditNote")]
+        [InlineData("SupplierCreditNotes//Currency/simple", "SupplierCreditNote", "AcSupCreditNote")]
+        [InlineData("SupplierDebitNotes/simple", "SupplierDebitNote", "AcSupDebitNote")]
+        [InlineData("SupplierDebitNotes/Currency/simple", "SupplierDebitNote", "AcSupDebitNote")]
+        [InlineData("SupplierRefundNotes/simple", "SupplierRefundNote", "AcSupRefundNote")]
+        [InlineData("SupplierRefundNotes/Currency/simple", "SupplierRefundNote", "AcSupRefundNote")]
+        public void Document_keeps_the_tax_type_of_its_e_invoice_flow(string path, string wrapper, string table)
+        {
+            var key = table + "MID";
+            var no = NewNo("E");
+            var body = Document(wrapper, key, no, invoice: table == "AcSupInvoice" ? null : Invoice());
+            ((Dictionary<string, object>)Part(body, wrapper, "DocumentHeader"))["AcEInvoiceDocumentFlowID"] = "Ready to Submit";
+            var (status, json) = Post(path, body);
+            Assert.True(status == HttpStatusCode.OK, path + " " + json.ToJson());
+            Assert.Equal("Ready to Submit 06", Scalar("SELECT AcEInvoiceDocumentFlowID || ' ' || AcEInvoiceItemTaxTypeID_Document FROM " + table + "M WHERE " + key + " = @no", no));
+        }
+
         [Theory]
         [InlineData("")]
         [InlineData("Currency/")]
