@@ -17,6 +17,9 @@ namespace SelreVik.ServiceModel.Types
           public SupplierRefundNoteSimple_Currency_Add_Validator()
           {
 
+               RuleFor(f => f.DocumentHeader).NotNull();
+               When(x => x.DocumentHeader != null, () =>
+               {
                RuleFor(f => f.DocumentHeader.AcSupRefundNoteMID).NotEmpty();
                RuleFor(f => f.DocumentHeader.AcSupplierID).NotEmpty();
                RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
@@ -62,6 +65,7 @@ namespace SelreVik.ServiceModel.Types
          
                RuleFor(f => f.DocumentHeader.DocumentReason.Length)
                .When(x => x.DocumentHeader.DocumentReason != null).LessThanOrEqualTo(100);
+               });
 
       
 
