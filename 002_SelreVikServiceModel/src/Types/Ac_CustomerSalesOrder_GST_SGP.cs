@@ -15,6 +15,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerSalesOrderSimple_GST_SGP_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, empty and whitespace-only strings, so these four header
             // fields are required. For the date it rejects the type's default value.
             RuleFor(f => f.DocumentHeader.AcCusSalesOrderMID).NotEmpty();
@@ -49,6 +52,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
             // Each detail line must carry its own non-empty order number of at most 20 characters.
             // Stock and UOM IDs are optional but length-limited.
