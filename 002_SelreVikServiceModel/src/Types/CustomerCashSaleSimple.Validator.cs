@@ -11,6 +11,9 @@ namespace SelreVik.ServiceModel.Types
     public class CustomerCashSaleSimple_Add_Validator : AbstractValidator<CustomerCashSaleSimple> {
 		
 		public CustomerCashSaleSimple_Add_Validator() {
+			RuleFor(f => f.DocumentHeader).NotNull();
+			When(x => x.DocumentHeader != null, () =>
+			{
 			// NotEmpty also fails on the type's default value, so an unset date or time is
 			// rejected, not only null.
 			RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
@@ -38,6 +41,7 @@ namespace SelreVik.ServiceModel.Types
 			RuleFor(x => x.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
 			RuleFor(x => x.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
 			RuleFor(x => x.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+			});
 
 			// Child rules run once per detail line, and an empty list adds no failures.
 			RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails => {
