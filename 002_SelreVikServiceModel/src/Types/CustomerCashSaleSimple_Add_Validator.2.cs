@@ -11,8 +11,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerCashSaleSimple_Add_Validator()
         {
-            // These rules reach through DocumentHeader, so a request with a null header is not
-            // covered by any guard here.
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentTime).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentNo).NotEmpty().MaximumLength(20);
@@ -36,6 +37,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
             // ChildRules runs once per element; a null or empty DocumentDetails list yields no
             // line errors, so a sale with no lines still passes.
