@@ -4,12 +4,15 @@ using ServiceStack.FluentValidation;
 namespace SelreVik.ServiceModel.Types
 {
     /// <summary>
-    /// Header rules read DocumentHeader directly, so every request is assumed to carry a header.
+    /// Header rules run only when DocumentHeader is present; a request without one fails NotNull.
     /// </summary>
     public class CustomerCashSaleSimple_Add_Validator : AbstractValidator<CustomerCashSaleSimple>
     {
         public CustomerCashSaleSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // Date and time only need a value; no range or order between them is checked.
             RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentTime).NotEmpty();
@@ -62,6 +65,7 @@ namespace SelreVik.ServiceModel.Types
 
             When(x => x.DocumentHeader.ShipToContact2 != null,
           () => RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100));
+            });
 
             // Each sale line is checked on its own, and no rule requires any lines, so an empty
             // list passes.
