@@ -49,6 +49,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerCreditNoteSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // These four header fields are required; NotEmpty rejects null, empty or whitespace
             // strings and a type's default value.
             RuleFor(f => f.DocumentHeader.AcCusCreditNoteMID).NotEmpty();
@@ -79,6 +82,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
             // Each detail line is checked on its own, and a failure names the line's index. Only
             // the document ID is required per line; stock and unit IDs are optional but bounded.
