@@ -17,8 +17,9 @@ namespace SelreVik.ServiceModel.Types
         public CustomerCreditNoteSimple_Add_Validator()
         {
             
-            // These paths go through DocumentHeader, so a request with no header fails while the
-            // rule is evaluated instead of producing a validation message.
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcCusCreditNoteMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcCustomerID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
@@ -48,6 +49,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
             // Each detail row is checked on its own. A null or empty DocumentDetails list gives no
             // detail errors.
             RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails =>
