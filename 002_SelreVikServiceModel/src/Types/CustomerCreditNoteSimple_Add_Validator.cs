@@ -17,6 +17,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerCreditNoteSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty on a string rejects null, an empty string and a string of only spaces.
             RuleFor(f => f.DocumentHeader.AcCusCreditNoteMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcCustomerID).NotEmpty();
@@ -45,6 +48,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
             //DOCUMENT DETAILS
             RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails =>
