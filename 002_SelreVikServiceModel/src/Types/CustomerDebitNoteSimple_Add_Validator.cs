@@ -12,6 +12,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerDebitNoteSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(x => x.DocumentHeader.AcCusDebitNoteMID).NotEmpty();
             RuleFor(x => x.DocumentHeader.AcCustomerID).NotEmpty();
             RuleFor(x => x.DocumentHeader.AcLocationID).NotEmpty();
@@ -49,6 +52,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
 
             // Each detail line is validated on its own and errors are reported per line. An empty
