@@ -11,6 +11,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerDeliveryOrderSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, empty and whitespace-only strings. On a date it rejects the
             // type's default value.
             RuleFor(f => f.DocumentHeader.AcCusDeliveryOrderMID)
@@ -94,6 +97,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length)
                 .LessThanOrEqualTo(100)
                 .When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
 
             // Child Validator
