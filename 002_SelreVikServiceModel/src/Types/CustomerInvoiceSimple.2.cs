@@ -41,7 +41,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerInvoiceSimple_Add_Validator()
         {
-            // Every header rule reads through DocumentHeader, so a request must carry a header.
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, empty or whitespace text and default values.
             RuleFor(f => f.DocumentHeader.AcCusInvoiceMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcCustomerID).NotEmpty();
@@ -72,6 +74,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
             
             RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails =>
