@@ -39,8 +39,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerInvoiceSimple_Add_Validator()
         {
-            // These rules dereference DocumentHeader, so the header is expected to be present on
-            // an add request.
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcCusInvoiceMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcCustomerID).NotEmpty();
 
@@ -72,6 +73,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null); ;
+            });
 
             // Each detail line is checked on its own. ItemTotalPrice must equal quantity times
             // unit price, rounded to 2 places with midpoints away from zero, minus the discount,
