@@ -6,13 +6,15 @@ namespace SelreVik.ServiceModel.Types
     using ServiceStack.FluentValidation;
 
     /// <summary>
-    /// Validates a CustomerInvoiceSimple before it is added. Every header rule dereferences
-    /// DocumentHeader, so the request is expected to carry a header.
+    /// Validates a CustomerInvoiceSimple before it is added.
     /// </summary>
     public class CustomerInvoiceSimple_Add_Validator : AbstractValidator<CustomerInvoiceSimple>
     {
         public CustomerInvoiceSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // The NotEmpty checks and the length checks below are separate rules, so an empty
             // value fails only NotEmpty, and an over-long value fails only its length rule.
             RuleFor(f => f.DocumentHeader.AcCusInvoiceMID).NotEmpty();
@@ -45,6 +47,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
             // Each detail line is checked on its own, so several lines can fail at once and each
             // failure is reported for that line. An empty DocumentDetails list adds no errors.
