@@ -14,6 +14,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerInvoiceSimple_Currency__Add_Validator() 
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, empty and whitespace-only strings. On DocumentDate it rejects
             // the default date.
             this.RuleFor(f => f.DocumentHeader.AcCusInvoiceMID).NotEmpty();
@@ -44,6 +47,7 @@ namespace SelreVik.ServiceModel.Types
             this.RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             this.RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             this.RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
             // Each detail line is checked on its own with these rules.
             this.RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails => 
