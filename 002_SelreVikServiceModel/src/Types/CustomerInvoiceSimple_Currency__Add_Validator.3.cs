@@ -14,6 +14,9 @@ namespace SelreVik.ServiceModel.Types
         public CustomerInvoiceSimple_Currency__Add_Validator()
         {
 
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // These five header fields reject null and empty values, so their length rules below
             // only add an upper bound.
             RuleFor(f => f.DocumentHeader.AcCusInvoiceMID).NotEmpty();
@@ -63,6 +66,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
 
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
 
             // Each line is validated on its own. Its invoice ID is required and held to the same
