@@ -13,6 +13,9 @@ namespace SelreVik.ServiceModel.Types
         /// </summary>
         public CustomerInvoiceSimple_GST_SGP_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, an empty string and whitespace-only text, so the length rules
             // below can only fail on text longer than the limit.
             RuleFor(f => f.DocumentHeader.AcCusInvoiceMID).NotEmpty();
@@ -46,6 +49,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
             //For child
             RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails =>
