@@ -11,6 +11,9 @@ namespace SelreVik.ServiceModel.Types
 
         public CustomerInvoiceSimple_GST_SGP_Currency_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, empty or whitespace-only strings, and for DocumentDate it
             // rejects the type's default value.
             this.RuleFor(f => f.DocumentHeader.AcCusInvoiceMID).NotEmpty();
@@ -45,6 +48,7 @@ namespace SelreVik.ServiceModel.Types
             this.RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             this.RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             this.RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
             // Each detail line is checked on its own, and a failure is reported against that
             // line's position in DocumentDetails; an empty list passes.
             this.RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails =>
