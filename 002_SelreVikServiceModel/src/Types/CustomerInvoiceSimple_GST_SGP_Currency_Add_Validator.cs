@@ -6,6 +6,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerInvoiceSimple_GST_SGP_Currency_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, empty and whitespace-only text. Every rule is checked on its
             // own, so one invoice can return several failures at once.
             RuleFor(f => f.DocumentHeader.AcCusInvoiceMID).NotEmpty();
@@ -39,6 +42,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
             // Each invoice line is checked on its own. An empty line list produces no failures
             // here, so an invoice with no lines passes.
