@@ -14,6 +14,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerInvoiceSimple_GST_SGP_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, empty and whitespace-only strings, so a blank invoice number
             // fails here even though the length rule below skips it.
             RuleFor(f => f.DocumentHeader.AcCusInvoiceMID).NotEmpty();
@@ -47,6 +50,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
             // Each detail line is checked on its own. An empty list produces no line errors.
             RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails =>
