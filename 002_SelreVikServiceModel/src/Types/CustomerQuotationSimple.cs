@@ -39,8 +39,11 @@ namespace SelreVik.ServiceModel.Types
         public CustomerQuotationSimple_Add_Validator()
         {
 
-            // Every rule reads through DocumentHeader, so it must be present; only the five header
-            // fields here are required, and all other header text fields may be null.
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
+            // Only the five header fields here are required, and all other header text fields may
+            // be null.
             RuleFor(f => f.DocumentHeader.AcCusQuotationMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcCustomerID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
@@ -80,6 +83,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
 
             // Each line item is checked by itself and must carry its own quotation ID of at most
