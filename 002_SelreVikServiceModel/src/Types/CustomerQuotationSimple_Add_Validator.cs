@@ -6,8 +6,7 @@ namespace SelreVik.ServiceModel.Types
 
     /// <summary>
     /// Validates a quotation before it is added: required header codes and dates, maximum lengths
-    /// for header text, and per-line limits for each entry in DocumentDetails. Every header rule
-    /// reads through DocumentHeader, so the header must be present before validation runs.
+    /// for header text, and per-line limits for each entry in DocumentDetails.
     /// </summary>
     public class CustomerQuotationSimple_Add_Validator : AbstractValidator<CustomerQuotationSimple>
     {
@@ -24,6 +23,9 @@ namespace SelreVik.ServiceModel.Types
         public CustomerQuotationSimple_Add_Validator()
         {
 
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // AcCusQuotationMID 
             RuleFor(f => f.DocumentHeader.AcCusQuotationMID).NotEmpty();
             // AcCustomerID       
@@ -86,6 +88,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             // ShipToContact2  
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
             // Details - AcCusQuotationD      
             RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails =>
