@@ -45,6 +45,9 @@ namespace SelreVik.ServiceModel.Types
 	{
 		public CustomerReceiptSimple_Add_Validator()
 		{
+			RuleFor(f => f.DocumentHeader).NotNull();
+			When(x => x.DocumentHeader != null, () =>
+			{
 			// The header key, customer, location and date must all be present to add a receipt.
 			// NotEmpty also rejects an empty string, and a DocumentDate left at default(DateTime).
 			RuleFor(f => f.DocumentHeader.AcCusReceiptMID).NotEmpty();
@@ -65,6 +68,7 @@ namespace SelreVik.ServiceModel.Types
 			RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
 			RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
 			RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+			});
 
 			// Each knock-off line is checked on its own. An empty list gives no errors here.
 			RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails =>
