@@ -7,8 +7,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerRefundNoteSimple_Add_Validator()
         {
-            // Every header rule reads through DocumentHeader, so a request without a header cannot
-            // be checked by these rules.
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcCusRefundNoteMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcCustomerID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
@@ -100,6 +101,7 @@ namespace SelreVik.ServiceModel.Types
             When(x => x.DocumentHeader.ShipToContact2 != null, () =>
             {
                 RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100);
+            });
             });
 
             // Each detail line is checked on its own; an empty list adds no line errors.
