@@ -19,6 +19,9 @@ namespace SelreVik.ServiceModel.Types
 
         public CustomerSalesOrderSimple_Currency_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // MASTER
             RuleFor(f => f.DocumentHeader.AcCusSalesOrderMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcCustomerID).NotEmpty();
@@ -111,6 +114,7 @@ namespace SelreVik.ServiceModel.Types
             When(x => x.DocumentHeader.ShipToContact2 != null, () =>
             {
                 RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100);
+            });
             });
 
             // DETAIL
