@@ -12,6 +12,9 @@ namespace SelreVik.ServiceModel.Types
 		public CustomerSalesOrderSimple_Add_Validator()
 		{   
                        
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, empty or whitespace-only strings and a value type's default
             // value.
             RuleFor(f => f.DocumentHeader.AcCusSalesOrderMID).NotEmpty();
@@ -43,6 +46,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 			
 			
 			// Child rules run on each line. An empty list adds no errors, and failures name the
