@@ -18,6 +18,9 @@ namespace SelreVik.ServiceModel.Types
         public CustomerSalesOrderSimple_Currency_Add_Validator()
         {
 
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // For string fields NotEmpty fails on null, on an empty string and on whitespace only,
             // so a customer ID of "   " is rejected.
             RuleFor(f => f.DocumentHeader.AcCusSalesOrderMID).NotEmpty();
@@ -56,6 +59,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(a => a.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(a => a.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(a => a.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
             // These rules check each line item separately. An empty detail list adds no failures,
             // but every line present must carry its own AcCusSalesOrderMID of at most 20
