@@ -27,6 +27,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerSalesOrderSimple_GST_SGP_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, an empty string and whitespace-only text, so a blank order
             // number fails here and the length rule below still allows it through.
             RuleFor(f => f.DocumentHeader.AcCusSalesOrderMID).NotEmpty();
@@ -80,6 +83,7 @@ namespace SelreVik.ServiceModel.Types
                 .When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100)
                 .When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
             // Each detail line is checked on its own; a null or empty DocumentDetails collection
             // produces no errors here.
