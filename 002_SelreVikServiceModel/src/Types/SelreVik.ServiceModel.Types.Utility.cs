@@ -15,6 +15,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public CustomerInvoiceSimple_Currency__Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcCusInvoiceMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcCustomerID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
@@ -50,6 +53,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
            
             // Each line in DocumentDetails is validated separately, and an empty collection adds
             // no errors.
