@@ -9,6 +9,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public StockAdjustmentRFIDSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcRFIDCyrivelStockAdjustmentMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
@@ -27,6 +30,7 @@ namespace SelreVik.ServiceModel.Types
                        string.Equals(x, "available", StringComparison.OrdinalIgnoreCase) ||
                        string.Equals(x, "not_available", StringComparison.OrdinalIgnoreCase))
             .WithMessage("RFID Status must be 'NEW', 'AVAILABLE', or 'NOT_AVAILABLE'.");
+            });
 
             // Each detail line is checked on its own. Serial uniqueness is enforced within a line,
             // not across lines.
