@@ -14,6 +14,9 @@ namespace SelreVik.ServiceModel.Types
         public StockAdjustmentRFIDSimple_Add_Validator()
         {
 
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, an empty string or the type's default value.
             RuleFor(f => f.DocumentHeader.AcRFIDCyrivelStockAdjustmentMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
@@ -55,6 +58,7 @@ namespace SelreVik.ServiceModel.Types
                            string.Equals(x, "available", StringComparison.OrdinalIgnoreCase) ||
                            string.Equals(x, "not_available", StringComparison.OrdinalIgnoreCase))
                 .WithMessage("RFID Status must be 'NEW', 'AVAILABLE', or 'NOT_AVAILABLE'.");
+            });
 
             // Each detail line is checked on its own. An empty list runs no detail checks.
             RuleForEach(x => x.DocumentDetails).ChildRules(
