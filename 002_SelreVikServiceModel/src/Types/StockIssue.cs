@@ -34,8 +34,10 @@ namespace SelreVik.ServiceModel.Types
     {
         public StockIssueSimple_Add_Validator()
         {
-            // Same header rules as stock adjustments plus a required AcStockIssueTypeID; all
-            // assume DocumentHeader is set.
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
+            // Same header rules as stock adjustments plus a required AcStockIssueTypeID.
             RuleFor(f => f.DocumentHeader.AcStockIssueMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
@@ -49,6 +51,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+            });
 
             // Lines are validated one by one; line IDs are capped at 20 characters and AcStockID
             // at 40.
