@@ -3,13 +3,15 @@ namespace SelreVik.ServiceModel.Types
     using ServiceStack.FluentValidation;
     using System.Runtime.CompilerServices;
     /// <summary>
-    /// Rules for adding a stock receive document. Every header rule reads through DocumentHeader,
-    /// so the header must be present on the request.
+    /// Rules for adding a stock receive document.
     /// </summary>
     public class StockReceiveSimple_Add_Validator : AbstractValidator<StockReceiveSimple>
     {
         public StockReceiveSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcStockReceiveMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
@@ -30,6 +32,7 @@ namespace SelreVik.ServiceModel.Types
                 .When(x => x.DocumentHeader.ExtraRemark3 != null, ApplyConditionTo.AllValidators);
             RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100)
                 .When(x => x.DocumentHeader.ExtraRemark4 != null, ApplyConditionTo.AllValidators);
+            });
 
             // Each detail line is checked separately. An empty DocumentDetails list passes because
             // no line rules run.
