@@ -19,6 +19,9 @@ namespace SelreVik.ServiceModel.Types
     		public StockReceiveSimple_Add_Validator()
     		{
     
+			RuleFor(f => f.DocumentHeader).NotNull();
+			When(x => x.DocumentHeader != null, () =>
+			{
 			// NotEmpty rejects null, an empty or all-whitespace string, or the type's default
 			// value.
 			RuleFor(f => f.DocumentHeader.AcStockReceiveMID).NotEmpty();
@@ -56,6 +59,7 @@ namespace SelreVik.ServiceModel.Types
 			When(x => x.DocumentHeader.ExtraRemark4 != null, () =>
 			{
 			RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100);
+			});
 			});
 
 			// Each line is checked on its own. An empty line list gives no line errors.
