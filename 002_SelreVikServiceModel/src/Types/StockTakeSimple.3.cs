@@ -43,6 +43,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public StockTakeSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcStockTakeMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
@@ -61,6 +64,7 @@ namespace SelreVik.ServiceModel.Types
                 .When(x => x.DocumentHeader.ExtraRemark3 != null, ApplyConditionTo.AllValidators);
             RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100)
                 .When(x => x.DocumentHeader.ExtraRemark4 != null, ApplyConditionTo.AllValidators);
+            });
 
             // Every line must carry its own AcStockTakeMID, capped at 20 characters. This ID is
             // only required, never compared with the header ID.
