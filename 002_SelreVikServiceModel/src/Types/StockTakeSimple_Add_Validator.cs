@@ -18,6 +18,9 @@ namespace SelreVik.ServiceModel.Types
     		public StockTakeSimple_Add_Validator()
     		{
     
+			RuleFor(f => f.DocumentHeader).NotNull();
+			When(x => x.DocumentHeader != null, () =>
+			{
 			RuleFor(f => f.DocumentHeader.AcStockTakeMID).NotEmpty();
 			RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
 			RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
@@ -52,6 +55,7 @@ namespace SelreVik.ServiceModel.Types
 			When(x => x.DocumentHeader.ExtraRemark4 != null, () =>
 			{
 			RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100);
+			});
 			});
 
 			// Each line needs its own count key, up to 20 characters. Stock code is capped at 40
