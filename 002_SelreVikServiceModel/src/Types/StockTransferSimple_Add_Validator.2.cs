@@ -9,6 +9,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public StockTransferSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcStockTransferMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationIDFrom).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationIDTo).NotEmpty();
@@ -25,6 +28,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+            });
 
             // Validator for DocumentDetails list
             RuleFor(x => x.DocumentDetails).Custom((details, context) =>
