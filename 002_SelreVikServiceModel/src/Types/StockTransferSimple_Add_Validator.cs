@@ -13,6 +13,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public StockTransferSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcStockTransferMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationIDFrom).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationIDTo).NotEmpty();
@@ -34,6 +37,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
 
             RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+            });
 
             #region Detail Validations
             // Collects serials from every line, so a serial repeated on two different lines is
