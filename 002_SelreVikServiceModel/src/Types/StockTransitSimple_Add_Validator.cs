@@ -10,6 +10,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public StockTransitSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcStockTransitMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationIDTo).NotEmpty();
@@ -28,6 +31,7 @@ namespace SelreVik.ServiceModel.Types
 			RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
 			RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
 			RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+            });
 
 			// Serial numbers are pooled across all detail lines, so the same serial on two
 			// different lines also fails. A null or empty detail list, and lines without serials,
