@@ -4,6 +4,9 @@ using ServiceStack.FluentValidation;
 namespace SelreVik.ServiceModel.Types {
     public class StockWriteOffSimple_Add_Validator : AbstractValidator<StockWriteOffSimple> {
         public StockWriteOffSimple_Add_Validator() {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcStockWriteOffMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
@@ -15,6 +18,7 @@ namespace SelreVik.ServiceModel.Types {
             RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+            });
 
             // Each detail line is checked separately with the rules below.
             RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails => {
