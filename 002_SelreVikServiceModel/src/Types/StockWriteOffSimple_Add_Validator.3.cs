@@ -12,6 +12,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public StockWriteOffSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcStockWriteOffMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
@@ -41,6 +44,7 @@ namespace SelreVik.ServiceModel.Types
             When(x => x.DocumentHeader.ExtraRemark4 != null, () =>
             {
                 RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100);
+            });
             });
 
             // Each detail line gets its own rule set, so an error names the line it came from.
