@@ -15,6 +15,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public StockWriteOffSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcStockWriteOffMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
@@ -49,6 +52,7 @@ namespace SelreVik.ServiceModel.Types
             When(x => x.DocumentHeader.ExtraRemark4 != null, () =>
             {
                 RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100);
+            });
             });
 
             // Every detail line is checked on its own; an empty list gives no line errors.
