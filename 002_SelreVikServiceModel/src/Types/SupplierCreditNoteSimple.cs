@@ -26,8 +26,9 @@ namespace SelreVik.ServiceModel.Types
         public SupplierCreditNoteSimple_Add_Validator_Currency()
         {
 
-            // Every rule dereferences DocumentHeader, so a request without a header throws instead
-            // of returning a validation error.
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcSupCreditNoteMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcSupplierID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
@@ -47,6 +48,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+            });
 
             // Each line is validated on its own; an empty list passes with no detail errors.
             RuleForEach( x => x.DocumentDetails ).ChildRules(DocumentDetails =>
