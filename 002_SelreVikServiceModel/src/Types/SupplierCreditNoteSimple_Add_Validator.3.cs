@@ -6,10 +6,13 @@ namespace SelreVik.ServiceModel.Types
     public class SupplierCreditNoteSimple_Add_Validator : AbstractValidator<SupplierCreditNoteSimple>
     {
         /// <summary>
-        /// Header rules read DocumentHeader members directly, so a request must carry a header.
+        /// Header rules run only when DocumentHeader is present; a request without one fails NotNull.
         /// </summary>
         public SupplierCreditNoteSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // Document Header & Details FluentValidation
             RuleFor(f => f.DocumentHeader.AcSupCreditNoteMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcSupplierID).NotEmpty();
@@ -30,6 +33,7 @@ namespace SelreVik.ServiceModel.Types
             When(x => x.DocumentHeader.ExtraRemark2 != null, () => { RuleFor(x => x.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100); });
             When(x => x.DocumentHeader.ExtraRemark3 != null, () => { RuleFor(x => x.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100); });
             When(x => x.DocumentHeader.ExtraRemark4 != null, () => { RuleFor(x => x.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100); });
+            });
 
             // Each detail line is checked on its own; a null or empty DocumentDetails list gives
             // no line errors.
