@@ -14,6 +14,9 @@ namespace SelreVik.ServiceModel.Types
   {
     public SupplierCreditNoteSimple_Add_Validator()
     {
+      RuleFor(f => f.DocumentHeader).NotNull();
+      When(x => x.DocumentHeader != null, () =>
+      {
       // NotEmpty on a string rejects null, empty and whitespace-only values.
       RuleFor(f => f.DocumentHeader.AcSupCreditNoteMID).NotEmpty();
 
@@ -45,6 +48,7 @@ namespace SelreVik.ServiceModel.Types
       RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When((x) => x.DocumentHeader.ExtraRemark3 != null);
 
       RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When((x) => x.DocumentHeader.ExtraRemark4 != null);
+      });
 
       // Runs once per detail line. An empty list passes with no detail checks.
       RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails =>
