@@ -10,6 +10,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public SupplierCreditNoteSimple_Add_Validator_Currency()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null as well as empty values, so these five header keys must be
             // present before the length rules mean anything.
             RuleFor(f => f.DocumentHeader.AcSupCreditNoteMID).NotEmpty();
@@ -31,6 +34,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+            });
 
             // Each line is checked on its own, so an empty list adds no line errors.
             RuleForEach(expression: x => x.DocumentDetails)
