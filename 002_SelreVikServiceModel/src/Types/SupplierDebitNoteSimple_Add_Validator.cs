@@ -14,6 +14,9 @@ namespace SelreVik.ServiceModel.Types
 	{
 		public SupplierDebitNoteSimple_Add_Validator()
 		{
+			RuleFor(f => f.DocumentHeader).NotNull();
+			When(x => x.DocumentHeader != null, () =>
+			{
 			// NotEmpty rejects null, empty and whitespace-only strings, so these header fields are
 			// mandatory.
 			RuleFor(f => f.DocumentHeader.AcSupDebitNoteMID).NotEmpty();
@@ -40,6 +43,7 @@ namespace SelreVik.ServiceModel.Types
 			RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
 			RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
 			RuleFor(f => f.DocumentHeader.DocumentReason.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.DocumentReason != null);
+			});
 
 			// An empty detail list adds no errors; each line is checked on its own.
 			RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails => {
