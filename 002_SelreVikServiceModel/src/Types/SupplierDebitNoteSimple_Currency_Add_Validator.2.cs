@@ -11,6 +11,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public SupplierDebitNoteSimple_Currency_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcSupDebitNoteMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcSupplierID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
@@ -33,6 +36,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+            });
 
             // Each detail line is checked on its own. A line must carry a debit note ID, but
             // nothing here ties it to the header's ID.
