@@ -14,6 +14,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public SupplierGoodsReceiveNoteSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // These header fields are mandatory. NotEmpty fails on null, on an empty or
             // whitespace-only string, and on a default value, so a field that is present but blank
             // is still rejected.
@@ -37,6 +40,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+            });
             // Each line is checked on its own against these rules, and errors are reported per
             // line. An empty DocumentDetails list produces no line errors.
             RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails =>
