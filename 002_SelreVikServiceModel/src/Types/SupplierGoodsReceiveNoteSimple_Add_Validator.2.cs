@@ -12,6 +12,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public SupplierGoodsReceiveNoteSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcSupGoodsReceiveNoteMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcSupplierID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
@@ -29,6 +32,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+            });
             // An empty detail list yields no errors; stock and UOM IDs on a line may be null.
             RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails =>
             {
