@@ -6,6 +6,9 @@ namespace SelreVik.ServiceModel.Types
 	{
 		public SupplierGoodsReceiveNoteSimple_Add_Validator()
 		{
+			RuleFor(f => f.DocumentHeader).NotNull();
+			When(x => x.DocumentHeader != null, () =>
+			{
 			RuleFor(f => f.DocumentHeader.AcSupGoodsReceiveNoteMID).NotEmpty();
 			RuleFor(f => f.DocumentHeader.AcSupplierID).NotEmpty();
 			RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
@@ -23,6 +26,7 @@ namespace SelreVik.ServiceModel.Types
 			RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
 			RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
 			RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+			});
 
 			// Each detail line is checked on its own, and an empty DocumentDetails list adds no
 			// errors.
