@@ -10,6 +10,9 @@ namespace SelreVik.ServiceModel.Types
     {
          public SupplierGoodsReturnNoteSimple_Add_Validator()
     	{
+    		RuleFor(f => f.DocumentHeader).NotNull();
+    		When(x => x.DocumentHeader != null, () =>
+    		{
     		RuleFor(f => f.DocumentHeader.AcSupGoodsReturnNoteMID).NotEmpty();
 			RuleFor(f => f.DocumentHeader.AcSupplierID).NotEmpty();
 			RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
@@ -29,6 +32,7 @@ namespace SelreVik.ServiceModel.Types
 			When(x => x.DocumentHeader.ExtraRemark2 != null, () => { RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100); });
 			When(x => x.DocumentHeader.ExtraRemark3 != null, () => { RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100); });
 			When(x => x.DocumentHeader.ExtraRemark4 != null, () => { RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100); });
+    		});
 
             // Each detail line is validated on its own, so an empty list adds no failures.
             RuleForEach(x => x.DocumentDetails)
