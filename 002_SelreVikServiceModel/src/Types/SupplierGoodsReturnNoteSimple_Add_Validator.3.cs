@@ -11,6 +11,9 @@ namespace SelreVik.ServiceModel.Types
     {
 		public SupplierGoodsReturnNoteSimple_Add_Validator() : base() 
 		{
+			RuleFor(f => f.DocumentHeader).NotNull();
+			When(x => x.DocumentHeader != null, () =>
+			{
 			RuleFor(f => f.DocumentHeader.AcSupGoodsReturnNoteMID).NotEmpty();
 			RuleFor(f => f.DocumentHeader.AcSupplierID).NotEmpty();
 			RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
@@ -29,6 +32,7 @@ namespace SelreVik.ServiceModel.Types
 			RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
 			RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
 			RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+			});
 
 			// Each detail line is checked on its own; an empty DocumentDetails list passes, and
 			// stock and unit fields may be null.
