@@ -12,13 +12,15 @@ using SelreVik.ServiceModel.ValidationRules;
 namespace SelreVik.ServiceModel.Types
 {
 	/// <summary>
-	/// Header fields are read through DocumentHeader, so every header rule depends on a header
-	/// object being present.
+	/// Header rules run only when DocumentHeader is present; a request without one fails NotNull.
 	/// </summary>
 	public class SupplierInvoiceSimple_Add_Validator : AbstractValidator<SupplierInvoiceSimple>
 	{
 		public SupplierInvoiceSimple_Add_Validator()
 		{
+			RuleFor(f => f.DocumentHeader).NotNull();
+			When(x => x.DocumentHeader != null, () =>
+			{
 			RuleFor(f => f.DocumentHeader.AcSupInvoiceMID).NotEmpty();
 			RuleFor(f => f.DocumentHeader.AcSupplierID).NotEmpty();
 			RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
@@ -38,6 +40,7 @@ namespace SelreVik.ServiceModel.Types
 			RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
 			RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
 			RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+			});
 
 
 			// Validasi untuk duplikat AcSupInvoiceDSerialSimple.StockSerialNumber
