@@ -10,11 +10,14 @@ namespace SelreVik.ServiceModel.Types
     public class SupplierInvoiceSimple_Add_Validator : AbstractValidator<SupplierInvoiceSimple>
     {
         /// <summary>
-        /// The header rules read DocumentHeader members directly, so each invoice is expected to
-        /// carry a header.
+        /// The header rules run only when DocumentHeader is present; an invoice without one fails
+        /// NotNull.
         /// </summary>
         public SupplierInvoiceSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // Validation rules for DocumentHeader
             RuleFor(f => f.DocumentHeader.AcSupInvoiceMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcSupplierID).NotEmpty();
@@ -33,6 +36,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+            });
 
             // Validator to check for duplicate serial numbers in SupplierInvoiceSimple object
             RuleFor(x => x.DocumentDetails)
