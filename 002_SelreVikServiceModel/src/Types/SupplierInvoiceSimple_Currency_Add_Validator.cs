@@ -13,6 +13,9 @@ namespace SelreVik.ServiceModel.Types
 	{
 	    public SupplierInvoiceSimple_Currency_Add_Validator()
 	    {
+	        RuleFor(f => f.DocumentHeader).NotNull();
+	        When(x => x.DocumentHeader != null, () =>
+	        {
 	        // NotEmpty rejects null, empty and whitespace-only text.
 	        RuleFor(f => f.DocumentHeader.AcSupInvoiceMID).NotEmpty();
 	        RuleFor(f => f.DocumentHeader.AcSupplierID).NotEmpty();
@@ -32,6 +35,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ExtraRemark2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark2 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
+	        });
 
             RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails =>
             {
