@@ -8,13 +8,15 @@ using ServiceStack.FluentValidation;
 namespace SelreVik.ServiceModel.Types
 {
     /// <summary>
-    /// Add-time checks for a purchase order. Every header rule reads through DocumentHeader, so the
-    /// header is expected to be present.
+    /// Add-time checks for a purchase order.
     /// </summary>
     public class SupplierPurchaseOrderSimple_Add_Validator : AbstractValidator<SupplierPurchaseOrderSimple>
     {
         public SupplierPurchaseOrderSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             RuleFor(f => f.DocumentHeader.AcSupPurchaseOrderMID).NotEmpty();
             RuleFor(f => f.DocumentHeader.AcLocationID).NotEmpty();
             RuleFor(f => f.DocumentHeader.DocumentDate).NotEmpty();
@@ -40,6 +42,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
 
             // Every detail line is checked on its own; an empty list produces no failures, so a
             // header-only order passes.
