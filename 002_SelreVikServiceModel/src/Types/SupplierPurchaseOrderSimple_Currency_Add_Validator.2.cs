@@ -14,6 +14,9 @@ namespace SelreVik.ServiceModel.Types
         public SupplierPurchaseOrderSimple_Currency_Add_Validator()
         {
             #region RuleForGather
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, empty and whitespace-only strings, and default values for
             // non-string fields such as the dates.
             RuleFor(f => f.DocumentHeader.AcSupPurchaseOrderMID).NotEmpty();
@@ -44,6 +47,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => (x.DocumentHeader.ShipToFax != null));
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => (x.DocumentHeader.ShipToContact1 != null));
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => (x.DocumentHeader.ShipToContact2 != null));
+            });
 
             // Each line is checked on its own. An empty list passes, since no rule asks for at
             // least one line.
