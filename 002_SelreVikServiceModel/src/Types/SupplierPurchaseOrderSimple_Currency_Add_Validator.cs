@@ -11,6 +11,9 @@ namespace SelreVik.ServiceModel.Types
     {
 		public SupplierPurchaseOrderSimple_Currency_Add_Validator()
 		{			
+			RuleFor(f => f.DocumentHeader).NotNull();
+			When(x => x.DocumentHeader != null, () =>
+			{
 			// These header fields are required. A null or empty string fails, and so does a date
 			// left at its default value.
 			RuleFor(f => f.DocumentHeader.AcSupPurchaseOrderMID).NotEmpty();
@@ -46,6 +49,7 @@ namespace SelreVik.ServiceModel.Types
 			RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
 			RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
 			RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+			});
 
 			// Each detail line is checked on its own, so an empty list adds no errors.
 			RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails => {
