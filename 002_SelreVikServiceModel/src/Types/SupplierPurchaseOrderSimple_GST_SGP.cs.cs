@@ -21,6 +21,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public SupplierPurchaseOrderSimple_GST_SGP_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, empty and whitespace-only strings. The length cap below is a
             // separate rule, so a 25-character number fails only that rule.
             RuleFor(f => f.DocumentHeader.AcSupPurchaseOrderMID).NotEmpty();
@@ -54,6 +57,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When((x) => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When((x) => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When((x) => x.DocumentHeader.ShipToContact2 != null);
+            });
 
             // Each order line is validated on its own. A line's AcSupPurchaseOrderMID must be
             // present but is never compared with the header's.
