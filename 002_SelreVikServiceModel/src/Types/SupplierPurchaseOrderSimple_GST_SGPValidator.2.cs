@@ -13,13 +13,16 @@ namespace SelreVik.ServiceModel.Types
     }
 
     /// <summary>
-    /// Rules applied when an order is added; DocumentHeader must be non-null, since every header
-    /// rule dereferences it.
+    /// Rules applied when an order is added; a null DocumentHeader fails NotNull and skips the
+    /// header rules.
     /// </summary>
     public class SupplierPurchaseOrderSimple_GST_SGP_Add_Validator : AbstractValidator<SupplierPurchaseOrderSimple_GST_SGP>
     {
         public SupplierPurchaseOrderSimple_GST_SGP_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, empty or whitespace-only strings, and for the dates their
             // default value.
             RuleFor(f => f.DocumentHeader.AcSupPurchaseOrderMID).NotEmpty();
@@ -101,6 +104,7 @@ namespace SelreVik.ServiceModel.Types
             When(x => x.DocumentHeader.ShipToContact2 != null, () =>
             {
                 RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100);
+            });
             });
             // Each line item is checked on its own, so an error names the item's index; a null or
             // empty DocumentDetails yields no item errors.
