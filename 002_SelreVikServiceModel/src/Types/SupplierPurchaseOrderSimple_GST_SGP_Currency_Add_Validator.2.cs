@@ -16,6 +16,9 @@ namespace SelreVik.ServiceModel.Types
         /// </summary>
         public SupplierPurchaseOrderSimple_GST_SGP_Currency_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty fails on null, on empty or whitespace-only strings, and on a type's default
             // value, so an unset date also fails the checks on DocumentDate and DeliveryDate.
             RuleFor(f => f.DocumentHeader.AcSupPurchaseOrderMID).NotEmpty();
@@ -43,6 +46,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => !x.DocumentHeader.ShipToFax.IsNullOrEmpty());
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => !x.DocumentHeader.ShipToContact1.IsNullOrEmpty());
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => !x.DocumentHeader.ShipToContact2.IsNullOrEmpty());
+            });
             // Each line item is checked on its own, so an empty list runs no line rules. Stock and
             // unit fields may be blank, but each line needs an order reference.
             RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails => {
