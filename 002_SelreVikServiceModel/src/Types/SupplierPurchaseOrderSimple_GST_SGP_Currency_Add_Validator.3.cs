@@ -10,6 +10,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public SupplierPurchaseOrderSimple_GST_SGP_Currency_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, an empty string and a string of only whitespace. The length
             // rule below still runs on an empty string, because its guard checks only for null.
             RuleFor(f => f.DocumentHeader.AcSupPurchaseOrderMID).NotEmpty();
@@ -96,6 +99,7 @@ namespace SelreVik.ServiceModel.Types
             When(x => x.DocumentHeader.ShipToContact2 != null, () =>
             {
                 RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100);
+            });
             });
 
             // Each order line is checked on its own with these child rules. An empty
