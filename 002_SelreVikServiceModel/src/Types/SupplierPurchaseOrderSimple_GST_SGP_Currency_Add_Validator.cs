@@ -11,6 +11,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public SupplierPurchaseOrderSimple_GST_SGP_Currency_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty rejects null, empty and whitespace-only strings, so these IDs need real
             // content.
             RuleFor(f => f.DocumentHeader.AcSupPurchaseOrderMID).NotEmpty();
@@ -37,6 +40,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToFax != null);
             RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact1 != null);
             RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ShipToContact2 != null);
+            });
             // Each detail line is checked on its own. An empty list passes, so an order with no
             // lines is not rejected.
             RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails => {
