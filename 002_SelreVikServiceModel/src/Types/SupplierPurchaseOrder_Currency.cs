@@ -25,6 +25,9 @@ namespace SelreVik.ServiceModel.Types
 		/// </summary>
 		public SupplierPurchaseOrderSimple_Currency_Add_Validator()
 		{
+			RuleFor(f => f.DocumentHeader).NotNull();
+			When(x => x.DocumentHeader != null, () =>
+			{
 			// NotEmpty rejects null, empty and whitespace-only strings. These six header fields
 			// must all be supplied.
 			RuleFor(f => f.DocumentHeader.AcSupPurchaseOrderMID).NotEmpty();
@@ -61,6 +64,7 @@ namespace SelreVik.ServiceModel.Types
 			When(f => f.DocumentHeader.ShipToFax != null, () => RuleFor(f => f.DocumentHeader.ShipToFax.Length).LessThanOrEqualTo(100));
 			When(f => f.DocumentHeader.ShipToContact1 != null, () => RuleFor(f => f.DocumentHeader.ShipToContact1.Length).LessThanOrEqualTo(100));
 			When(f => f.DocumentHeader.ShipToContact2 != null, () => RuleFor(f => f.DocumentHeader.ShipToContact2.Length).LessThanOrEqualTo(100));
+			});
 			
 			// Each detail line is checked on its own. An empty detail list runs no child rules, so
 			// an order with no lines passes this part.
