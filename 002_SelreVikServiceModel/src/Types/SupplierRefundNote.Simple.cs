@@ -52,6 +52,9 @@ namespace SelreVik.ServiceModel.Types
     {
         public SupplierRefundNoteSimple_Add_Validator()
         {
+            RuleFor(f => f.DocumentHeader).NotNull();
+            When(x => x.DocumentHeader != null, () =>
+            {
             // NotEmpty also fails whitespace-only strings and a value type's default, so a default
             // DocumentDate is rejected.
             RuleFor(f => f.DocumentHeader.AcSupRefundNoteMID).NotEmpty();
@@ -79,6 +82,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ExtraRemark3.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark3 != null);
             RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.ExtraRemark4 != null);
             RuleFor(f => f.DocumentHeader.DocumentReason.Length).LessThanOrEqualTo(100).When(x => x.DocumentHeader.DocumentReason != null);
+            });
 
             // Applies to every detail line, so an empty list passes.
             RuleForEach(x => x.DocumentDetails).ChildRules(DocumentDetails =>
