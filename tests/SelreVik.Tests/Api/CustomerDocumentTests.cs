@@ -233,6 +233,7 @@ namespace SelreVik.Tests.Api
         [InlineData("CustomerSalesOrders/GST/SGP/Currency/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrderM", "AcCustomerID")]
         [InlineData("CustomerRefundNotes/simple", "CustomerRefundNote", "AcCusRefundNoteMID", "AcCusRefundNoteM", "AcLocationID")]
         [InlineData("CustomerRefundNotes/simple", "CustomerRefundNote", "AcCusRefundNoteMID", "AcCusRefundNoteM", null)]
+        [InlineData("CustomerInvoices/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceM", null)]
         public void Create_without_a_header_id_or_header_answers_a_validation_error(string path, string wrapper, string key, string headerTable, string field)
         {
             var no = NewNo("H");
