@@ -160,6 +160,23 @@ namespace SelreVik.Tests.Api
         }
 
         [Theory]
+        [InlineData("Staffs", "AcCARHRStaff")]
+        [InlineData("StaffMovements", "AcCARHRStaffMovement")]
+        public void Hr_import_with_an_invalid_record_saves_none_of_it_and_keeps_the_previous_rows(string kind, string table)
+        {
+            var kept = NewNo("U");
+            Assert.Equal(HttpStatusCode.OK, Send(HttpMethod.Post, HrImport(kind, kept).Path + "/create/list", HrImport(kind, kept).Body).Status);
+            var id = NewNo("U");
+            var (path, list, _, _) = HrImport(kind, id);
+            // The one-record bodies {"List":[record]} of a valid record and of one without a user id, sent as one list.
+            var records = new[] { id, "" }.Select(u => HrImport(kind, u).Body.ToJson()).Select(j => j.Substring(list.Length + 5, j.Length - list.Length - 7));
+            var response = FProgram.Client().PostAsync(path + "/create/list", new StringContent("{\"" + list + "\":[" + string.Join(",", records) + "]}", Encoding.UTF8, "application/json")).Result;
+            Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
+            Assert.Equal(0, Convert.ToInt32(Scalar($"SELECT COUNT(*) FROM {table} WHERE UserID = @id", ("id", id))));
+            Assert.Equal(1, Convert.ToInt32(Scalar($"SELECT COUNT(*) FROM {table} WHERE UserID = @id", ("id", kept))));
+        }
+
+        [Theory]
         [InlineData("Staffs")]
         [InlineData("NewEmployees")]
         [InlineData("StaffMovements")]
