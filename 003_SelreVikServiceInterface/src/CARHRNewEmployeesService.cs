@@ -53,6 +53,8 @@ namespace SelreVik.ServiceInterface
             var RecordsToSave = new List<AcCARHRNewEmployee>();
             var enEmployees = new List<CARHRNewEmployee>();
             ValidationResult validationResult;
+            using (var trans = Db.OpenTransaction())
+            {
             foreach (CARHRNewEmployee enEmployee in PostEmployee)
             {
                 CARHRNewEmployee_Add_Validator valRecordPre = new CARHRNewEmployee_Add_Validator();
@@ -77,6 +79,7 @@ namespace SelreVik.ServiceInterface
                 try
                 {
                     IDbCommand cmdToPost = Db.CreateCommand();
+                    cmdToPost.Transaction = trans.ToDbTransaction();
                     cmdToPost.CommandText = "EXEC dbo.pfAcCARHRNewEmployeeAddNewUpdateExists @UserID, @UserName, @AcLocationID, @LocationName, @PositionName, @JoinDate, @AcLocationID02, @Location02Name, @Grade, @UserPassword, @mDate";
                     cmdToPost.CommandType = CommandType.Text;
 
@@ -124,6 +127,8 @@ namespace SelreVik.ServiceInterface
                         throw validationResult.ToException();
                 }
             }//End: foreach header
+            trans.Commit();
+            }
             
             //run posting procedure data
             validationResult = new ValidationResult();
