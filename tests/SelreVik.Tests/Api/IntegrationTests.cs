@@ -162,6 +162,7 @@ namespace SelreVik.Tests.Api
         [Theory]
         [InlineData("Staffs", "AcCARHRStaff")]
         [InlineData("StaffMovements", "AcCARHRStaffMovement")]
+        [InlineData("NewEmployees", "AcCARHRNewEmployee")]
         public void Hr_import_with_an_invalid_record_saves_none_of_it_and_keeps_the_previous_rows(string kind, string table)
         {
             var kept = NewNo("U");
