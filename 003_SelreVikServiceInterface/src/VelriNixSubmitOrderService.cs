@@ -162,9 +162,9 @@ namespace SelreVik.ServiceInterface
                 ReceiverPostcode = request.receiver?.address?.postcode ?? null,
                 ReceiverLatitude = request.receiver?.address?.coordinates.latitude.ToString() ?? null,
                 ReceiverLongitude = request.receiver?.address?.coordinates.longitude.ToString() ?? null,
-                AllowChange = request.orderReadyEstimation.allowChange ? "Y" : "N",
-                EstimatedOrderReadyTime = ParseDateTime(request.orderReadyEstimation.estimatedOrderReadyTime),
-                MaxOrderReadyTime = ParseDateTime(request.orderReadyEstimation.maxOrderReadyTime),
+                AllowChange = request.orderReadyEstimation?.allowChange == true ? "Y" : "N",
+                EstimatedOrderReadyTime = ParseDateTime(request.orderReadyEstimation?.estimatedOrderReadyTime),
+                MaxOrderReadyTime = ParseDateTime(request.orderReadyEstimation?.maxOrderReadyTime),
                 NewOrderReadyTime = ParseDateTime(request.orderReadyEstimation?.newOrderReadyTime),
                 MembershipID = request?.membershipID,
                 Message = null,
@@ -205,7 +205,8 @@ namespace SelreVik.ServiceInterface
                 var existing = Db.Single<AcVelriNixOrderItem>(x =>
                     x.OrderId == request.orderID &&
                     x.AcVelriNixItemID == item.id &&
-                    x.VelriNixItemID == item.grabItemID
+                    x.VelriNixItemID == item.grabItemID &&
+                    x.ItemNo == itemNo
                 );
 
                 // Reusing the stored Id makes SaveAsync update the row instead of inserting a
