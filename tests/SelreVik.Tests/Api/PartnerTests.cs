@@ -86,16 +86,16 @@ namespace SelreVik.Tests.Api
         private object PosStatus(string brand, string orderId) =>
             Sql($"SELECT SubmitToPosStatus FROM {OrderTable(brand)} WHERE OrderId = @o", ("o", orderId));
 
-        private static object Order(string orderId, string merchantId, string itemId = "MAIN-DRINKS-1") => new
+        private static object Order(string orderId, string merchantId, string itemId = "MAIN-DRINKS-1", int lines = 1, bool readyEstimation = true) => new
         {
             orderID = orderId, shortOrderNumber = "S-" + orderId, merchantID = merchantId, partnerMerchantID = "P-" + merchantId,
             paymentType = "CASH", orderTime = "2026-12-15T10:00:00", orderState = "ACCEPTED",
             currency = new { code = "MYR", symbol = "RM", exponent = 2 },
             featureFlags = new { orderAcceptedType = "AUTO", orderType = "FOOD" },
-            items = new[] { new { id = itemId, grabItemID = "G-1", quantity = 2, price = 10100, tax = 0, modifiers = new[] { new { id = "SUGAR-EXTRA", price = 100, tax = 0, quantity = 1 } } } },
+            items = Enumerable.Range(1, lines).Select(n => new { id = itemId, grabItemID = "G-1", quantity = n + 1, price = 10100, tax = 0, modifiers = new[] { new { id = "SUGAR-EXTRA", price = 100, tax = 0, quantity = 1 } } }).ToArray(),
             price = new { subtotal = 10100, tax = 0, eaterPayment = 10100 },
             receiver = new { name = "Aminah", phones = "60123456789", address = new { address = "1 Jalan Ampang", postcode = "50450", coordinates = new { latitude = 3.15, longitude = 101.7 } } },
-            orderReadyEstimation = new { allowChange = false, estimatedOrderReadyTime = "2026-12-15T10:30:00" }
+            orderReadyEstimation = readyEstimation ? new { allowChange = false, estimatedOrderReadyTime = "2026-12-15T10:30:00" } : null
         };
 
         private static Dictionary<string, string> Json(HttpResponseMessage response) =>
@@ -201,6 +201,17 @@ namespace SelreVik.Tests.Api
             Assert.Equal("2", item["Quantity"]);
             Assert.Equal(100m, decimal.Parse(item["Price"]));
             Assert.Equal("Success", PosStatus(brand, orderId));
+        }
+
+        [Theory]
+        [InlineData("JallaFen", "JF-STORE-HQ")]
+        [InlineData("velrinix", "VN-STORE-HQ")]
+        public void An_order_without_a_ready_estimation_and_the_same_item_on_two_lines_keeps_both_lines(string brand, string store)
+        {
+            var orderId = brand + "-ORD-TWOLINES";
+            var answer = Json(ProgramFixture.Send(FProgram.Client(), HttpMethod.Post, brand + "/orders", Order(orderId, store, lines: 2, readyEstimation: false)));
+            Assert.Equal("Order saved and pushed to POS successfully", answer["message"]);
+            Assert.Equal(new[] { "2", "3" }, FPos.Received(orderId).Single().Body.Items.Select(i => i["Quantity"]).OrderBy(q => q));
         }
 
         [Theory]
