@@ -42,10 +42,12 @@ namespace SelreVik.ServiceInterface
             if (user == null)
                 throw new UnauthorizedAccessException("Invalid client_id.");
 
-            // Only a key in the "live" environment is issued. The ids are compared as strings.
+            // Only an uncancelled, unexpired key in the "live" environment is issued. The ids are compared as strings.
+            var now = DateTime.UtcNow;
             var apiKey = Db.Single<ApiKey>(ak =>
                 ak.UserAuthId.ToString() == user.Id.ToString() &&
-                ak.Environment == "live");
+                ak.Environment == "live" &&
+                ak.CancelledDate == null && (ak.ExpiryDate == null || ak.ExpiryDate > now));
 
             if (apiKey == null)
                 throw new UnauthorizedAccessException("No valid live API key found for the user.");
