@@ -6,6 +6,7 @@ using Types = SelreVik.ServiceModel.Types;
 
 namespace SelreVik.ServiceInterface
 {
+    [Authenticate]
     public class CompaniesService : Service
     {
         /// <summary>
