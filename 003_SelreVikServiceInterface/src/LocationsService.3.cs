@@ -7,6 +7,7 @@ using ServiceStack.OrmLite;
 
 namespace SelreVik.ServiceInterface
 {
+    [Authenticate]
     public class LocationsService : Service
     {
         public object Get(Locations request)
