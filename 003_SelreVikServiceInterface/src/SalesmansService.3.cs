@@ -7,6 +7,7 @@ using ServiceStack.OrmLite;
 
 namespace SelreVik.ServiceInterface
 {
+    [Authenticate]
     public class SalesmansService : Service
     {
         public object Get(Salesmans request)
