@@ -6,6 +6,7 @@ using SelreVik.ServiceModel.Types;
 
 namespace SelreVik.ServiceInterface
 {
+  [Authenticate]
   public class PromotionPlanStockByLocationService:Service
   {
     public PromotionPlanStockByLocationResponse Get(PromotionPlanStockByLocation request)
