@@ -129,10 +129,10 @@ namespace SelreVik.ServiceInterface
 
                     foreach (AcPOSMenuCategoryItemAs menuCategoryItem in posMenuCategoryItemA)
                     {
-                        // The comparison is case-sensitive, and IsModifierItemFlow must not be
-                        // null. Items not marked "Y" keep whatever modifier group lists they
+                        // The comparison is case-sensitive, and a null IsModifierItemFlow skips
+                        // here. Items not marked "Y" keep whatever modifier group lists they
                         // already had.
-                        if (menuCategoryItem.IsModifierItemFlow.Equals("Y"))
+                        if ("Y".Equals(menuCategoryItem.IsModifierItemFlow))
                         {
                             var POSModifierGroupItemSql = new StringBuilder();
                             // The same command text is used for all ten groups; only the group ID
