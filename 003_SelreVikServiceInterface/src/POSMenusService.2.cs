@@ -160,8 +160,8 @@ namespace SelreVik.ServiceInterface
                     foreach (var K in acPOSMenuCategoryItemAs)
                     {
                         // The match is exact and case-sensitive, so only "Y" loads modifiers.
-                        // IsModifierItemFlow must not be null, since Equals is called on it.
-                        if (K.IsModifierItemFlow.Equals("Y"))
+                        // Equals is called on the literal, so a null IsModifierItemFlow skips.
+                        if ("Y".Equals(K.IsModifierItemFlow))
                         {
                             var sqlBuilder4 = new StringBuilder();
                             // Modifier groups are filtered by company only; the location filter is
