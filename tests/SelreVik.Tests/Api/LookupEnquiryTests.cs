@@ -168,12 +168,14 @@ namespace SelreVik.Tests
 					VALUES ('MDQ-ICE-LESS', 'MDQ-ICE', 'MDQ-ICE-LESS', 'N', 'Less Ice', 0, 'Ice Level', '2026-04-01 00:00:00.000'), ('MDQ-ICE-NONE', 'MDQ-ICE', 'MDQ-ICE-NONE', 'N', 'No Ice', 0, 'Ice Level', '2026-04-01 00:00:00.000');
 				INSERT INTO AcPOSMenuCategoryItemAs (AcPOSMenuCategoryItemAsID, AcPOSMenuCategoryAsID, AcPOSMenuID, AcPOSMenuDesc, AcPOSMenuCategoryID, AcPOSMenuCategoryDesc, ItemPageNumber, ItemPositionInPage,
 					StockBarcode, AcStockID, AcStockUOMID, StockDescription1, StockPosPrice, IsModifierItemFlow, AcPOSModifierGroupID01, AcPOSModifierGroupDesc01, ModifierGroupQty01)
-					VALUES ('MDQ-MENU-SNACK-1', 'MDQ-MENU-SNACK', 'MDQ-MENU', 'Enquiry Menu', 'SNACK', 'Snacks', 1, 1, 'MDQ-CHIPS', 'MDQ-CHIPS', 'UNIT', 'Potato Chips', 4.5, 'Y', 'MDQ-ICE', 'Ice Level', '1')");
+					VALUES ('MDQ-MENU-SNACK-1', 'MDQ-MENU-SNACK', 'MDQ-MENU', 'Enquiry Menu', 'SNACK', 'Snacks', 1, 1, 'MDQ-CHIPS', 'MDQ-CHIPS', 'UNIT', 'Potato Chips', 4.5, 'Y', 'MDQ-ICE', 'Ice Level', '1'),
+						('MDQ-MENU-SNACK-2', 'MDQ-MENU-SNACK', 'MDQ-MENU', 'Enquiry Menu', 'SNACK', 'Snacks', 1, 2, 'MDQ-NUTS', 'MDQ-NUTS', 'UNIT', 'Salted Nuts', 3.5, NULL, NULL, NULL, NULL)");
             var text = Call(FClient, HttpStatusCode.OK, "GET", "POSMenus/AcPOSMenuID/MDQ-MENU");
             var menu = JsonObject.Parse(text);
             Assert.Equal(new[] { "Enquiry Menu" }, menu.ArrayObjects("POSMenus").Select(m => m.Object("Menu").Get("AcPOSMenuDesc")));
             Assert.Contains("Potato Chips", text);
             Assert.Contains("No Ice", text);
+            Assert.Contains("Salted Nuts", text);
             Assert.DoesNotContain("Coffee Beans", text);
             var groups = Ok(FClient, "GET", "POSModifierGroups/AcPOSModifierGroupID/MDQ-ICE").ArrayObjects("POSModifierGroups").Single();
             Assert.Equal(new[] { "Less Ice", "No Ice" }, groups.ArrayObjects("ModifierGroupItem").Select(i => i.Get("ModifierItemDesc")).OrderBy(d => d));
