@@ -341,6 +341,16 @@ namespace SelreVik.Tests.Api
             Assert.Equal(75m, Convert.ToDecimal(Scalar("SELECT ItemTotalPrice FROM AcCusInvoiceD WHERE AcCusInvoiceMID = @id", ("id", data.Get("invoiceId")))));
         }
 
+        [Fact]
+        public void Rental_invoices_and_a_meter_reading_sent_together_each_get_their_own_number()
+        {
+            var requests = Enumerable.Range(0, 3).Select(_ => System.Threading.Tasks.Task.Run(() => Send(HttpMethod.Post, "api/rental-invoices", new { contractNo = "CT-0001", rentalStockId = "RNT0001", month = "2026-10" })))
+                .Append(System.Threading.Tasks.Task.Run(() => SubmitMeterReading())).ToArray();
+            var answers = requests.Select(r => r.Result).ToList();
+            foreach (var (status, _, text) in answers) Assert.True(status == HttpStatusCode.OK, text);
+            Assert.Equal(4, answers.Select(a => a.Body.Object("Data").Get("invoiceId")).Distinct().Count());
+        }
+
         [Theory]
         [InlineData("TMSB0001", "2026-10", HttpStatusCode.BadRequest, "MeteredMachine")]
         [InlineData("RNT9999", "2026-10", HttpStatusCode.NotFound, "")]
