@@ -16,6 +16,8 @@ namespace SelreVik.ServiceInterface
     [Authenticate]
     public class QuavilorOMSReqAvaiStockService : Service
     {
+        private static readonly object oDocumentNumberLock = new object();
+
         public object Post(QuavilorOMSReqAvaiStock requestHead)
         {
             var request = requestHead.available_req;
@@ -110,6 +112,9 @@ namespace SelreVik.ServiceInterface
             }
 
             //Entered here mean all good already.
+            // A number is read, saved and advanced by one request at a time.
+            lock (oDocumentNumberLock)
+            {
             if (IsConfirm == "R")
             {
                 // A number is fetched only for a confirmed request ("R"). Any other flag value
@@ -327,6 +332,7 @@ namespace SelreVik.ServiceInterface
             response.available_res_items = ResItems;
 
             return new QuavilorOMSReqAvaiStockResponse { available_res = response };
+            }
         }
 
         /// <summary>
