@@ -70,6 +70,15 @@ namespace SelreVik.Tests.Api
             Assert.Equal(30m * 1 + 10m * 2, Convert.ToDecimal(Scalar("SELECT DocumentTotalCost FROM AcStockIssueM WHERE AcStockIssueMID = @no", ("no", issueNo))));
         }
 
+        [Fact]
+        public void Oms_reservations_sent_together_each_get_their_own_number()
+        {
+            var requests = Enumerable.Range(0, 3).Select(_ => System.Threading.Tasks.Task.Run(() => Send(HttpMethod.Post, "QuavilorOMSReqAvaiStock", OmsRequest("R", NewNo("MSG"), ("HQ", "STK0001", "1"))))).ToArray();
+            var headers = requests.Select(r => r.Result).Select(a => a.Body.Object("available_res").Object("available_res_header")).ToList();
+            foreach (var header in headers) Assert.True(header.Get("result_code") == "00", header.ToJson());
+            Assert.Equal(3, headers.Select(h => h.Get("reservation_no")).Distinct().Count());
+        }
+
         [Theory]
         [InlineData("QuavilorOMSReqAvaiStock", "STK9999", "1", "HQ", "not found")]
         [InlineData("QuavilorOMSReqAvaiStock", "STK0001", "100000", "HQ", "insufficient Balance")]
