@@ -195,13 +195,12 @@ namespace SelreVik.ServiceInterface
                 MasterRecord = Construct_AcStockIssue_MasterRecord(PurchaseOrderNo, acLocationID, ReserveDocumentNumber, TotalCostPrice, TotalItemPrice, stockIssueTypeID, msgid);
 
                 #region Insert AcStockIssue
-                // Commits the next number update together with the master and details.
+                // The next number update, the master and details commit together with the V2 rows below.
                 try
                 {
                     Db.Save(MasterRecord);
                     foreach (AcStockIssueD obj in DetailTable)
                         Db.Save(obj);
-                    dbTransaction.Commit();
                 }
                 catch (Exception ex)
                 {
@@ -213,15 +212,12 @@ namespace SelreVik.ServiceInterface
                 #endregion
 
                 #region Insert AcQuavilorOMSV2_AcStockIssue
-                // Saved before the V2 master and details, which carry its ID, and outside either
-                // transaction.
+                // Saved before the V2 master and details, which carry its ID, in the same transaction.
                 var AcQuavilorOMSV2Fulfillment = new AcQuavilorOMSV2Fulfillment();
                 AcQuavilorOMSV2Fulfillment = Construct_AcQuavilorOMSV2Fulfillment(AcQuavilorOMSV2FulfillmentID, ReserveDocumentNumber);
                 Db.Save(AcQuavilorOMSV2Fulfillment);
 
                 MasterRecord2 = Construct_AcQuavilorOMSV2_AcStockIssue_MasterRecord(PurchaseOrderNo, acLocationID, ReserveDocumentNumber, TotalCostPrice, TotalItemPrice, stockIssueTypeID, msgid, AcQuavilorOMSV2FulfillmentID);
-                //create transaction
-                dbTransaction = Db.OpenTransaction();
                 try
                 {
                     Db.Save(MasterRecord2);
@@ -240,7 +236,7 @@ namespace SelreVik.ServiceInterface
                 }
                 #endregion
 
-                // Posting runs only after both saves have committed, outside any transaction, and
+                // Posting runs only after the transaction has committed, outside any transaction, and
                 // finds the document by its number.
                 DoDocumentPosting(ReserveDocumentNumber);
 
