@@ -177,6 +177,14 @@ namespace SelreVik.Tests.Api
             var lines = body.Object("StockAdjustment").ArrayObjects("DocumentDetails");
             Assert.Equal(2, lines.Count);
             Assert.Equal(2, lines[0].ArrayObjects("AcRFIDCyrivelStockAdjustmentDSerialSimples").Count);
+            // The AVAILABLE type's factor of 1 weights the stored line total.
+            using (var connection = new System.Data.SqlClient.SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["GalsaRo"].ConnectionString))
+            using (var command = new System.Data.SqlClient.SqlCommand("SELECT ItemTotalCostWithAdjustmentFactor FROM AcRFIDCyrivelStockAdjustmentD WHERE AcRFIDCyrivelStockAdjustmentMID = @no AND ItemNo = 1", connection))
+            {
+                connection.Open();
+                command.Parameters.AddWithValue("no", no);
+                Assert.Equal(30m * 2, Convert.ToDecimal(command.ExecuteScalar()));
+            }
             Assert.Equal("AVAILABLE", body.Object("StockAdjustment").Object("DocumentHeader").Get("DefaultAcRFIDCyrivelStockAdjustmentTypeID"));
         }
 
