@@ -192,7 +192,7 @@ namespace SelreVik.ServiceModel
         public class Receiver
         {
             public string name { get; set; }
-            public long phones { get; set; }
+            public string phones { get; set; }
             public ReceiverAddresses address { get; set; }
         }
 
