@@ -162,10 +162,7 @@ namespace SelreVik.ServiceModel
         public class Receiver
         {
             public string name { get; set; }
-            /// <summary>
-            /// The value is held as a long, so it must fit Int64 and can hold only digits.
-            /// </summary>
-            public long phones { get; set; }
+            public string phones { get; set; }
             public ReceiverAddresses address { get; set; }
         }
 
