@@ -86,7 +86,7 @@ namespace SelreVik.Tests.Api
         private object PosStatus(string brand, string orderId) =>
             Sql($"SELECT SubmitToPosStatus FROM {OrderTable(brand)} WHERE OrderId = @o", ("o", orderId));
 
-        private static object Order(string orderId, string merchantId, string itemId = "MAIN-DRINKS-1", int lines = 1, bool readyEstimation = true) => new
+        private static object Order(string orderId, string merchantId, string itemId = "MAIN-DRINKS-1", int lines = 1, bool readyEstimation = true, string phones = "60123456789") => new
         {
             orderID = orderId, shortOrderNumber = "S-" + orderId, merchantID = merchantId, partnerMerchantID = "P-" + merchantId,
             paymentType = "CASH", orderTime = "2026-12-15T10:00:00", orderState = "ACCEPTED",
@@ -94,7 +94,7 @@ namespace SelreVik.Tests.Api
             featureFlags = new { orderAcceptedType = "AUTO", orderType = "FOOD" },
             items = Enumerable.Range(1, lines).Select(n => new { id = itemId, grabItemID = "G-1", quantity = n + 1, price = 10100, tax = 0, modifiers = new[] { new { id = "SUGAR-EXTRA", price = 100, tax = 0, quantity = 1 } } }).ToArray(),
             price = new { subtotal = 10100, tax = 0, eaterPayment = 10100 },
-            receiver = new { name = "Aminah", phones = "60123456789", address = new { address = "1 Jalan Ampang", postcode = "50450", coordinates = new { latitude = 3.15, longitude = 101.7 } } },
+            receiver = new { name = "Aminah", phones, address = new { address = "1 Jalan Ampang", postcode = "50450", coordinates = new { latitude = 3.15, longitude = 101.7 } } },
             orderReadyEstimation = readyEstimation ? new { allowChange = false, estimatedOrderReadyTime = "2026-12-15T10:30:00" } : null
         };
 
@@ -273,6 +273,17 @@ namespace SelreVik.Tests.Api
 
             var missing = Json(ProgramFixture.Send(client, HttpMethod.Put, brand + "/order/state", new { merchantID = store, orderID = "NO-SUCH-ORDER", state = "COLLECTED" }));
             Assert.Equal("404", missing["status"]);
+        }
+
+        // A receiver phone keeps its plus sign and leading digits on the webhook and on the older submit route.
+        [Theory]
+        [InlineData("JallaFen/orders", "JF-STORE-HQ")]
+        [InlineData("JallaFenSubmitOrder", "JF-STORE-OUTLET1")]
+        public void Receiver_phone_is_stored_as_sent(string route, string store)
+        {
+            var orderId = "JF-ORD-PHONE-" + store;
+            ProgramFixture.Send(FProgram.Client(), HttpMethod.Post, route, Order(orderId, store, phones: "+60 012-345 6789"));
+            Assert.Equal("+60 012-345 6789", Sql("SELECT ReceiverPhones FROM AcJallaFenOrderM WHERE OrderId = @o", ("o", orderId)));
         }
 
         [Fact]
