@@ -69,101 +69,101 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(p => p.CustomerRecord.AcCustomerIDParentID).NotEmpty();
 
             // ac_customerid --varchar(20)
-            RuleFor(p => p.CustomerRecord.AcCustomerID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcCustomerID != null);
+            RuleFor(p => p.CustomerRecord.AcCustomerID.Length).LessThanOrEqualTo(20);
             // ac_customername --varchar(100)
-            RuleFor(p => p.CustomerRecord.AcCustomerName.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.AcCustomerName != null);
+            RuleFor(p => p.CustomerRecord.AcCustomerName.Length).LessThanOrEqualTo(100);
             // ac_termid -- varchar(20)
-            RuleFor(p => p.CustomerRecord.AcTermID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcTermID != null);
+            RuleFor(p => p.CustomerRecord.AcTermID.Length).LessThanOrEqualTo(20);
             // ac_areaid -- varchar(20)
-            RuleFor(p => p.CustomerRecord.AcAreaID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcAreaID != null);
+            RuleFor(p => p.CustomerRecord.AcAreaID.Length).LessThanOrEqualTo(20);
             // ac_cusgroupid -- varchar(20)
-            RuleFor(p => p.CustomerRecord.AcCusGroupID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcCusGroupID != null);
+            RuleFor(p => p.CustomerRecord.AcCusGroupID.Length).LessThanOrEqualTo(20);
             // ac_cusudgroupid -- varchar(20)
-            RuleFor(p => p.CustomerRecord.AcCusUDGroupID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcCusUDGroupID != null);
+            RuleFor(p => p.CustomerRecord.AcCusUDGroupID.Length).LessThanOrEqualTo(20);
             // billingaddress1 -- varchar(100)
-            RuleFor(p => p.CustomerRecord.BillingAddress1.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingAddress1 != null);
+            RuleFor(p => p.CustomerRecord.BillingAddress1.Length).LessThanOrEqualTo(100);
             // billingaddress2 -- varchar(100)
-            RuleFor(p => p.CustomerRecord.BillingAddress2.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingAddress2 != null);
+            RuleFor(p => p.CustomerRecord.BillingAddress2.Length).LessThanOrEqualTo(100);
             // billingaddress3 -- varchar(100)
-            RuleFor(p => p.CustomerRecord.BillingAddress3.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingAddress3 != null);
+            RuleFor(p => p.CustomerRecord.BillingAddress3.Length).LessThanOrEqualTo(100);
             // billingaddress4 -- varchar(100)
-            RuleFor(p => p.CustomerRecord.BillingAddress4.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingAddress4 != null);
+            RuleFor(p => p.CustomerRecord.BillingAddress4.Length).LessThanOrEqualTo(100);
             // billingtel1 -- varchar(100)
-            RuleFor(p => p.CustomerRecord.BillingTel1.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingTel1 != null);
+            RuleFor(p => p.CustomerRecord.BillingTel1.Length).LessThanOrEqualTo(100);
             // billingtel2 -- varchar(100)
-            RuleFor(p => p.CustomerRecord.BillingTel2.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingTel2 != null);
+            RuleFor(p => p.CustomerRecord.BillingTel2.Length).LessThanOrEqualTo(100);
             // billingfax1 -- varchar(100)
-            RuleFor(p => p.CustomerRecord.BillingFax1.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingFax1 != null);
+            RuleFor(p => p.CustomerRecord.BillingFax1.Length).LessThanOrEqualTo(100);
             // billingfax2 -- varchar(100)
-            RuleFor(p => p.CustomerRecord.BillingFax2.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingFax2 != null);
+            RuleFor(p => p.CustomerRecord.BillingFax2.Length).LessThanOrEqualTo(100);
             // billingpostalcode -- varchar(10)
-            RuleFor(p => p.CustomerRecord.BillingPostalCode.Length).LessThanOrEqualTo(10).When(x => x.CustomerRecord.BillingPostalCode != null);
+            RuleFor(p => p.CustomerRecord.BillingPostalCode.Length).LessThanOrEqualTo(10);
             // billingcontact1 -- varchar(100)
-            RuleFor(p => p.CustomerRecord.BillingContact1.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingContact1 != null);
+            RuleFor(p => p.CustomerRecord.BillingContact1.Length).LessThanOrEqualTo(100);
             // billingcontact2 -- varchar(100)
-            RuleFor(p => p.CustomerRecord.BillingContact2.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingContact2 != null);
+            RuleFor(p => p.CustomerRecord.BillingContact2.Length).LessThanOrEqualTo(100);
             // billingemail -- varchar(100)
-            RuleFor(p => p.CustomerRecord.BillingEmail.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingEmail != null);
+            RuleFor(p => p.CustomerRecord.BillingEmail.Length).LessThanOrEqualTo(100);
             // billinghomepage -- varchar(100)
-            RuleFor(p => p.CustomerRecord.BillingHomePage.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.BillingHomePage != null);
+            RuleFor(p => p.CustomerRecord.BillingHomePage.Length).LessThanOrEqualTo(100);
             // isactive -- char(1)
-            RuleFor(p => p.CustomerRecord.IsActive.Length).LessThanOrEqualTo(1).When(x => x.CustomerRecord.IsActive != null);
+            RuleFor(p => p.CustomerRecord.IsActive.Length).LessThanOrEqualTo(1);
             // createby -- char(20)
-            RuleFor(p => p.CustomerRecord.CreateBy.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.CreateBy != null);
+            RuleFor(p => p.CustomerRecord.CreateBy.Length).LessThanOrEqualTo(20);
             // editby -- char(20)
-            RuleFor(p => p.CustomerRecord.EditBy.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.EditBy != null);
+            RuleFor(p => p.CustomerRecord.EditBy.Length).LessThanOrEqualTo(20);
             // ac_customer.ac_customernickname	-- varchar(100)
-            RuleFor(p => p.CustomerRecord.AcCustomerNickName.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.AcCustomerNickName != null);
+            RuleFor(p => p.CustomerRecord.AcCustomerNickName.Length).LessThanOrEqualTo(100);
             //ac_customer.ismember --char(1)
-            RuleFor(p => p.CustomerRecord.IsMember.Length).LessThanOrEqualTo(1).When(x => x.CustomerRecord.IsMember != null);
+            RuleFor(p => p.CustomerRecord.IsMember.Length).LessThanOrEqualTo(1);
             // ac_customer.gender -- char(1)
-            RuleFor(p => p.CustomerRecord.Gender.Length).LessThanOrEqualTo(1).When(x => x.CustomerRecord.Gender != null);
+            RuleFor(p => p.CustomerRecord.Gender.Length).LessThanOrEqualTo(1);
             //ac_customer.memberno -- varchar(100)
-            RuleFor(p => p.CustomerRecord.MemberNo.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.MemberNo != null);
+            RuleFor(p => p.CustomerRecord.MemberNo.Length).LessThanOrEqualTo(100);
             //ac_customer.mobileno -- varchar(100)
-            RuleFor(p => p.CustomerRecord.MobileNo.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.MobileNo != null);
+            RuleFor(p => p.CustomerRecord.MobileNo.Length).LessThanOrEqualTo(100);
             //ac_customer.identityno -- varchar(100) Can Empty
             RuleFor(p => p.CustomerRecord.IdentityNo.Length).LessThanOrEqualTo(100).When(x => x.CustomerRecord.IdentityNo != null);
             //ac_customer.ac_memberethnicid -- char(20)
-            RuleFor(p => p.CustomerRecord.AcMemberEthnicID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcMemberEthnicID != null);
+            RuleFor(p => p.CustomerRecord.AcMemberEthnicID.Length).LessThanOrEqualTo(20);
             //ac_customer.ac_memberincome -- varchar(20)
-            RuleFor(p => p.CustomerRecord.AcMemberIncomeID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcMemberIncomeID != null);
+            RuleFor(p => p.CustomerRecord.AcMemberIncomeID.Length).LessThanOrEqualTo(20);
             //ac_customer.ac_memberoccupation -- char(20)
-            RuleFor(p => p.CustomerRecord.AcMemberOccupationID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcMemberOccupationID != null);
+            RuleFor(p => p.CustomerRecord.AcMemberOccupationID.Length).LessThanOrEqualTo(20);
             //ac_customer.pricecode -- char(1)
-            RuleFor(p => p.CustomerRecord.PriceCode.Length).LessThanOrEqualTo(1).When(x => x.CustomerRecord.PriceCode != null);
+            RuleFor(p => p.CustomerRecord.PriceCode.Length).LessThanOrEqualTo(1);
             //ac_customer.ac_salesmanid -- char(20)
-            RuleFor(p => p.CustomerRecord.AcSalesmanID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcSalesmanID != null);
+            RuleFor(p => p.CustomerRecord.AcSalesmanID.Length).LessThanOrEqualTo(20);
             //ac_customer.isgstregister -- char(1)
-            RuleFor(p => p.CustomerRecord.IsGSTRegister.Length).LessThanOrEqualTo(1).When(x => x.CustomerRecord.IsGSTRegister != null);
+            RuleFor(p => p.CustomerRecord.IsGSTRegister.Length).LessThanOrEqualTo(1);
             //ac_customer.gstregisternumber -- varchar(30)
-            RuleFor(p => p.CustomerRecord.GSTRegisterNumber.Length).LessThanOrEqualTo(30).When(x => x.CustomerRecord.GSTRegisterNumber != null);
+            RuleFor(p => p.CustomerRecord.GSTRegisterNumber.Length).LessThanOrEqualTo(30);
             //ac_customer.businessregisternumber -- varchar(30)
-            RuleFor(p => p.CustomerRecord.BusinessRegisterNumber.Length).LessThanOrEqualTo(30).When(x => x.CustomerRecord.BusinessRegisterNumber != null);
+            RuleFor(p => p.CustomerRecord.BusinessRegisterNumber.Length).LessThanOrEqualTo(30);
             //ac_customer.ac_currencyid -- nvarchar(5)
-            RuleFor(p => p.CustomerRecord.AcCurrencyID.Length).LessThanOrEqualTo(5).When(x => x.CustomerRecord.AcCurrencyID != null);
+            RuleFor(p => p.CustomerRecord.AcCurrencyID.Length).LessThanOrEqualTo(5);
             //ac_customer.isallowprintstatement -- char(1)
-            RuleFor(p => p.CustomerRecord.IsAllowPrintStatement.Length).LessThanOrEqualTo(1).When(x => x.CustomerRecord.IsAllowPrintStatement != null);
+            RuleFor(p => p.CustomerRecord.IsAllowPrintStatement.Length).LessThanOrEqualTo(1);
             //ac_customer.isallowexceedcreditterm -- char(1)
-            RuleFor(p => p.CustomerRecord.IsAllowExceedCreditTerm.Length).LessThanOrEqualTo(1).When(x => x.CustomerRecord.IsAllowExceedCreditTerm != null);
+            RuleFor(p => p.CustomerRecord.IsAllowExceedCreditTerm.Length).LessThanOrEqualTo(1);
             //ac_customer.isallowexceedcreditlimit -- char(1)
-            RuleFor(p => p.CustomerRecord.IsAllowExceedCreditLimit.Length).LessThanOrEqualTo(1).When(x => x.CustomerRecord.IsAllowExceedCreditLimit != null);
+            RuleFor(p => p.CustomerRecord.IsAllowExceedCreditLimit.Length).LessThanOrEqualTo(1);
             //ac_customer.ac_taxid -- varchar(20)
-            RuleFor(p => p.CustomerRecord.AcTaxID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcTaxID != null);
+            RuleFor(p => p.CustomerRecord.AcTaxID.Length).LessThanOrEqualTo(20);
             //ac_customer.isallowcreditsalesforpos -- char(1)
-            RuleFor(p => p.CustomerRecord.IsAllowCreditSalesForPOS.Length).LessThanOrEqualTo(1).When(x => x.CustomerRecord.IsAllowCreditSalesForPOS != null);
+            RuleFor(p => p.CustomerRecord.IsAllowCreditSalesForPOS.Length).LessThanOrEqualTo(1);
             //ac_customer.ac_inCardPackageID -- char(20)   Can Be Empty
             RuleFor(p => p.CustomerRecord.AcINCardPackageID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcINCardPackageID != null);
             //ac_customer.ac_customeridparentid -- char(20)
-            RuleFor(p => p.CustomerRecord.AcCustomerIDParentID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcCustomerIDParentID != null);
+            RuleFor(p => p.CustomerRecord.AcCustomerIDParentID.Length).LessThanOrEqualTo(20);
             //ac_customer.taxsltregistrationno -- nvarchar(40)
-            RuleFor(p => p.CustomerRecord.TaxSLTRegistrationNo.Length).LessThanOrEqualTo(40).When(x => x.CustomerRecord.TaxSLTRegistrationNo != null);
+            RuleFor(p => p.CustomerRecord.TaxSLTRegistrationNo.Length).LessThanOrEqualTo(40);
             //ac_customer.TaxSVTRegistrationNo -- varchar(40)
-            RuleFor(p => p.CustomerRecord.TaxSVTRegistrationNo.Length).LessThanOrEqualTo(40).When(x => x.CustomerRecord.TaxSVTRegistrationNo != null);
+            RuleFor(p => p.CustomerRecord.TaxSVTRegistrationNo.Length).LessThanOrEqualTo(40);
             //ac_customer.taxidsst -- char(20)
-            RuleFor(p => p.CustomerRecord.AcTaxIDSST.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcTaxIDSST != null);
+            RuleFor(p => p.CustomerRecord.AcTaxIDSST.Length).LessThanOrEqualTo(20);
             //ac_customer.sstexemptioncertnumber -- nvarchar(30)
-            RuleFor(p => p.CustomerRecord.SSTExemptionCertNumber.Length).LessThanOrEqualTo(30).When(x => x.CustomerRecord.SSTExemptionCertNumber != null);
+            RuleFor(p => p.CustomerRecord.SSTExemptionCertNumber.Length).LessThanOrEqualTo(30);
 
             //---- For Service Fields Validation -------------
             RuleFor(x => x.CustomerRecord.IsActive).Must(v => YNValidator.ValidYesOrNo(v)).WithMessage("Value must be Y or N only");
