@@ -64,6 +64,7 @@ namespace SelreVik.Tests.Api
             var header = new Dictionary<string, object> { { key, no }, { "AcCustomerID", "300-C0001" }, { "AcLocationID", "HQ" }, { "DocumentDate", DateTime.Today }, { "DocumentNetAmount", 150m }, { "DocumentFinalAmount", 150m },
                 { "DeliveryDate", DateTime.Today }, { "AcCurrencyID", "MYR" }, { "CurrencyRate", 1m }, { "AcSalesmanID", "S01" }, { "IsEnableGST", "N" },
                 { "DocumentTime", DateTime.Now }, { "AcTerminalID", "T01" }, { "AcPersonalID", "CASHIER1" }, { "DocumentReason", "Returned goods" } };
+            for (int i = 1; i <= 4; i++) header["ExtraRemark" + i] = "Remark " + i;
             foreach (var e in extra ?? new Dictionary<string, object>()) header[e.Key] = e.Value;
             return header;
         }
@@ -149,7 +150,8 @@ namespace SelreVik.Tests.Api
             new object[] { "CustomerRefundNotes/simple", "CustomerRefundNote", "AcCusRefundNoteMID", "AcCusRefundNoteM", "AcCusRefundNoteD", "DocumentFinalAmount", 150.0 },
         };
 
-        // Every create job: validated, saved (header and both lines), posted, and answered with the stored document and its totals.
+        // Every create job: validated, saved (header with its four extra remarks, and both lines), posted, and answered with the
+        // stored document and its totals.
         [Theory]
         [MemberData(nameof(Creates))]
         public void Create_saves_and_answers_the_stored_document(string path, string wrapper, string key, string headerTable, string detailTable, string totalColumn, double total)
@@ -161,22 +163,8 @@ namespace SelreVik.Tests.Api
             Assert.Equal(new[] { 1, 2 }, stored.ArrayObjects("DocumentDetails").Select(d => d.Get<int>("ItemNo")).OrderBy(i => i));
             Assert.Equal((decimal)total, Convert.ToDecimal(Scalar("SELECT " + totalColumn + " FROM " + headerTable + " WHERE " + key + " = @p0", no)));
             Assert.Equal(2, Count(detailTable, key, no));
-        }
-
-        // The four extra remarks are stored each in its own field.
-        [Theory]
-        [InlineData("CustomerCreditNotes/simple", "CustomerCreditNote", "AcCusCreditNoteMID", "AcCusCreditNoteM")]
-        [InlineData("CustomerDebitNotes/simple", "CustomerDebitNote", "AcCusDebitNoteMID", "AcCusDebitNoteM")]
-        [InlineData("CustomerRefundNotes/simple", "CustomerRefundNote", "AcCusRefundNoteMID", "AcCusRefundNoteM")]
-        [InlineData("CustomerDeliveryOrders/simple", "CustomerDeliveryOrder", "AcCusDeliveryOrderMID", "AcCusDeliveryOrderM")]
-        public void Create_keeps_the_four_extra_remarks(string path, string wrapper, string key, string headerTable)
-        {
-            var no = NewNo("RM");
-            var body = Payload(path, wrapper, key, no);
-            var header = (Dictionary<string, object>)((Dictionary<string, object>)body[wrapper])["DocumentHeader"];
-            for (int i = 1; i <= 4; i++) header["ExtraRemark" + i] = "Remark " + i;
-            Stored(Send(HttpMethod.Post, path, body), wrapper);
-            Assert.Equal("Remark 1|Remark 2|Remark 3|Remark 4", Scalar("SELECT ExtraRemark1 || '|' || ExtraRemark2 || '|' || ExtraRemark3 || '|' || ExtraRemark4 FROM " + headerTable + " WHERE " + key + " = @p0", no));
+            if (headerTable != "AcCSM")
+                Assert.Equal("Remark 1|Remark 2|Remark 3|Remark 4", Scalar("SELECT ExtraRemark1 || '|' || ExtraRemark2 || '|' || ExtraRemark3 || '|' || ExtraRemark4 FROM " + headerTable + " WHERE " + key + " = @p0", no));
         }
 
         // A note sent in the Ready to Submit flow keeps that flow's document tax type (06).
@@ -478,22 +466,15 @@ namespace SelreVik.Tests.Api
             Assert.Equal("SLT10 10", Scalar("SELECT AcTaxID || ' ' || CAST(ItemGSTPercent AS INT) FROM AcCusInvoiceD WHERE AcCusInvoiceMID = @p0 AND ItemNo = 2", no));
         }
 
-        // Invoice: the four extra remarks are stored as sent; with e-invoicing (plain and currency invoice) the document keeps
-        // the tax type of its flow (06 for the seeded customer's "Ready to Submit") and a line takes its stock's tax type (01).
+        // Invoice with e-invoicing (plain and currency invoice): the document keeps the tax type of its flow (06 for the
+        // seeded customer's "Ready to Submit") and a line takes its stock's tax type (01).
         [Theory]
-        [InlineData("CustomerInvoices/simple", true)]
-        [InlineData("CustomerInvoices/Currency/simple", true)]
-        [InlineData("CustomerInvoices/GST/SGP/simple", false)]
-        [InlineData("CustomerInvoices/GST/SGP/Currency/simple", false)]
-        public void Invoice_keeps_extra_remarks_and_e_invoice_tax_types(string path, bool eInvoice)
+        [InlineData("CustomerInvoices/simple")]
+        [InlineData("CustomerInvoices/Currency/simple")]
+        public void Invoice_keeps_the_e_invoice_tax_types(string path)
         {
             var no = NewNo("ER");
-            var body = Payload(path, "CustomerInvoice", "AcCusInvoiceMID", no);
-            var header = (Dictionary<string, object>)((Dictionary<string, object>)body["CustomerInvoice"])["DocumentHeader"];
-            for (int i = 1; i <= 4; i++) header["ExtraRemark" + i] = "Remark " + i;
-            Stored(Send(HttpMethod.Post, path, body), "CustomerInvoice");
-            Assert.Equal("Remark 1|Remark 2|Remark 3|Remark 4", Scalar("SELECT ExtraRemark1 || '|' || ExtraRemark2 || '|' || ExtraRemark3 || '|' || ExtraRemark4 FROM AcCusInvoiceM WHERE AcCusInvoiceMID = @p0", no));
-            if (!eInvoice) return;
+            Stored(Send(HttpMethod.Post, path, Payload(path, "CustomerInvoice", "AcCusInvoiceMID", no)), "CustomerInvoice");
             Assert.Equal("06", Scalar("SELECT AcEInvoiceItemTaxTypeID_Document FROM AcCusInvoiceM WHERE AcCusInvoiceMID = @p0", no));
             Assert.Equal("01", Scalar("SELECT AcEInvoiceItemTaxTypeID FROM AcCusInvoiceD WHERE AcCusInvoiceMID = @p0 AND ItemNo = 1", no));
         }

@@ -57,6 +57,7 @@ namespace SelreVik.Tests.Api
         {
             var doc = Document(kind, no, location);
             doc.Header[doc.Key] = no;
+            for (var i = 1; i <= 4; i++) doc.Header["ExtraRemark" + i] = "Remark " + i;
             var body = new Dictionary<string, object> { { doc.Wrapper, new Dictionary<string, object> { { "DocumentHeader", doc.Header }, { "DocumentDetails", new[] { doc.Line(1, "STK0001"), doc.Line(2, secondStock) } } } } };
             return Send(HttpMethod.Post, doc.Path, body);
         }
@@ -78,26 +79,7 @@ namespace SelreVik.Tests.Api
             Assert.Equal(no, document.Object("DocumentHeader").Get(Document(kind, no, "HQ").Key));
             var lines = document.ArrayObjects("DocumentDetails");
             Assert.Equal(new[] { "STK0001", "STK0002" }, lines.Select(l => l.Get("AcStockID")).ToArray());
-        }
-
-        [Theory]
-        [InlineData("Adjustment")]
-        [InlineData("Issue")]
-        [InlineData("Receive")]
-        [InlineData("WriteOff")]
-        [InlineData("Take")]
-        [InlineData("Transfer")]
-        [InlineData("Transit")]
-        public void Extra_remarks_are_stored_as_sent(string kind)
-        {
-            var no = NewNo(kind.Substring(0, 2).ToUpper());
-            var doc = Document(kind, no, "HQ");
-            doc.Header[doc.Key] = no;
-            for (var i = 1; i <= 4; i++) doc.Header["ExtraRemark" + i] = "Remark " + i;
-            var body = new Dictionary<string, object> { { doc.Wrapper, new Dictionary<string, object> { { "DocumentHeader", doc.Header }, { "DocumentDetails", new[] { doc.Line(1, "STK0001") } } } } };
-            var (status, text) = Send(HttpMethod.Post, doc.Path, body);
-            Assert.True(status == HttpStatusCode.OK, text);
-            var header = JsonObject.Parse(text).Object(doc.Wrapper).Object("DocumentHeader");
+            var header = document.Object("DocumentHeader");
             Assert.Equal(new[] { "Remark 1", "Remark 2", "Remark 3", "Remark 4" }, new[] { header.Get("ExtraRemark1"), header.Get("ExtraRemark2"), header.Get("ExtraRemark3"), header.Get("ExtraRemark4") });
         }
 

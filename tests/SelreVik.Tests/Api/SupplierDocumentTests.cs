@@ -112,7 +112,12 @@ namespace SelreVik.Tests.Api
         {
             var key = table + "MID";
             var no = NewNo("D");
-            var (status, json) = Post(path, Document(wrapper, key, no, invoice: onInvoice ? Invoice() : null));
+            var body = Document(wrapper, key, no, invoice: onInvoice ? Invoice() : null);
+            var sent = (Dictionary<string, object>)Part(body, wrapper, "DocumentHeader");
+            for (var i = 1; i <= 4; i++) sent["ExtraRemark" + i] = "Remark " + i;
+            var line = Rows(body, wrapper)[1];
+            line["ItemQuantity"] = 3.5m; line["ItemGrossTotal"] = 35m; line["ItemDiscountAmount"] = 5m; line["ItemDiscountAmountWithGST"] = 5m; line["ItemDiscountAmountWithoutGST"] = 5m;
+            var (status, json) = Post(path, body);
             Assert.True(status == HttpStatusCode.OK, path + " " + json.ToJson());
             var document = json.Object(wrapper);
             var header = document.Object("DocumentHeader");
@@ -123,6 +128,10 @@ namespace SelreVik.Tests.Api
             Assert.Equal(2, document.ArrayObjects("DocumentDetails").Count);
             Assert.Equal(1, Count(table + "M", key, no));
             Assert.Equal(2, Count(table + "D", key, no));
+            Assert.Equal("Remark 3", Scalar("SELECT ExtraRemark3 FROM " + table + "M WHERE " + key + " = @no", no));
+            Assert.Equal("Remark 4", Scalar("SELECT ExtraRemark4 FROM " + table + "M WHERE " + key + " = @no", no));
+            Assert.Equal(5m, decimal.Parse(Scalar("SELECT ItemDiscountAmountWithGST FROM " + table + "D WHERE " + key + " = @no AND ItemNo = 2", no)));
+            Assert.Equal(5m, decimal.Parse(Scalar("SELECT ItemDiscountAmountWithoutGST FROM " + table + "D WHERE " + key + " = @no AND ItemNo = 2", no)));
         }
 
         [Theory]
@@ -138,38 +147,6 @@ namespace SelreVik.Tests.Api
             Assert.Equal((decimal)final, decimal.Parse(json.Object("SupplierPurchaseOrder").Object("DocumentHeader")["DocumentFinalAmount"]));
             Assert.Equal(1, Count("AcSupPurchaseOrderM", "AcSupPurchaseOrderMID", no));
             Assert.Equal(1, Count("AcSupPurchaseOrderD", "AcSupPurchaseOrderMID", no));
-        }
-
-        [Theory]
-        [InlineData("SupplierPurchaseOrders/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder")]
-        [InlineData("SupplierPurchaseOrders/Currency/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder")]
-        [InlineData("SupplierPurchaseOrders/GST/SGP/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder")]
-        [InlineData("SupplierPurchaseOrders/GST/SGP/Currency/simple", "SupplierPurchaseOrder", "AcSupPurchaseOrder")]
-        [InlineData("SupplierInvoices/simple", "SupplierInvoice", "AcSupInvoice")]
-        [InlineData("SupplierInvoices/Currency/simple", "SupplierInvoice", "AcSupInvoice")]
-        [InlineData("SupplierCreditNotes/simple", "SupplierCreditNote", "AcSupCreditNote")]
-        [InlineData("SupplierCreditNotes//Currency/simple", "SupplierCreditNote", "AcSupCreditNote")]
-        [InlineData("SupplierDebitNotes/simple", "SupplierDebitNote", "AcSupDebitNote")]
-        [InlineData("SupplierDebitNotes/Currency/simple", "SupplierDebitNote", "AcSupDebitNote")]
-        [InlineData("SupplierRefundNotes/simple", "SupplierRefundNote", "AcSupRefundNote")]
-        [InlineData("SupplierRefundNotes/Currency/simple", "SupplierRefundNote", "AcSupRefundNote")]
-        [InlineData("SupplierGoodsReceiveNotes/simple", "SupplierGoodsReceiveNote", "AcSupGoodsReceiveNote")]
-        [InlineData("SupplierGoodsReturnNotes/simple", "SupplierGoodsReturnNote", "AcSupGoodsReturnNote")]
-        public void Extra_remarks_and_line_discount_are_stored_as_sent(string path, string wrapper, string table)
-        {
-            var key = table + "MID";
-            var no = NewNo("D");
-            var body = Document(wrapper, key, no, invoice: table == "AcSupCreditNote" || table == "AcSupDebitNote" || table == "AcSupRefundNote" ? Invoice() : null);
-            var header = (Dictionary<string, object>)Part(body, wrapper, "DocumentHeader");
-            for (var i = 1; i <= 4; i++) header["ExtraRemark" + i] = "Remark " + i;
-            var line = Rows(body, wrapper)[1];
-            line["ItemQuantity"] = 3.5m; line["ItemGrossTotal"] = 35m; line["ItemDiscountAmount"] = 5m; line["ItemDiscountAmountWithGST"] = 5m; line["ItemDiscountAmountWithoutGST"] = 5m;
-            var (status, json) = Post(path, body);
-            Assert.True(status == HttpStatusCode.OK, path + " " + json.ToJson());
-            Assert.Equal("Remark 3", Scalar("SELECT ExtraRemark3 FROM " + table + "M WHERE " + key + " = @no", no));
-            Assert.Equal("Remark 4", Scalar("SELECT ExtraRemark4 FROM " + table + "M WHERE " + key + " = @no", no));
-            Assert.Equal(5m, decimal.Parse(Scalar("SELECT ItemDiscountAmountWithGST FROM " + table + "D WHERE " + key + " = @no AND ItemNo = 2", no)));
-            Assert.Equal(5m, decimal.Parse(Scalar("SELECT ItemDiscountAmountWithoutGST FROM " + table + "D WHERE " + key + " = @no AND ItemNo = 2", no)));
         }
 
         // A document sent in the Ready to Submit flow keeps that flow's document tax type (06).
