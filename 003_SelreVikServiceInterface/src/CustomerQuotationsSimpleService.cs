@@ -269,7 +269,7 @@ namespace SelreVik.ServiceInterface
             acCusQuotationM.DocumentLocalItemGrossTotalWithGST = acCusQuotationM.DocumentItemGrossTotal;
             acCusQuotationM.DocumentLocalItemGrossTotalWithoutGST = acCusQuotationM.DocumentItemGrossTotal;
             acCusQuotationM.DocumentLocalItemTotalPrice = acCusQuotationM.DocumentItemTotalPrice;
-            acCusQuotationM.DocumentLocalNetAmount = docHeader.DocumentNetAmount;
+            acCusQuotationM.DocumentLocalNetAmount = acCusQuotationM.DocumentNetAmount;
             acCusQuotationM.DocumentNote = "";
             acCusQuotationM.DocumentRemark = docHeader.DocumentRemark;
             acCusQuotationM.DocumentValidityTerm = docHeader.DocumentValidityTerm;
@@ -944,7 +944,7 @@ namespace SelreVik.ServiceInterface
             acCusQuotationM.DocumentLocalItemGrossTotalWithGST = acCusQuotationM.DocumentItemGrossTotal;
             acCusQuotationM.DocumentLocalItemGrossTotalWithoutGST = acCusQuotationM.DocumentItemGrossTotal;
             acCusQuotationM.DocumentLocalItemTotalPrice = acCusQuotationM.DocumentItemTotalPrice;
-            acCusQuotationM.DocumentLocalNetAmount = docHeader.DocumentNetAmount;
+            acCusQuotationM.DocumentLocalNetAmount = acCusQuotationM.DocumentNetAmount;
             acCusQuotationM.DocumentNote = "";
             acCusQuotationM.DocumentRemark = docHeader.DocumentRemark;
             acCusQuotationM.DocumentValidityTerm = docHeader.DocumentValidityTerm;

@@ -267,9 +267,7 @@ namespace SelreVik.ServiceInterface
             headerModels.DocumentLocalItemGrossTotalWithGST = headerModels.DocumentItemGrossTotal;
             headerModels.DocumentLocalItemGrossTotalWithoutGST = headerModels.DocumentItemGrossTotal;
             headerModels.DocumentLocalItemTotalPrice        = headerModels.DocumentItemTotalPrice;
-            // Taken as the caller sent it, not from the summed detail totals used for
-            // DocumentNetAmount.
-            headerModels.DocumentLocalNetAmount             = docHeader.DocumentNetAmount;
+            headerModels.DocumentLocalNetAmount             = headerModels.DocumentNetAmount;
             headerModels.DocumentNote                       = "";
             headerModels.DocumentRemark                     = docHeader.DocumentRemark;
             headerModels.DocumentYourReference              = docHeader.DocumentYourReference;
@@ -940,7 +938,7 @@ namespace SelreVik.ServiceInterface
             headerModels.DocumentLocalItemGrossTotalWithGST = headerModels.DocumentItemGrossTotal;
             headerModels.DocumentLocalItemGrossTotalWithoutGST = headerModels.DocumentItemGrossTotal;
             headerModels.DocumentLocalItemTotalPrice        = headerModels.DocumentItemTotalPrice;
-            headerModels.DocumentLocalNetAmount             = docHeader.DocumentNetAmount;
+            headerModels.DocumentLocalNetAmount             = headerModels.DocumentNetAmount;
             headerModels.DocumentNote                       = "";
             headerModels.DocumentRemark                     = docHeader.DocumentRemark;
             headerModels.DocumentYourReference              = docHeader.DocumentYourReference;

@@ -16,7 +16,7 @@ namespace SelreVik.ServiceInterface
     [Authenticate]
     public class QuavilorOMSReqAvaiStockService : Service
     {
-        private static readonly object oDocumentNumberLock = new object();
+        internal static readonly object oDocumentNumberLock = new object();
 
         public object Post(QuavilorOMSReqAvaiStock requestHead)
         {

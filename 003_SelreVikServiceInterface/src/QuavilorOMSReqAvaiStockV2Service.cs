@@ -67,6 +67,10 @@ namespace SelreVik.ServiceInterface
             var ReserveDocumentNumber = string.Empty;
             var AcQuavilorOMSV2FulfillmentID = string.Empty;
 
+            // The transaction is opened, and the number read, saved and advanced, under the lock
+            // V1 holds for series 1100.
+            lock (QuavilorOMSReqAvaiStockService.oDocumentNumberLock)
+            {
             // The reserve path relies on this transaction. The document number update and the
             // AcStockIssue master and detail saves commit or roll back together. ToDbTransaction
             // exposes the underlying IDbTransaction so raw commands can join it.
@@ -250,6 +254,7 @@ namespace SelreVik.ServiceInterface
                 _responseBuilder = new QuavilorOMSReqAvaiStockV2Response_Builder().SetReserveSuccessCode(UniqueDocNo, response);
             }
             return _responseBuilder.Build();
+            }
         }
 
         /// <summary>

@@ -1143,7 +1143,7 @@ namespace SelreVik.ServiceInterface
                 knockOffRow.MatchDocumentAcLocationID = matchDoc.MatchDocumentAcLocationID;
                 knockOffRow.ItemAmount = detRow.ItemCurrencyAmount;
                 knockOffRow.ItemAppliedAmount = detRow.ItemCurrencyAppliedAmount;
-                knockOffRow.ItemBalanceAmount = detRow.ItemCurrencyBalanceAmount;
+                knockOffRow.ItemBalanceAmount = knockOffRow.ItemCurrencyBalanceAmount;
                 knockOffInsert.Add(knockOffRow);
                 #endregion
                 itemNo = itemNo + 1;

@@ -688,12 +688,11 @@ namespace SelreVik.ServiceInterface
                 docKnockOffDetailsNewRow.AcTaxIDRealizedGainLoss = "";
                 docKnockOffDetailsNewRow.MatchDocumentCurrencyRate = matchDoc.MatchDocumentCurrencyRate;
                 docKnockOffDetailsNewRow.MatchDocumentAcLocationID = matchDoc.MatchDocumentAcLocationID;
-                // These non-currency fields take the posted request values, while the currency
-                // fields above take the amount from the outstanding listing. The check above makes
-                // the two amounts equal.
+                // The amount and applied amount take the posted request values; the check above
+                // makes the amount equal to the listing's. The balance is the one computed above.
                 docKnockOffDetailsNewRow.ItemAmount = detRow.ItemCurrencyAmount;
                 docKnockOffDetailsNewRow.ItemAppliedAmount = detRow.ItemCurrencyAppliedAmount;
-                docKnockOffDetailsNewRow.ItemBalanceAmount = detRow.ItemCurrencyBalanceAmount;
+                docKnockOffDetailsNewRow.ItemBalanceAmount = docKnockOffDetailsNewRow.ItemCurrencyBalanceAmount;
 
                 docKnockOffDetailsNew.Add(docKnockOffDetailsNewRow);
 

@@ -240,7 +240,7 @@ namespace SelreVik.ServiceInterface
             purchaseOrder.DocumentLocalItemGrossTotalWithGST = purchaseOrder.DocumentItemGrossTotal;
             purchaseOrder.DocumentLocalItemGrossTotalWithoutGST = purchaseOrder.DocumentItemGrossTotal;
             purchaseOrder.DocumentLocalItemTotalPrice = purchaseOrder.DocumentItemTotalPrice;
-            purchaseOrder.DocumentLocalNetAmount = docHeader.DocumentNetAmount;
+            purchaseOrder.DocumentLocalNetAmount = purchaseOrder.DocumentNetAmount;
             purchaseOrder.DocumentNote = "";
             purchaseOrder.DocumentRemark = docHeader.DocumentRemark;
             purchaseOrder.EditBy = responseUserID;
@@ -928,7 +928,7 @@ namespace SelreVik.ServiceInterface
             purchaseOrder.DocumentLocalItemGrossTotalWithGST = purchaseOrder.DocumentItemGrossTotal;
             purchaseOrder.DocumentLocalItemGrossTotalWithoutGST = purchaseOrder.DocumentItemGrossTotal;
             purchaseOrder.DocumentLocalItemTotalPrice = purchaseOrder.DocumentItemTotalPrice;
-            purchaseOrder.DocumentLocalNetAmount = docHeader.DocumentNetAmount;
+            purchaseOrder.DocumentLocalNetAmount = purchaseOrder.DocumentNetAmount;
             purchaseOrder.DocumentNote = "";
             purchaseOrder.DocumentRemark = docHeader.DocumentRemark;
             purchaseOrder.EditBy = responseUserID;

@@ -181,17 +181,20 @@ namespace SelreVik.Tests.Api
             Assert.Equal("Ready to Submit 06", Scalar("SELECT AcEInvoiceDocumentFlowID || ' ' || AcEInvoiceItemTaxTypeID_Document FROM " + headerTable + " WHERE " + key + " = @p0", no));
         }
 
-        // A delivery order line stores its discount (4.00) as the discount with and without tax, and the local net
-        // amount is the net amount of the lines even when the header's net amount is not sent.
-        [Fact]
-        public void Delivery_order_stores_the_line_discount_and_the_local_net_amount()
+        // A delivery order, sales order or quotation line stores its discount (4.00) as the discount with and without tax,
+        // and the local net amount is the net amount of the lines even when the header's net amount is not sent.
+        [Theory]
+        [InlineData("CustomerDeliveryOrders/simple", "CustomerDeliveryOrder", "AcCusDeliveryOrderMID", "AcCusDeliveryOrder")]
+        [InlineData("CustomerSalesOrders/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", "AcCusSalesOrder")]
+        [InlineData("CustomerQuotations/simple", "CustomerQuotation", "AcCusQuotationMID", "AcCusQuotation")]
+        public void Order_stores_the_line_discount_and_the_local_net_amount(string path, string wrapper, string key, string table)
         {
             var no = NewNo("DD");
-            var body = Payload("CustomerDeliveryOrders/simple", "CustomerDeliveryOrder", "AcCusDeliveryOrderMID", no);
-            ((Dictionary<string, object>)((Dictionary<string, object>)body["CustomerDeliveryOrder"])["DocumentHeader"]).Remove("DocumentNetAmount");
-            Stored(Send(HttpMethod.Post, "CustomerDeliveryOrders/simple", body), "CustomerDeliveryOrder");
-            Assert.Equal("4 4", Scalar("SELECT CAST(ItemDiscountAmountWithGST AS TEXT) || ' ' || CAST(ItemDiscountAmountWithoutGST AS TEXT) FROM AcCusDeliveryOrderD WHERE AcCusDeliveryOrderMID = @p0 AND ItemNo = 2", no));
-            Assert.Equal(150m, Convert.ToDecimal(Scalar("SELECT DocumentLocalNetAmount FROM AcCusDeliveryOrderM WHERE AcCusDeliveryOrderMID = @p0", no)));
+            var body = Payload(path, wrapper, key, no);
+            ((Dictionary<string, object>)((Dictionary<string, object>)body[wrapper])["DocumentHeader"]).Remove("DocumentNetAmount");
+            Stored(Send(HttpMethod.Post, path, body), wrapper);
+            Assert.Equal("4 4", Scalar("SELECT CAST(ItemDiscountAmountWithGST AS TEXT) || ' ' || CAST(ItemDiscountAmountWithoutGST AS TEXT) FROM " + table + "D WHERE " + key + " = @p0 AND ItemNo = 2", no));
+            Assert.Equal(150m, Convert.ToDecimal(Scalar("SELECT DocumentLocalNetAmount FROM " + table + "M WHERE " + key + " = @p0", no)));
         }
 
         public static IEnumerable<object[]> Rejections() => Creates().SelectMany(c => new[] { "duplicate", "customer", "stock" }.Select(k => new[] { c[0], c[1], c[2], c[3], c[4], k }));
@@ -274,6 +277,8 @@ namespace SelreVik.Tests.Api
             var stored = Stored(Send(HttpMethod.Post, recreate + no, body), wrapper);
             Assert.Equal(total, stored.Object("DocumentHeader").Get<decimal>("DocumentFinalAmount"));
             Assert.Equal(total, Convert.ToDecimal(Scalar("SELECT DocumentFinalAmount FROM " + headerTable + " WHERE " + key + " = @p0", no)));
+            if (!path.Contains("Currency") && !path.Contains("GST"))
+                Assert.Equal(200m, Convert.ToDecimal(Scalar("SELECT DocumentLocalNetAmount FROM " + headerTable + " WHERE " + key + " = @p0", no)));
             Assert.Equal(2, Count(detailTable, key, no));
             var unknown = Payload(path, wrapper, key, "NONE" + no);
             Assert.Contains("Record not exists.", Send(HttpMethod.Post, recreate + "NONE" + no, unknown).ToJson());

@@ -73,10 +73,10 @@ namespace SelreVik.Tests.Api
         [Fact]
         public void Oms_reservations_sent_together_each_get_their_own_number()
         {
-            var requests = Enumerable.Range(0, 3).Select(_ => System.Threading.Tasks.Task.Run(() => Send(HttpMethod.Post, "QuavilorOMSReqAvaiStock", OmsRequest("R", NewNo("MSG"), ("HQ", "STK0001", "1"))))).ToArray();
+            var requests = new[] { "QuavilorOMSReqAvaiStock", "V2/QuavilorOMSReqAvaiStock", "QuavilorOMSReqAvaiStock", "V2/QuavilorOMSReqAvaiStock" }.Select(path => System.Threading.Tasks.Task.Run(() => Send(HttpMethod.Post, path, OmsRequest("R", NewNo("MSG"), ("HQ", "STK0001", "1"))))).ToArray();
             var headers = requests.Select(r => r.Result).Select(a => a.Body.Object("available_res").Object("available_res_header")).ToList();
             foreach (var header in headers) Assert.True(header.Get("result_code") == "00", header.ToJson());
-            Assert.Equal(3, headers.Select(h => h.Get("reservation_no")).Distinct().Count());
+            Assert.Equal(4, headers.Select(h => h.Get("reservation_no")).Distinct().Count());
         }
 
         [Theory]

@@ -132,6 +132,10 @@ namespace SelreVik.Tests.Api
             Assert.Equal("Remark 4", Scalar("SELECT ExtraRemark4 FROM " + table + "M WHERE " + key + " = @no", no));
             Assert.Equal(5m, decimal.Parse(Scalar("SELECT ItemDiscountAmountWithGST FROM " + table + "D WHERE " + key + " = @no AND ItemNo = 2", no)));
             Assert.Equal(5m, decimal.Parse(Scalar("SELECT ItemDiscountAmountWithoutGST FROM " + table + "D WHERE " + key + " = @no AND ItemNo = 2", no)));
+            if (path == "SupplierPurchaseOrders/simple")
+                Assert.Equal(90m, decimal.Parse(Scalar("SELECT DocumentLocalNetAmount FROM " + table + "M WHERE " + key + " = @no", no)));
+            if (wrapper == "SupplierCreditNote")
+                Assert.Equal(40m, decimal.Parse(Scalar("SELECT ItemBalanceAmount FROM AcSupCreditNoteAs WHERE " + key + " = @no", no)));
         }
 
         [Theory]
@@ -147,6 +151,8 @@ namespace SelreVik.Tests.Api
             Assert.Equal((decimal)final, decimal.Parse(json.Object("SupplierPurchaseOrder").Object("DocumentHeader")["DocumentFinalAmount"]));
             Assert.Equal(1, Count("AcSupPurchaseOrderM", "AcSupPurchaseOrderMID", no));
             Assert.Equal(1, Count("AcSupPurchaseOrderD", "AcSupPurchaseOrderMID", no));
+            if (variant == "")
+                Assert.Equal(60m, decimal.Parse(Scalar("SELECT DocumentLocalNetAmount FROM AcSupPurchaseOrderM WHERE AcSupPurchaseOrderMID = @no", no)));
         }
 
         // A document sent in the Ready to Submit flow keeps that flow's document tax type (06).
