@@ -220,7 +220,7 @@ namespace SelreVik.ServiceInterface
                 documentD.AcStockID = detRow.AcStockID;
                 documentD.AcStockUOMID = detRow.AcStockUOMID;
                 documentD.AcStockAdjustmentTypeID = detRow.AcStockAdjustmentTypeID;
-                documentD.ItemPlusMinus = sadTypes[0].PlusMinus;
+                documentD.ItemPlusMinus = sadDets[0].PlusMinus;
                 documentD.ItemAdjustmentFactor = sadDets[0].AdjustmentFactor;
                 documentD.ItemUnitCost = stockDetails[0].StockCost;
                 List<StockWithItemUnitPrice> stockPriceWithSPL = null;
