@@ -48,8 +48,7 @@ namespace SelreVik.ServiceInterface
             if (cmdV1.ExecuteScalar() != null)
             {
                 // Failures are only queued as rules here; they surface when the validator is run
-                // inside the detail loop, so an empty detail list never reports a duplicate
-                // document number or a missing location.
+                // before and inside the detail loop.
                 validator.RuleFor(r => r).Custom((r, context) =>
                 {
                     var propertyPath = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
@@ -107,6 +106,12 @@ namespace SelreVik.ServiceInterface
             oneModel.Stamp = 0;
             oneModel.DocumentImportFileName = "";
 
+            var headerValResult = validator.Validate(request.StockAdjustment);
+            if (!headerValResult.IsValid)
+            {
+                throw headerValResult.ToException();
+            }
+
             foreach (var detRow in detRows)
             {
                 List<Acvw_AcStockCompany> acST_UOM = null;
@@ -147,8 +152,8 @@ namespace SelreVik.ServiceInterface
                     });
                 }
 
-                // The validator is re-run once per detail row and its rules accumulate, so header
-                // failures and failures from earlier rows are reported together with the first row
+                // The validator is re-run once per detail row and its rules accumulate, so
+                // failures from earlier rows are reported together with the first row
                 // that triggers validation. Rows after the first failing one are never checked.
                 var oneModelValResult = validator.Validate(request.StockAdjustment);
                 if (!oneModelValResult.IsValid)
@@ -168,10 +173,8 @@ namespace SelreVik.ServiceInterface
                 detModel.AcStockID = detRow.AcStockID;
                 detModel.AcStockUOMID = detRow.AcStockUOMID;
                 detModel.AcStockAdjustmentTypeID = detRow.AcStockAdjustmentTypeID;
-                // PlusMinus comes from the single top-ranked adjustment type chosen for the
-                // header, not from this row's own type, while the factor below does come from this
-                // row's type.
-                detModel.ItemPlusMinus = acStkAdjType[0].PlusMinus;
+                // PlusMinus and the factor below both come from this row's own type.
+                detModel.ItemPlusMinus = acStkAdj[0].PlusMinus;
                 detModel.ItemAdjustmentFactor = acStkAdj[0].AdjustmentFactor;
 
                 detModel.ItemUnitCost = acST_UOM[0].StockCost;
