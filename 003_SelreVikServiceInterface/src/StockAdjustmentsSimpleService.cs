@@ -69,8 +69,8 @@ namespace SelreVik.ServiceInterface
             if (resultsCheck_Main != null)
             {
                 // Rules added to this validator do nothing when added. They are only checked when
-                // validator.Validate is called, inside the detail loop or one of the catch blocks
-                // below.
+                // validator.Validate is called, before and inside the detail loop or in one of the
+                // catch blocks below.
                 validator.RuleFor(r => r)
                     .Custom((r, context) =>
                     {
@@ -165,6 +165,12 @@ namespace SelreVik.ServiceInterface
 
             #region VALIDATION RULE RE-CHECK AGAIN FOR CALCULATED AMOUNT
 
+            validRs = validator.Validate(request.StockAdjustment);
+            if (!validRs.IsValid)
+            {
+                throw validRs.ToException();
+            }
+
             // constract detail
             foreach (var detRow in docDetails)
             {
@@ -239,7 +245,7 @@ namespace SelreVik.ServiceInterface
                 objAdjDetrow.AcStockID = detRow.AcStockID;
                 objAdjDetrow.AcStockUOMID = detRow.AcStockUOMID;
                 objAdjDetrow.AcStockAdjustmentTypeID = detRow.AcStockAdjustmentTypeID;
-                objAdjDetrow.ItemPlusMinus = docAdjType[0].PlusMinus;
+                objAdjDetrow.ItemPlusMinus = docAdj[0].PlusMinus;
                 objAdjDetrow.ItemAdjustmentFactor = docAdj[0].AdjustmentFactor;
                 objAdjDetrow.ItemUnitCost = strStockCost[0].StockCost;
 
