@@ -8,6 +8,7 @@ using ServiceStack.OrmLite;
 
 namespace SelreVik.ServiceInterface
 {
+  [Authenticate]
   public class StockCategoriesService : Service
     {
       /// <summary>
