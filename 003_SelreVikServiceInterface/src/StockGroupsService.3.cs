@@ -8,6 +8,8 @@ using ServiceStack.OrmLite;
 
 namespace SelreVik.ServiceInterface
 {
+  [Authenticate]
+  [RequiredPermission("StockGroup-Setup.GET")]
   public class StockGroupsService : Service
     {
       /// <summary>
