@@ -110,6 +110,9 @@ namespace SelreVik.ServiceInterface
             string strCompanyID = Db.Scalar<string>(@"SELECT AcCompanyID FROM AcLocation WHERE AcLocationID = @AcLocationID", new[] { IDPAcLocationID });
             IDbDataParameter IDPAcCompanyID = Db.CreateParam("AcCompanyID", strCompanyID, dbType: DbType.String);
 
+            validationResult = cls.Validate(request.StockIssue);
+            if (!validationResult.IsValid) throw validationResult.ToException();
+
             //End Validation
 
             string sysAdmin = "WEB API";
