@@ -222,6 +222,13 @@ namespace SelreVik.ServiceInterface
 				docDB_DList.Add(docRowDB);
 			}
 
+            // Validate
+            vResult = validator2.Validate(request.StockReceive);
+            if (!vResult.IsValid)
+            {
+                throw vResult.ToException();
+            }
+
             // Header totals are sums over the built lines; with no lines both come out as 0.
             docDB_H.DocumentTotalCost = docDB_DList.Sum(item => item.ItemTotalCost);
             docDB_H.DocumentTotalPrice = docDB_DList.Sum(item => item.ItemTotalPrice);
