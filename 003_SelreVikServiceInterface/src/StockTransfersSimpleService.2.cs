@@ -143,6 +143,12 @@ namespace SelreVik.ServiceInterface
             doc.Stamp = 0;
             #endregion
 
+            vr1 = validHeader.Validate(request.StockTransfer);
+            if (!vr1.IsValid)
+            {
+                throw vr1.ToException();
+            }
+
             #region Detail validation
             foreach (AcStockTransferDSimple detRow in docDetails)
             {
@@ -183,9 +189,8 @@ namespace SelreVik.ServiceInterface
 
                 // After all records validation
                 vr1 = validHeader.Validate(request.StockTransfer);
-                // Validate re-runs every rule added so far, including any header failures from the
-                // ID and location checks. Those header failures are not thrown where they are
-                // found; the first row's call here raises them. Any rule that has been added is a
+                // Validate re-runs every rule added so far. Header failures from the ID and
+                // location checks are raised before this loop. Any rule that has been added is a
                 // failure, so the first one stops the request.
                 if (!vr1.IsValid)
                 {
