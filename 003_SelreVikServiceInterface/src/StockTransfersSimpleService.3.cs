@@ -100,8 +100,8 @@ namespace SelreVik.ServiceInterface
             IDbDataParameter param1 = Db.CreateParam("AcLocationID", docHeader.AcLocationIDTo, dbType: DbType.String);
             // The company is resolved from the To location, and that company ID is used for every
             // stock, price and serial lookup below. If the To location is missing, this returns
-            // null, but the failure already queued for it is only raised at the first validate
-            // inside the loop.
+            // null, but the failure already queued for it is only raised at the validate
+            // before the loop.
             string strAcCompanyID = Db.Scalar<string>("SELECT AcCompanyID FROM AcLocation WHERE AcLocationID = @AcLocationID", new[] { param1 });
             IDbDataParameter AcCompanyID = Db.CreateParam("AcCompanyID", strAcCompanyID, dbType: DbType.String);
 
@@ -131,6 +131,12 @@ namespace SelreVik.ServiceInterface
             objStockTransfer.EditBy = createBy;
             objStockTransfer.EditDate = System.DateTime.Now;
             objStockTransfer.Stamp = 0;
+
+            vresult = validator.Validate(request.StockTransfer);
+            if (!vresult.IsValid)
+            {
+                throw vresult.ToException();
+            }
 
             //Add into AcStockTransferD and AcStockTransferDSerial
             foreach (var detRow in docRows)
@@ -168,8 +174,7 @@ namespace SelreVik.ServiceInterface
 
                 // Failures accumulate on one shared validator, so each re-validation rechecks
                 // every rule added so far. Any earlier failure (duplicate document number, missing
-                // location) is first raised here inside the first line, not before the loop. With
-                // an empty detail list this validate never runs and those failures go unreported.
+                // location) has already been raised before the loop.
                 vresult = validator.Validate(request.StockTransfer);
                 if (!vresult.IsValid)
                 {
