@@ -122,6 +122,12 @@ namespace SelreVik.ServiceInterface
 
             }
 
+            results = dealValidator.Validate(request.SupplierCreditNote);
+            if (!results.IsValid)
+            {
+                throw results.ToException();
+            }
+
             // The company always comes from the location, not from the request. The settings,
             // stock lookups and outstanding listing below all use it.
             var pAcLocationID = Db.CreateParam("AcLocationID", docHeader.AcLocationID, dbType: DbType.String);
@@ -544,7 +550,7 @@ namespace SelreVik.ServiceInterface
                 }
                 // The rule set accumulates across the whole request, so this call re-runs every
                 // rule added so far, including the header existence checks. Any failure recorded
-                // earlier surfaces here, on the first detail line. It must stay before the
+                // since those checks surfaces here, on the first detail line. It must stay before the
                 // stockRecord[0] reads below: when the stock lookup returned no rows, a failure
                 // was just added, so this throws before the empty list is indexed.
                 results = dealValidator.Validate(request.SupplierCreditNote);
