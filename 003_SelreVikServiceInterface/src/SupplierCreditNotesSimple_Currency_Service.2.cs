@@ -993,12 +993,12 @@ namespace SelreVik.ServiceInterface
                 itemRow.ItemDiscountType = detRow.ItemDiscountAmount.ToString();
                 itemRow.ItemDiscountAmount = detRow.ItemDiscountAmount;
                 itemRow.ItemTotalPrice = detRow.ItemTotalPrice;
-                // Local line amounts copy the foreign amounts with a rate of 1, unlike the header,
-                // which sums the local amounts sent.
+                // Local line amounts take the local amounts sent, the same values the header sums;
+                // the line rate is stored as 1.
                 itemRow.ItemCurrencyRate = Decimal.One;
-                itemRow.ItemLocalGrossTotal = detRow.ItemGrossTotal;
-                itemRow.ItemLocalDiscountAmount = detRow.ItemDiscountAmount;
-                itemRow.ItemLocalTotalPrice = detRow.ItemTotalPrice;
+                itemRow.ItemLocalGrossTotal = detRow.ItemLocalGrossTotal;
+                itemRow.ItemLocalDiscountAmount = detRow.ItemLocalDiscountAmount;
+                itemRow.ItemLocalTotalPrice = detRow.ItemLocalTotalPrice;
                 itemRow.ItemRemark1 = detRow.ItemRemark1;
                 itemRow.ItemRemark2 = "";
                 // These defaults are overwritten by the matching block below.
