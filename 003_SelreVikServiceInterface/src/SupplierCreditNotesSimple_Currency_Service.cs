@@ -219,6 +219,7 @@ namespace SelreVik.ServiceInterface
             docHeaderNew.DocumentItemDiscountAmountWithoutGST = docHeaderNew.DocumentItemDiscountTotal;
             docHeaderNew.DocumentItemGrossTotalWithGST = docHeaderNew.DocumentItemGrossTotal;
             docHeaderNew.DocumentItemGrossTotalWithoutGST = docHeaderNew.DocumentItemGrossTotal;
+            docHeaderNew.DocumentItemTotalPriceWithoutGST = docHeaderNew.DocumentItemTotalPrice;
             docHeaderNew.DocumentItemGSTAmount = 0.0000000000m;
             docHeaderNew.DocumentItemLocalGSTAmount = 0.0000000000m;
             docHeaderNew.DocumentLocalItemDiscountTotalWithGST = docDetails.Sum(item => item.ItemLocalDiscountAmount);
@@ -415,9 +416,9 @@ namespace SelreVik.ServiceInterface
                 docDetailsNewRow.ItemDiscountAmount = detRow.ItemDiscountAmount;
                 docDetailsNewRow.ItemTotalPrice = detRow.ItemTotalPrice;
                 docDetailsNewRow.ItemCurrencyRate = 1.0000000000M;
-                docDetailsNewRow.ItemLocalGrossTotal = detRow.ItemGrossTotal;
-                docDetailsNewRow.ItemLocalDiscountAmount = detRow.ItemDiscountAmount;
-                docDetailsNewRow.ItemLocalTotalPrice = detRow.ItemTotalPrice;
+                docDetailsNewRow.ItemLocalGrossTotal = detRow.ItemLocalGrossTotal;
+                docDetailsNewRow.ItemLocalDiscountAmount = detRow.ItemLocalDiscountAmount;
+                docDetailsNewRow.ItemLocalTotalPrice = detRow.ItemLocalTotalPrice;
                 docDetailsNewRow.ItemRemark1 = detRow.ItemRemark1;
                 docDetailsNewRow.ItemRemark2 = "";
                 docDetailsNewRow.MatchIsActive = "N";
@@ -973,9 +974,8 @@ namespace SelreVik.ServiceInterface
             docHeaderNew.EInvoiceDocumentAmountExemptedFromTax = 0.0000000000M;
 
             docHeaderNew.EInvoiceTotalFeeChargeAmount = 0.0000000000M;
-            // Rounding uses the local cent balance, while the payable total below uses the
-            // foreign-currency final amount.
-            docHeaderNew.EInvoiceRoundingAmount = docHeaderNew.DocumentLocalCentBalance;
+            // Rounding uses the cent balance, in the note's currency like the payable total below.
+            docHeaderNew.EInvoiceRoundingAmount = docHeaderNew.DocumentCentBalance;
             docHeaderNew.EInvoiceTotalTaxAmount = docHeaderNew.DocumentItemGSTAmount;
             docHeaderNew.EInvoiceTotalNetAmount = docHeaderNew.DocumentItemTotalPriceWithoutGST;
             docHeaderNew.EInvoiceTotalExcludingTax = docHeaderNew.DocumentItemTotalPriceWithoutGST - docHeaderNew.DocumentDiscountAmount;
@@ -1047,10 +1047,13 @@ namespace SelreVik.ServiceInterface
                 // The match fields come from the first knock-off row in request order. The
                 // reference number is filled with the match document number, and the original
                 // validation UUID is looked up from that document.
-                docHeaderNew.EInvoiceMatchType = docKnockOffDetails[0].MatchType;
-                docHeaderNew.EInvoiceMatchDocumentNo = docKnockOffDetails[0].MatchDocumentNo;
-                docHeaderNew.EInvoiceMatchReferenceNumber = docKnockOffDetails[0].MatchDocumentNo;
-                docHeaderNew.EInvoiceValidationUUID_Original = eInvoiceHelper.GetEInvoiceValidationUUID_ByDocumentNumber(docKnockOffDetails[0].MatchType, docKnockOffDetails[0].MatchDocumentNo);
+                if (docKnockOffDetails.Count > 0)
+                {
+                    docHeaderNew.EInvoiceMatchType = docKnockOffDetails[0].MatchType;
+                    docHeaderNew.EInvoiceMatchDocumentNo = docKnockOffDetails[0].MatchDocumentNo;
+                    docHeaderNew.EInvoiceMatchReferenceNumber = docKnockOffDetails[0].MatchDocumentNo;
+                    docHeaderNew.EInvoiceValidationUUID_Original = eInvoiceHelper.GetEInvoiceValidationUUID_ByDocumentNumber(docKnockOffDetails[0].MatchType, docKnockOffDetails[0].MatchDocumentNo);
+                }
             }
 
             // Save document
