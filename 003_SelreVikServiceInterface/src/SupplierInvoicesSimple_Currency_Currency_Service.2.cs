@@ -518,9 +518,9 @@ namespace SelreVik.ServiceInterface
             objDocHeader.EInvoiceDocumentAmountExemptedFromTax = 0.0m;
 
             objDocHeader.EInvoiceTotalFeeChargeAmount = 0.0m;
-            // The e-invoice rounding amount uses the local cent balance. The totals around it use
-            // foreign-currency amounts.
-            objDocHeader.EInvoiceRoundingAmount = objDocHeader.DocumentLocalCentBalance;
+            // The e-invoice rounding amount uses the document cent balance, in the same currency
+            // as the totals around it.
+            objDocHeader.EInvoiceRoundingAmount = objDocHeader.DocumentCentBalance;
             objDocHeader.EInvoiceTotalTaxAmount = objDocHeader.DocumentItemGSTAmount;
             objDocHeader.EInvoiceTotalNetAmount = objDocHeader.DocumentItemTotalPriceWithoutGST;
             // With the document discount and the GST both zero, including tax, excluding tax and
