@@ -250,10 +250,10 @@ namespace SelreVik.ServiceInterface
                     var tranType = "APOPAYMENT";
                     var dataSchemeVersionID = "";
 
-                    var smaCtl = Db.Single<SmaCtl>("SELECT TOP 1 DataSchemeVersionID FROM SmaCtl Order by EntryTimeStamp ");
+                    var smaCtl = Db.Single<SmaCtl>("SELECT TOP 1 * FROM SmaCtl Order by EntryTimeStamp ");
                     var mgmtAccount = Db.Single<AcMgmtAccount>("SELECT TOP 1 AcMgmtAccountID FROM AcMgmtAccount");
-                    var currency = Db.Single<AcCurrency>("SELECT a.AcCurrencyID,b.[Description] AS UOM, a.LocalExchRate, a.DecimalInExchTrans,a.DecimalInExchAmt,a.DecimalInQty,a.DecimalInUnitCost FROM AcCurrency a LEFT OUTER JOIN AcCurrencyUOM b ON a.UnitOfMeasureId = b.UnitOfMeasureID WHERE DefaultEntry = 'Y'");
-                    var supplier = Db.Single<AcSupplier>("SELECT AcSupplierID,AcTermID,AcCurrencyID FROM AcSupplier WHERE AcSupplierID = @AcSupplierID", new { docHeader.AcSupplierID });
+                    var currency = Db.Single<AcCurrency>("SELECT a.AcCurrencyID,b.[Description] AS UOM, a.LocalExchRate, a.DecimalInExchTrans,a.DecimalInExchAmt,a.DecimalInQty,a.DecimalInUnitCost,a.DefaultFluctAcctID,a.DefaultPayAcctID,a.DefaultAPCurrencyFluctAcctID,a.DefaultAPCurrencyPayAcctID FROM AcCurrency a LEFT OUTER JOIN AcCurrencyUOM b ON a.UnitOfMeasureId = b.UnitOfMeasureID WHERE DefaultEntry = 'Y'");
+                    var supplier = Db.Single<AcSupplier>("SELECT AcSupplierID,AcTermID,AcCurrencyID,DefaultExpAcctID FROM AcSupplier WHERE AcSupplierID = @AcSupplierID", new { docHeader.AcSupplierID });
                     if (supplier == null)
                     {
                         supplier = new AcSupplier();
@@ -279,8 +279,8 @@ namespace SelreVik.ServiceInterface
                         docHeader.AcSupPaymentMID = string.Format("{0}{1:d4}-{2}", "AP", userCtl.LastNo, MelsaRexConfig.ClientDateTimeNow.ToString("MMyy", DateTimeFormatInfo.InvariantInfo));
                         docHeader.YourDocNo = MelsaRexConfig.ClientDateTimeNow.ToString("MMyy", DateTimeFormatInfo.InvariantInfo) + userCtl.LastNo;
                         docHeader.AcMgmtAccountID = mgmtAccount.AcMgmtAccountID;
-                        docHeader.AcLocationID = defaultLocation.AcLocationID;
-                        docHeader.AcLocationRefCode = defaultLocation.AcLocationID;
+                        if (string.IsNullOrEmpty(docHeader.AcLocationID)) { docHeader.AcLocationID = defaultLocation.AcLocationID; }
+                        docHeader.AcLocationRefCode = docHeader.AcLocationID;
                         docHeader.DataSchemeVersionID = dataSchemeVersionID;
                         docHeader.AcSupPaymentMID2 = docHeader.AcSupPaymentMID;
                         docHeader.PaymentType = s_paymentType;
@@ -370,7 +370,14 @@ namespace SelreVik.ServiceInterface
                             docHeader.TaxTypeDescription = "Non-Applicable";
                             break;
                     }
+                    var prevHeader = recHeader;
                     recHeader = Db.ToRxObject(docHeader);
+                    if (blnIsNew)
+                    {
+                        recHeader.RefCode = prevHeader.RefCode;
+                        recHeader.DocumentAddNewStatus = prevHeader.DocumentAddNewStatus;
+                        recHeader.DocumentStatus = prevHeader.DocumentStatus;
+                    }
                     recHeader.AcSupPaymentMID = docHeader.AcSupPaymentMID;
                     recHeader.Module = userCtl.Module;
                     recHeader.DocPrefixID = userCtl.DocPrefixID;
@@ -430,7 +437,7 @@ namespace SelreVik.ServiceInterface
                     recHeader.Status = "PO";
                     recHeader.AcProFormaInvoiceMID = "";
 
-                    var longId = smaCtl.IntSeq + 1;
+                    var longId = Convert.ToInt64(smaCtl.IntSeq) + 1;
                     recHeader.IntSeq = longId.ToString();
                     recHeader.BaseCurrencyRate = recHeader.DocCurrencyRateToSGD;
                     recHeader.PayeeName = docHeader.AcSupplierID;
