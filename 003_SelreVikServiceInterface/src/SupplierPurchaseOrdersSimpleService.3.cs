@@ -965,6 +965,7 @@ namespace SelreVik.ServiceInterface
                 orderD.ItemDiscountType = detRow.ItemDiscountAmount.ToString();
                 orderD.ItemDiscountAmount = detRow.ItemDiscountAmount;
                 orderD.ItemTotalPrice = detRow.ItemTotalPrice;
+                orderD.AcLocationID = docHeader.AcLocationID;
                 orderD.ItemCurrencyRate = Convert.ToDecimal(1);
                 orderD.ItemLocalGrossTotal = detRow.ItemGrossTotal;
                 orderD.ItemLocalDiscountAmount = detRow.ItemDiscountAmount;
@@ -1200,7 +1201,7 @@ namespace SelreVik.ServiceInterface
 
         /// <summary>
         /// Checks the header department when it is not blank. It then checks every line's
-        /// department, including lines that left it blank.
+        /// department, skipping lines that left it blank.
         /// </summary>
         private void CheckDepartmentIDIsExist(SupplierPurchaseOrderSimple purchaseOrderSimple, ref SupplierPurchaseOrderSimpleValidator validator)
         {
