@@ -967,12 +967,13 @@ namespace SelreVik.ServiceInterface
                 newDetail.ItemDiscountType = detRow.ItemDiscountAmount.ToString();
                 newDetail.ItemDiscountAmount = detRow.ItemDiscountAmount;
                 newDetail.ItemTotalPrice = detRow.ItemTotalPrice;
+                newDetail.AcLocationID = docHeader.AcLocationID;
 
                 // Local Price + Local Currency <- tempSet
-                newDetail.ItemCurrencyRate = 1;
-                newDetail.ItemLocalGrossTotal = detRow.ItemGrossTotal;
-                newDetail.ItemLocalDiscountAmount = detRow.ItemDiscountAmount;
-                newDetail.ItemLocalTotalPrice = detRow.ItemTotalPrice;
+                newDetail.ItemCurrencyRate = docHeader.CurrencyRate;
+                newDetail.ItemLocalGrossTotal = detRow.ItemLocalGrossTotal;
+                newDetail.ItemLocalDiscountAmount = detRow.ItemLocalDiscountAmount;
+                newDetail.ItemLocalTotalPrice = detRow.ItemLocalTotalPrice;
 
                 newDetail.ItemRemark1 = detRow.ItemRemark1;
                 newDetail.ItemRemark2 = "";
