@@ -123,7 +123,7 @@ namespace SelreVik.ServiceInterface
             // Check AccountNo Item
             bool reqHaveAccountNoItem = false;
             // One non-blank AccountNoItem on any row switches on the chart-of-accounts check for
-            // every row, not only for that one.
+            // every row that supplies one.
             foreach (AcSupPurchaseOrderDSimple_GST_SGP_Currency tempDetRow in docDetail)
             {
                 if (!string.IsNullOrWhiteSpace(tempDetRow.AccountNoItem))
@@ -827,7 +827,7 @@ namespace SelreVik.ServiceInterface
             header.DocumentItemGrossTotalWithGST = docDetail.Sum(item => item.ItemGrossTotalWithGST);
             header.DocumentItemGrossTotalWithoutGST = docDetail.Sum(item => item.ItemGrossTotalWithoutGST);
             header.DocumentItemGSTAmount = docDetail.Sum(item => item.ItemGSTAmount);
-            header.DocumentItemLocalGSTAmount = docDetail.Sum(item => item.ItemGSTAmount);
+            header.DocumentItemLocalGSTAmount = docDetail.Sum(item => item.ItemLocalGSTAmount);
             header.DocumentItemTotalPriceWithGST = docDetail.Sum(item => item.ItemTotalPriceWithGST);
             header.DocumentItemTotalPriceWithoutGST = docDetail.Sum(item => item.ItemTotalPriceWithoutGST);
             header.DocumentLocalItemDiscountTotalWithGST = docDetail.Sum(item => item.ItemLocalDiscountAmountWithGST);
@@ -924,10 +924,10 @@ namespace SelreVik.ServiceInterface
                 det.ItemDiscountType = detRow.ItemDiscountAmount.ToString();
                 det.ItemDiscountAmount = detRow.ItemDiscountAmount;
                 det.ItemTotalPrice = detRow.ItemTotalPrice;
-                det.ItemCurrencyRate = 1.00M;
-                det.ItemLocalGrossTotal = detRow.ItemGrossTotal;
-                det.ItemLocalDiscountAmount = detRow.ItemDiscountAmount;
-                det.ItemLocalTotalPrice = detRow.ItemTotalPrice;
+                det.ItemCurrencyRate = docHeader.CurrencyRate;
+                det.ItemLocalGrossTotal = detRow.ItemLocalGrossTotal;
+                det.ItemLocalDiscountAmount = detRow.ItemLocalDiscountAmount;
+                det.ItemLocalTotalPrice = detRow.ItemLocalTotalPrice;
                 det.ItemRemark1 = detRow.ItemRemark1;
                 det.ItemRemark2 = "";
                 det.MatchIsActive = "N";
