@@ -839,7 +839,7 @@ namespace SelreVik.ServiceInterface
 			newDoc.DocumentItemGrossTotalWithGST = items.Sum(item => item.ItemGrossTotalWithGST);
 			newDoc.DocumentItemGrossTotalWithoutGST = items.Sum(item => item.ItemGrossTotalWithoutGST);
 			newDoc.DocumentItemGSTAmount = items.Sum(item => item.ItemGSTAmount);
-			newDoc.DocumentItemLocalGSTAmount = items.Sum(item => item.ItemGSTAmount);
+			newDoc.DocumentItemLocalGSTAmount = items.Sum(item => item.ItemLocalGSTAmount);
 			newDoc.DocumentItemTotalPriceWithGST = items.Sum(item => item.ItemTotalPriceWithGST);
 			newDoc.DocumentItemTotalPriceWithoutGST = items.Sum(item => item.ItemTotalPriceWithoutGST);
 			newDoc.DocumentLocalItemDiscountTotalWithGST = items.Sum(item => item.ItemLocalDiscountAmountWithGST);
@@ -938,10 +938,11 @@ namespace SelreVik.ServiceInterface
 				newDet.ItemDiscountType = detRow.ItemDiscountAmount.ToString();
 				newDet.ItemDiscountAmount = detRow.ItemDiscountAmount;
 				newDet.ItemTotalPrice = detRow.ItemTotalPrice;
-				newDet.ItemCurrencyRate = 1.00M;
-				newDet.ItemLocalGrossTotal = detRow.ItemGrossTotal;
-				newDet.ItemLocalDiscountAmount = detRow.ItemDiscountAmount;
-				newDet.ItemLocalTotalPrice = detRow.ItemTotalPrice;
+				newDet.AcLocationID = docHeader.AcLocationID;
+				newDet.ItemCurrencyRate = docHeader.CurrencyRate;
+				newDet.ItemLocalGrossTotal = detRow.ItemLocalGrossTotal;
+				newDet.ItemLocalDiscountAmount = detRow.ItemLocalDiscountAmount;
+				newDet.ItemLocalTotalPrice = detRow.ItemLocalTotalPrice;
 				newDet.ItemRemark1 = detRow.ItemRemark1;
 				newDet.ItemRemark2 = "";
 				newDet.MatchIsActive = "N";
