@@ -303,7 +303,7 @@ namespace SelreVik.ServiceInterface
                 recHeader.CreateBy = Ucode;
                 recHeader.CreateDate = DateTime.Now;
                 recHeader.EditBy = Ucode;
-                recHeader.EditDate = docHeader.EditDate;
+                recHeader.EditDate = recHeader.CreateDate;
                 recHeader.Stamp = 0;
                 recHeader.AcSupplierNickName = docHeader.AcSupplierNickName;
                 recHeader.AcCurrencyID = companies[0].AcCurrencyID;
