@@ -394,7 +394,7 @@ namespace SelreVik.ServiceInterface
             recHeader.CreateBy = strUser;
             recHeader.CreateDate = DateTime.Now;
             recHeader.EditBy = strUser;
-            recHeader.EditDate = docHeader.EditDate;
+            recHeader.EditDate = recHeader.CreateDate;
             recHeader.Stamp = 0;
 
             recHeader.AcSupplierNickName = docHeader.AcSupplierNickName;
