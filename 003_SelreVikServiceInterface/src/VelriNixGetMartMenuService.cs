@@ -336,6 +336,7 @@ namespace SelreVik.ServiceInterface
                 foreach (string dayCode in dayCodes)
                 {
                     List<VelriNixPeriod> periods = new List<VelriNixPeriod>();
+                    periodType = "CloseAllDay";
                     if (!isAllDayEvent)
                     {
                         foreach (var v in groupedResult)
