@@ -201,11 +201,11 @@ namespace SelreVik.ServiceInterface.lib
                 nValue = nValue * -1;
                 // Convert.ToInt32 overflows once the scaled value passes int.MaxValue. With 1
                 // digit, that means amounts above about 214 million.
-                return Convert.ToInt32((nValue * nRndMult) + 0.5m) / nRndMult * -1;
+                return Convert.ToInt32(Math.Floor((nValue * nRndMult) + 0.5m)) / nRndMult * -1;
             }
             else
             {
-                return Convert.ToInt32((nValue * nRndMult) + 0.5m) / nRndMult;
+                return Convert.ToInt32(Math.Floor((nValue * nRndMult) + 0.5m)) / nRndMult;
             }
         }
 
