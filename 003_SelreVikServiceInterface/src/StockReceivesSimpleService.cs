@@ -131,6 +131,12 @@ namespace SelreVik.ServiceInterface
             
             var validator2 = new StockReceiveSimpleValidator();
 
+            results = customValidator.Validate(request.StockReceive);
+            if (results.IsValid == false)
+            {
+                throw results.ToException();
+            }
+
             foreach (var detRow in docDetailList)
             {
                 var cp1a = Db.CreateParam("AcStockID", detRow.AcStockID, dbType: System.Data.DbType.String);
