@@ -123,6 +123,12 @@ namespace SelreVik.ServiceInterface
             acStockTakeMsg.IsHold = "N";
             #endregion AcStockTakeM
 
+            results = customValidation.Validate(request.StockTake);
+            if (!results.IsValid)
+            {
+                throw results.ToException();
+            }
+
             // Custom Validation (Detail validation)
             foreach (AcStockTakeDSimple detRow in docDetails)
             {
@@ -164,8 +170,8 @@ namespace SelreVik.ServiceInterface
                 }
 
                 // Validation runs once per line, so the first unknown stock throws before later
-                // lines are looked up. Header failures registered above also throw here, at the
-                // first line.
+                // lines are looked up. Header failures registered above have already thrown before
+                // the loop.
                 results = customValidation.Validate(request.StockTake);
 
                 if (!results.IsValid)
