@@ -245,6 +245,12 @@ namespace SelreVik.ServiceInterface
 
 			#region header and detail validation
 
+			validationResult = addStockTransferMValidator.Validate(request.StockTransfer);
+			if (!validationResult.IsValid)
+			{
+				throw validationResult.ToException();
+			}
+
 			foreach (var detRow in detailRecords)
 			{
 
