@@ -143,6 +143,12 @@ namespace SelreVik.ServiceInterface
             transStockWriteOffM.EditDate = DateTime.Now;
             transStockWriteOffM.Stamp = 0;
 
+            results = ruleValidator.Validate(request.StockWriteOff);
+            if (!results.IsValid)
+            {
+                throw results.ToException();
+            }
+
             foreach (var item in docDetails)
             {
                 var detRow = item;
@@ -181,9 +187,8 @@ namespace SelreVik.ServiceInterface
                                 });
                 }
 
-                // This runs every rule added so far, the header checks included, so any header
-                // failure is raised on the first detail line. With an empty detail list it never
-                // runs, and the header checks are not evaluated here.
+                // This runs every rule added so far, the header checks included; a header failure
+                // has already been raised before the loop.
                 results = ruleValidator.Validate(request.StockWriteOff);
 
                 if (!results.IsValid)
