@@ -162,6 +162,10 @@ namespace SelreVik.ServiceInterface
             // Stamp starts at 0 for new rows.
             docHeaderMaster.Stamp = 0;
 
+            result = validateCheck.Validate(request.StockTransit);
+            if (!result.IsValid)
+                throw result.ToException();
+
             // Loop through the detail list
             foreach (var detRow in docDetails)
             {
