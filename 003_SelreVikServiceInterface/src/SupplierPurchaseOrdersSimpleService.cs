@@ -1018,6 +1018,7 @@ namespace SelreVik.ServiceInterface
                 purchaseOrderD.ItemDiscountType = detRow.ItemDiscountAmount.ToString();
                 purchaseOrderD.ItemDiscountAmount = detRow.ItemDiscountAmount;
                 purchaseOrderD.ItemTotalPrice = detRow.ItemTotalPrice;
+                purchaseOrderD.AcLocationID = docHeader.AcLocationID;
                 purchaseOrderD.ItemCurrencyRate = 1;
                 purchaseOrderD.ItemLocalGrossTotal = detRow.ItemGrossTotal;
                 purchaseOrderD.ItemLocalDiscountAmount = detRow.ItemDiscountAmount;
