@@ -1070,6 +1070,7 @@ namespace SelreVik.ServiceInterface
                 detail.ItemDiscountType = detRow.ItemDiscountAmount.ToString();
                 detail.ItemDiscountAmount = detRow.ItemDiscountAmount;
                 detail.ItemTotalPrice = detRow.ItemTotalPrice;
+                detail.AcLocationID = docHeader.AcLocationID;
                 detail.ItemCurrencyRate = 1M;
                 detail.ItemLocalGrossTotal = detRow.ItemGrossTotal;
                 detail.ItemLocalDiscountAmount = detRow.ItemDiscountAmount;
