@@ -549,7 +549,7 @@ namespace SelreVik.ServiceInterface
             acSupInvoiceM.EInvoiceDocumentTaxExemptionDetails = null;
             acSupInvoiceM.EInvoiceDocumentAmountExemptedFromTax = 0;
             acSupInvoiceM.EInvoiceTotalFeeChargeAmount = 0;
-            acSupInvoiceM.EInvoiceRoundingAmount = acSupInvoiceM.DocumentLocalCentBalance;
+            acSupInvoiceM.EInvoiceRoundingAmount = acSupInvoiceM.DocumentCentBalance;
             acSupInvoiceM.EInvoiceTotalTaxAmount = acSupInvoiceM.DocumentItemGSTAmount;
             acSupInvoiceM.EInvoiceTotalNetAmount = acSupInvoiceM.DocumentItemTotalPriceWithoutGST;
             // With the document discount and item GST both 0, the totals excluding and including
