@@ -773,9 +773,8 @@ namespace SelreVik.ServiceInterface
             objAcSupDebitNoteM.EInvoiceDocumentTaxExemptionDetails = null;
             objAcSupDebitNoteM.EInvoiceDocumentAmountExemptedFromTax = 0;
             objAcSupDebitNoteM.EInvoiceTotalFeeChargeAmount = 0;
-            // The rounding amount is the converted local cent balance, while the totals below are
-            // in the note's currency.
-            objAcSupDebitNoteM.EInvoiceRoundingAmount = objAcSupDebitNoteM.DocumentLocalCentBalance;
+            // The rounding amount is the cent balance, in the note's currency like the totals below.
+            objAcSupDebitNoteM.EInvoiceRoundingAmount = objAcSupDebitNoteM.DocumentCentBalance;
             objAcSupDebitNoteM.EInvoiceTotalTaxAmount = objAcSupDebitNoteM.DocumentItemGSTAmount;
             // With discount and GST fixed at 0, net, excluding-tax and including-tax totals all
             // equal DocumentItemTotalPrice. The payable amount also adds the cent balance.
