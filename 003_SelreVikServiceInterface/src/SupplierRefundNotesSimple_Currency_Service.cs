@@ -752,7 +752,7 @@ namespace SelreVik.ServiceInterface
             // E-invoice totals mirror the header. The rounding amount is the local cent balance
             // and tax is zero. With no document discount, both the excluding-tax and including-tax
             // totals equal the item total price.
-            recHeader.EInvoiceRoundingAmount = recHeader.DocumentLocalCentBalance;
+            recHeader.EInvoiceRoundingAmount = recHeader.DocumentCentBalance;
             recHeader.EInvoiceTotalTaxAmount = recHeader.DocumentItemGSTAmount;
             recHeader.EInvoiceTotalNetAmount = recHeader.DocumentItemTotalPriceWithoutGST;
             recHeader.EInvoiceTotalExcludingTax = recHeader.DocumentItemTotalPriceWithoutGST - recHeader.DocumentDiscountAmount;
