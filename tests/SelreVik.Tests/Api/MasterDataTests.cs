@@ -299,6 +299,8 @@ namespace SelreVik.Tests
             }
             Assert.Equal(new[] { "GENERAL" }, Values(Ok(FClient, "GET", "Suppliers/simple/SupplierID/MDS-2"), "Suppliers", "AcSupUDGroupID"));
             Assert.Contains("MDS-1", Values(Ok(FClient, "GET", "Suppliers/simple"), "Suppliers", "AcSupplierID"));
+            // A new supplier is edited when it is created, whatever edit date the caller sends.
+            Assert.Contains("MDS-1", Values(Ok(FClient, "GET", "Suppliers/simple/EditDate/" + DateTime.Today.ToString("yyyy-MM-dd")), "Suppliers", "AcSupplierID"));
             Assert.Equal(new[] { "Overseas Supplier" }, Values(Ok(FClient, "GET", "SupplierGroups/AcSupGroupID/MDS-GRP"), "SupplierGroups", "AcSupGroupDesc"));
             Assert.Contains("GENERAL", Values(Ok(FClient, "GET", "SupplierUDGroups"), "SupplierUDGroups", "AcSupUDGroupID"));
 

@@ -53,23 +53,19 @@ namespace SelreVik.Tests.Api
             }
         }
 
-        private (HttpStatusCode Status, string Body) Create(string kind, string no, string location = "HQ", string secondStock = "STK0002")
+        private (HttpStatusCode Status, string Body) Create(string kind, string no, string location = "HQ", string secondStock = "STK0002", int lines = 2)
         {
             var doc = Document(kind, no, location);
             doc.Header[doc.Key] = no;
             for (var i = 1; i <= 4; i++) doc.Header["ExtraRemark" + i] = "Remark " + i;
-            var body = new Dictionary<string, object> { { doc.Wrapper, new Dictionary<string, object> { { "DocumentHeader", doc.Header }, { "DocumentDetails", new[] { doc.Line(1, "STK0001"), doc.Line(2, secondStock) } } } } };
+            var body = new Dictionary<string, object> { { doc.Wrapper, new Dictionary<string, object> { { "DocumentHeader", doc.Header }, { "DocumentDetails", new[] { doc.Line(1, "STK0001"), doc.Line(2, secondStock) }.Take(lines).ToArray() } } } };
             return Send(HttpMethod.Post, doc.Path, body);
         }
 
+        public static IEnumerable<object[]> Kinds() => new[] { "Adjustment", "Issue", "Receive", "WriteOff", "Take", "Transfer", "Transit" }.Select(k => new object[] { k });
+
         [Theory]
-        [InlineData("Adjustment")]
-        [InlineData("Issue")]
-        [InlineData("Receive")]
-        [InlineData("WriteOff")]
-        [InlineData("Take")]
-        [InlineData("Transfer")]
-        [InlineData("Transit")]
+        [MemberData(nameof(Kinds))]
         public void Stock_transaction_with_two_lines_is_saved_posted_and_read_back(string kind)
         {
             var no = NewNo(kind.Substring(0, 2).ToUpper());
@@ -81,6 +77,15 @@ namespace SelreVik.Tests.Api
             Assert.Equal(new[] { "STK0001", "STK0002" }, lines.Select(l => l.Get("AcStockID")).ToArray());
             var header = document.Object("DocumentHeader");
             Assert.Equal(new[] { "Remark 1", "Remark 2", "Remark 3", "Remark 4" }, new[] { header.Get("ExtraRemark1"), header.Get("ExtraRemark2"), header.Get("ExtraRemark3"), header.Get("ExtraRemark4") });
+            if (kind != "Adjustment") return;
+            // The lines' ADJOUT type is not the default (ADJIN) type; each line takes its own type's sign.
+            using (var connection = new System.Data.SqlClient.SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["GalsaRo"].ConnectionString))
+            using (var command = new System.Data.SqlClient.SqlCommand("SELECT COUNT(*) FROM AcStockAdjustmentD WHERE AcStockAdjustmentMID = @no AND ItemPlusMinus = '-'", connection))
+            {
+                connection.Open();
+                command.Parameters.AddWithValue("no", no);
+                Assert.Equal(2, Convert.ToInt32(command.ExecuteScalar()));
+            }
         }
 
         [Theory]
@@ -107,12 +112,15 @@ namespace SelreVik.Tests.Api
             Assert.Equal(HttpStatusCode.OK, Create(kind, no).Status);
         }
 
-        [Fact]
-        public void Document_number_already_used_is_refused()
+        // Sent again without lines, the header checks still refuse the number.
+        [Theory]
+        [MemberData(nameof(Kinds))]
+        public void Document_number_already_used_is_refused(string kind)
         {
             var no = NewNo("DUP");
-            Assert.Equal(HttpStatusCode.OK, Create("Issue", no).Status);
-            var (status, body) = Create("Issue", no);
+            Assert.Equal(HttpStatusCode.OK, Create(kind, no).Status);
+            Assert.Equal(HttpStatusCode.BadRequest, Create(kind, no).Status);
+            var (status, body) = Create(kind, no, lines: 0);
             Assert.Equal(HttpStatusCode.BadRequest, status);
             Assert.Contains("Record already exists", body);
         }

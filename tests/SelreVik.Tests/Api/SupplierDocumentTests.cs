@@ -135,7 +135,12 @@ namespace SelreVik.Tests.Api
             if (path == "SupplierPurchaseOrders/simple")
                 Assert.Equal(90m, decimal.Parse(Scalar("SELECT DocumentLocalNetAmount FROM " + table + "M WHERE " + key + " = @no", no)));
             if (wrapper == "SupplierCreditNote")
+            {
                 Assert.Equal(40m, decimal.Parse(Scalar("SELECT ItemBalanceAmount FROM AcSupCreditNoteAs WHERE " + key + " = @no", no)));
+                Assert.Equal(90m, decimal.Parse(Scalar("SELECT EInvoiceTotalNetAmount FROM AcSupCreditNoteM WHERE " + key + " = @no", no)));
+            }
+            if (path.Contains("Currency"))
+                Assert.Equal(120m, decimal.Parse(Scalar("SELECT ItemLocalTotalPrice FROM " + table + "D WHERE " + key + " = @no AND ItemNo = 1", no)));
         }
 
         [Theory]
@@ -153,6 +158,9 @@ namespace SelreVik.Tests.Api
             Assert.Equal(1, Count("AcSupPurchaseOrderD", "AcSupPurchaseOrderMID", no));
             if (variant == "")
                 Assert.Equal(60m, decimal.Parse(Scalar("SELECT DocumentLocalNetAmount FROM AcSupPurchaseOrderM WHERE AcSupPurchaseOrderMID = @no", no)));
+            // The new line keeps the order's location and, in a currency, the local amount sent (rate 2).
+            Assert.Equal("HQ", Scalar("SELECT AcLocationID FROM AcSupPurchaseOrderD WHERE AcSupPurchaseOrderMID = @no", no));
+            Assert.Equal(variant.Contains("Currency") ? 120m : 60m, decimal.Parse(Scalar("SELECT ItemLocalTotalPrice FROM AcSupPurchaseOrderD WHERE AcSupPurchaseOrderMID = @no", no)));
         }
 
         // A document sent in the Ready to Submit flow keeps that flow's document tax type (06).
@@ -174,6 +182,18 @@ namespace SelreVik.Tests.Api
             var (status, json) = Post(path, body);
             Assert.True(status == HttpStatusCode.OK, path + " " + json.ToJson());
             Assert.Equal("Ready to Submit 06", Scalar("SELECT AcEInvoiceDocumentFlowID || ' ' || AcEInvoiceItemTaxTypeID_Document FROM " + table + "M WHERE " + key + " = @no", no));
+        }
+
+        // In the Ready to Submit flow (e-invoice type 12) a currency credit note may still be sent without knock-off rows.
+        [Fact]
+        public void Ready_to_submit_currency_credit_note_without_knock_offs_is_saved()
+        {
+            var no = NewNo("E");
+            var body = Document("SupplierCreditNote", "AcSupCreditNoteMID", no);
+            ((Dictionary<string, object>)Part(body, "SupplierCreditNote", "DocumentHeader"))["AcEInvoiceDocumentFlowID"] = "Ready to Submit";
+            var (status, json) = Post("SupplierCreditNotes//Currency/simple", body);
+            Assert.True(status == HttpStatusCode.OK, json.ToJson());
+            Assert.Equal("12", Scalar("SELECT AcEInvoiceDocumentTypeID FROM AcSupCreditNoteM WHERE AcSupCreditNoteMID = @no", no));
         }
 
         [Theory]
