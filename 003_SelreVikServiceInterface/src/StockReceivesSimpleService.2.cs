@@ -128,6 +128,10 @@ namespace SelreVik.ServiceInterface
             doc.EditDate = DateTime.Now;
             doc.Stamp = 0;
 
+            headerResult = t.Validate(request.StockReceive);
+            if (!headerResult.IsValid)
+                throw headerResult.ToException();
+
             foreach (var detRow in docDetail)
             {
                 //Check if Item is existed
@@ -161,9 +165,9 @@ namespace SelreVik.ServiceInterface
                     });
                 }
 
-                // This runs once per detail line, so the header lookups and earlier line failures
-                // surface at the first line. Any line whose stock is missing stops the request
-                // before anything is saved.
+                // This runs once per detail line; the header lookups were already checked before
+                // the loop. Any line whose stock is missing stops the request before anything is
+                // saved.
                 var result = t.Validate(request.StockReceive);
                 if (!result.IsValid)
                     throw result.ToException();
