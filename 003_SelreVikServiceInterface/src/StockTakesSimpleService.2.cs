@@ -119,6 +119,12 @@ namespace SelreVik.ServiceInterface
             //detail validation
             var customErrors_OIDetail = new StockTakeSimpleValidator();
 
+            validationResult = otherErrors.Validate(request.StockTake);
+            if (!validationResult.IsValid)
+            {
+                throw validationResult.ToException();
+            }
+
             foreach (AcStockTakeDSimple detRow in detail)
             {
                 List<Acvw_AcStockCompany> ds;
@@ -154,9 +160,9 @@ namespace SelreVik.ServiceInterface
                     });
                 }
 
-                // Rules pile up on otherErrors, so each call re-runs every rule added so far. The
-                // first detail row therefore also reports any duplicate-document or
-                // missing-location failure added above.
+                // Rules pile up on otherErrors, so each call re-runs every rule added so far. Any
+                // duplicate-document or missing-location failure added above has already thrown
+                // before the loop.
                 validationResult = otherErrors.Validate(request.StockTake);
                 if (!validationResult.IsValid)
                 {
