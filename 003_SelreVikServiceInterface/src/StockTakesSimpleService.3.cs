@@ -109,6 +109,9 @@ namespace SelreVik.ServiceInterface
             ac.Stamp = 0;
             ac.IsHold = "N";
 
+            headerValidatorRst = validator.Validate(request.StockTake);
+            if (!headerValidatorRst.IsValid) { throw headerValidatorRst.ToException(); }
+
             foreach (AcStockTakeDSimple detRow in docRows)
             {
                 List<Acvw_AcStockCompany> acvw = null;
@@ -140,8 +143,8 @@ namespace SelreVik.ServiceInterface
 
                 }
 
-                // This runs every rule added so far, including the header and location checks. The
-                // request therefore stops on the first line if any earlier check failed.
+                // This runs every rule added so far. Header and location failures have already
+                // thrown before the loop, so the request stops on the first line that fails.
                 headerValidatorRst = validator.Validate(request.StockTake);
                 if (!headerValidatorRst.IsValid) { throw headerValidatorRst.ToException(); }
 
