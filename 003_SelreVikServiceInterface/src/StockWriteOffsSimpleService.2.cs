@@ -48,7 +48,7 @@ namespace SelreVik.ServiceInterface
             if (cmd1Result != null)
             {
                 // The rule is added only when the ID is already taken. The failure is raised
-                // later, when the validator runs inside the detail loop.
+                // later, when the validator runs before the detail loop.
                 cls_StockWriteOffValidator1.RuleFor(r => r).Custom((r, context) =>
                 {
                     //Error Message
@@ -132,6 +132,10 @@ namespace SelreVik.ServiceInterface
             // New rows start with Stamp 0.
             objDocHeader.Stamp = 0;
 
+            results = cls_StockWriteOffValidator1.Validate(request.StockWriteOff);
+            if (!results.IsValid)
+                throw results.ToException();
+
             //Child Validation
             foreach (AcStockWriteOffDSimple detRow in docDetails)
             {
@@ -183,7 +187,7 @@ namespace SelreVik.ServiceInterface
                 //Detail Validation
                 results = cls_StockWriteOffValidator1.Validate(request.StockWriteOff);
                 // The validator keeps every rule added so far and runs them all on each call. A
-                // failed header check therefore throws at the first detail row, and a missing
+                // failed header check has already thrown before the loop, and a missing
                 // stock throws at its own row before later rows are looked up.
                 if (!results.IsValid)
                     throw results.ToException();
