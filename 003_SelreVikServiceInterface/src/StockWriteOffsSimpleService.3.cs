@@ -150,6 +150,12 @@ namespace SelreVik.ServiceInterface
             List<Acvw_AcStockCompany> qryResult;
             StockWriteOffSimpleValidator itemValidator = new StockWriteOffSimpleValidator();
 
+            results = validator.Validate(request.StockWriteOff);
+            if (!results.IsValid)
+            {
+                throw results.ToException();
+            }
+
             // Each line is checked against company stock, then priced and costed. Nothing is
             // written until every line has passed.
             foreach (var detRow in detRows)
@@ -188,9 +194,8 @@ namespace SelreVik.ServiceInterface
                     });
                 }
 
-                // The whole validator runs on every pass, header rules included. The first pass
-                // therefore throws every header failure together with the first line's, and later
-                // passes throw at the first missing stock.
+                // The whole validator runs on every pass, header rules included. Header failures
+                // have already thrown before the loop, so a pass throws at the first missing stock.
                 results = validator.Validate(request.StockWriteOff);
                 if (!results.IsValid)
                 {
