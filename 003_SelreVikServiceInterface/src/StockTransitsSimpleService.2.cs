@@ -55,7 +55,7 @@ namespace SelreVik.ServiceInterface
             // document number is already used.
             if (oScalar != null)
             {
-                // The failure is only reported when validateCheck.Validate runs inside the detail
+                // The failure is only reported when validateCheck.Validate runs before the detail
                 // loop.
                 validateCheck.RuleFor(r => r).Custom((r, context) =>
                 {
@@ -116,6 +116,12 @@ namespace SelreVik.ServiceInterface
 
             string strPostingSteps = "";
 
+            validateResult = validateCheck.Validate(request.StockTransit);
+            if (!validateResult.IsValid)
+            {
+                throw validateResult.ToException();
+            }
+
             foreach (var detRow in docDetail)
             {
                 // at each row may trigger some error that will stop the posting.
@@ -153,8 +159,8 @@ namespace SelreVik.ServiceInterface
                 }
 
                 // validateCheck accumulates every Custom rule added so far, and each Validate call
-                // reruns all of them. This first call therefore also reports the duplicate-header
-                // and location failures registered before the loop. It also throws before
+                // reruns all of them. The duplicate-header and location failures registered before
+                // the loop have already thrown there. This call throws before
                 // detailValidationError[0] is read when no stock row matched.
                 var validateResult1 = validateCheck.Validate(request.StockTransit);
                 if (!validateResult1.IsValid)
