@@ -62,8 +62,8 @@ namespace SelreVik.ServiceInterface
             // Check Header Record Exists
             if (oScalar != null)
             {
-                // The duplicate-number failure is not thrown here. It surfaces at the first
-                // Validate call inside the details loop.
+                // The duplicate-number failure is not thrown here. It surfaces at the Validate
+                // call before the details loop.
                 validateCheck.RuleFor(r => r).Custom(
                     (r, context) =>
                     {
@@ -127,6 +127,12 @@ namespace SelreVik.ServiceInterface
             oDocHdr.EditDate = System.DateTime.Now;
             oDocHdr.Stamp = 0;
 
+            v = validateCheck.Validate(request.StockTransit);
+            if (!v.IsValid)
+            {
+                throw v.ToException();
+            }
+
             // Each line is checked and built in memory. Nothing is written to the database until
             // every line and serial has passed.
             foreach (var detRow in detailsList)
@@ -165,8 +171,8 @@ namespace SelreVik.ServiceInterface
                         });
                 }
 
-                // This throws on the first failure found so far. That includes the header,
-                // location and stock checks registered before this line.
+                // This throws on the first failure found so far. Header and location failures
+                // have already thrown before the loop; this covers the stock checks.
                 v = validateCheck.Validate(request.StockTransit);
                 if (!v.IsValid)
                 {
