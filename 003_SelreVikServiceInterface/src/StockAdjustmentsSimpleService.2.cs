@@ -43,8 +43,8 @@ namespace SelreVik.ServiceInterface
             if (!validatorResult.IsValid) { throw validatorResult.ToException(); }
 
             // Rules for failed database checks are added to this validator as they are found. They
-            // only take effect when Validate is called on it, and the first such call is inside
-            // the detail loop. Rules keep piling up on the same instance, so every later call
+            // only take effect when Validate is called on it, and the first such call is just
+            // before the detail loop. Rules keep piling up on the same instance, so every later call
             // checks all of them again.
             var customValidator = new StockAdjustmentSimpleValidator();
 
@@ -101,7 +101,7 @@ namespace SelreVik.ServiceInterface
             //--Get Company ID
             var parLocID = Db.CreateParam("AcLocationID", docHeader.AcLocationID, null, DbType.String);
             // This runs before any location failure is reported. An unknown location gives a null
-            // company ID, and that null is passed to the stock and price lookups.
+            // company ID, but its failure is thrown before the stock and price lookups run.
             var strCompanyID = Db.Scalar<string>("SELECT AcCompanyID FROM AcLocation WHERE AcLocationID = @AcLocationID", new[] { parLocID });
             var parCompID = Db.CreateParam("AcCompanyID", strCompanyID, null, DbType.String);
             string doneBy = "WEB API";
@@ -133,6 +133,9 @@ namespace SelreVik.ServiceInterface
             documentM.EditDate = DateTime.Now;
             documentM.Stamp = 0;
             documentM.DocumentImportFileName = "";
+
+            validatorResult = customValidator.Validate(request.StockAdjustment);
+            if (!validatorResult.IsValid) { throw validatorResult.ToException(); }
 
             //=========== Inserting Details Information ===========
 
