@@ -996,6 +996,7 @@ namespace SelreVik.ServiceInterface
                 acSupPurchaseOrderD.ItemDiscountType = detRow.ItemDiscountAmount.ToString();
                 acSupPurchaseOrderD.ItemDiscountAmount = detRow.ItemDiscountAmount;
                 acSupPurchaseOrderD.ItemTotalPrice = detRow.ItemTotalPrice;
+                acSupPurchaseOrderD.AcLocationID = docHeader.AcLocationID;
                 acSupPurchaseOrderD.ItemCurrencyRate = 1;
                 acSupPurchaseOrderD.ItemLocalGrossTotal = detRow.ItemGrossTotal;
                 acSupPurchaseOrderD.ItemLocalDiscountAmount = detRow.ItemDiscountAmount;
