@@ -952,13 +952,13 @@ namespace SelreVik.ServiceInterface
                 acSupPurchaseOrderD.ItemDiscountType = detRow.ItemDiscountAmount.ToString();
                 acSupPurchaseOrderD.ItemDiscountAmount = detRow.ItemDiscountAmount;
                 acSupPurchaseOrderD.ItemTotalPrice = detRow.ItemTotalPrice;
-                // Re-created lines are stored at rate 1, with local amounts equal to the foreign
-                // amounts from the request. The header's local totals above are still summed from
-                // the request's local line amounts.
-                acSupPurchaseOrderD.ItemCurrencyRate = 1;
-                acSupPurchaseOrderD.ItemLocalGrossTotal = detRow.ItemGrossTotal;
-                acSupPurchaseOrderD.ItemLocalDiscountAmount = detRow.ItemDiscountAmount;
-                acSupPurchaseOrderD.ItemLocalTotalPrice = detRow.ItemTotalPrice;
+                acSupPurchaseOrderD.AcLocationID = docHeader.AcLocationID;
+                // Lines take the header rate, while their local amounts are copied from the
+                // request as given.
+                acSupPurchaseOrderD.ItemCurrencyRate = docHeader.CurrencyRate;
+                acSupPurchaseOrderD.ItemLocalGrossTotal = detRow.ItemLocalGrossTotal;
+                acSupPurchaseOrderD.ItemLocalDiscountAmount = detRow.ItemLocalDiscountAmount;
+                acSupPurchaseOrderD.ItemLocalTotalPrice = detRow.ItemLocalTotalPrice;
                 acSupPurchaseOrderD.ItemRemark1 = detRow.ItemRemark1;
                 acSupPurchaseOrderD.ItemRemark2 = "";
                 acSupPurchaseOrderD.MatchIsActive = "N";
