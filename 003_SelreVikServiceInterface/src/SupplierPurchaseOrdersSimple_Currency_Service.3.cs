@@ -1023,12 +1023,13 @@ namespace SelreVik.ServiceInterface
                 docRow.ItemDiscountType = Convert.ToString(detRow.ItemDiscountAmount);
                 docRow.ItemDiscountAmount = detRow.ItemDiscountAmount;
                 docRow.ItemTotalPrice = detRow.ItemTotalPrice;
-                // Detail rows here use a rate of 1 and copy the foreign amounts into the local
-                // fields. The request's local amounts for each detail are not read.
-                docRow.ItemCurrencyRate = 1;
-                docRow.ItemLocalGrossTotal = detRow.ItemGrossTotal;
-                docRow.ItemLocalDiscountAmount = detRow.ItemDiscountAmount;
-                docRow.ItemLocalTotalPrice = detRow.ItemTotalPrice;
+                docRow.AcLocationID = docHeader.AcLocationID;
+                // Every detail takes the header's currency rate. Any per-row rate is not read from
+                // the request.
+                docRow.ItemCurrencyRate = docHeader.CurrencyRate;
+                docRow.ItemLocalGrossTotal = detRow.ItemLocalGrossTotal;
+                docRow.ItemLocalDiscountAmount = detRow.ItemLocalDiscountAmount;
+                docRow.ItemLocalTotalPrice = detRow.ItemLocalTotalPrice;
                 docRow.ItemRemark1 = detRow.ItemRemark1;
                 docRow.ItemRemark2 = "";
                 docRow.MatchIsActive = "N";
