@@ -924,6 +924,7 @@ namespace SelreVik.ServiceInterface
                 det.ItemDiscountType = detRow.ItemDiscountAmount.ToString();
                 det.ItemDiscountAmount = detRow.ItemDiscountAmount;
                 det.ItemTotalPrice = detRow.ItemTotalPrice;
+                det.AcLocationID = docHeader.AcLocationID;
                 det.ItemCurrencyRate = docHeader.CurrencyRate;
                 det.ItemLocalGrossTotal = detRow.ItemLocalGrossTotal;
                 det.ItemLocalDiscountAmount = detRow.ItemLocalDiscountAmount;
