@@ -912,6 +912,7 @@ namespace SelreVik.ServiceInterface
 				purchaseOrderDetails.ItemDiscountType = detRow.ItemDiscountAmount.ToString();
 				purchaseOrderDetails.ItemDiscountAmount = detRow.ItemDiscountAmount;
 				purchaseOrderDetails.ItemTotalPrice = detRow.ItemTotalPrice;
+				purchaseOrderDetails.AcLocationID = docHeader.AcLocationID;
 				purchaseOrderDetails.ItemCurrencyRate = 1;
 				purchaseOrderDetails.ItemLocalGrossTotal = detRow.ItemGrossTotal;
 				purchaseOrderDetails.ItemLocalDiscountAmount = detRow.ItemDiscountAmount;
