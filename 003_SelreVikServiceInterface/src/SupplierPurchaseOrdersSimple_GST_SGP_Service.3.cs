@@ -837,6 +837,7 @@ namespace SelreVik.ServiceInterface
                 o2.ItemDiscountType = detRow.ItemDiscountAmount.ToString();
                 o2.ItemDiscountAmount = detRow.ItemDiscountAmount;
                 o2.ItemTotalPrice = detRow.ItemTotalPrice;
+                o2.AcLocationID = docHeader.AcLocationID;
                 o2.ItemCurrencyRate = 1;
                 o2.ItemLocalGrossTotal = detRow.ItemGrossTotal;
                 o2.ItemLocalDiscountAmount = detRow.ItemDiscountAmount;
