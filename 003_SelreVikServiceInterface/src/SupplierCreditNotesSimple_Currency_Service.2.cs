@@ -781,9 +781,9 @@ namespace SelreVik.ServiceInterface
             docHeaderRow.EInvoiceDocumentTaxExemptionDetails = null;
             docHeaderRow.EInvoiceDocumentAmountExemptedFromTax = 0;
             docHeaderRow.EInvoiceTotalFeeChargeAmount = 0;
-            // Rounding is the local cent balance; the payable amount is the foreign-currency final
-            // amount.
-            docHeaderRow.EInvoiceRoundingAmount = docHeaderRow.DocumentLocalCentBalance;
+            // Rounding is the foreign-currency cent balance, like the foreign-currency final
+            // amount that is payable.
+            docHeaderRow.EInvoiceRoundingAmount = docHeaderRow.DocumentCentBalance;
             docHeaderRow.EInvoiceTotalTaxAmount = docHeaderRow.DocumentItemGSTAmount; // Total tax amount of the invoice document
             docHeaderRow.EInvoiceTotalNetAmount = docHeaderRow.DocumentItemTotalPriceWithoutGST;
             docHeaderRow.EInvoiceTotalExcludingTax = docHeaderRow.DocumentItemTotalPriceWithoutGST - docHeaderRow.DocumentDiscountAmount;
