@@ -730,9 +730,9 @@ namespace SelreVik.ServiceInterface
             order.EInvoiceDocumentAmountExemptedFromTax = 0.00m;
 
             order.EInvoiceTotalFeeChargeAmount = 0.00m;
-            // Rounding takes the local-currency cent balance, while the other e-invoice totals
+            // Rounding takes the document-currency cent balance, as the other e-invoice totals
             // take the document-currency amounts.
-            order.EInvoiceRoundingAmount = order.DocumentLocalCentBalance;
+            order.EInvoiceRoundingAmount = order.DocumentCentBalance;
             order.EInvoiceTotalTaxAmount = order.DocumentItemGSTAmount;
             order.EInvoiceTotalNetAmount = order.DocumentItemTotalPriceWithoutGST;
             // DocumentDiscountAmount is set to 0 above, so the amount excluding tax equals the
