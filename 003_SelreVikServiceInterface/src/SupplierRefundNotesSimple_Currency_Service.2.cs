@@ -480,9 +480,9 @@ namespace SelreVik.ServiceInterface
             recHeader.EInvoiceDocumentTaxExemptionDetails = null;
             recHeader.EInvoiceDocumentAmountExemptedFromTax = decimal.Zero;
             recHeader.EInvoiceTotalFeeChargeAmount = decimal.Zero;
-            // The rounding amount uses the local cent balance, while the payable amount below uses
-            // the document-currency final amount.
-            recHeader.EInvoiceRoundingAmount = recHeader.DocumentLocalCentBalance;
+            // The rounding amount uses the document cent balance, in the same currency as the
+            // payable amount below, the document-currency final amount.
+            recHeader.EInvoiceRoundingAmount = recHeader.DocumentCentBalance;
             recHeader.EInvoiceTotalTaxAmount = recHeader.DocumentItemGSTAmount;
             recHeader.EInvoiceTotalNetAmount = recHeader.DocumentItemTotalPriceWithoutGST;
             // The document discount is always zero here, so this equals the net item total. With
