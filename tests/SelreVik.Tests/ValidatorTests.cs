@@ -11,7 +11,7 @@ using SupInvoice = SelreVik.ServiceModel.Types.SupplierInvoice;
 
 namespace SelreVik.Tests
 {
-    /// <summary>The request validators of 002_SelreVikServiceModel run directly, one rule shape per module.</summary>
+    /// <summary>The request validators of SelreVik.ServiceModel run directly, one rule shape per module.</summary>
     [Collection("Program")]
     public class ValidatorTests
     {
