@@ -1379,7 +1379,7 @@ namespace SelreVik.ServiceInterface
                 ToPostingDate = request.ToPostingDate
             });
 
-            List<ix> orderIDs = orders.Select(y => new ix { AcSupCreditNoteMID = y.AcSupCreditNoteMID }).ToList();
+            List<SupplierCreditNoteID> orderIDs = orders.Select(y => new SupplierCreditNoteID { AcSupCreditNoteMID = y.AcSupCreditNoteMID }).ToList();
 
             #endregion
 

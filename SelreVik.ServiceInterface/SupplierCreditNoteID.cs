@@ -3,7 +3,7 @@ namespace SelreVik.ServiceInterface
     /// <summary>
     /// Holds the document number of one listed supplier credit note.
     /// </summary>
-    public class ix
+    public class SupplierCreditNoteID
     {
         public string AcSupCreditNoteMID { get; set; }
     }
