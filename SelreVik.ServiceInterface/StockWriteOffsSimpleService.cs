@@ -152,7 +152,7 @@ namespace SelreVik.ServiceInterface
             foreach (var item in docDetails)
             {
                 var detRow = item;
-                List<Acvw_AcStockCompany> crede1 = null;
+                List<Acvw_AcStockCompany> stockRows = null;
 
                 IDbDataParameter param2 = Db.CreateParam("AcStockID", detRow.AcStockID, DbType.String);
                 IDbDataParameter param3 = Db.CreateParam("AcStockUOMID", detRow.AcStockUOMID, DbType.String);
@@ -161,20 +161,20 @@ namespace SelreVik.ServiceInterface
                 // row is used. Cost and barcode for this line then come from that blank row.
                 if (detRow.AcStockID == "" && detRow.AcStockUOMID == "")
                 {
-                    crede1 = new List<Acvw_AcStockCompany>();
-                    Acvw_AcStockCompany h1 = new Acvw_AcStockCompany();
-                    crede1.Add(h1);
+                    stockRows = new List<Acvw_AcStockCompany>();
+                    Acvw_AcStockCompany blankStock = new Acvw_AcStockCompany();
+                    stockRows.Add(blankStock);
                 }
                 else
                 {
-                    crede1 = Db.SqlList<Acvw_AcStockCompany>("SELECT AcStockID, AcStockUOMID, StockBarcode, StockCost FROM AcStockCompany WHERE AcCompanyID = @AcCompanyID AND AcStockID = @AcStockID AND AcStockUOMID = @AcStockUOMID",
+                    stockRows = Db.SqlList<Acvw_AcStockCompany>("SELECT AcStockID, AcStockUOMID, StockBarcode, StockCost FROM AcStockCompany WHERE AcCompanyID = @AcCompanyID AND AcStockID = @AcStockID AND AcStockUOMID = @AcStockUOMID",
                                                         new[] { paramAcCompanyID, param2, param3 });
                 }
 
                 // A missing stock/UOM pair for this company adds a failure that the Validate call
-                // below turns into an exception. Because of that, crede1[0] further down is only
+                // below turns into an exception. Because of that, stockRows[0] further down is only
                 // reached when at least one row came back.
-                if (crede1.Count == 0 )
+                if (stockRows.Count == 0 )
                 {
                     ruleValidator.RuleFor(r => r)
                                 .Custom((r, context) =>
@@ -207,9 +207,9 @@ namespace SelreVik.ServiceInterface
                 newDocDetail.AcCompanyID = strAcCompanyID;
                 newDocDetail.AcStockID = detRow.AcStockID;
                 newDocDetail.AcStockUOMID = detRow.AcStockUOMID;
-                newDocDetail.ItemUnitCost = crede1[0].StockCost;
+                newDocDetail.ItemUnitCost = stockRows[0].StockCost;
 
-                List<StockWithItemUnitPrice> crede2 = null;
+                List<StockWithItemUnitPrice> sellingPrices = null;
                 newDocDetail.ItemUnitPrice = 0;
                 newDocDetail.ItemQuantity = detRow.ItemQuantity;
 
@@ -218,12 +218,12 @@ namespace SelreVik.ServiceInterface
 
                 // The selling price comes from the stored procedure. If it returns no rows,
                 // ItemUnitPrice keeps the 0 set above.
-                crede2 = Db.SqlList<StockWithItemUnitPrice>("EXEC dbo.pfGetStockSellingPrice @AcCompanyID, @AcStockID, @AcStockUOMID, @AcLocationID",
+                sellingPrices = Db.SqlList<StockWithItemUnitPrice>("EXEC dbo.pfGetStockSellingPrice @AcCompanyID, @AcStockID, @AcStockUOMID, @AcLocationID",
                                 new[] { paramAcCompanyID, param2, param3, paramLocationID }).ToList();
 
-                if (crede2.Count > 0)
+                if (sellingPrices.Count > 0)
                 {
-                    newDocDetail.ItemUnitPrice = crede2[0].ItemUnitPrice;
+                    newDocDetail.ItemUnitPrice = sellingPrices[0].ItemUnitPrice;
                 }
 
                 // Line totals are unit value times quantity. For example, 2.50 × 4 = 10.00.
@@ -238,7 +238,7 @@ namespace SelreVik.ServiceInterface
                 newDocDetail.EditBy = strUser;
                 newDocDetail.EditDate = DateTime.Now;
                 newDocDetail.Stamp = 0;
-                newDocDetail.StockBarcode = crede1[0].StockBarcode;
+                newDocDetail.StockBarcode = stockRows[0].StockBarcode;
                 newDocDetail.ItemRemark3 = "";
 
                 transStockWriteOffD.Add(newDocDetail);
