@@ -729,8 +729,8 @@ namespace SelreVik.ServiceInterface
                     // are empty, so they fall back to company settings and the literal defaults.
                     if (detRow.AcStockID == "" && detRow.AcStockUOMID == "")
                     {
-                        var flow2 = new Acvw_AcStockCompany();
-                        dt.Add(flow2);
+                        var blankStock = new Acvw_AcStockCompany();
+                        dt.Add(blankStock);
                     }
                     else
                     {
