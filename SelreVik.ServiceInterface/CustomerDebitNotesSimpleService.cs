@@ -1015,20 +1015,20 @@ namespace SelreVik.ServiceInterface
                 }
                 detCtxRow.MatchItemNo = detRow.MatchItemNo;
 
-                var bareDot2 = detRow.ItemRemark1;
+                var itemDescription = detRow.ItemRemark1;
                 // ItemRemark1 is read for its length, so it must not be null. Descriptions longer
                 // than 300 characters are cut to the first 300.
-                detCtxRow.EInvoiceItemDescription = bareDot2.Length <= 300 ? bareDot2 : bareDot2.Substring(0, 300);
+                detCtxRow.EInvoiceItemDescription = itemDescription.Length <= 300 ? itemDescription : itemDescription.Substring(0, 300);
                 detCtxRow.EInvoiceItemUnitPrice = detCtxRow.ItemUnitPriceWithoutGST;
                 detCtxRow.EInvoiceItemTaxRate = 0;
                 detCtxRow.EInvoiceItemTaxAmount = 0;
                 detCtxRow.EInvoiceItemSubTotal = detCtxRow.ItemGrossTotalWithoutGST;
                 detCtxRow.EInvoiceItemTotalExcludingTax = detCtxRow.ItemTotalPriceWithoutGST;
                 detCtxRow.EInvoiceItemQuantity = detRow.ItemQuantity;
-                var measureCho = detRow.AcStockUOMID;
+                var itemUOM = detRow.AcStockUOMID;
                 // The measurement keeps at most 5 characters of the resolved UOM ID; for example,
                 // "CARTON" becomes "CARTO".
-                detCtxRow.EInvoiceItemMeasurement = measureCho.Length <= 5 ? measureCho : measureCho.Substring(0, 5);
+                detCtxRow.EInvoiceItemMeasurement = itemUOM.Length <= 5 ? itemUOM : itemUOM.Substring(0, 5);
                 detCtxRow.EInvoiceItemDiscountAmount = detRow.ItemDiscountAmount;
 
                 // 1) Grab posted values (may be empty)
