@@ -118,7 +118,7 @@ namespace SelreVik.ServiceInterface.Helpers
             }
 
             // Add targeted aliases that MUST exist
-            Action<string, string> dua = (key, targetDesc) =>
+            Action<string, string> addAlias = (key, targetDesc) =>
             {
                 var target = states.FirstOrDefault(x =>
                     string.Equals(x.AcEInvoiceAddressStateDesc, targetDesc, StringComparison.OrdinalIgnoreCase));
@@ -126,22 +126,22 @@ namespace SelreVik.ServiceInterface.Helpers
                 map[Normalize(key)] = target?.AcEInvoiceAddressStateID ?? "17";
             };
 
-            dua("KL", "Wilayah Persekutuan Kuala Lumpur");
-            dua("Kuala Lumpur", "Wilayah Persekutuan Kuala Lumpur");
-            dua("W.P. Kuala Lumpur", "Wilayah Persekutuan Kuala Lumpur");
-            dua("WP Kuala Lumpur", "Wilayah Persekutuan Kuala Lumpur");
+            addAlias("KL", "Wilayah Persekutuan Kuala Lumpur");
+            addAlias("Kuala Lumpur", "Wilayah Persekutuan Kuala Lumpur");
+            addAlias("W.P. Kuala Lumpur", "Wilayah Persekutuan Kuala Lumpur");
+            addAlias("WP Kuala Lumpur", "Wilayah Persekutuan Kuala Lumpur");
 
-            dua("Labuan", "Wilayah Persekutuan Labuan");
-            dua("WP Labuan", "Wilayah Persekutuan Labuan");
+            addAlias("Labuan", "Wilayah Persekutuan Labuan");
+            addAlias("WP Labuan", "Wilayah Persekutuan Labuan");
 
-            dua("Putrajaya", "Wilayah Persekutuan Putrajaya");
-            dua("WP Putrajaya", "Wilayah Persekutuan Putrajaya");
+            addAlias("Putrajaya", "Wilayah Persekutuan Putrajaya");
+            addAlias("WP Putrajaya", "Wilayah Persekutuan Putrajaya");
 
-            dua("Penang", "Pulau Pinang");
-            dua("P. Pinang", "Pulau Pinang");
-            dua("Pulau Pinang", "Pulau Pinang");
+            addAlias("Penang", "Pulau Pinang");
+            addAlias("P. Pinang", "Pulau Pinang");
+            addAlias("Pulau Pinang", "Pulau Pinang");
 
-            dua("N.S", "Negeri Sembilan");
+            addAlias("N.S", "Negeri Sembilan");
 
             return map;
         }
