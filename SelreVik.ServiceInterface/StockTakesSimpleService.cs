@@ -27,8 +27,8 @@ namespace SelreVik.ServiceInterface
             var docDetails = request.StockTake.DocumentDetails.ConvertTo<List<AcStockTakeDSimple>>();
 
             // Construct Stock Take Document
-            AcStockTakeM acStockTakeMsg = new AcStockTakeM();
-            List<AcStockTakeD> acStockTakeDsg = new List<AcStockTakeD>();
+            AcStockTakeM acStockTakeM = new AcStockTakeM();
+            List<AcStockTakeD> acStockTakeDs = new List<AcStockTakeD>();
 
             // Basic Validation
             StockTakeSimple_Add_Validator orderValidation = new StockTakeSimple_Add_Validator();
@@ -102,25 +102,25 @@ namespace SelreVik.ServiceInterface
             string userName = "WEB API";
 
             #region AcStockTakeM
-            acStockTakeMsg.AcStockTakeMID = docHeader.AcStockTakeMID;
-            acStockTakeMsg.AcLocationID = docHeader.AcLocationID;
+            acStockTakeM.AcStockTakeMID = docHeader.AcStockTakeMID;
+            acStockTakeM.AcLocationID = docHeader.AcLocationID;
             // The time part is dropped. The same date is used as the as-at date for the system
             // quantity.
-            acStockTakeMsg.DocumentDate = docHeader.DocumentDate.Date;
-            acStockTakeMsg.RefDocumentNo = docHeader.RefDocumentNo;
-            acStockTakeMsg.DocumentRemark = docHeader.DocumentRemark;
-            acStockTakeMsg.ExtraRemark1 = docHeader.ExtraRemark1;
-            acStockTakeMsg.ExtraRemark2 = docHeader.ExtraRemark2;
-            acStockTakeMsg.ExtraRemark3 = docHeader.ExtraRemark3;
-            acStockTakeMsg.ExtraRemark4 = docHeader.ExtraRemark4;
-            acStockTakeMsg.DocumentNote = "";
-            acStockTakeMsg.IsCancel = "N";
-            acStockTakeMsg.CreateBy = userName;
-            acStockTakeMsg.CreateDate = DateTime.Now;
-            acStockTakeMsg.EditBy = userName;
-            acStockTakeMsg.EditDate = DateTime.Now;
-            acStockTakeMsg.Stamp = 0;
-            acStockTakeMsg.IsHold = "N";
+            acStockTakeM.DocumentDate = docHeader.DocumentDate.Date;
+            acStockTakeM.RefDocumentNo = docHeader.RefDocumentNo;
+            acStockTakeM.DocumentRemark = docHeader.DocumentRemark;
+            acStockTakeM.ExtraRemark1 = docHeader.ExtraRemark1;
+            acStockTakeM.ExtraRemark2 = docHeader.ExtraRemark2;
+            acStockTakeM.ExtraRemark3 = docHeader.ExtraRemark3;
+            acStockTakeM.ExtraRemark4 = docHeader.ExtraRemark4;
+            acStockTakeM.DocumentNote = "";
+            acStockTakeM.IsCancel = "N";
+            acStockTakeM.CreateBy = userName;
+            acStockTakeM.CreateDate = DateTime.Now;
+            acStockTakeM.EditBy = userName;
+            acStockTakeM.EditDate = DateTime.Now;
+            acStockTakeM.Stamp = 0;
+            acStockTakeM.IsHold = "N";
             #endregion AcStockTakeM
 
             results = customValidation.Validate(request.StockTake);
@@ -231,7 +231,7 @@ namespace SelreVik.ServiceInterface
                 acStockTakeD.StockBarcode = acPrice[0].StockBarcode;
                 acStockTakeD.ItemRemark3 = "";
 
-                acStockTakeDsg.Add(acStockTakeD);
+                acStockTakeDs.Add(acStockTakeD);
                 #endregion AcStockTakeD
             }
 
@@ -244,9 +244,9 @@ namespace SelreVik.ServiceInterface
             try
                 {
                 // Insert Master and Detail
-                base.Db.Save(acStockTakeMsg);
+                base.Db.Save(acStockTakeM);
 
-                foreach (var acStockTakeD in acStockTakeDsg)
+                foreach (var acStockTakeD in acStockTakeDs)
                     {
                     base.Db.Save(acStockTakeD);
                     }
