@@ -684,9 +684,9 @@ namespace SelreVik.ServiceInterface
 			{
 				Db.Save<AcCusInvoiceM>(dbDocHeader);
 
-				foreach (AcCusInvoiceD recworkorder in dbDocDetailsList)
+				foreach (AcCusInvoiceD dbDocDetail in dbDocDetailsList)
 				{
-					Db.Save<AcCusInvoiceD>(recworkorder);
+					Db.Save<AcCusInvoiceD>(dbDocDetail);
 				}
 
 				dbTran.Commit();
