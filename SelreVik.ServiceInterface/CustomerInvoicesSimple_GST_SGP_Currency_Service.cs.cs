@@ -630,8 +630,8 @@ namespace SelreVik.ServiceInterface
                     var v1 = dod.MatchDocumentNo;
                     var v2 = dod.MatchItemNo;
 
-                    System.Text.StringBuilder myoutput = new System.Text.StringBuilder();
-                    myoutput.AppendLine(@"SELECT som.IsDepositTransaction
+                    System.Text.StringBuilder strSql = new System.Text.StringBuilder();
+                    strSql.AppendLine(@"SELECT som.IsDepositTransaction
                                            ,som.AcCusSalesOrderMID
                                      FROM AcCusDeliveryOrderM dom
                                         JOIN AcCusDeliveryOrderD dod
@@ -648,7 +648,7 @@ namespace SelreVik.ServiceInterface
                                         AND dod.ItemNo = @DeliveryOrderItemNo
                                         AND som.IsDepositTransaction = 'Y' ");
 
-                    List<AcCusSalesOrderM> lstHeader = Db.SqlList<AcCusSalesOrderM>(myoutput.ToString(), new { AcCusDeliveryOrderMID = v1, DeliveryOrderItemNo = v2 });
+                    List<AcCusSalesOrderM> lstHeader = Db.SqlList<AcCusSalesOrderM>(strSql.ToString(), new { AcCusDeliveryOrderMID = v1, DeliveryOrderItemNo = v2 });
 
                     if (lstHeader.Count > 0)
                     {
@@ -667,8 +667,8 @@ namespace SelreVik.ServiceInterface
                     var v1 = d1.MatchDocumentNo;
                     var v2 = d1.MatchItemNo;
 
-                    System.Text.StringBuilder myoutput = new System.Text.StringBuilder();
-                    myoutput.AppendLine(@"SELECT som.IsDepositTransaction
+                    System.Text.StringBuilder strSql = new System.Text.StringBuilder();
+                    strSql.AppendLine(@"SELECT som.IsDepositTransaction
                                            ,som.AcCusSalesOrderMID
                                      FROM AcCusSalesOrderM som
                                         JOIN AcCusSalesOrderD sod
@@ -677,7 +677,7 @@ namespace SelreVik.ServiceInterface
                                         AND som.IsDepositTransaction = 'Y' 
                                         AND sod.ItemNo = @SalesOrderItemNo ");
 
-                    List<AcCusSalesOrderM> lstHeader = Db.SqlList<AcCusSalesOrderM>(myoutput.ToString(), new { AcCusSalesOrderMID = v1, SalesOrderItemNo = v2 });
+                    List<AcCusSalesOrderM> lstHeader = Db.SqlList<AcCusSalesOrderM>(strSql.ToString(), new { AcCusSalesOrderMID = v1, SalesOrderItemNo = v2 });
 
                     if (lstHeader.Count > 0)
                     {
