@@ -64,9 +64,9 @@ namespace SelreVik.ServiceInterface
             {
                 validatePreCheck.RuleFor(r => r).Custom((r, context) =>
                 {
-                    string testPropName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
-                    string testErrorMsg = string.Format("Record already exists. Invoice Number: {0}", docHeader.AcCusInvoiceMID);
-                    ValidationFailure f = new ValidationFailure(testPropName, testErrorMsg, docHeader.AcCusInvoiceMID);
+                    string propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
+                    string errorMessage = string.Format("Record already exists. Invoice Number: {0}", docHeader.AcCusInvoiceMID);
+                    ValidationFailure f = new ValidationFailure(propertyName, errorMessage, docHeader.AcCusInvoiceMID);
                     f.ErrorCode = "RecordExists";
                     context.AddFailure(f);
                 });
@@ -84,9 +84,9 @@ namespace SelreVik.ServiceInterface
             {
                 validatePreCheck.RuleFor(r => r).Custom((r, context) =>
                 {
-                    string testPropName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
-                    string testErrorMsg = string.Format("Location not exists. Location ID: {0}", docHeader.AcLocationID);
-                    ValidationFailure f = new ValidationFailure(testPropName, testErrorMsg, docHeader.AcCusInvoiceMID);
+                    string propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
+                    string errorMessage = string.Format("Location not exists. Location ID: {0}", docHeader.AcLocationID);
+                    ValidationFailure f = new ValidationFailure(propertyName, errorMessage, docHeader.AcCusInvoiceMID);
                     f.ErrorCode = "RecordNotExists";
                     context.AddFailure(f);
                 });
@@ -104,9 +104,9 @@ namespace SelreVik.ServiceInterface
             {
                 validatePreCheck.RuleFor(r => r).Custom((r, context) =>
                 {
-                    string testPropName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
-                    string testErrorMsg = string.Format("Currency not exists. Currency ID: {0}", docHeader.AcCurrencyID);
-                    ValidationFailure f = new ValidationFailure(testPropName, testErrorMsg, docHeader.AcCusInvoiceMID);
+                    string propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
+                    string errorMessage = string.Format("Currency not exists. Currency ID: {0}", docHeader.AcCurrencyID);
+                    ValidationFailure f = new ValidationFailure(propertyName, errorMessage, docHeader.AcCusInvoiceMID);
                     f.ErrorCode = "RecordNotExists";
                     context.AddFailure(f);
                 });
@@ -124,9 +124,9 @@ namespace SelreVik.ServiceInterface
             {
                 validatePreCheck.RuleFor(r => r).Custom((r, context) =>
                 {
-                    string testPropName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
-                    string testErrorMsg = string.Format("Customer not exists. Customer ID: {0}", docHeader.AcCustomerID);
-                    ValidationFailure f = new ValidationFailure(testPropName, testErrorMsg, docHeader.AcCusInvoiceMID);
+                    string propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
+                    string errorMessage = string.Format("Customer not exists. Customer ID: {0}", docHeader.AcCustomerID);
+                    ValidationFailure f = new ValidationFailure(propertyName, errorMessage, docHeader.AcCusInvoiceMID);
                     f.ErrorCode = "RecordNotExists";
                     context.AddFailure(f);
                 });
@@ -156,9 +156,9 @@ namespace SelreVik.ServiceInterface
                 {
                     validatePreCheck.RuleFor(r => r).Custom((r, context) =>
                     {
-                        string testPropName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
-                        string testErrorMsg = string.Format("Salesman not exists. Salesman ID: {0}", docHeader.AcSalesmanID);
-                        ValidationFailure f = new ValidationFailure(testPropName, testErrorMsg, docHeader.AcCusInvoiceMID);
+                        string propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
+                        string errorMessage = string.Format("Salesman not exists. Salesman ID: {0}", docHeader.AcSalesmanID);
+                        ValidationFailure f = new ValidationFailure(propertyName, errorMessage, docHeader.AcCusInvoiceMID);
                         f.ErrorCode = "RecordNotExists";
                         context.AddFailure(f);
                     });
@@ -875,9 +875,9 @@ namespace SelreVik.ServiceInterface
                     // because the method returns on the first failing row.
                     validateDet.RuleFor(r => r).Custom((r, context) =>
                     {
-                        string testPropName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
-                        string testErrorMsg = string.Format("Stock not exists. Stock ID: {0}; UOM ID {1}", detRow.AcStockID, detRow.AcStockUOMID);
-                        ValidationFailure f = new ValidationFailure(testPropName, testErrorMsg, docHeader.AcCusInvoiceMID);
+                        string propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
+                        string errorMessage = string.Format("Stock not exists. Stock ID: {0}; UOM ID {1}", detRow.AcStockID, detRow.AcStockUOMID);
+                        ValidationFailure f = new ValidationFailure(propertyName, errorMessage, docHeader.AcCusInvoiceMID);
                         f.ErrorCode = "RecordNotExists";
                         context.AddFailure(f);
                     });
@@ -890,9 +890,9 @@ namespace SelreVik.ServiceInterface
                     {
                         validateDet.RuleFor(r => r).Custom((r, context) =>
                         {
-                            string testPropName = context.ParentContext.PropertyChain.BuildPropertyName("MatchIsActive");
-                            string testErrorMsg = string.Format("MatchIsActive value provided must be Y/N. Stock ID: {0}; UOM ID {1}", detRow.AcStockID, detRow.AcStockUOMID);
-                            ValidationFailure f = new ValidationFailure(testPropName, testErrorMsg, docHeader.AcCusInvoiceMID);
+                            string propertyName = context.ParentContext.PropertyChain.BuildPropertyName("MatchIsActive");
+                            string errorMessage = string.Format("MatchIsActive value provided must be Y/N. Stock ID: {0}; UOM ID {1}", detRow.AcStockID, detRow.AcStockUOMID);
+                            ValidationFailure f = new ValidationFailure(propertyName, errorMessage, docHeader.AcCusInvoiceMID);
                             f.ErrorCode = "Invalid_YN";
                             context.AddFailure(f);
                         });
@@ -917,9 +917,9 @@ namespace SelreVik.ServiceInterface
                                 {
                                     validateDet.RuleFor(r => r).Custom((r, context) =>
                                     {
-                                        string testPropName = context.ParentContext.PropertyChain.BuildPropertyName("QuantityOvermatched");
-                                        string testErrorMsg = string.Format("Quantity overmatched. Stock ID: {0}; UOM ID {1}. Quantity: {2:n4}; Quantity Available for Matching: {3:n4}", detRow.AcStockID, detRow.AcStockUOMID, detRow.ItemQuantity, docStockMatchInfo[0].ItemBalanceQuantity);
-                                        ValidationFailure f = new ValidationFailure(testPropName, testErrorMsg, docHeader.AcCusInvoiceMID);
+                                        string propertyName = context.ParentContext.PropertyChain.BuildPropertyName("QuantityOvermatched");
+                                        string errorMessage = string.Format("Quantity overmatched. Stock ID: {0}; UOM ID {1}. Quantity: {2:n4}; Quantity Available for Matching: {3:n4}", detRow.AcStockID, detRow.AcStockUOMID, detRow.ItemQuantity, docStockMatchInfo[0].ItemBalanceQuantity);
+                                        ValidationFailure f = new ValidationFailure(propertyName, errorMessage, docHeader.AcCusInvoiceMID);
                                         f.ErrorCode = "QuantityOvermatched";
                                         context.AddFailure(f);
                                     });
@@ -929,9 +929,9 @@ namespace SelreVik.ServiceInterface
                             {
                                 validateDet.RuleFor(r => r).Custom((r, context) =>
                                 {
-                                    string testPropName = context.ParentContext.PropertyChain.BuildPropertyName("MatchInfoNotFound");
-                                    string testErrorMsg = string.Format("Match document not exists. Stock ID: {0}; UOM ID {1}. Quantity: {2:n4}. Match Document Type: {3}; Match Document Number {4}", detRow.AcStockID, detRow.AcStockUOMID, detRow.ItemQuantity, detRow.MatchType, detRow.MatchDocumentNo);
-                                    ValidationFailure f = new ValidationFailure(testPropName, testErrorMsg, docHeader.AcCusInvoiceMID);
+                                    string propertyName = context.ParentContext.PropertyChain.BuildPropertyName("MatchInfoNotFound");
+                                    string errorMessage = string.Format("Match document not exists. Stock ID: {0}; UOM ID {1}. Quantity: {2:n4}. Match Document Type: {3}; Match Document Number {4}", detRow.AcStockID, detRow.AcStockUOMID, detRow.ItemQuantity, detRow.MatchType, detRow.MatchDocumentNo);
+                                    ValidationFailure f = new ValidationFailure(propertyName, errorMessage, docHeader.AcCusInvoiceMID);
                                     f.ErrorCode = "RecordNotExists";
                                     context.AddFailure(f);
                                 });
@@ -1143,9 +1143,9 @@ namespace SelreVik.ServiceInterface
                     {
                         validateDet.RuleFor(r => r).Custom((r, context) =>
                         {
-                            string testPropName = context.ParentContext.PropertyChain.BuildPropertyName("AcEInvoiceItemClassificationID");
-                            string testErrorMsg = string.Format("E-Invoice Item Classification not exists. Code: {0} (ItemNo: {1})", postedClassId, detRow.ItemNo);
-                            context.AddFailure(new ValidationFailure(testPropName, testErrorMsg, postedClassId) { ErrorCode = "RecordNotExists" });
+                            string propertyName = context.ParentContext.PropertyChain.BuildPropertyName("AcEInvoiceItemClassificationID");
+                            string errorMessage = string.Format("E-Invoice Item Classification not exists. Code: {0} (ItemNo: {1})", postedClassId, detRow.ItemNo);
+                            context.AddFailure(new ValidationFailure(propertyName, errorMessage, postedClassId) { ErrorCode = "RecordNotExists" });
                         });
                     }
                 }
@@ -1161,9 +1161,9 @@ namespace SelreVik.ServiceInterface
                     {
                         validateDet.RuleFor(r => r).Custom((r, context) =>
                         {
-                            string testPropName = context.ParentContext.PropertyChain.BuildPropertyName("AcEInvoiceItemTaxTypeID");
-                            string testErrorMsg = string.Format("E-Invoice Item Tax Type not exists. Code: {0} (ItemNo: {1})", postedTaxTypeId, detRow.ItemNo);
-                            context.AddFailure(new ValidationFailure(testPropName, testErrorMsg, postedTaxTypeId) { ErrorCode = "RecordNotExists" });
+                            string propertyName = context.ParentContext.PropertyChain.BuildPropertyName("AcEInvoiceItemTaxTypeID");
+                            string errorMessage = string.Format("E-Invoice Item Tax Type not exists. Code: {0} (ItemNo: {1})", postedTaxTypeId, detRow.ItemNo);
+                            context.AddFailure(new ValidationFailure(propertyName, errorMessage, postedTaxTypeId) { ErrorCode = "RecordNotExists" });
                         });
                     }
                 }
