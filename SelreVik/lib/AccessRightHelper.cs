@@ -44,8 +44,8 @@ namespace SelreVik.lib
 
         private void ClearPermissionForUser(string userId)
         {
-            int testId = -1;
-            bool isParse = int.TryParse(userId, out testId);
+            int userAuthId = -1;
+            bool isParse = int.TryParse(userId, out userAuthId);
             if (!isParse)
             {
                 throw new ArgumentException("UserId can not be parse into integer. Unable to select user in UserAuth.");
@@ -53,7 +53,7 @@ namespace SelreVik.lib
 
             using (var db = HostContext.AppHost.GetContainer().Resolve<IDbConnectionFactory>().Open())
             {
-                db.UpdateOnly<UserAuth>(new Dictionary<string, object> { { "Id", testId }, { "Permissions", string.Empty } });
+                db.UpdateOnly<UserAuth>(new Dictionary<string, object> { { "Id", userAuthId }, { "Permissions", string.Empty } });
             }
         }
 
