@@ -56,17 +56,17 @@ namespace SelreVik.ServiceInterface
             var detailRows = new List<AcCusInvoiceD>();
             var serialRows = new List<AcCusInvoiceDSerial>();
 
-            // The first validator checks the request's own fields. _v1 below holds the rules added
+            // The first validator checks the request's own fields. lookupValidator below holds the rules added
             // from database lookups.
-            var _v = new CustomerInvoiceSimple_Add_Validator();
+            var addValidator = new CustomerInvoiceSimple_Add_Validator();
             var validateResult = new ValidationResult();
-            validateResult = _v.Validate(request.CustomerInvoice);
+            validateResult = addValidator.Validate(request.CustomerInvoice);
             if (!validateResult.IsValid)
             {
                 return ReturnValidationError(validateResult);
             }
 
-            var _v1 = new CustomerInvoiceSimpleValidator();
+            var lookupValidator = new CustomerInvoiceSimpleValidator();
 
             // Duplicate Document Validation : Start
             {
@@ -79,10 +79,10 @@ namespace SelreVik.ServiceInterface
                 var scalarExists = cmdExists.ExecuteScalar();
                 if (scalarExists != null)
                 {
-                    // _v1 gathers rules as checks fail, and each Validate call re-runs every rule
+                    // lookupValidator gathers rules as checks fail, and each Validate call re-runs every rule
                     // added so far. A rule is added only when its lookup has already failed, so
                     // the rule itself fails whenever it runs.
-                    _v1.RuleFor(r => r)
+                    lookupValidator.RuleFor(r => r)
                     .Custom((r, context) =>
                     {
                         var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
@@ -109,7 +109,7 @@ namespace SelreVik.ServiceInterface
                 var scalarExists = cmdExists.ExecuteScalar();
                 if (scalarExists == null)
                 {
-                    _v1.RuleFor(r => r)
+                    lookupValidator.RuleFor(r => r)
                     .Custom((r, context) =>
                     {
                         var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
@@ -136,7 +136,7 @@ namespace SelreVik.ServiceInterface
                 var scalarExists = cmdExists.ExecuteScalar();
                 if (scalarExists == null)
                 {
-                    _v1.RuleFor(r => r)
+                    lookupValidator.RuleFor(r => r)
                     .Custom((r, context) =>
                     {
                         var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
@@ -169,7 +169,7 @@ namespace SelreVik.ServiceInterface
                     var scalarExists = cmdExists.ExecuteScalar();
                     if (scalarExists == null)
                     {
-                        _v1.RuleFor(r => r)
+                        lookupValidator.RuleFor(r => r)
                         .Custom((r, context) =>
                         {
                             var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
@@ -188,7 +188,7 @@ namespace SelreVik.ServiceInterface
             }
             // Salesman Validation : End
 
-            validateResult = _v1.Validate(request.CustomerInvoice);
+            validateResult = lookupValidator.Validate(request.CustomerInvoice);
             if (!validateResult.IsValid)
             {
                 return ReturnValidationError(validateResult);
@@ -745,7 +745,7 @@ namespace SelreVik.ServiceInterface
                     // and every later companyStocks[0] access depends on it.
                     if (companyStocks.Count == 0)
                     {
-                        _v1.RuleFor(r => r)
+                        lookupValidator.RuleFor(r => r)
                         .Custom((r, context) =>
                         {
                             var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
@@ -760,7 +760,7 @@ namespace SelreVik.ServiceInterface
                             context.AddFailure(failure);
                         });
 
-                        validateResult = _v1.Validate(request.CustomerInvoice);
+                        validateResult = lookupValidator.Validate(request.CustomerInvoice);
                         if (!validateResult.IsValid)
                         {
                             return ReturnValidationError(validateResult);
@@ -781,10 +781,10 @@ namespace SelreVik.ServiceInterface
                 if (companyStocks[0].StockIsSerialNumber == "Y")
                 {
                     // The lambda captures detRow. A C# foreach variable is a fresh variable on
-                    // each pass, so rules from earlier rows still check their own row when _v1
+                    // each pass, so rules from earlier rows still check their own row when lookupValidator
                     // runs again. Example: a serial-number stock with quantity 3 needs exactly 3
                     // AcCusInvoiceDSerial entries. A null list gets a separate message.
-                    _v1.RuleFor(r => r)
+                    lookupValidator.RuleFor(r => r)
                     .Custom((r, context) =>
                     {
                         if (detRow.AcCusInvoiceDSerial == null || detRow.AcCusInvoiceDSerial.Count != detRow.ItemQuantity)
@@ -814,7 +814,7 @@ namespace SelreVik.ServiceInterface
                 }
                 if (companyStocks[0].StockIsSerialNumber == "N" && detRow.AcCusInvoiceDSerial != null && detRow.AcCusInvoiceDSerial.Any())
                 {
-                    _v1.RuleFor(r => r)
+                    lookupValidator.RuleFor(r => r)
                     .Custom((r, context) =>
                     {
                         var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("SerialStock");
@@ -838,7 +838,7 @@ namespace SelreVik.ServiceInterface
                     // the matched document.
                     if(detRow.MatchIsActive != "Y" && detRow.MatchIsActive != "N")
                     {
-                        _v1.RuleFor(r => r)
+                        lookupValidator.RuleFor(r => r)
                         .Custom((r, context) =>
                         {
                             var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("MatchIsActive");
@@ -875,7 +875,7 @@ namespace SelreVik.ServiceInterface
                                 // and rejects 6.
                                 if(docStockMatchInfo[0].ItemBalanceQuantity < detRow.ItemQuantity)
                                 {
-                                    _v1.RuleFor(r => r)
+                                    lookupValidator.RuleFor(r => r)
                                         .Custom((r, context) =>
                                         {
                                             var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("QuantityOvermatched");
@@ -893,7 +893,7 @@ namespace SelreVik.ServiceInterface
                             }
                             else
                             {
-                                _v1.RuleFor(r => r)
+                                lookupValidator.RuleFor(r => r)
                                     .Custom((r, context) =>
                                     {
                                         var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("MatchInfoNotFound");
@@ -913,13 +913,13 @@ namespace SelreVik.ServiceInterface
                 }
                 // Matching Info Validation : End
 
-                // Apply _v1 validation
+                // Apply lookupValidator validation
                 {
                     // Validation runs after each row's checks and stops at the first row that
                     // fails. The rules from earlier rows have already passed, and they only test
                     // captured values, so running them again changes nothing. Nothing has been
                     // written to the database at this point.
-                    validateResult = _v1.Validate(request.CustomerInvoice);
+                    validateResult = lookupValidator.Validate(request.CustomerInvoice);
                     if (!validateResult.IsValid)
                     {
                         return ReturnValidationError(validateResult);
@@ -1132,7 +1132,7 @@ namespace SelreVik.ServiceInterface
 
                         if (existsClass == 0)
                         {
-                            _v1.RuleFor(r => r)
+                            lookupValidator.RuleFor(r => r)
                                .Custom((r, context) =>
                                {
                                    var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("AcEInvoiceItemClassificationID");
@@ -1151,7 +1151,7 @@ namespace SelreVik.ServiceInterface
 
                         if (existsTax == 0)
                         {
-                            _v1.RuleFor(r => r)
+                            lookupValidator.RuleFor(r => r)
                                .Custom((r, context) =>
                                {
                                    var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("AcEInvoiceItemTaxTypeID");
@@ -1165,7 +1165,7 @@ namespace SelreVik.ServiceInterface
                 // E-Invoice ItemTypeID & ClassID Validation : End
 
                 {
-                    validateResult = _v1.Validate(request.CustomerInvoice);
+                    validateResult = lookupValidator.Validate(request.CustomerInvoice);
                     if (!validateResult.IsValid)
                     {
                         return ReturnValidationError(validateResult);
@@ -1224,7 +1224,7 @@ namespace SelreVik.ServiceInterface
 
                                 if (acCusDeliveryOrderDSerials.Count == 0)
                                 {
-                                    _v1.RuleFor(r => r)
+                                    lookupValidator.RuleFor(r => r)
                                         .Custom((r, context) =>
                                         {
                                             var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
@@ -1251,7 +1251,7 @@ namespace SelreVik.ServiceInterface
 
                                 if (acStockSerialBalanceLocations.Count == 0)
                                 {
-                                    _v1.RuleFor(r => r)
+                                    lookupValidator.RuleFor(r => r)
                                         .Custom((r, context) =>
                                         {
                                             var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
@@ -1264,7 +1264,7 @@ namespace SelreVik.ServiceInterface
                             }
                         }
 
-                        validateResult = _v1.Validate(request.CustomerInvoice);
+                        validateResult = lookupValidator.Validate(request.CustomerInvoice);
                         if (!validateResult.IsValid)
                         {
                             return ReturnValidationError(validateResult);
