@@ -418,7 +418,7 @@ namespace SelreVik.ServiceInterface
         {
             // Free item price arrives in cents and is divided by 100, so 500 becomes 5. A null
             // price stays null.
-            int mgPur = 100;
+            int centsPerUnit = 100;
 
             if (request.campaigns == null || request.campaigns.Count == 0)
                 return;
@@ -465,7 +465,7 @@ namespace SelreVik.ServiceInterface
                     FreeItemid = freeItemid,
                     FreeItemname = freeItemname,
                     FreeItemquantity = freeItemquantity,
-                    FreeItemprice = freeItemprice/mgPur
+                    FreeItemprice = freeItemprice/centsPerUnit
                 };
 
                 // Use Save (upsert) instead of Insert
