@@ -73,14 +73,14 @@ namespace SelreVik.ServiceInterface
                 });
             }
 
-            IDbCommand dbCmdLocROC = Db.CreateCommand();
+            IDbCommand dbCmdLocation = Db.CreateCommand();
 
-            dbCmdLocROC.CommandText = "SELECT 1 As Record FROM AcLocation WHERE AcLocationID = @AcLocationID";
-            dbCmdLocROC.CommandType = CommandType.Text;
+            dbCmdLocation.CommandText = "SELECT 1 As Record FROM AcLocation WHERE AcLocationID = @AcLocationID";
+            dbCmdLocation.CommandType = CommandType.Text;
             var ipAcLocationID = Db.CreateParam("AcLocationID", docHeader.AcLocationID);
-            dbCmdLocROC.Parameters.Add(ipAcLocationID);
+            dbCmdLocation.Parameters.Add(ipAcLocationID);
 
-            result = dbCmdLocROC.ExecuteScalar();
+            result = dbCmdLocation.ExecuteScalar();
 
             if (result == null)
             {
