@@ -102,9 +102,9 @@ namespace SelreVik.ServiceInterface
             // Found".
             strAcLocationID = Db.Scalar<string>("SELECT AcLocationID FROM AcQuavilorOMSLocationAs WHERE AcQuavilorOMSStoreID = @AcQuavilorOMSStoreID and OMSLocation = @OMSLocation", new IDbDataParameter[] { param1, param2 });
 
-            var strAcLocationIDL = Db.Select<AcLocation>().Where(o => o.AcLocationId == strAcLocationID).ToList();
+            var acLocations = Db.Select<AcLocation>().Where(o => o.AcLocationId == strAcLocationID).ToList();
 
-            if (strAcLocationIDL.Count == 0)
+            if (acLocations.Count == 0)
             {
                 ResHeader.result_message = "Stock Location Not Found.";
                 ResHeader.result_code = "99";
@@ -121,7 +121,7 @@ namespace SelreVik.ServiceInterface
                 // only checks stock and never reserves.
                 var dsR = OpenParamSQL("Exec pfGetSystemDocument @DocumentID,@CompanyID,@UserID",
                     Db.CreateParam("DocumentID", "1100"),
-                    Db.CreateParam("CompanyID", strAcLocationIDL[0].AcCompanyID),
+                    Db.CreateParam("CompanyID", acLocations[0].AcCompanyID),
                     Db.CreateParam("UserID", ds.Rows[0]["AcUserID"].ToString()));
 
                 if (dsR.Rows.Count == 0)
@@ -195,7 +195,7 @@ namespace SelreVik.ServiceInterface
                                 DStockI.AcStockUOMID = ds4.Rows[0]["AcStockUOMID"].ToString();
                                 DStockI.ItemNo = intItemCount;
                                 DStockI.ItemDisplaySeq = intItemCount;
-                                DStockI.AcCompanyID = strAcLocationIDL[0].AcCompanyID;
+                                DStockI.AcCompanyID = acLocations[0].AcCompanyID;
                                 DStockI.ItemUnitCost = Convert.ToDecimal(ds4.Rows[0]["StockCost"].ToString());
                                 DStockI.ItemUnitPrice = Convert.ToDecimal(ds4.Rows[0]["StockPrice1"].ToString());
                                 DStockI.ItemQuantity = Convert.ToDecimal(ReqItem.request_quantity);
@@ -297,7 +297,7 @@ namespace SelreVik.ServiceInterface
 
                 cmdDocN.Parameters.Add(Db.CreateParam("AcDocumentDID", "1100"));
                 cmdDocN.Parameters.Add(Db.CreateParam("AcDocumentAsID", NewAcDocumentAsID));
-                cmdDocN.Parameters.Add(Db.CreateParam("AcCompanyID", strAcLocationIDL[0].AcCompanyID));
+                cmdDocN.Parameters.Add(Db.CreateParam("AcCompanyID", acLocations[0].AcCompanyID));
                 cmdDocN.Parameters.Add(Db.CreateParam("DocumentDate", "1900-01-01"));
 
                 cmdDocN.ExecNonQuery();
