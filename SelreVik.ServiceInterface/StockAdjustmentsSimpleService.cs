@@ -175,7 +175,7 @@ namespace SelreVik.ServiceInterface
             foreach (var detRow in docDetails)
             {
                 // get stock UOM
-                List<Acvw_AcStockCompany> strStockCost = null;
+                List<Acvw_AcStockCompany> stockRows = null;
                 var parmAcStockID = Db.CreateParam("AcStockID", detRow.AcStockID, null, DbType.String);
                 var parmAcStockUOMID = Db.CreateParam("AcStockUOMID", detRow.AcStockUOMID, null, DbType.String);
 
@@ -184,17 +184,17 @@ namespace SelreVik.ServiceInterface
                 // default cost and barcode.
                 if (detRow.AcStockID == "" && detRow.AcStockUOMID == "")
                 {
-                    strStockCost = new List<Acvw_AcStockCompany>();
-                    strStockCost.Add(new Acvw_AcStockCompany());
+                    stockRows = new List<Acvw_AcStockCompany>();
+                    stockRows.Add(new Acvw_AcStockCompany());
                 }
                 else
                 {
-                    strStockCost = Db.SqlList<Acvw_AcStockCompany>("SELECT AcStockID, AcStockUOMID, StockBarcode, StockCost FROM AcStockCompany WHERE AcCompanyID = @AcCompanyID AND AcStockID = @AcStockID AND AcStockUOMID = @AcStockUOMID", new[] { parmAcCompanyID, parmAcStockID, parmAcStockUOMID });
+                    stockRows = Db.SqlList<Acvw_AcStockCompany>("SELECT AcStockID, AcStockUOMID, StockBarcode, StockCost FROM AcStockCompany WHERE AcCompanyID = @AcCompanyID AND AcStockID = @AcStockID AND AcStockUOMID = @AcStockUOMID", new[] { parmAcCompanyID, parmAcStockID, parmAcStockUOMID });
                 }
 
-                // The stock check must fail before strStockCost[0] is read below. The throw after
+                // The stock check must fail before stockRows[0] is read below. The throw after
                 // Validate is what keeps that index in range.
-                if (strStockCost.Count == 0)
+                if (stockRows.Count == 0)
                 {
                     validator.RuleFor(r => r).
                         Custom((r,context) =>
@@ -247,9 +247,9 @@ namespace SelreVik.ServiceInterface
                 objAdjDetrow.AcStockAdjustmentTypeID = detRow.AcStockAdjustmentTypeID;
                 objAdjDetrow.ItemPlusMinus = docAdj[0].PlusMinus;
                 objAdjDetrow.ItemAdjustmentFactor = docAdj[0].AdjustmentFactor;
-                objAdjDetrow.ItemUnitCost = strStockCost[0].StockCost;
+                objAdjDetrow.ItemUnitCost = stockRows[0].StockCost;
 
-                var strStockUnitPrice = new List<StockWithItemUnitPrice>();
+                var sellingPrices = new List<StockWithItemUnitPrice>();
                 objAdjDetrow.ItemUnitPrice = decimal.Zero;
                 objAdjDetrow.ItemQuantity = detRow.ItemQuantity;
                 objAdjDetrow.ItemTotalCost = decimal.Zero;
@@ -259,13 +259,13 @@ namespace SelreVik.ServiceInterface
 
                 // The location parameter is reused here. It is named AcLocationID, so it binds to
                 // @AcLocationID in the procedure call.
-                strStockUnitPrice = Db.SqlList<StockWithItemUnitPrice>("EXEC dbo.pfGetStockSellingPrice @AcCompanyID, @AcStockID, @AcStockUOMID, @AcLocationID", new[] { parmAcCompanyID, parmAcStockID, parmAcStockUOMID, parmGetCompanyByLocRef }).ToList();
+                sellingPrices = Db.SqlList<StockWithItemUnitPrice>("EXEC dbo.pfGetStockSellingPrice @AcCompanyID, @AcStockID, @AcStockUOMID, @AcLocationID", new[] { parmAcCompanyID, parmAcStockID, parmAcStockUOMID, parmGetCompanyByLocRef }).ToList();
 
                 // If the procedure returns no row, the unit price stays zero, and so do both price
                 // totals for the line.
-                if (strStockUnitPrice.Count > 0)
+                if (sellingPrices.Count > 0)
                 {
-                    objAdjDetrow.ItemUnitPrice = strStockUnitPrice[0].ItemUnitPrice;
+                    objAdjDetrow.ItemUnitPrice = sellingPrices[0].ItemUnitPrice;
                 }
 
                 // The totals are unit value times quantity, then times the line's adjustment
@@ -282,7 +282,7 @@ namespace SelreVik.ServiceInterface
                 objAdjDetrow.EditBy = strUserId;
                 objAdjDetrow.EditDate = DateTime.Now;
                 objAdjDetrow.Stamp = 0;
-                objAdjDetrow.StockBarcode = strStockCost[0].StockBarcode;
+                objAdjDetrow.StockBarcode = stockRows[0].StockBarcode;
                 objAdjDetrow.ItemRemark3 = "";
 
                 // add detail
