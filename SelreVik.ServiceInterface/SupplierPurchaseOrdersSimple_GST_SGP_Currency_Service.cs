@@ -50,7 +50,7 @@ namespace SelreVik.ServiceInterface
 
 			// The existence checks add a rule to this validator only when a lookup fails. A single
 			// Validate call below then reports every failure found so far together.
-			var docHeaderIsExist = new SupplierPurchaseOrderSimple_GST_SGP_Currency_Validator();
+			var existenceValidator = new SupplierPurchaseOrderSimple_GST_SGP_Currency_Validator();
 
 			var cmd_RecordIsExist = Db.CreateCommand();
 			cmd_RecordIsExist.CommandText = "SELECT 1 As Record FROM AcSupPurchaseOrderM WHERE AcSupPurchaseOrderMID = @AcSupPurchaseOrderMID";
@@ -67,7 +67,7 @@ namespace SelreVik.ServiceInterface
 			{
 				// RuleFor(r => r) attaches the failure to the whole request. The failure is added
 				// unconditionally because the query above already decided the condition.
-				docHeaderIsExist
+				existenceValidator
 					.RuleFor(r => r)
 					.Custom((r, context) =>
 					{
@@ -89,7 +89,7 @@ namespace SelreVik.ServiceInterface
 
 			if (obj_AcLocationIDIsExist == null)
 			{
-				docHeaderIsExist
+				existenceValidator
 					.RuleFor(r => r)
 					.Custom((r, context) =>
 					{
@@ -111,7 +111,7 @@ namespace SelreVik.ServiceInterface
 
 			if (obj_AcSupplierIDIsExist == null)
 			{
-				docHeaderIsExist
+				existenceValidator
 					.RuleFor(r => r)
 					.Custom((r, context) =>
 					{
@@ -132,7 +132,7 @@ namespace SelreVik.ServiceInterface
 			bool isPosting_CheckDepartment = !String.IsNullOrWhiteSpace(docHeaderDepartment);
 			if (isPosting_CheckDepartment)
 			{
-				this.CheckDepartmentIDIsExist(request.SupplierPurchaseOrder, ref docHeaderIsExist);
+				this.CheckDepartmentIDIsExist(request.SupplierPurchaseOrder, ref existenceValidator);
 			}
 
 			// DOCUMENT DETAIL - ACCOUNT NO ITEM
@@ -150,10 +150,10 @@ namespace SelreVik.ServiceInterface
 			}
 			if (isPosting_CheckAccountNoItem)
 			{
-				this.CheckDetailAccountNoItemIsExist(request.SupplierPurchaseOrder, ref docHeaderIsExist);
+				this.CheckDetailAccountNoItemIsExist(request.SupplierPurchaseOrder, ref existenceValidator);
 			}
 
-			validateResult = docHeaderIsExist.Validate(request.SupplierPurchaseOrder);
+			validateResult = existenceValidator.Validate(request.SupplierPurchaseOrder);
 			if (!validateResult.IsValid)
 			{ throw validateResult.ToException(); }
 
@@ -294,7 +294,7 @@ namespace SelreVik.ServiceInterface
 
 				if (stock.Count == 0)
 				{
-					docHeaderIsExist
+					existenceValidator
 						.RuleFor(r => r)
 						.Custom((r, context) =>
 						{
@@ -310,7 +310,7 @@ namespace SelreVik.ServiceInterface
 				// Validate runs once per line, so the first line with unknown stock throws and
 				// later lines are not checked. Rules added earlier have already passed and stay on
 				// the validator.
-				validateResult = docHeaderIsExist.Validate(request.SupplierPurchaseOrder);
+				validateResult = existenceValidator.Validate(request.SupplierPurchaseOrder);
 				if (!validateResult.IsValid)
 				{ throw validateResult.ToException(); }
 
@@ -448,7 +448,7 @@ namespace SelreVik.ServiceInterface
 				// message.
 				txn.Rollback();
 
-				docHeaderIsExist
+				existenceValidator
 					.RuleFor(r => r)
 					.Custom((r, context) =>
 					{
@@ -460,7 +460,7 @@ namespace SelreVik.ServiceInterface
 						context.AddFailure(failure);
 					});
 
-				validateResult = docHeaderIsExist.Validate(request.SupplierPurchaseOrder);
+				validateResult = existenceValidator.Validate(request.SupplierPurchaseOrder);
 				if (!validateResult.IsValid)
 				{ throw validateResult.ToException(); }
 			}
@@ -480,7 +480,7 @@ namespace SelreVik.ServiceInterface
 			}
 			catch (Exception ex)
 			{
-				docHeaderIsExist
+				existenceValidator
 					.RuleFor(r => r)
 					.Custom((r, context) =>
 					{
@@ -492,7 +492,7 @@ namespace SelreVik.ServiceInterface
 						context.AddFailure(failure);
 					});
 
-				validateResult = docHeaderIsExist.Validate(request.SupplierPurchaseOrder);
+				validateResult = existenceValidator.Validate(request.SupplierPurchaseOrder);
 				if (!validateResult.IsValid)
 				{ throw validateResult.ToException(); }
 			}
@@ -670,7 +670,7 @@ namespace SelreVik.ServiceInterface
 			{ throw validateResult.ToException(); }
 			#endregion
 
-			var docHeaderIsExist = new SupplierPurchaseOrderSimple_GST_SGP_Currency_Validator();
+			var existenceValidator = new SupplierPurchaseOrderSimple_GST_SGP_Currency_Validator();
 
 			var cmd_RecordIsExist = Db.CreateCommand();
 			cmd_RecordIsExist.CommandText = "SELECT 1 As Record FROM AcSupPurchaseOrderM WHERE AcSupPurchaseOrderMID = @AcSupPurchaseOrderMID";
@@ -683,7 +683,7 @@ namespace SelreVik.ServiceInterface
 			// of create's duplicate check.
 			if (obj_RecordIsExist == null)
 			{
-				docHeaderIsExist
+				existenceValidator
 					.RuleFor(r => r)
 					.Custom((r, context) =>
 					{
@@ -708,7 +708,7 @@ namespace SelreVik.ServiceInterface
 
 			if (obj_RecordIsMatched != null)
 			{
-				docHeaderIsExist
+				existenceValidator
 					.RuleFor(r => r)
 					.Custom((r, context) =>
 					{
@@ -730,7 +730,7 @@ namespace SelreVik.ServiceInterface
 
 			if (obj_AcLocationIDIsExist == null)
 			{
-				docHeaderIsExist
+				existenceValidator
 					.RuleFor(r => r)
 					.Custom((r, context) =>
 					{
@@ -752,7 +752,7 @@ namespace SelreVik.ServiceInterface
 
 			if (obj_AcSupplierIDIsExist == null)
 			{
-				docHeaderIsExist
+				existenceValidator
 					.RuleFor(r => r)
 					.Custom((r, context) =>
 					{
@@ -770,7 +770,7 @@ namespace SelreVik.ServiceInterface
 			bool isPosting_CheckDepartment = !String.IsNullOrWhiteSpace(docHeaderDepartment);
 			if (isPosting_CheckDepartment)
 			{
-				this.CheckDepartmentIDIsExist(request.SupplierPurchaseOrder, ref docHeaderIsExist);
+				this.CheckDepartmentIDIsExist(request.SupplierPurchaseOrder, ref existenceValidator);
 			}
 
 			// DOCUMENT DETAIL - ACCOUNT NO ITEM
@@ -786,10 +786,10 @@ namespace SelreVik.ServiceInterface
 			}
 			if (isPosting_CheckAccountNoItem)
 			{
-				this.CheckDetailAccountNoItemIsExist(request.SupplierPurchaseOrder, ref docHeaderIsExist);
+				this.CheckDetailAccountNoItemIsExist(request.SupplierPurchaseOrder, ref existenceValidator);
 			}
 
-			validateResult = docHeaderIsExist.Validate(request.SupplierPurchaseOrder);
+			validateResult = existenceValidator.Validate(request.SupplierPurchaseOrder);
 			if (!validateResult.IsValid)
 			{ throw validateResult.ToException(); }
 
@@ -906,7 +906,7 @@ namespace SelreVik.ServiceInterface
 
 				if (stock.Count == 0)
 				{
-					docHeaderIsExist
+					existenceValidator
 						.RuleFor(r => r)
 						.Custom((r, context) =>
 						{
@@ -919,7 +919,7 @@ namespace SelreVik.ServiceInterface
 						});
 				}
 
-				validateResult = docHeaderIsExist.Validate(request.SupplierPurchaseOrder);
+				validateResult = existenceValidator.Validate(request.SupplierPurchaseOrder);
 				if (!validateResult.IsValid)
 				{ throw validateResult.ToException(); }
 
@@ -1047,7 +1047,7 @@ namespace SelreVik.ServiceInterface
 			catch (Exception ex)
 			{
 				txn.Rollback();
-				docHeaderIsExist
+				existenceValidator
 					.RuleFor(r => r)
 					.Custom((r, context) =>
 					{
@@ -1059,7 +1059,7 @@ namespace SelreVik.ServiceInterface
 						context.AddFailure(failure);
 					});
 
-				validateResult = docHeaderIsExist.Validate(request.SupplierPurchaseOrder);
+				validateResult = existenceValidator.Validate(request.SupplierPurchaseOrder);
 				if (!validateResult.IsValid)
 				{ throw validateResult.ToException(); }
 			}
@@ -1082,7 +1082,7 @@ namespace SelreVik.ServiceInterface
 			{
 				txn.Rollback();
 
-				docHeaderIsExist
+				existenceValidator
 					.RuleFor(r => r)
 					.Custom((r, context) =>
 					{
@@ -1094,7 +1094,7 @@ namespace SelreVik.ServiceInterface
 						context.AddFailure(failure);
 					});
 
-				validateResult = docHeaderIsExist.Validate(request.SupplierPurchaseOrder);
+				validateResult = existenceValidator.Validate(request.SupplierPurchaseOrder);
 				if (!validateResult.IsValid)
 				{ throw validateResult.ToException(); }
 			}
@@ -1123,7 +1123,7 @@ namespace SelreVik.ServiceInterface
 			}
 			catch (Exception ex)
 			{
-				docHeaderIsExist
+				existenceValidator
 					.RuleFor(r => r)
 					.Custom((r, context) =>
 					{
@@ -1135,7 +1135,7 @@ namespace SelreVik.ServiceInterface
 						context.AddFailure(failure);
 					});
 
-				validateResult = docHeaderIsExist.Validate(request.SupplierPurchaseOrder);
+				validateResult = existenceValidator.Validate(request.SupplierPurchaseOrder);
 				if (!validateResult.IsValid)
 				{ throw validateResult.ToException(); }
 			}
