@@ -42,7 +42,7 @@ namespace SelreVik.ServiceInterface
 
             // Lookup failures are added to this validator as custom rules. Each rule captures this
             // request's values, so the validator is built per call.
-            var cls = new StockIssueSimpleValidator();
+            var lookupValidator = new StockIssueSimpleValidator();
 
             //Exists
             IDbCommand cmdExists = Db.CreateCommand();
@@ -57,7 +57,7 @@ namespace SelreVik.ServiceInterface
             {
                 // A rule is added only when its lookup fails, so the rule itself never checks the
                 // condition again.
-                cls.RuleFor(r => r).Custom((r, context) =>
+                lookupValidator.RuleFor(r => r).Custom((r, context) =>
                 {
                     var propName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
                     var propMessage = string.Format("Record already exists. Stock Issues Number: {0}", docHeader.AcStockIssueMID);
@@ -77,7 +77,7 @@ namespace SelreVik.ServiceInterface
 
             if (objExistsLoc == null)
             {
-                cls.RuleFor(r => r).Custom((r, context) =>
+                lookupValidator.RuleFor(r => r).Custom((r, context) =>
                 {
                     var propName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
                     var propMessage = string.Format("Location not exists. Location ID: {0}", docHeader.AcLocationID);
@@ -94,7 +94,7 @@ namespace SelreVik.ServiceInterface
 
             if (si_typeList.Count == 0)
             {
-                cls.RuleFor(r => r).Custom((r, context) =>
+                lookupValidator.RuleFor(r => r).Custom((r, context) =>
                 {
                     var propName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
                     var propMessage = string.Format("Stock Issue Type not exists. Stock Issue Type ID: {0}", docHeader.AcStockIssueTypeID);
@@ -110,7 +110,7 @@ namespace SelreVik.ServiceInterface
             string strCompanyID = Db.Scalar<string>(@"SELECT AcCompanyID FROM AcLocation WHERE AcLocationID = @AcLocationID", new[] { IDPAcLocationID });
             IDbDataParameter IDPAcCompanyID = Db.CreateParam("AcCompanyID", strCompanyID, dbType: DbType.String);
 
-            validationResult = cls.Validate(request.StockIssue);
+            validationResult = lookupValidator.Validate(request.StockIssue);
             if (!validationResult.IsValid) throw validationResult.ToException();
 
             //End Validation
@@ -169,7 +169,7 @@ namespace SelreVik.ServiceInterface
 
                 if (stockCompany_List.Count == 0)
                 {
-                    cls.RuleFor(r => r).Custom((r, context) =>
+                    lookupValidator.RuleFor(r => r).Custom((r, context) =>
                     {
                         var propName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
                         var propMessage = string.Format("Stock not exists. Stock ID: {0}; UOM ID {1}", detRow.AcStockID, detRow.AcStockUOMID);
@@ -179,7 +179,7 @@ namespace SelreVik.ServiceInterface
                 }
 
                 //End Stock Exists
-                validationResult = cls.Validate(request.StockIssue);
+                validationResult = lookupValidator.Validate(request.StockIssue);
                 if (!validationResult.IsValid) throw validationResult.ToException();
 
                 AcStockIssueD stockIssDetRow = new AcStockIssueD();
@@ -251,7 +251,7 @@ namespace SelreVik.ServiceInterface
                 // stored.
                 dbTrans.Rollback();
 
-                cls.RuleFor(r => r).Custom((r, context) =>
+                lookupValidator.RuleFor(r => r).Custom((r, context) =>
                 {
                     var propName = context.ParentContext.PropertyChain.BuildPropertyName("DocumentSaving");
                     // The document number and the database message are separated by a blank line.
@@ -262,7 +262,7 @@ namespace SelreVik.ServiceInterface
 
                 // ToException turns the collected failures into a validation error response for
                 // the caller.
-                validationResult = cls.Validate(request.StockIssue);
+                validationResult = lookupValidator.Validate(request.StockIssue);
                 if (!validationResult.IsValid) throw validationResult.ToException();
             }
 
@@ -282,7 +282,7 @@ namespace SelreVik.ServiceInterface
             }
             catch (Exception ex)
             {
-                cls.RuleFor(r => r).Custom((r, context) =>
+                lookupValidator.RuleFor(r => r).Custom((r, context) =>
                 {
                     var propName = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
                     var propMessage = string.Format("Document failed to post at [{0}]. Document Number: {1}{2}{2}{3}",
@@ -291,7 +291,7 @@ namespace SelreVik.ServiceInterface
                     context.AddFailure(failure);
                 });
 
-                validationResult = cls.Validate(request.StockIssue);
+                validationResult = lookupValidator.Validate(request.StockIssue);
                 if (!validationResult.IsValid) throw validationResult.ToException();
             }
 
