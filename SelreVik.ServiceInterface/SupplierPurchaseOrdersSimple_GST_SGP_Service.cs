@@ -152,9 +152,9 @@ namespace SelreVik.ServiceInterface
                     {
                         // The failure is reported under the property name "IsExists" in the
                         // current chain, together with the error code passed below.
-                        var level = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
+                        var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
                         var msg = string.Format("Record already exists. SalesOrder Number: {0}", docHeader.AcSupPurchaseOrderMID);
-                        var err = new ValidationFailure(level, msg, docHeader.AcSupPurchaseOrderMID, "RecordExists");
+                        var err = new ValidationFailure(propertyName, msg, docHeader.AcSupPurchaseOrderMID, "RecordExists");
 
                         context.AddFailure(err);
                     });
@@ -174,9 +174,9 @@ namespace SelreVik.ServiceInterface
                 .Custom(
                     (r, context) =>
                     {
-                        var level = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
+                        var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
                         var msg = string.Format("Location not exists. Location ID: {0}", docHeader.AcLocationID);
-                        var err = new ValidationFailure(level, msg, docHeader.AcSupPurchaseOrderMID, "RecordNotExists");
+                        var err = new ValidationFailure(propertyName, msg, docHeader.AcSupPurchaseOrderMID, "RecordNotExists");
 
                         context.AddFailure(err);
                     });
@@ -197,9 +197,9 @@ namespace SelreVik.ServiceInterface
                 .Custom(
                     (r, context) =>
                     {
-                        var level = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
+                        var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
                         var msg = string.Format("Supplier not exists. Supplier ID: {0}", docHeader.AcSupplierID);
-                        var err = new ValidationFailure(level, msg, docHeader.AcSupPurchaseOrderMID, "RecordNotExists");
+                        var err = new ValidationFailure(propertyName, msg, docHeader.AcSupPurchaseOrderMID, "RecordNotExists");
 
                         context.AddFailure(err);
                     });
@@ -378,11 +378,11 @@ namespace SelreVik.ServiceInterface
                     .Custom(
                         (r, context) =>
                         {
-                            var level = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
+                            var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
                             // A foreach variable is a fresh variable each iteration, so the
                             // message names this row's IDs.
                             var msg = string.Format("Stock not exists. Stock ID: {0}; UOM ID {1}", detRow.AcStockID, detRow.AcStockUOMID);
-                            var err = new ValidationFailure(level, msg, docHeader.AcSupPurchaseOrderMID, "RecordNotExists");
+                            var err = new ValidationFailure(propertyName, msg, docHeader.AcSupPurchaseOrderMID, "RecordNotExists");
 
                             context.AddFailure(err);
                         });
@@ -535,9 +535,9 @@ namespace SelreVik.ServiceInterface
                     .Custom(
                         (r, context) =>
                         {
-                            var level = context.ParentContext.PropertyChain.BuildPropertyName("DocumentSaving");
+                            var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("DocumentSaving");
                             var msg = string.Format("Document failed to save. Document Number: {0}{1}{1}{2}", docHeader.AcSupPurchaseOrderMID, Environment.NewLine, ex.Message);
-                            var err = new ValidationFailure(level, msg, docHeader.AcSupPurchaseOrderMID, "DocumentSaving");
+                            var err = new ValidationFailure(propertyName, msg, docHeader.AcSupPurchaseOrderMID, "DocumentSaving");
 
                             context.AddFailure(err);
                         });
@@ -571,9 +571,9 @@ namespace SelreVik.ServiceInterface
                 .Custom(
                     (r, context) =>
                     {
-                        var level = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
+                        var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
                         var msg = string.Format("Document failed to post at [{0}]. Document Number: {1}{2}{2}{3}", strPostingSteps, docHeader.AcSupPurchaseOrderMID, Environment.NewLine, ex.Message);
-                        var err = new ValidationFailure(level, msg, docHeader.AcSupPurchaseOrderMID, "DocumentPosting");
+                        var err = new ValidationFailure(propertyName, msg, docHeader.AcSupPurchaseOrderMID, "DocumentPosting");
 
                         context.AddFailure(err);
                     });
@@ -637,9 +637,9 @@ namespace SelreVik.ServiceInterface
                 .Custom(
                     (r, context) =>
                     {
-                        var level = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
+                        var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
                         var msg = string.Format("Record not exists. SalesOrder Number: {0}", strAcSupPurchaseOrderMID);
-                        var err = new ValidationFailure(level, msg, strAcSupPurchaseOrderMID, "RecordNotExists");
+                        var err = new ValidationFailure(propertyName, msg, strAcSupPurchaseOrderMID, "RecordNotExists");
 
                         context.AddFailure(err);
                     });
@@ -660,9 +660,9 @@ namespace SelreVik.ServiceInterface
                 .Custom(
                     (r, context) =>
                     {
-                        var level = context.ParentContext.PropertyChain.BuildPropertyName("IsMatched");
+                        var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsMatched");
                         var msg = string.Format("Not allowed to cancel since record already been matched. SalesOrder Number: {0}", strAcSupPurchaseOrderMID);
-                        var err = new ValidationFailure(level, msg, strAcSupPurchaseOrderMID, "RecordMatched");
+                        var err = new ValidationFailure(propertyName, msg, strAcSupPurchaseOrderMID, "RecordMatched");
 
                         context.AddFailure(err);
                     });
@@ -732,9 +732,9 @@ namespace SelreVik.ServiceInterface
                 .Custom(
                     (r, context) =>
                     {
-                        var level = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
+                        var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
                         var msg = string.Format("Document failed to post. Document Number: {0}{1}{1}{2}", strAcSupPurchaseOrderMID, Environment.NewLine, ex.Message);
-                        var err = new ValidationFailure(level, msg, strAcSupPurchaseOrderMID, "DocumentPosting");
+                        var err = new ValidationFailure(propertyName, msg, strAcSupPurchaseOrderMID, "DocumentPosting");
 
                         context.AddFailure(err);
                     });
@@ -806,9 +806,9 @@ namespace SelreVik.ServiceInterface
                 .Custom(
                     (r, context) =>
                     {
-                        var level = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
+                        var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
                         var msg = string.Format("Record not exists. SalesOrder Number: {0}", docHeader.AcSupPurchaseOrderMID);
-                        var err = new ValidationFailure(level, msg, docHeader.AcSupPurchaseOrderMID, "RecordExists");
+                        var err = new ValidationFailure(propertyName, msg, docHeader.AcSupPurchaseOrderMID, "RecordExists");
 
                         context.AddFailure(err);
                     });
@@ -830,9 +830,9 @@ namespace SelreVik.ServiceInterface
                 .Custom(
                     (r, context) =>
                     {
-                        var level = context.ParentContext.PropertyChain.BuildPropertyName("IsMatched");
+                        var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsMatched");
                         var msg = string.Format("Record being matched. SalesOrder Number: {0}", docHeader.AcSupPurchaseOrderMID);
-                        var err = new ValidationFailure(level, msg, docHeader.AcSupPurchaseOrderMID, "RecordMatched");
+                        var err = new ValidationFailure(propertyName, msg, docHeader.AcSupPurchaseOrderMID, "RecordMatched");
 
                         context.AddFailure(err);
                     });
@@ -852,9 +852,9 @@ namespace SelreVik.ServiceInterface
                 .Custom(
                     (r, context) =>
                     {
-                        var level = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
+                        var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
                         var msg = string.Format("Location not exists. Location ID: {0}", docHeader.AcLocationID);
-                        var err = new ValidationFailure(level, msg, docHeader.AcSupPurchaseOrderMID, "RecordNotExists");
+                        var err = new ValidationFailure(propertyName, msg, docHeader.AcSupPurchaseOrderMID, "RecordNotExists");
 
                         context.AddFailure(err);
                     });
@@ -875,9 +875,9 @@ namespace SelreVik.ServiceInterface
                 .Custom(
                     (r, context) =>
                     {
-                        var level = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
+                        var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
                         var msg = string.Format("Supplier not exists. Supplier ID: {0}", docHeader.AcSupplierID);
-                        var err = new ValidationFailure(level, msg, docHeader.AcSupPurchaseOrderMID, "RecordNotExists");
+                        var err = new ValidationFailure(propertyName, msg, docHeader.AcSupPurchaseOrderMID, "RecordNotExists");
 
                         context.AddFailure(err);
                     });
@@ -1041,9 +1041,9 @@ namespace SelreVik.ServiceInterface
                     .Custom(
                         (r, context) =>
                         {
-                            var level = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
+                            var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
                             var msg = string.Format("Stock not exists. Stock ID: {0}; UOM ID {1}", detRow.AcStockID, detRow.AcStockUOMID);
-                            var err = new ValidationFailure(level, msg, docHeader.AcSupPurchaseOrderMID, "RecordNotExists");
+                            var err = new ValidationFailure(propertyName, msg, docHeader.AcSupPurchaseOrderMID, "RecordNotExists");
 
                             context.AddFailure(err);
                         });
@@ -1194,9 +1194,9 @@ namespace SelreVik.ServiceInterface
                 .Custom(
                     (r, context) =>
                     {
-                        var level = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
+                        var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
                         var msg = string.Format("Document failed to post. Document Number: {0}{1}{1}{2}", docHeader.AcSupPurchaseOrderMID, Environment.NewLine, ex.Message);
-                        var err = new ValidationFailure(level, msg, docHeader.AcSupPurchaseOrderMID, "DocumentPosting");
+                        var err = new ValidationFailure(propertyName, msg, docHeader.AcSupPurchaseOrderMID, "DocumentPosting");
 
                         context.AddFailure(err);
                     });
@@ -1234,9 +1234,9 @@ namespace SelreVik.ServiceInterface
                     .Custom(
                         (r, context) =>
                         {
-                            var level = context.ParentContext.PropertyChain.BuildPropertyName("DocumentSaving");
+                            var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("DocumentSaving");
                             var msg = string.Format("Document failed to save. Document Number: {0}{1}{1}{2}", docHeader.AcSupPurchaseOrderMID, Environment.NewLine, ex.Message);
-                            var err = new ValidationFailure(level, msg, docHeader.AcSupPurchaseOrderMID, "DocumentSaving");
+                            var err = new ValidationFailure(propertyName, msg, docHeader.AcSupPurchaseOrderMID, "DocumentSaving");
 
                             context.AddFailure(err);
                         });
@@ -1278,9 +1278,9 @@ namespace SelreVik.ServiceInterface
                 .Custom(
                     (r, context) =>
                     {
-                        var level = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
+                        var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
                         var msg = string.Format("Document failed to post at [{0}]. Document Number: {1}{2}{2}{3}", strPostingSteps, docHeader.AcSupPurchaseOrderMID, Environment.NewLine, ex.Message);
-                        var err = new ValidationFailure(level, msg, docHeader.AcSupPurchaseOrderMID, "DocumentPosting");
+                        var err = new ValidationFailure(propertyName, msg, docHeader.AcSupPurchaseOrderMID, "DocumentPosting");
 
                         context.AddFailure(err);
                     });
@@ -1332,9 +1332,9 @@ namespace SelreVik.ServiceInterface
                     .Custom(
                         (r, context) =>
                         {
-                            var level = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
+                            var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
                             var msg = string.Format("AcAccountDepartmentID not exists. AcAccountDepartmentID ID: {0}", docHeader.AcAccountDepartmentID);
-                            var err = new ValidationFailure(level, msg, docHeader.AcAccountDepartmentID, "RecordNotExists");
+                            var err = new ValidationFailure(propertyName, msg, docHeader.AcAccountDepartmentID, "RecordNotExists");
 
                             context.AddFailure(err);
                         });
@@ -1353,9 +1353,9 @@ namespace SelreVik.ServiceInterface
                     .Custom(
                         (r, context) =>
                         {
-                            var level = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
+                            var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
                             var msg = string.Format("Detail's AcAccountDepartmentID not exists. AcAccountDepartmentID ID: {0} ItemNo: {1}", detailDepartmentID, itemNo.ToString());
-                            var err = new ValidationFailure(level, msg, detailDepartmentID, "RecordNotExists");
+                            var err = new ValidationFailure(propertyName, msg, detailDepartmentID, "RecordNotExists");
 
                             context.AddFailure(err);
                         });
@@ -1386,9 +1386,9 @@ namespace SelreVik.ServiceInterface
                     .Custom(
                         (r, context) =>
                         {
-                            var level = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
+                            var propertyName = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
                             var msg = string.Format("Detail's AccountNoItem not exists. AccountNoItem ID: {0} ItemNo: {1}", detailAccountNoItem, itemNo.ToString());
-                            var err = new ValidationFailure(level, msg, detailAccountNoItem, "RecordNotExists");
+                            var err = new ValidationFailure(propertyName, msg, detailAccountNoItem, "RecordNotExists");
 
                             context.AddFailure(err);
                         });
