@@ -85,8 +85,8 @@ namespace SelreVik.ServiceInterface
                     .Custom((r, context) =>
                     {
                         var errorField = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
-                        var exc = string.Format("Record already exists. Refund Note Number: {0}", docHeader.AcSupRefundNoteMID);
-                        var failure = new ValidationFailure(errorField, exc, docHeader.AcSupRefundNoteMID, "RecordExists");
+                        var errorMessage = string.Format("Record already exists. Refund Note Number: {0}", docHeader.AcSupRefundNoteMID);
+                        var failure = new ValidationFailure(errorField, errorMessage, docHeader.AcSupRefundNoteMID, "RecordExists");
                         context.AddFailure(failure);
                     });
             }
@@ -109,8 +109,8 @@ namespace SelreVik.ServiceInterface
                     .Custom((r, context) =>
                     {
                         var errorField = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
-                        var exc = string.Format("Record already exists. Supplier ID: {0}; Supplier Refund Note Number: {1}", docHeader.AcSupplierID, docHeader.SupplierRefundNoteNumber);
-                        var failure = new ValidationFailure(errorField, exc, docHeader.AcSupInvoiceMID, "RecordExists");
+                        var errorMessage = string.Format("Record already exists. Supplier ID: {0}; Supplier Refund Note Number: {1}", docHeader.AcSupplierID, docHeader.SupplierRefundNoteNumber);
+                        var failure = new ValidationFailure(errorField, errorMessage, docHeader.AcSupInvoiceMID, "RecordExists");
                         context.AddFailure(failure);
                     });
             }
@@ -133,8 +133,8 @@ namespace SelreVik.ServiceInterface
                     .Custom((r, context) =>
                     {
                         var errorField = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
-                        var exc = string.Format("Location not exists. Location ID: {0}", docHeader.AcLocationID);
-                        var failure = new ValidationFailure(errorField, exc, docHeader.AcSupRefundNoteMID, "RecordNotExists");
+                        var errorMessage = string.Format("Location not exists. Location ID: {0}", docHeader.AcLocationID);
+                        var failure = new ValidationFailure(errorField, errorMessage, docHeader.AcSupRefundNoteMID, "RecordNotExists");
                         context.AddFailure(failure);
                     });
             }
@@ -153,8 +153,8 @@ namespace SelreVik.ServiceInterface
                     .Custom((r, context) =>
                     {
                         var errorField = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
-                        var exc = string.Format("Supplier not exists. Supplier ID: {0}", docHeader.AcSupplierID);
-                        var failure = new ValidationFailure(errorField, exc, docHeader.AcSupRefundNoteMID, "RecordNotExists");
+                        var errorMessage = string.Format("Supplier not exists. Supplier ID: {0}", docHeader.AcSupplierID);
+                        var failure = new ValidationFailure(errorField, errorMessage, docHeader.AcSupRefundNoteMID, "RecordNotExists");
                         context.AddFailure(failure);
                     });
             }
@@ -183,8 +183,8 @@ namespace SelreVik.ServiceInterface
                     .Custom((r, context) =>
                     {
                         var errorField = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
-                        var exc = string.Format("Supplier Invoice Number not exists. Supplier Invoice Number: {0}", docHeader.AcSupInvoiceMID);
-                        var failure = new ValidationFailure(errorField, exc, docHeader.AcSupInvoiceMID, "RecordNotExists");
+                        var errorMessage = string.Format("Supplier Invoice Number not exists. Supplier Invoice Number: {0}", docHeader.AcSupInvoiceMID);
+                        var failure = new ValidationFailure(errorField, errorMessage, docHeader.AcSupInvoiceMID, "RecordNotExists");
                         context.AddFailure(failure);
                     });
             }
@@ -815,8 +815,8 @@ namespace SelreVik.ServiceInterface
                         .Custom((r, context) =>
                         {
                             var errorField = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
-                            var exc = string.Format("Bill Payment Method ID not exists. Bill Payment Method ID: {0}", detRow.AcBillPaymentMethodID);
-                            var failure = new ValidationFailure(errorField, exc, docHeader.AcSupRefundNoteMID, "RecordNotExists");
+                            var errorMessage = string.Format("Bill Payment Method ID not exists. Bill Payment Method ID: {0}", detRow.AcBillPaymentMethodID);
+                            var failure = new ValidationFailure(errorField, errorMessage, docHeader.AcSupRefundNoteMID, "RecordNotExists");
                             context.AddFailure(failure);
                         });
                 }
@@ -899,8 +899,8 @@ namespace SelreVik.ServiceInterface
                         .Custom((r, context) =>
                         {
                             var errorField = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
-                            var exc = string.Format("Stock not exists. Stock ID: {0}; UOM ID {1}", detRow.AcStockID, detRow.AcStockUOMID);
-                            var failure = new ValidationFailure(errorField, exc, docHeader.AcSupRefundNoteMID, "RecordNotExists");
+                            var errorMessage = string.Format("Stock not exists. Stock ID: {0}; UOM ID {1}", detRow.AcStockID, detRow.AcStockUOMID);
+                            var failure = new ValidationFailure(errorField, errorMessage, docHeader.AcSupRefundNoteMID, "RecordNotExists");
                             context.AddFailure(failure);
                         });
                 }
@@ -1115,8 +1115,8 @@ namespace SelreVik.ServiceInterface
                     .Custom((r, context) =>
                     {
                         var errorField = context.ParentContext.PropertyChain.BuildPropertyName("IsExists");
-                        var exc = string.Format("Total payment amount should matched Document Total Amount. Total Payment Amount: {0:n2}; Document Total Amount: {1:n2}", recHeader.DocumentPaymentCurrencyAmount, recHeader.DocumentFinalAmount);
-                        var failure = new ValidationFailure(errorField, exc, docHeader.AcSupRefundNoteMID, "PaymentAmountNotMatchDocumentTotalAmount");
+                        var errorMessage = string.Format("Total payment amount should matched Document Total Amount. Total Payment Amount: {0:n2}; Document Total Amount: {1:n2}", recHeader.DocumentPaymentCurrencyAmount, recHeader.DocumentFinalAmount);
+                        var failure = new ValidationFailure(errorField, errorMessage, docHeader.AcSupRefundNoteMID, "PaymentAmountNotMatchDocumentTotalAmount");
                         context.AddFailure(failure);
                     });
             }
@@ -1157,8 +1157,8 @@ namespace SelreVik.ServiceInterface
                     .Custom((r, context) =>
                     {
                         var errorField = context.ParentContext.PropertyChain.BuildPropertyName("DocumentSaving");
-                        var exc = string.Format("Document failed to save. Document Number: {0}{1}{1}{2}", docHeader.AcSupRefundNoteMID, Environment.NewLine, ex.Message);
-                        var failure = new ValidationFailure(errorField, exc, docHeader.AcSupRefundNoteMID, "DocumentSaving");
+                        var errorMessage = string.Format("Document failed to save. Document Number: {0}{1}{1}{2}", docHeader.AcSupRefundNoteMID, Environment.NewLine, ex.Message);
+                        var failure = new ValidationFailure(errorField, errorMessage, docHeader.AcSupRefundNoteMID, "DocumentSaving");
                         context.AddFailure(failure);
                     });
 
@@ -1219,8 +1219,8 @@ namespace SelreVik.ServiceInterface
                     .Custom((r, context) =>
                     {
                         var errorField = context.ParentContext.PropertyChain.BuildPropertyName("DocumentPosting");
-                        var exc = string.Format("Document failed to post at [{0}]. Document Number: {1}{2}{2}{3}", strPostingSteps, docHeader.AcSupRefundNoteMID, Environment.NewLine, ex.Message);
-                        var failure = new ValidationFailure(errorField, exc, docHeader.AcSupRefundNoteMID, "DocumentPosting");
+                        var errorMessage = string.Format("Document failed to post at [{0}]. Document Number: {1}{2}{2}{3}", strPostingSteps, docHeader.AcSupRefundNoteMID, Environment.NewLine, ex.Message);
+                        var failure = new ValidationFailure(errorField, errorMessage, docHeader.AcSupRefundNoteMID, "DocumentPosting");
                         context.AddFailure(failure);
                     });
 
