@@ -170,7 +170,7 @@ namespace SelreVik.ServiceInterface
 
             // The company is taken from the location, not from the request. The location was
             // confirmed to exist above, and this value scopes the settings and stock lookups.
-            var by = Db.Scalar<string>("SELECT AcCompanyID " +
+            var companyID = Db.Scalar<string>("SELECT AcCompanyID " +
                                                  "FROM AcLocation " +
                                                  "WHERE AcLocationID = @AcLocationID", new[] { prAcLocationID });
 
@@ -178,10 +178,10 @@ namespace SelreVik.ServiceInterface
             var by_user = "WEB API";
 
             //Get AcCompanySystemSetting
-            var prAcCompanyIDSystem = Db.CreateParam("AcCompanyID", by, dbType: DbType.String);
-            // Expects a settings row for the company. Only system[0] is read, and with no row that
+            var prAcCompanyIDSystem = Db.CreateParam("AcCompanyID", companyID, dbType: DbType.String);
+            // Expects a settings row for the company. Only companySettings[0] is read, and with no row that
             // index throws ArgumentOutOfRangeException.
-            var system = Db.SqlList<AcCompanySystemSetting>("SELECT AcCompanyID, " +
+            var companySettings = Db.SqlList<AcCompanySystemSetting>("SELECT AcCompanyID, " +
                                         "AccountNoTradeDebtorControl, " +
                                         "AccountNoPurchase, AccountNoGSTInputControl, " +
                                         "AccountNoPurchaseReturn, AccountNoPurchaseTax, " +
@@ -200,14 +200,14 @@ namespace SelreVik.ServiceInterface
                                      "WHERE AcSupplierID = @AcSupplierID", new[] { prAcSupplierID });
 
             //Prepare AcSupInvoiceM
-            doc_order.AcAccountDepartmentID = system[0].AcAccountDepartmentID;
+            doc_order.AcAccountDepartmentID = companySettings[0].AcAccountDepartmentID;
 
-            doc_order.AcAccountJobID = system[0].AcAccountJobID;
+            doc_order.AcAccountJobID = companySettings[0].AcAccountJobID;
 
-            doc_order.AcCompanyID = by;
-            doc_order.AccountNoDiscount = system[0].AccountNoPurchaseDiscount;
-            doc_order.AccountNoTax = system[0].AccountNoPurchaseTax;
-            doc_order.AccountNoTrade = system[0].AccountNoTradeDebtorControl;
+            doc_order.AcCompanyID = companyID;
+            doc_order.AccountNoDiscount = companySettings[0].AccountNoPurchaseDiscount;
+            doc_order.AccountNoTax = companySettings[0].AccountNoPurchaseTax;
+            doc_order.AccountNoTrade = companySettings[0].AccountNoTradeDebtorControl;
 
             doc_order.AcCurrencyID = supplierInfo[0].AcCurrencyID;
             doc_order.AcSupInvoiceMID = docHeader.AcSupInvoiceMID;
@@ -221,7 +221,7 @@ namespace SelreVik.ServiceInterface
             doc_order.CurrencyRate = 1.0m;
             doc_order.GSTDocumentDate = docHeader.DocumentDate.Date;
 
-            doc_order.AccountNoGSTForDiscount = system[0].AccountNoGSTInputControl;
+            doc_order.AccountNoGSTForDiscount = companySettings[0].AccountNoGSTInputControl;
             doc_order.AcPurchaseGroupMID = "SYSTEM";
             // Header totals are sums over the request lines, and no lines give zero totals. For
             // example, line totals of 60.00 and 40.03 give a net of 100.03. A cent balance of
@@ -281,9 +281,9 @@ namespace SelreVik.ServiceInterface
 
                 // Whether e-invoicing applies depends on both the document date and the company.
                 // It is stored on the header as "Y"/"N".
-                var isEnableEInvoiceMYS = eInvoiceHelperDoc.IsEnableEInvoiceMYS(docHeader.DocumentDate.Date, by);
-                var acCompanySystemSetting = eInvoiceHelperDoc.GetCompanySystemSetting(by);
-                var acCompany = eInvoiceHelperDoc.GetAcCompany(by);
+                var isEnableEInvoiceMYS = eInvoiceHelperDoc.IsEnableEInvoiceMYS(docHeader.DocumentDate.Date, companyID);
+                var acCompanySystemSetting = eInvoiceHelperDoc.GetCompanySystemSetting(companyID);
+                var acCompany = eInvoiceHelperDoc.GetAcCompany(companyID);
                 var acSupplierSetting = eInvoiceHelperDoc.GetAcSupplier(docHeader.AcSupplierID);
                 // Decides whether supplier e-invoice details come only from the supplier master or
                 // may be overridden by the request.
@@ -359,7 +359,7 @@ namespace SelreVik.ServiceInterface
                     var eligibleTo = new DateTime(firstOfNextMonth.Year, firstOfNextMonth.Month, 7);
 
                     // 4) Scheduled submit: day (N) after 1st of that month (DB-driven)
-                    var scheduledSubmitDate = firstOfNextMonth.AddDays(system[0].EInvoiceMYSConsolidateByDaysAfterMonth - 1);
+                    var scheduledSubmitDate = firstOfNextMonth.AddDays(companySettings[0].EInvoiceMYSConsolidateByDaysAfterMonth - 1);
 
                     // Header-level: store window fields
                     doc_order.ConsolidatedEInvoiceEligibleSubmitDateFrom = eligibleFrom;
@@ -719,7 +719,7 @@ namespace SelreVik.ServiceInterface
                 doc_order.EInvoiceRegContactNumber_Buyer = acCompany.EInvoiceRegContactNumber;
 
                 // E-Invoice Main data
-                var eInvoiceData = eInvoiceHelperDoc.InitEInvoiceData(by);
+                var eInvoiceData = eInvoiceHelperDoc.InitEInvoiceData(companyID);
 
                 // Uses the company's configured e-invoice version when one is returned, and "1.0"
                 // otherwise.
@@ -978,7 +978,7 @@ namespace SelreVik.ServiceInterface
                 doc_order_details_ex.AcSupInvoiceMID = docHeader.AcSupInvoiceMID;
                 doc_order_details_ex.ItemNo = detRow.ItemNo;
                 doc_order_details_ex.ItemDisplaySeq = detRow.ItemNo;
-                doc_order_details_ex.AcCompanyID = by;
+                doc_order_details_ex.AcCompanyID = companyID;
                 doc_order_details_ex.AcStockID = detRow.AcStockID;
 
                 doc_order_details_ex.AcLocationID = docHeader.AcLocationID;
@@ -1041,7 +1041,7 @@ namespace SelreVik.ServiceInterface
                     }
                     else
                     {
-                        doc_order_details_ex.AccountNoItem = system[0].AccountNoPurchaseReturn;
+                        doc_order_details_ex.AccountNoItem = companySettings[0].AccountNoPurchaseReturn;
                     }
                 }
                 else
@@ -1052,13 +1052,13 @@ namespace SelreVik.ServiceInterface
                     }
                     else
                     {
-                        doc_order_details_ex.AccountNoItem = system[0].AccountNoPurchase;
+                        doc_order_details_ex.AccountNoItem = companySettings[0].AccountNoPurchase;
                     }
                 }
-                doc_order_details_ex.AccountNoGST = system[0].AccountNoGSTOutputControl;
-                doc_order_details_ex.AccountNoGST_SRCA_C = system[0].AccountNoGSTOutputControl;
-                doc_order_details_ex.AcAccountDepartmentID = system[0].AcAccountDepartmentID;
-                doc_order_details_ex.AcAccountJobID = system[0].AcAccountJobID;
+                doc_order_details_ex.AccountNoGST = companySettings[0].AccountNoGSTOutputControl;
+                doc_order_details_ex.AccountNoGST_SRCA_C = companySettings[0].AccountNoGSTOutputControl;
+                doc_order_details_ex.AcAccountDepartmentID = companySettings[0].AcAccountDepartmentID;
+                doc_order_details_ex.AcAccountJobID = companySettings[0].AcAccountJobID;
                 doc_order_details_ex.AcTariffID = "";
                 doc_order_details_ex.StockBarcode = stockInfo[0].StockBarcode;
                 doc_order_details_ex.ItemRemark3 = "";
@@ -1204,7 +1204,7 @@ namespace SelreVik.ServiceInterface
                             AcSupInvoiceMID = docHeader.AcSupInvoiceMID,
                             ItemNo = detRow.ItemNo,
                             ItemDisplaySeq = detRow.ItemNo,
-                            AcCompanyID = by,
+                            AcCompanyID = companyID,
                             AcStockID = detRow.AcStockID,
                             AcStockUOMID = detRow.AcStockUOMID,
                             StockSerialNumber = detailsRow.StockSerialNumber,
