@@ -168,32 +168,32 @@ namespace SelreVik.ServiceInterface
 
             var prm0 = Db.CreateParam("AcLocationID", docHeader.AcLocationID, null, DbType.String, null, null, null);
 
-            // The company comes from the validated location. csql[0] below expects that company to
+            // The company comes from the validated location. companySettings[0] below expects that company to
             // have a system setting row.
             string strAcCompanyID = Db.Scalar<string>("SELECT AcCompanyID FROM AcLocation WHERE AcLocationID = @AcLocationID", new[] { prm0 });
             string strModifiedUser = "WEB API";
-            List<AcCompanySystemSetting> csql = null;
+            List<AcCompanySystemSetting> companySettings = null;
 
             var prm1 = Db.CreateParam("AcCompanyID", strAcCompanyID, null, DbType.String, null, null, null);
 
-            csql = Db.SqlList<AcCompanySystemSetting>("SELECT AcCompanyID, AccountNoTradeDebtorControl, AccountNoSales, AccountNoSalesReturn, AccountNoSalesTax, AccountNoSalesDiscount, AccountNoGSTOutputControl, AcAccountDepartmentID, AcAccountJobID, EInvoiceMYSConsolidateByDaysAfterMonth, CentRoundOptionCusCreditNote FROM AcCompanySystemSetting WHERE AcCompanyID = @AcCompanyID", new[] { prm1 });
+            companySettings = Db.SqlList<AcCompanySystemSetting>("SELECT AcCompanyID, AccountNoTradeDebtorControl, AccountNoSales, AccountNoSalesReturn, AccountNoSalesTax, AccountNoSalesDiscount, AccountNoGSTOutputControl, AcAccountDepartmentID, AcAccountJobID, EInvoiceMYSConsolidateByDaysAfterMonth, CentRoundOptionCusCreditNote FROM AcCompanySystemSetting WHERE AcCompanyID = @AcCompanyID", new[] { prm1 });
 
-            List<AcCustomer> csd = null;
+            List<AcCustomer> customers = null;
 
             var prm2 = Db.CreateParam("AcCustomerID", docHeader.AcCustomerID, null, DbType.String, null, null, null);
 
             // Term, default salesman and currency come from the customer, so the document currency
             // is the customer's currency.
-            csd = Db.SqlList<AcCustomer>("SELECT AcCustomerID, AcTermID, AcSalesmanID, AcCurrencyID FROM AcCustomer WHERE AcCustomerID = @AcCustomerID", new[] { prm2 });
+            customers = Db.SqlList<AcCustomer>("SELECT AcCustomerID, AcTermID, AcSalesmanID, AcCurrencyID FROM AcCustomer WHERE AcCustomerID = @AcCustomerID", new[] { prm2 });
 
-            recHeader.AcAccountDepartmentID = csql[0].AcAccountDepartmentID;
-            recHeader.AcAccountJobID = csql[0].AcAccountJobID;
+            recHeader.AcAccountDepartmentID = companySettings[0].AcAccountDepartmentID;
+            recHeader.AcAccountJobID = companySettings[0].AcAccountJobID;
             recHeader.AcCompanyID = strAcCompanyID;
-            recHeader.AccountNoDiscount = csql[0].AccountNoSalesDiscount;
-            recHeader.AccountNoTax = csql[0].AccountNoSalesTax;
-            recHeader.AccountNoTrade = csql[0].AccountNoTradeDebtorControl;
+            recHeader.AccountNoDiscount = companySettings[0].AccountNoSalesDiscount;
+            recHeader.AccountNoTax = companySettings[0].AccountNoSalesTax;
+            recHeader.AccountNoTrade = companySettings[0].AccountNoTradeDebtorControl;
             recHeader.AcCountryID = "";
-            recHeader.AcCurrencyID = csd[0].AcCurrencyID;
+            recHeader.AcCurrencyID = customers[0].AcCurrencyID;
             recHeader.AcCusCreditNoteMID = docHeader.AcCusCreditNoteMID;
             recHeader.AcCustomerID = docHeader.AcCustomerID;
             recHeader.AcLocationID = docHeader.AcLocationID;
@@ -204,10 +204,10 @@ namespace SelreVik.ServiceInterface
             }
             else
             {
-                recHeader.AcSalesmanID = csd[0].AcSalesmanID;
+                recHeader.AcSalesmanID = customers[0].AcSalesmanID;
             }
 
-            recHeader.AcTermID = csd[0].AcTermID;
+            recHeader.AcTermID = customers[0].AcTermID;
             recHeader.CreateBy = strModifiedUser;
             recHeader.CreateDate = System.DateTime.Now;
             // With a rate of 1, every Local field below copies the matching document-currency
@@ -264,7 +264,7 @@ namespace SelreVik.ServiceInterface
             recHeader.IsEnableSVT = "N";
             // A null setting becomes an empty string and padding is trimmed. Any value not listed
             // gets the default "N".
-            switch ((csql[0].CentRoundOptionCusCreditNote ?? "").Trim())
+            switch ((companySettings[0].CentRoundOptionCusCreditNote ?? "").Trim())
             {
                 case "Disabled": recHeader.IsRoundCent = "N"; break; // user can never turn it on
                 case "Enabled": recHeader.IsRoundCent = "Y"; break; // default Y, user can toggle
@@ -357,7 +357,7 @@ namespace SelreVik.ServiceInterface
                 // The scheduled date is day N of the next month, where N is
                 // EInvoiceMYSConsolidateByDaysAfterMonth. With N = 5 it is the 5th and with N = 1
                 // it is the 1st. N = 0 gives the last day of the document's own month.
-                var consolidatedEInvoiceScheduledSubmitDate = firstDayOfNextMonth.AddDays(csql[0].EInvoiceMYSConsolidateByDaysAfterMonth - 1);
+                var consolidatedEInvoiceScheduledSubmitDate = firstDayOfNextMonth.AddDays(companySettings[0].EInvoiceMYSConsolidateByDaysAfterMonth - 1);
 
                 recHeader.ConsolidatedEInvoiceEligibleSubmitDateFrom = consolidatedEInvoiceEligibleSubmitDateFrom;
                 recHeader.ConsolidatedEInvoiceEligibleSubmitDateTo = consolidatedEInvoiceEligibleSubmitDateTo;
@@ -1042,13 +1042,13 @@ namespace SelreVik.ServiceInterface
                 }
                 else
                 {
-                    recRow.AccountNoItem = csql[0].AccountNoSalesReturn;
+                    recRow.AccountNoItem = companySettings[0].AccountNoSalesReturn;
                 }
 
-                recRow.AccountNoGST = csql[0].AccountNoGSTOutputControl;
+                recRow.AccountNoGST = companySettings[0].AccountNoGSTOutputControl;
 
-                recRow.AcAccountDepartmentID = csql[0].AcAccountDepartmentID;
-                recRow.AcAccountJobID = csql[0].AcAccountJobID;
+                recRow.AcAccountDepartmentID = companySettings[0].AcAccountDepartmentID;
+                recRow.AcAccountJobID = companySettings[0].AcAccountJobID;
                 recRow.StockBarcode = existingRecDetailList[0].StockBarcode;
                 recRow.ItemRemark3 = "";
 
