@@ -115,7 +115,7 @@ namespace SelreVik.ServiceInterface
 
             //End Validation
 
-            string sysAdmin = "WEB API";
+            string userName = "WEB API";
             List<Acvw_AcStockCompany> stockCompany_List = null;
 
             //Header Info
@@ -133,9 +133,9 @@ namespace SelreVik.ServiceInterface
             acStockIssueM.ExtraRemark4 = docHeader.ExtraRemark4;
             acStockIssueM.DocumentNote = "";
             acStockIssueM.IsCancel = "N";
-            acStockIssueM.CreateBy = sysAdmin;
+            acStockIssueM.CreateBy = userName;
             acStockIssueM.CreateDate = DateTime.Now;
-            acStockIssueM.EditBy = sysAdmin;
+            acStockIssueM.EditBy = userName;
             acStockIssueM.EditDate = DateTime.Now;
             acStockIssueM.Stamp = 0;
 
@@ -218,9 +218,9 @@ namespace SelreVik.ServiceInterface
 
                 stockIssDetRow.ItemRemark1 = detRow.ItemRemark1;
                 stockIssDetRow.ItemRemark2 = "";
-                stockIssDetRow.CreateBy = sysAdmin;
+                stockIssDetRow.CreateBy = userName;
                 stockIssDetRow.CreateDate = DateTime.Now;
-                stockIssDetRow.EditBy = sysAdmin;
+                stockIssDetRow.EditBy = userName;
                 stockIssDetRow.EditDate = DateTime.Now;
                 stockIssDetRow.Stamp = 0;
                 stockIssDetRow.StockBarcode = stockCompany_List[0].StockBarcode;
