@@ -640,11 +640,11 @@ namespace SelreVik.ServiceInterface
             // The document is read before the cancel steps run, so the response shows its earlier
             // state. When the order is missing, the header is null and the validation below
             // throws.
-            CustomerSalesOrderSimple_Currency success = new CustomerSalesOrderSimple_Currency();
-            success.DocumentHeader = Db.Single<AcCusSalesOrderMSimple_Currency>(x => x.AcCusSalesOrderMID == strAcCusSalesOrderMID);
-            success.DocumentDetails = (Db.Select<AcCusSalesOrderDSimple_Currency>(x => x.AcCusSalesOrderMID == strAcCusSalesOrderMID)).OrderBy(p => p.ItemNo).ToList();
+            CustomerSalesOrderSimple_Currency salesOrder = new CustomerSalesOrderSimple_Currency();
+            salesOrder.DocumentHeader = Db.Single<AcCusSalesOrderMSimple_Currency>(x => x.AcCusSalesOrderMID == strAcCusSalesOrderMID);
+            salesOrder.DocumentDetails = (Db.Select<AcCusSalesOrderDSimple_Currency>(x => x.AcCusSalesOrderMID == strAcCusSalesOrderMID)).OrderBy(p => p.ItemNo).ToList();
 
-            headerValidationResult = validator.Validate(success);
+            headerValidationResult = validator.Validate(salesOrder);
             if (!headerValidationResult.IsValid) { throw headerValidationResult.ToException(); }
             
             // The void, the WMS cancel and the edit stamp run as separate commands with no shared
@@ -703,12 +703,12 @@ namespace SelreVik.ServiceInterface
                     ValidationFailure validationFailure = new ValidationFailure(propertyName, propertyError, strAcCusSalesOrderMID) { ErrorCode = "DocumentPosting" };
                     context.AddFailure(validationFailure);
                 });
-                headerValidationResult = validator.Validate(success);
+                headerValidationResult = validator.Validate(salesOrder);
                 if (!headerValidationResult.IsValid) { throw headerValidationResult.ToException(); }
             }
 
             //Select Document
-            return new CancelCustomerSalesOrderSimple_Currency_Response { CustomerSalesOrder = success };
+            return new CancelCustomerSalesOrderSimple_Currency_Response { CustomerSalesOrder = salesOrder };
 
         }
 
