@@ -10,7 +10,7 @@ using Xunit;
 
 namespace SelreVik.Tests.Api
 {
-    /// <summary>Supplier documents (issue 17): purchase orders, invoices, credit/debit/refund notes, goods receive/return notes.</summary>
+    /// <summary>Supplier documents: purchase orders, invoices, credit/debit/refund notes, goods receive/return notes.</summary>
     [Collection("Program")]
     public class SupplierDocumentTests
     {
