@@ -250,7 +250,7 @@ namespace SelreVik.Tests.Api
             var answer = Send(HttpMethod.Post, path, body);
             Assert.Equal(status, answer["Status"]);
             if (status == "400") Assert.Contains("Total payment amount should matched Document Total Amount", answer.ToJson());
-            Assert.Equal(status == "200" ? 0m : (decimal?)null, (decimal?)(Scalar("SELECT DocumentFinalAmount FROM " + headerTable + " WHERE " + key + " = @p0", no) as decimal?));
+            Assert.Equal(status == "200" ? 0m : (decimal?)null, Scalar("SELECT DocumentFinalAmount FROM " + headerTable + " WHERE " + key + " = @p0", no) as decimal?);
         }
 
         public static IEnumerable<object[]> ReCreates() => new[]
