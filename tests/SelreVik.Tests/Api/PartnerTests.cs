@@ -315,10 +315,10 @@ namespace SelreVik.Tests.Api
                 Sql("UPDATE AcSystem SET SystemVersion = '2026.1'");
                 var client = FProgram.Client();
                 var blocked = ProgramFixture.Send(client, HttpMethod.Get, "JallaFen/merchant/menu?merchantID=JF-STORE-HQ");
-                Assert.Equal((HttpStatusCode)503, blocked.StatusCode);
+                Assert.Equal(HttpStatusCode.ServiceUnavailable, blocked.StatusCode);
                 Assert.Contains(GalsaRoVersionGateFilter.ErrorCode, blocked.Content.ReadAsStringAsync().Result);
                 Assert.Contains("database is version 2026.1", blocked.Content.ReadAsStringAsync().Result);
-                Assert.Equal((HttpStatusCode)503, ProgramFixture.Send(client, HttpMethod.Post, "velrinix/orders", Order("VN-ORD-GATED", "VN-STORE-HQ")).StatusCode);
+                Assert.Equal(HttpStatusCode.ServiceUnavailable, ProgramFixture.Send(client, HttpMethod.Post, "velrinix/orders", Order("VN-ORD-GATED", "VN-STORE-HQ")).StatusCode);
                 Assert.Null(Sql("SELECT OrderId FROM AcVelriNixOrderM WHERE OrderId = 'VN-ORD-GATED'"));
                 Assert.Equal(HttpStatusCode.OK, ProgramFixture.Send(client, HttpMethod.Get, "hello/World").StatusCode);
 
