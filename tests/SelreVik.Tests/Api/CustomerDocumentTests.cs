@@ -121,8 +121,7 @@ namespace SelreVik.Tests.Api
                 header["AmountNet"] = 150m;
                 payments = new[] { new Dictionary<string, object> { { key, no }, { "ItemNo", "1" }, { "AcPaymentCode", "CASH" }, { "PaymentType", "CASH" }, { "Amount", 150m } } };
             }
-            var body = Doc(wrapper, header, gst ? Gst(Lines(key, no)) : Lines(key, no), payments);
-            return body;
+            return Doc(wrapper, header, gst ? Gst(Lines(key, no)) : Lines(key, no), payments);
         }
 
         private string NewInvoice()
