@@ -178,7 +178,7 @@ namespace ServiceStack
             {
                 if (EnableErrorTracking)
                 {
-                    entry.ErrorResponse = response is Exception ex ? (object)ex.ToResponseStatus() : response;
+                    entry.ErrorResponse = response is Exception ex ? ex.ToResponseStatus() : response;
                     entry.ExceptionSource = (response as Exception)?.Source;
                 }
             }
