@@ -164,7 +164,7 @@ namespace SelreVik.ServiceInterface
 
 			// Audit columns and cancel calls all record this fixed user name rather than the
 			// signed-in user.
-			string userName = (string)"WEB API";
+			string userName = "WEB API";
 
 			List<AcCompanySystemSetting> acCompanySystemSetting = null;
 			IDbDataParameter parmAcCompanyID = Db.CreateParam("AcCompanyID", AcCompanyID, null, DbType.String);
@@ -517,7 +517,7 @@ namespace SelreVik.ServiceInterface
 		{
 			string strAcSupPurchaseOrderMID = request.AcSupPurchaseOrderMID;
 
-			var userName = (string)"WEB API";
+			var userName = "WEB API";
 
 			ValidationResult validateResult = new ValidationResult();
 			var validate = new SupplierPurchaseOrderSimple_GST_SGP_Currency_Validator();
@@ -797,7 +797,7 @@ namespace SelreVik.ServiceInterface
 			IDbDataParameter parmAcLocationIDAcCompanyID = Db.CreateParam("AcLocationID", docHeader.AcLocationID, null, DbType.String);
 			string AcCompanyID = Db.Scalar<string>("SELECT AcCompanyID FROM AcLocation WHERE AcLocationID = @AcLocationID", new IDbDataParameter[] { parmAcLocationIDAcCompanyID });
 
-			string userName = (string)"WEB API";
+			string userName = "WEB API";
 
 			List<AcCompanySystemSetting> acCompanySystemSetting = null;
 			IDbDataParameter parmAcCompanyID = Db.CreateParam("AcCompanyID", AcCompanyID, null, DbType.String);

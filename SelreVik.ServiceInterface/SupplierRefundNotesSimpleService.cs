@@ -911,7 +911,7 @@ namespace SelreVik.ServiceInterface
             recHeader.DocumentPaymentCurrencyAmount = (decimal)0;
             // An empty payment list leaves the amount at 0 instead of summing.
             if (recPayments.Count > 0)
-                recHeader.DocumentPaymentCurrencyAmount = (decimal)recPayments.Sum(item => item.ItemCurrencyPaymentAmount);
+                recHeader.DocumentPaymentCurrencyAmount = recPayments.Sum(item => item.ItemCurrencyPaymentAmount);
 
             recHeader.DocumentPaymentAmount = recHeader.DocumentPaymentCurrencyAmount;
 

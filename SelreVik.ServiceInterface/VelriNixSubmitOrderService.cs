@@ -374,7 +374,7 @@ namespace SelreVik.ServiceInterface
                     FreeItemquantity = freeItemQuantity,
                     FreeItemprice = freeItemPrice is null
                         ? null
-                        : (decimal?)((decimal?)(freeItemPrice ?? 0) / 100),
+                        : (decimal?)(freeItemPrice ?? 0) / 100,
                 };
 
                 await Db.SaveAsync(orderCampaign);
