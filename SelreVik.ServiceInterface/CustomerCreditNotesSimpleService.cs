@@ -288,8 +288,6 @@ namespace SelreVik.ServiceInterface
             recHeader.SSTExemptionCertNumber = "";
             recHeader.Stamp = 0;
 
-            var cue = new CustomerCreditNoteSimpleValidator();
-
             var eInvoiceHelper = new lib.EInvoiceMYS.EInvoiceMYSHelper(Db);
             var eInvoiceStateHelper = new Helpers.EInvoiceStateHelper(Db);
             var isEnableEInvoiceMYS = eInvoiceHelper.IsEnableEInvoiceMYS(docHeader.DocumentDate.Date, strAcCompanyID);
@@ -1158,8 +1156,6 @@ namespace SelreVik.ServiceInterface
                 recDetails.Add(recRow);
             }
             ///(End) Process Detail
-
-            var cus2 = new CustomerCreditNoteSimpleValidator();
 
             ///(Start) Process KnockOff
             var docList = Db.SqlList<pfapi70060GetCustomerOutstandingDocumentListing>("EXEC dbo.pfapi70060GetCustomerOutstandingDocumentListing @AcCustomerID, @AcCurrencyID, @strAcCompanyID", new {

@@ -325,7 +325,6 @@ namespace SelreVik.ServiceInterface
             ctx.Stamp = 0;
 
             // Default EINVOICE values / override
-            var valLibMaster = new CustomerDebitNoteSimpleValidator();
             var eiLib = new EInvoiceMYSHelper(Db);
             // Whether e-invoicing is on depends on the document date and the company. It controls
             // the consolidated dates below and the stored YN flag.

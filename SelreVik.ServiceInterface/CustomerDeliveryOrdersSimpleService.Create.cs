@@ -267,7 +267,6 @@ namespace SelreVik.ServiceInterface
 			acCusDelM.SubCompanyActionDate = System.DateTime.Today;
 
 			// 3.3. Populate Detail Table
-			var validatorCusDelDetailNormal = new SelreVik.ServiceModel.Types.CustomerDeliveryOrderSimpleValidator();
 			foreach (var detRow in docDetail)
 			{
 				// Nulls are replaced before the checks, so the match procedure gets empty strings

@@ -338,8 +338,6 @@ namespace SelreVik.ServiceInterface
                 dbHeader.IsDepositTransaction = "";
                 dbHeader.AcCusSalesOrderMID = "";
 
-                var validatorPost = new CustomerInvoiceSimple_GST_SGP_Validator();
-                                
                 //Validate details
                 foreach (AcCusInvoiceDSimple_GST_SGP_Currency detRow in docDetails)
                 {

@@ -320,7 +320,6 @@ namespace SelreVik.ServiceInterface
 
             // E-INVOICE SETTING
 
-            var objCustomerRefundNoteSimpleValidator = new CustomerRefundNoteSimpleValidator();
             var objEInvoiceMYSHelper = new EInvoiceMYSHelper(Db);
             
             bool blnIsEInvoiceMYS = objEInvoiceMYSHelper.IsEnableEInvoiceMYS(docHeader.DocumentDate.Date, strAcCompanyID);

@@ -51,7 +51,6 @@ namespace SelreVik.ServiceInterface
                 var dataHeader = new AcRFIDCyrivelStockAdjustmentM();
                 var dataDetails = new List<AcRFIDCyrivelStockAdjustmentD>();
                 var dataSerials = new List<AcRFIDCyrivelStockAdjustmentDSerial>();
-                var validatorDoc = new StockAdjustmentRFIDSimpleValidator();
 
                 #region Pre-Validation Checks
                 // 1. Check if Document Number exists

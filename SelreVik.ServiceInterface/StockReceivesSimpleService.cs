@@ -129,8 +129,6 @@ namespace SelreVik.ServiceInterface
             SaveDocHeader.EditDate = DateTime.Now;
             SaveDocHeader.Stamp = 0;
             
-            var validator2 = new StockReceiveSimpleValidator();
-
             results = customValidator.Validate(request.StockReceive);
             if (results.IsValid == false)
             {

@@ -288,7 +288,6 @@ namespace SelreVik.ServiceInterface
 
             #region EInvoiceMYS
 
-            var eInvoiceMYS_ValidatorErrors = new SupplierDebitNoteSimple_Currency_Validator();
             var eInvoiceMYSHelper = new EInvoiceMYSHelper(Db);
 
             var isEnableEInvoiceMYS = eInvoiceMYSHelper.IsEnableEInvoiceMYS(docHeader.DocumentDate.Date, tmpAcCompanyID);

@@ -276,7 +276,6 @@ namespace SelreVik.ServiceInterface
             // E-INVOICE (DOCUMENT HEADER)
             // ------------------------------------------------------------
             {
-                var validator2 = new SupplierInvoiceSimpleValidator();
                 var eInvoiceHelperDoc = new EInvoiceMYSHelper(Db);
 
                 // Whether e-invoicing applies depends on both the document date and the company.

@@ -264,7 +264,6 @@ namespace SelreVik.ServiceInterface
 
 
             // =========== E-Invoice MYS ===========
-            var v2_EInvoice25 = new SupplierRefundNoteSimpleValidator();
             var eInvHelper = new EInvoiceMYSHelper(Db);
 
             var isEnableEInvoiceMYS = eInvHelper.IsEnableEInvoiceMYS(docHeader.DocumentDate.Date, acCompanyId);

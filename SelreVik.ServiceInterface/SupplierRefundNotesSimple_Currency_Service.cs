@@ -292,8 +292,6 @@ namespace SelreVik.ServiceInterface
             recHeader.Stamp = 0;
             recHeader.AcPurchaseGroupMID = "SYSTEM";
 
-            var validator3 = new SupplierRefundNoteSimple_Currency_Validator();
-
             #region E-Invoice MYS
 
             var postedCoCode = coCode;
