@@ -536,7 +536,6 @@ namespace SelreVik.ServiceInterface
             #endregion
 
             #region Preparing Record > AcCusReceiptD
-            CustomerCreditNoteSimpleValidator validatorItem = new CustomerCreditNoteSimpleValidator();
 
             // Outstanding documents are loaded once, for the customer, the customer's currency and
             // the company derived from the location. Every detail line must refer to a document in

@@ -22,8 +22,6 @@ namespace SelreVik.ServiceInterface
         {
             var request = requestHead.available_req;
             var RequestID = request.common_header.message_id;
-            var OMSStoreID = request.available_req_header.online_store_id;
-            var InCompany = request.common_header.in_company;
             var po_no = request.available_req_header.po_no;
             var IsConfirm = request.available_req_header.confirm_flag;
             var MStock = new AcStockIssueM();

@@ -530,7 +530,7 @@ namespace SelreVik.ServiceInterface
 				cmdDR0.CommandText = "EXEC dbo.pfPostStockTransfer @DocumentNumber";
 				cmdDR0.CommandType = CommandType.Text;
 				cmdDR0.Parameters.Add(Db.CreateParam("DocumentNumber", docHeader.AcStockTransferMID));
-				var eventResult = cmdDR0.ExecNonQuery();
+				cmdDR0.ExecNonQuery();
 			}
 			catch (Exception ex)
 			{

@@ -311,7 +311,6 @@ namespace SelreVik.ServiceInterface
                     foreach (var serialDetail in detRow.AcStockTransitDSerial)
                     {
                         #region Declaration
-                        string strAcStockTransitMID = docHeader.AcStockTransitMID;
                         string strAcStockID = detRow.AcStockID;
                         string strAcStockUOMID = detRow.AcStockUOMID;
                         // Serials must come from the source location. The lookup below requires a

@@ -257,7 +257,6 @@ namespace SelreVik.ServiceInterface
             hdrInsert.Stamp = 0;
 
             #region EInvoice MYS
-            SelreVik.ServiceModel.Types.SupplierCreditNoteSimpleValidator validator_EInvoiceMYS = new SupplierCreditNoteSimpleValidator();
             EInvoiceMYSHelper eInvoiceMYSHelper = new EInvoiceMYSHelper(Db);
 
             #region EInvoice MYS: Company/Supplier information
@@ -1038,7 +1037,6 @@ namespace SelreVik.ServiceInterface
             #endregion //Detail Record Assignment
 
             #region KNOCKOFF Record Assignment
-            SelreVik.ServiceModel.Types.SupplierCreditNoteSimpleValidator validatorKnockoff = new SupplierCreditNoteSimpleValidator();
 
             // The outstanding list is loaded once for all knock-off rows, using the supplier's
             // currency from the supplier record.

@@ -254,7 +254,6 @@ namespace SelreVik.ServiceInterface
 
             // The helper is built on this request's connection, and every lookup below is keyed by
             // the company ID derived from the location.
-            SupplierDebitNoteSimpleValidator MasterValidator = new SupplierDebitNoteSimpleValidator();
             EInvoiceMYSHelper einvoiceHelper = new EInvoiceMYSHelper(Db);
             bool isEnableEInvoiceMYS = einvoiceHelper.IsEnableEInvoiceMYS(docHeader.DocumentDate.Date, acLocationID);
             AcCompanySystemSetting acCompanySystemSetting = einvoiceHelper.GetCompanySystemSetting(acLocationID);

@@ -56,7 +56,6 @@ namespace SelreVik.ServiceInterface
 
             AcSupInvoiceM acSupInvoiceM = new AcSupInvoiceM();
             List<AcSupInvoiceD> acSupInvoiceD = new List<AcSupInvoiceD>();
-            List<AcSupInvoiceDSerial> acSupInvoiceDSerial = new List<AcSupInvoiceDSerial>();
 
             #region Validation (Booking)
             //

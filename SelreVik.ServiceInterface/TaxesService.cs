@@ -45,8 +45,6 @@ namespace SelreVik.ServiceInterface
 
             Db.SetCommandTimeout(120);
 
-            System.Text.StringBuilder queryString = new System.Text.StringBuilder();
-
             // An empty AcTaxID is treated like a missing one and lists every code of the type.
             if (String.IsNullOrEmpty(acTaxID))
             {

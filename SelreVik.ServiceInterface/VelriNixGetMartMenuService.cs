@@ -420,7 +420,6 @@ namespace SelreVik.ServiceInterface
 
             // Sequence counters
             int groupSequence = 1;
-            int modifierSequence = 1;
 
             VelriNixModifierGroupKey Key;
 
@@ -510,8 +509,6 @@ namespace SelreVik.ServiceInterface
             string currentCategoryId = "";
             VelriNixCategoryItemResult currentCategoryAndItemSnapshot;
             int categorySequenceCounter = 1; // Sequence for Categories
-            int subCategorySequenceCounter = 1;
-            int itemSequeneceCounter = 1;
             string categoryAndItemAvailableStatus = "AVAILABLE";
 
             var finalizedWeightUnit = string.Empty;

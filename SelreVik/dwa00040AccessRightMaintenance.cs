@@ -412,7 +412,6 @@ SELECT objsec.*,usrsec.IsAllow FROM [AcWebApiObjectSecurityAs] objsec
             List<string> result = new List<string>();
             foreach (DataRow row in DS_Master.Tables[TABLENAME_WEBAPI_OBJECTSECURITY_AS].Rows)
             {
-                string acWebApiObjectID = row["AcWebApiObjectID"].ToString();
                 string isAllow = row["IsAllow"].ToString();
                 string objectSecurityID = row["AcWebApiObjectSecurityID"].ToString();
                 // Only "Y" grants a permission. "N", empty, and DBNull all leave the action out.

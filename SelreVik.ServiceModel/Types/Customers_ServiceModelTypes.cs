@@ -498,7 +498,6 @@ namespace SelreVik.ServiceModel.Types
         {
             YNValidator = new YNValidator();
 
-            INCardCustomerPriceCodeValidator priceCodeValidator = new INCardCustomerPriceCodeValidator();
             INCardCustomerGenderValidator genderCodeValidator = new INCardCustomerGenderValidator();
 
             RuleFor(f => f.INCardCustomerRecord.CardNumber).NotEmpty();
