@@ -8,6 +8,8 @@ using ServiceStack.OrmLite;
 
 namespace SelreVik.ServiceInterface
 {
+    [Authenticate]
+    [RequiredPermission("StockBrand-Setup.GET")]
     public class StockBrandsService : Service
     {
       /// <summary>
