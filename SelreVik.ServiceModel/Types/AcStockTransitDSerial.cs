@@ -159,10 +159,10 @@ namespace SelreVik.ServiceModel.Types
 
         /// <summary>
         /// Marked [Required] for the table while the docs say not required. The foreign key is
-        /// declared against AcStockTransferDSimple.
+        /// declared against AcStockTransitDSimple.
         /// </summary>
         [ApiMember(DataType = "NVARCHAR(20)", Description = "Stock Transit Number", IsRequired = false)]
-        [Required][ForeignKey(typeof(AcStockTransferDSimple))]
+        [Required][ForeignKey(typeof(AcStockTransitDSimple))]
         [DataMember]
         public string AcStockTransitMID { get; set; }
 
@@ -170,7 +170,7 @@ namespace SelreVik.ServiceModel.Types
         /// Forms the composite link to the line together with AcStockTransitMID.
         /// </summary>
         [ApiMember(DataType = "INTEGER", Description = "Item Number (Referred to AcSupInvoiceD.ItemNo)", IsRequired = false)]
-        [Required][ForeignKey(typeof(AcStockTransferDSimple))]
+        [Required][ForeignKey(typeof(AcStockTransitDSimple))]
         [DataMember]
         public int ItemNo { get; set; }
 
