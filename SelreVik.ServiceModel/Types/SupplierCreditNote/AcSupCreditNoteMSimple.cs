@@ -215,11 +215,11 @@ namespace SelreVik.ServiceModel.Types.SupplierCreditNote
 
 
         /// <summary>
-        /// A non-nullable DateTime, so an unvalidated row gives DateTime.MinValue instead of null.
+        /// Nullable, so an unvalidated row gives null rather than DateTime.MinValue.
         /// </summary>
         [ApiMember(Description = "E-Invoice Validated Datetime. (Read-Only)", DataType = "DATETIME", IsRequired = false)]
         [DataMember]
-        public DateTime EInvoiceValidationDateTime { get; set; }
+        public DateTime? EInvoiceValidationDateTime { get; set; }
 
         [ApiMember(Description = "E-Invoice Validation Link. (Read-Only)", DataType = "NVARCHAR(MAX)", IsRequired = false)]
         [DataMember]

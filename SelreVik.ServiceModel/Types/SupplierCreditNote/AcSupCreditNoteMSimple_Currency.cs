@@ -289,12 +289,12 @@ namespace SelreVik.ServiceModel.Types.SupplierCreditNote
 
 
         /// <summary>
-        /// A non-nullable DateTime, so a row that has no validation time still gives
-        /// DateTime.MinValue rather than null. Callers must treat that value as "not validated".
+        /// Nullable, so a row that has no validation time gives null ("not validated") rather
+        /// than DateTime.MinValue.
         /// </summary>
         [ApiMember(Description = "E-Invoice Validated Datetime. (Read-Only)", DataType = "DATETIME", IsRequired = false)]
         [DataMember]
-        public DateTime EInvoiceValidationDateTime { get; set; }
+        public DateTime? EInvoiceValidationDateTime { get; set; }
 
         [ApiMember(Description = "E-Invoice Validation Link. (Read-Only)", DataType = "NVARCHAR(MAX)", IsRequired = false)]
         [DataMember]

@@ -138,6 +138,8 @@ namespace SelreVik.Tests.Api
             {
                 Assert.Equal(40m, decimal.Parse(Scalar("SELECT ItemBalanceAmount FROM AcSupCreditNoteAs WHERE " + key + " = @no", no)));
                 Assert.Equal(90m, decimal.Parse(Scalar("SELECT EInvoiceTotalNetAmount FROM AcSupCreditNoteM WHERE " + key + " = @no", no)));
+                // Not e-invoice validated: read back with no validation date.
+                Assert.False(header.ContainsKey("EInvoiceValidationDateTime"), header.ToJson());
             }
             if (path.Contains("Currency"))
                 Assert.Equal(120m, decimal.Parse(Scalar("SELECT ItemLocalTotalPrice FROM " + table + "D WHERE " + key + " = @no AND ItemNo = 1", no)));
