@@ -63,8 +63,8 @@ namespace SelreVik.ServiceModel.Types
             // Start Section DD
             RuleFor(f => f.CustomerRecord.AcCustomerID.Length).LessThanOrEqualTo(20);
             // Length rules on fields with no NotEmpty rule, such as the billing address, contact,
-            // tax and audit fields, carry no null guard, so those fields must arrive as strings,
-            // even empty ones, for the rules to run.
+            // tax code and audit fields, carry no null guard, so those fields must arrive as
+            // strings, even empty ones, for the rules to run.
             RuleFor(f => f.CustomerRecord.AcCustomerName.Length).LessThanOrEqualTo(100);
             RuleFor(f => f.CustomerRecord.AcTermID.Length).LessThanOrEqualTo(20);
             RuleFor(f => f.CustomerRecord.AcAreaID.Length).LessThanOrEqualTo(20);
@@ -105,8 +105,8 @@ namespace SelreVik.ServiceModel.Types
 
             RuleFor(f => f.CustomerRecord.AcSalesmanID.Length).LessThanOrEqualTo(20);
             RuleFor(f => f.CustomerRecord.IsGSTRegister.Length).LessThanOrEqualTo(1);
-            RuleFor(f => f.CustomerRecord.GSTRegisterNumber.Length).LessThanOrEqualTo(30);
-            RuleFor(f => f.CustomerRecord.BusinessRegisterNumber.Length).LessThanOrEqualTo(30);
+            RuleFor(f => f.CustomerRecord.GSTRegisterNumber.Length).LessThanOrEqualTo(30).When(x => x.CustomerRecord.GSTRegisterNumber != null);
+            RuleFor(f => f.CustomerRecord.BusinessRegisterNumber.Length).LessThanOrEqualTo(30).When(x => x.CustomerRecord.BusinessRegisterNumber != null);
             // Currency codes may be up to 5 characters.
             RuleFor(f => f.CustomerRecord.AcCurrencyID.Length).LessThanOrEqualTo(5);
             RuleFor(f => f.CustomerRecord.IsAllowPrintStatement.Length).LessThanOrEqualTo(1);
@@ -120,10 +120,10 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.CustomerRecord.AcINCardPackageID.Length).LessThanOrEqualTo(20).When(x => x.CustomerRecord.AcINCardPackageID != null);
             RuleFor(f => f.CustomerRecord.AcCustomerIDParentID.Length).LessThanOrEqualTo(20);
 
-            RuleFor(f => f.CustomerRecord.TaxSLTRegistrationNo.Length).LessThanOrEqualTo(40);
-            RuleFor(f => f.CustomerRecord.TaxSVTRegistrationNo.Length).LessThanOrEqualTo(40);
+            RuleFor(f => f.CustomerRecord.TaxSLTRegistrationNo.Length).LessThanOrEqualTo(40).When(x => x.CustomerRecord.TaxSLTRegistrationNo != null);
+            RuleFor(f => f.CustomerRecord.TaxSVTRegistrationNo.Length).LessThanOrEqualTo(40).When(x => x.CustomerRecord.TaxSVTRegistrationNo != null);
             RuleFor(f => f.CustomerRecord.AcTaxIDSST.Length).LessThanOrEqualTo(20);
-            RuleFor(f => f.CustomerRecord.SSTExemptionCertNumber.Length).LessThanOrEqualTo(30);
+            RuleFor(f => f.CustomerRecord.SSTExemptionCertNumber.Length).LessThanOrEqualTo(30).When(x => x.CustomerRecord.SSTExemptionCertNumber != null);
             // End Section DD
 
             RuleFor(x => x.CustomerRecord.IsActive).Must(v => YNValidator.ValidYesOrNo(v)).WithMessage("Value must be Y or N only");

@@ -137,9 +137,9 @@ namespace SelreVik.ServiceModel.Types
             //ac_customer.isgstregister -- char(1)
             RuleFor(p => p.CustomerRecord.IsGSTRegister.Length).LessThanOrEqualTo(1);
             //ac_customer.gstregisternumber -- varchar(30)
-            RuleFor(p => p.CustomerRecord.GSTRegisterNumber.Length).LessThanOrEqualTo(30);
+            RuleFor(p => p.CustomerRecord.GSTRegisterNumber.Length).LessThanOrEqualTo(30).When(x => x.CustomerRecord.GSTRegisterNumber != null);
             //ac_customer.businessregisternumber -- varchar(30)
-            RuleFor(p => p.CustomerRecord.BusinessRegisterNumber.Length).LessThanOrEqualTo(30);
+            RuleFor(p => p.CustomerRecord.BusinessRegisterNumber.Length).LessThanOrEqualTo(30).When(x => x.CustomerRecord.BusinessRegisterNumber != null);
             //ac_customer.ac_currencyid -- nvarchar(5)
             RuleFor(p => p.CustomerRecord.AcCurrencyID.Length).LessThanOrEqualTo(5);
             //ac_customer.isallowprintstatement -- char(1)
@@ -157,13 +157,13 @@ namespace SelreVik.ServiceModel.Types
             //ac_customer.ac_customeridparentid -- char(20)
             RuleFor(p => p.CustomerRecord.AcCustomerIDParentID.Length).LessThanOrEqualTo(20);
             //ac_customer.taxsltregistrationno -- nvarchar(40)
-            RuleFor(p => p.CustomerRecord.TaxSLTRegistrationNo.Length).LessThanOrEqualTo(40);
+            RuleFor(p => p.CustomerRecord.TaxSLTRegistrationNo.Length).LessThanOrEqualTo(40).When(x => x.CustomerRecord.TaxSLTRegistrationNo != null);
             //ac_customer.TaxSVTRegistrationNo -- varchar(40)
-            RuleFor(p => p.CustomerRecord.TaxSVTRegistrationNo.Length).LessThanOrEqualTo(40);
+            RuleFor(p => p.CustomerRecord.TaxSVTRegistrationNo.Length).LessThanOrEqualTo(40).When(x => x.CustomerRecord.TaxSVTRegistrationNo != null);
             //ac_customer.taxidsst -- char(20)
             RuleFor(p => p.CustomerRecord.AcTaxIDSST.Length).LessThanOrEqualTo(20);
             //ac_customer.sstexemptioncertnumber -- nvarchar(30)
-            RuleFor(p => p.CustomerRecord.SSTExemptionCertNumber.Length).LessThanOrEqualTo(30);
+            RuleFor(p => p.CustomerRecord.SSTExemptionCertNumber.Length).LessThanOrEqualTo(30).When(x => x.CustomerRecord.SSTExemptionCertNumber != null);
 
             //---- For Service Fields Validation -------------
             RuleFor(x => x.CustomerRecord.IsActive).Must(v => YNValidator.ValidYesOrNo(v)).WithMessage("Value must be Y or N only");

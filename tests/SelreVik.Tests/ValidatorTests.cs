@@ -45,8 +45,19 @@ namespace SelreVik.Tests
                 AcStockTransferDSerial = new List<AcStockTransferDSerialSimple> { new AcStockTransferDSerialSimple { StockSerialNumber = "SN" + n } } }).ToList()
         };
 
+        // A customer not registered for tax: every text field filled but the tax registration and exemption numbers.
+        private static Customer NotTaxRegistered()
+        {
+            var record = new AcCustomer();
+            foreach (var property in typeof(AcCustomer).GetProperties().Where(p => p.PropertyType == typeof(string) && p.CanWrite)) property.SetValue(record, "Y");
+            record.GSTRegisterNumber = record.BusinessRegisterNumber = record.TaxSLTRegistrationNo = record.TaxSVTRegistrationNo = record.SSTExemptionCertNumber = null;
+            return new Customer { CustomerRecord = record };
+        }
+
         private static readonly Dictionary<string, Case> Cases = new Dictionary<string, Case>
         {
+            ["customer update: not registered for tax, tax number too long"] = Case.Of(new Customer_Update_Validator(), NotTaxRegistered,
+                r => r.CustomerRecord.GSTRegisterNumber = new string('G', 31), "CustomerRecord.GSTRegisterNumber.Length", "LessThanOrEqual"),
             ["customer: blank name"] = Case.Of(new CustomerSimpleValidator(),
                 () => new CustomerSimple { CustomerRecord = new AcCustomerSimple { AcCustomerID = "C1", AcCustomerName = "Customer One" } },
                 r => r.CustomerRecord.AcCustomerName = "   ", "CustomerRecord.AcCustomerName", "NotEmpty"),
