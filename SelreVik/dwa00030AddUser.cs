@@ -75,11 +75,11 @@ namespace SelreVik
             // the show-passwords box. The heights add up to 233, within the panel's 237.
             form.RowStyles.Add(new RowStyle(SizeType.Absolute, 25));
             form.RowStyles.Add(new RowStyle(SizeType.Absolute, 42));
+            form.RowStyles.Add(new RowStyle(SizeType.Absolute, 25));
+            form.RowStyles.Add(new RowStyle(SizeType.Absolute, 42));
+            form.RowStyles.Add(new RowStyle(SizeType.Absolute, 25));
+            form.RowStyles.Add(new RowStyle(SizeType.Absolute, 42));
             form.RowStyles.Add(new RowStyle(SizeType.Absolute, 32));
-            form.RowStyles.Add(new RowStyle(SizeType.Absolute, 25));
-            form.RowStyles.Add(new RowStyle(SizeType.Absolute, 42));
-            form.RowStyles.Add(new RowStyle(SizeType.Absolute, 25));
-            form.RowStyles.Add(new RowStyle(SizeType.Absolute, 42));
 
             AddField(form, 0, "Username", tb_Username);
             AddField(form, 2, "Password", tb_Password);

@@ -228,6 +228,8 @@ namespace SelreVik.Tests
                 using (var form = new dwa00030AddUser())
                 {
                     form.Show();
+                    var rows = new[] { "tb_Username", "tb_Password", "tb_ConfirmPassword" }.Select(f => ScreenDriver.Field<TextBox>(form, f)).Select(f => ((TableLayoutPanel)f.Parent).GetRowHeights()[((TableLayoutPanel)f.Parent).GetRow(f)]).ToArray();
+                    Assert.All(rows, h => Assert.Equal(rows[0], h));
                     FillNewUser(form, name, password, confirm);
                     Assert.Contains(message, driver.LogText);
                     Assert.False(form.IsDisposed);
