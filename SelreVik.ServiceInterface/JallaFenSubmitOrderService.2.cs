@@ -291,7 +291,7 @@ namespace SelreVik.ServiceInterface
                     AcJallaFenOrderItemId = itemId,
                     ItemNo = itemNo,
                     AcJallaFenModifierItemId = modifier.id,
-                    AcStockID = modifierResult.AcStockBarcode,
+                    AcStockID = modifierResult.AcStockID,
                     AcStockUOMID = modifierResult.AcStockUOMID,
                     Quantity = itemQuantity,
                     Price = finalPrice,

@@ -263,7 +263,7 @@ namespace SelreVik.ServiceInterface
                     AcJallaFenOrderItemId = itemId,
                     ItemNo = itemNo,
                     AcJallaFenModifierItemId = modifier.id,
-                    AcStockID = matchedModifier.AcStockBarcode,
+                    AcStockID = matchedModifier.AcStockID,
                     AcStockUOMID = matchedModifier.AcStockUOMID,
                     Quantity = modifier.quantity,
                     Price = modifier.price,

@@ -193,6 +193,7 @@ namespace SelreVik.ServiceModel
         public string AcJallaFenModifierItemID { get; set; }
         public string AcJallaFenModifierItemName { get; set; }
         public decimal ModifierItemPrice { get; set; }
+        public string AcStockID { get; set; }
         public string AcStockBarcode { get; set; }
         public string AcStockUOMID { get; set; }
     }

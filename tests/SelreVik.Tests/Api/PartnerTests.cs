@@ -201,6 +201,8 @@ namespace SelreVik.Tests.Api
             Assert.Equal("2", item["Quantity"]);
             Assert.Equal(100m, decimal.Parse(item["Price"]));
             Assert.Equal("Success", PosStatus(brand, orderId));
+            if (brand == "JallaFen")
+                Assert.Equal(Sql("SELECT AcStockID FROM AcPOSModifierGroupCompanyItem WHERE AcPOSModifierGroupCompanyItemID = 'SUGAR-EXTRA'"), Sql("SELECT AcStockID FROM AcJallaFenOrderItemModifier WHERE OrderId = @o", ("o", orderId)));
         }
 
         [Theory]
