@@ -301,6 +301,7 @@ namespace SelreVik.Tests.Api
             Assert.Equal(2, received.Count);
             Assert.Equal("ACCEPTED", received[0].Body.Order["OrderStatus"]);
             Assert.Equal("STK0001", received[0].Body.Items.Single()["AcStockID"]);
+            Assert.Equal(Sql("SELECT AcStockID FROM AcPOSModifierGroupCompanyItem WHERE AcPOSModifierGroupCompanyItemID = 'SUGAR-EXTRA'"), Sql("SELECT AcStockID FROM AcJallaFenOrderItemModifier WHERE OrderId = 'JF-ORD-LEGACY'"));
             Assert.Equal("COLLECTED", received[1].Body.Order["OrderStatus"]);
         }
 
