@@ -33,15 +33,16 @@ namespace SelreVik.ServiceInterface
             var fromEditDate = request.fromEditDate != null ? Convert.ToDateTime(request.fromEditDate) : SqlDateTime.MinValue.Value;
             var toEditDate = request.toEditDate != null ? Convert.ToDateTime(request.toEditDate) : SqlDateTime.MaxValue.Value;
             // An empty Key accepts any order with a non-empty SortKey. Otherwise only SortKeys
-            // strictly greater than Key are returned.
-            var orders = Db.Select<AcCusSalesOrderM>(o =>
+            // strictly greater than Key are returned. Either way at most PageCount come back, lowest
+            // SortKey first.
+            var orders = Db.Select(Db.From<AcCusSalesOrderM>().Where(o =>
                                                     (string.IsNullOrEmpty(request.Key)
                                                         ? o.SortKey.Length > 0
                                                         : request.Key.CompareTo(o.SortKey) < 0) &&
                                                     o.DocumentDate >= fromDocumentDate &&
                                                     o.DocumentDate <= toDocumentDate &&
                                                     o.EditDate >= fromEditDate &&
-                                                    o.EditDate <= toEditDate);
+                                                    o.EditDate <= toEditDate).OrderBy(o => o.SortKey).Take(PageCount));
             // ToLookup yields an empty sequence for a header with no detail rows, so the indexer
             // below never throws.
             var orderDetailsLookup = Db.Select<AcCusSalesOrderD>(q => q.Where(o => orders.Select(p => p.AcCusSalesOrderMID).Contains(o.AcCusSalesOrderMID))).ToLookup(o => o.AcCusSalesOrderMID);

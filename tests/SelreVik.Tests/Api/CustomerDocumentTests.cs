@@ -600,8 +600,8 @@ namespace SelreVik.Tests.Api
             Assert.Equal("200", Send(HttpMethod.Get, "json/reply/CustomerDeliveryOrderSerialNos?AcCusDeliveryOrderMID=" + serial + "&ItemNo=9")["Status"]);
         }
 
-        // The deprecated sales order listing: every order with its lines and the highest SortKey as Key; sending the Key
-        // back lists only newer orders; the document-date and edit-date routes filter.
+        // The deprecated sales order listing: up to 20 orders in SortKey order with their lines and the highest SortKey as
+        // Key; sending the Key back lists only newer orders; the document-date and edit-date routes filter.
         [Fact]
         public void Sales_order_listing_resumes_after_its_key_and_filters_by_date()
         {
@@ -610,16 +610,27 @@ namespace SelreVik.Tests.Api
                 Stored(Send(HttpMethod.Post, "CustomerSalesOrders/simple", Payload("CustomerSalesOrders/simple", "CustomerSalesOrder", "AcCusSalesOrderMID", no)), "CustomerSalesOrder");
             Func<string, List<string>> listed = path => Send(HttpMethod.Get, path).ArrayObjects("SalesOrders").Select(o => o.Object("DocumentHeader")["AcCusSalesOrderMID"]).ToList();
             Func<string, string> sortKey = no => (string)Scalar("SELECT SortKey FROM AcCusSalesOrderM WHERE AcCusSalesOrderMID = @p0", no);
+            // Other tests' orders come first in SortKey order: resume just before the first new one (no Key when none).
+            var after = "?Key=" + (Scalar("SELECT MAX(SortKey) FROM AcCusSalesOrderM WHERE SortKey < @p0", sortKey(first)) as string);
 
-            var all = Send(HttpMethod.Get, "CustomerSalesOrders");
+            var all = Send(HttpMethod.Get, "CustomerSalesOrders" + after);
             var order = all.ArrayObjects("SalesOrders").Single(o => o.Object("DocumentHeader")["AcCusSalesOrderMID"] == second);
             Assert.Equal(new[] { 1, 2 }, order.ArrayObjects("DocumentDetails").Select(d => d.Get<int>("ItemNo")));
             Assert.Equal(sortKey(second), all["Key"]);
-            Assert.Empty(new[] { first, second }.Except(listed("CustomerSalesOrders")));
+            Assert.Empty(new[] { first, second }.Except(listed("CustomerSalesOrders" + after)));
             Assert.Equal(new[] { second }, listed("CustomerSalesOrders?Key=" + sortKey(first)));
-            Assert.Empty(new[] { first, second }.Except(listed("CustomerSalesOrders/DocumentDate/" + day + "/" + day)));
-            Assert.Empty(new[] { first, second }.Intersect(listed("CustomerSalesOrders/DocumentDate/" + before + "/" + before)));
-            Assert.Empty(new[] { first, second }.Except(listed("CustomerSalesOrders/EditDate/" + day + "/" + DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"))));
+            Assert.Empty(new[] { first, second }.Except(listed("CustomerSalesOrders/DocumentDate/" + day + "/" + day + after)));
+            Assert.Empty(new[] { first, second }.Intersect(listed("CustomerSalesOrders/DocumentDate/" + before + "/" + before + after)));
+            Assert.Empty(new[] { first, second }.Except(listed("CustomerSalesOrders/EditDate/" + day + "/" + DateTime.Today.AddDays(1).ToString("yyyy-MM-dd") + after)));
+
+            // 21 bare headers on a date no other test uses: the first 20 in SortKey order, then the one left after their Key.
+            var paged = Enumerable.Range(0, 21).Select(i => NewNo("SP")).ToList();
+            foreach (var no in paged)
+                Scalar("INSERT INTO AcCusSalesOrderM (AcCusSalesOrderMID, DocumentDate, EditDate) VALUES (@p0, @p1, @p1)", no, new DateTime(1999, 1, 4));
+            var page = Send(HttpMethod.Get, "CustomerSalesOrders/DocumentDate/1999-01-04/1999-01-04");
+            Assert.Equal(paged.Take(20), page.ArrayObjects("SalesOrders").Select(o => o.Object("DocumentHeader")["AcCusSalesOrderMID"]));
+            Assert.Equal(sortKey(paged[19]), page["Key"]);
+            Assert.Equal(new[] { paged[20] }, listed("CustomerSalesOrders/DocumentDate/1999-01-04/1999-01-04?Key=" + page["Key"]));
         }
 
         // Foreign currency: the local amounts are the sums of the local line amounts sent (plus local GST), the cent balance
