@@ -361,7 +361,7 @@ namespace SelreVik.ServiceInterface
             #endregion
             string strPostingSteps = "";
 
-            #region POST _ SUP _ GOODS RECEIVE NOTE
+            #region POST _ SUP _ GOODS RETURN NOTE
 
 
             try
@@ -371,7 +371,7 @@ namespace SelreVik.ServiceInterface
                 IDbCommand cmd;
 
                 cmd = Db.CreateCommand();
-                cmd.CommandText = "EXEC dbo.pfPostSupGoodsReceiveNote @DocumentNumber";
+                cmd.CommandText = "EXEC dbo.pfPostSupGoodsReturnNote @DocumentNumber";
                 cmd.CommandType = System.Data.CommandType.Text;
                 // The procedure is keyed by the document number saved above, so it must run after
                 // the commit.

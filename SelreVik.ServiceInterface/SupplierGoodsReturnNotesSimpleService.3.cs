@@ -406,7 +406,7 @@ namespace SelreVik.ServiceInterface
                 // saved header and lines stay in the database and the caller gets the posting
                 // error.
                 IDbCommand cmdPosting = Db.CreateCommand();
-                cmdPosting.CommandText = "EXEC dbo.pfPostSupGoodsReceiveNote @DocumentNumber";
+                cmdPosting.CommandText = "EXEC dbo.pfPostSupGoodsReturnNote @DocumentNumber";
                 cmdPosting.CommandType = CommandType.Text;
                 cmdPosting.Parameters.Add(Db.CreateParam("DocumentNumber", docHeader.AcSupGoodsReturnNoteMID));
                 cmdPosting.ExecNonQuery();
