@@ -58,6 +58,8 @@ namespace SelreVik.Tests
         {
             ["customer update: not registered for tax, tax number too long"] = Case.Of(new Customer_Update_Validator(), NotTaxRegistered,
                 r => r.CustomerRecord.GSTRegisterNumber = new string('G', 31), "CustomerRecord.GSTRegisterNumber.Length", "LessThanOrEqual"),
+            ["customer update: no customer id, no nickname"] = Case.Of(new Customer_Update_Validator(), NotTaxRegistered,
+                r => r.CustomerRecord.AcCustomerID = r.CustomerRecord.AcCustomerNickName = null, "CustomerRecord.AcCustomerID", "NotEmpty"),
             ["customer: blank name"] = Case.Of(new CustomerSimpleValidator(),
                 () => new CustomerSimple { CustomerRecord = new AcCustomerSimple { AcCustomerID = "C1", AcCustomerName = "Customer One" } },
                 r => r.CustomerRecord.AcCustomerName = "   ", "CustomerRecord.AcCustomerName", "NotEmpty"),
