@@ -1227,7 +1227,7 @@ namespace SelreVik.ServiceInterface
                 strPostingSteps = "Posting State";
 
                 var cmdPostingState = Db.CreateCommand();
-                cmdPostingState.CommandText = "EXEC dbo.pfPostCusCreditNotePostingState @DocumentNumber, 'RESET'";
+                cmdPostingState.CommandText = "EXEC dbo.pfPostSupCreditNotePostingState @DocumentNumber, 'RESET'";
                 cmdPostingState.CommandType = CommandType.Text;
                 cmdPostingState.Parameters.Add(Db.CreateParam("DocumentNumber", docHeader.AcSupCreditNoteMID));
                 cmdPostingState.ExecNonQuery();
@@ -1238,7 +1238,7 @@ namespace SelreVik.ServiceInterface
                 strPostingSteps = "Posting Matching";
 
                 var cmd = Db.CreateCommand();
-                cmd.CommandText = "EXEC dbo.pfPostCusCreditNoteMatching @DocumentNumber";
+                cmd.CommandText = "EXEC dbo.pfPostSupCreditNoteMatching @DocumentNumber";
                 cmd.CommandType = CommandType.Text;
                 cmd.Parameters.Add(Db.CreateParam("DocumentNumber", docHeader.AcSupCreditNoteMID));
                 cmd.ExecNonQuery();
@@ -1258,7 +1258,7 @@ namespace SelreVik.ServiceInterface
                 strPostingSteps = "Posting Statement";
 
                 var cmdSOA = Db.CreateCommand();
-                cmdSOA.CommandText = "EXEC dbo.pfPostCusCreditNoteToStatement @DocumentNumber";
+                cmdSOA.CommandText = "EXEC dbo.pfPostSupCreditNoteToStatement @DocumentNumber";
                 cmdSOA.CommandType = CommandType.Text;
                 cmdSOA.Parameters.Add(Db.CreateParam("DocumentNumber", docHeader.AcSupCreditNoteMID));
                 cmdSOA.ExecNonQuery();
@@ -1268,7 +1268,7 @@ namespace SelreVik.ServiceInterface
                 strPostingSteps = "Posting GST";
 
                 var cmdGST = Db.CreateCommand();
-                cmdGST.CommandText = "EXEC dbo.pfPostCusCreditNoteGST @DocumentNumber";
+                cmdGST.CommandText = "EXEC dbo.pfPostSupCreditNoteGST @DocumentNumber";
                 cmdGST.CommandType = CommandType.Text;
                 cmdGST.Parameters.Add(Db.CreateParam("DocumentNumber", docHeader.AcSupCreditNoteMID));
                 cmdGST.ExecNonQuery();
@@ -1278,7 +1278,7 @@ namespace SelreVik.ServiceInterface
                 strPostingSteps = "Posting Account";
 
                 var cmdAccount = Db.CreateCommand();
-                cmdAccount.CommandText = "EXEC dbo.pfPostCusCreditNoteAccount @DocumentNumber";
+                cmdAccount.CommandText = "EXEC dbo.pfPostSupCreditNoteAccount @DocumentNumber";
                 cmdAccount.CommandType = CommandType.Text;
                 cmdAccount.Parameters.Add(Db.CreateParam("DocumentNumber", docHeader.AcSupCreditNoteMID));
                 cmdAccount.ExecNonQuery();
@@ -1298,7 +1298,7 @@ namespace SelreVik.ServiceInterface
                 strPostingSteps = "Posting Stock";
 
                 var cmdStock = Db.CreateCommand();
-                cmdStock.CommandText = "EXEC dbo.pfPostCusCreditNoteStock @DocumentNumber";
+                cmdStock.CommandText = "EXEC dbo.pfPostSupCreditNoteStock @DocumentNumber";
                 cmdStock.CommandType = CommandType.Text;
                 cmdStock.Parameters.Add(Db.CreateParam("DocumentNumber", docHeader.AcSupCreditNoteMID));
                 cmdStock.ExecNonQuery();

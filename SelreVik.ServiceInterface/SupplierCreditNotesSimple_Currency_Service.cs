@@ -1112,14 +1112,14 @@ namespace SelreVik.ServiceInterface
                 var dbPostCmd0 = Db.CreateCommand();
                 // The state procedure is called with RESET before matching and the other posting
                 // steps.
-                dbPostCmd0.CommandText = @"EXEC dbo.pfPostCusCreditNotePostingState @DocumentNumber, 'RESET'";
+                dbPostCmd0.CommandText = @"EXEC dbo.pfPostSupCreditNotePostingState @DocumentNumber, 'RESET'";
                 dbPostCmd0.CommandType = System.Data.CommandType.Text;
                 dbPostCmd0.Parameters.Add(Db.CreateParam("DocumentNumber", docHeader.AcSupCreditNoteMID));
                 dbPostCmd0.ExecNonQuery();
 
                 strPostingSteps = "Posting Matching";
                 var dbPostCmd1 = Db.CreateCommand();
-                dbPostCmd1.CommandText = @"EXEC dbo.pfPostCusCreditNoteMatching @DocumentNumber";
+                dbPostCmd1.CommandText = @"EXEC dbo.pfPostSupCreditNoteMatching @DocumentNumber";
                 dbPostCmd1.CommandType = System.Data.CommandType.Text;
                 dbPostCmd1.Parameters.Add(Db.CreateParam("DocumentNumber", docHeader.AcSupCreditNoteMID));
                 dbPostCmd1.ExecNonQuery();
@@ -1133,21 +1133,21 @@ namespace SelreVik.ServiceInterface
 
                 strPostingSteps = "Posting Statement";
                 var dbPostCmd2 = Db.CreateCommand();
-                dbPostCmd2.CommandText = @"EXEC dbo.pfPostCusCreditNoteToStatement @DocumentNumber";
+                dbPostCmd2.CommandText = @"EXEC dbo.pfPostSupCreditNoteToStatement @DocumentNumber";
                 dbPostCmd2.CommandType = System.Data.CommandType.Text;
                 dbPostCmd2.Parameters.Add(Db.CreateParam("DocumentNumber", docHeader.AcSupCreditNoteMID));
                 dbPostCmd2.ExecNonQuery();
 
                 strPostingSteps = "Posting GST";
                 var dbPostCmd3 = Db.CreateCommand();
-                dbPostCmd3.CommandText = @"EXEC dbo.pfPostCusCreditNoteGST @DocumentNumber";
+                dbPostCmd3.CommandText = @"EXEC dbo.pfPostSupCreditNoteGST @DocumentNumber";
                 dbPostCmd3.CommandType = System.Data.CommandType.Text;
                 dbPostCmd3.Parameters.Add(Db.CreateParam("DocumentNumber", docHeader.AcSupCreditNoteMID));
                 dbPostCmd3.ExecNonQuery();
 
                 strPostingSteps = "Posting Account";
                 var dbPostCmd4 = Db.CreateCommand();
-                dbPostCmd4.CommandText = @"EXEC dbo.pfPostCusCreditNoteAccount @DocumentNumber";
+                dbPostCmd4.CommandText = @"EXEC dbo.pfPostSupCreditNoteAccount @DocumentNumber";
                 dbPostCmd4.CommandType = System.Data.CommandType.Text;
                 dbPostCmd4.Parameters.Add(Db.CreateParam("DocumentNumber", docHeader.AcSupCreditNoteMID));
                 dbPostCmd4.ExecNonQuery();
@@ -1161,7 +1161,7 @@ namespace SelreVik.ServiceInterface
 
                 strPostingSteps = "Posting Stock";
                 var dbPostCmd7 = Db.CreateCommand();
-                dbPostCmd7.CommandText = @"EXEC dbo.pfPostCusCreditNoteStock @DocumentNumber";
+                dbPostCmd7.CommandText = @"EXEC dbo.pfPostSupCreditNoteStock @DocumentNumber";
                 dbPostCmd7.CommandType = System.Data.CommandType.Text;
                 dbPostCmd7.Parameters.Add(Db.CreateParam("DocumentNumber", docHeader.AcSupCreditNoteMID));
                 dbPostCmd7.ExecNonQuery();
