@@ -168,7 +168,7 @@ namespace SelreVik.ServiceInterface
             List<AcCompanySystemSetting> acCompanySystemSetting = null;
 
             acCompanySystemSetting = Db.SqlList<AcCompanySystemSetting>(
-                "SELECT AcCompanyID, AccountNoTradeDebtorControl, AccountNoPurchase, AccountNoPurchaseReturn, AccountNoPurchaseTax," +
+                "SELECT AcCompanyID, AccountNoTradeCreditorControl, AccountNoPurchase, AccountNoPurchaseReturn, AccountNoPurchaseTax," +
                 " AccountNoPurchaseDiscount, AccountNoTradeCreditorBadDebtControl, AccountNoGSTInputControl, AccountNoGSTOutputControl," +
                 " AcAccountDepartmentID, AcAccountJobID, EInvoiceMYSConsolidateByDaysAfterMonth FROM AcCompanySystemSetting" +
                 " WHERE AcCompanyID = @AcCompanyID", new[] { Db.CreateParam("AcCompanyID", AcCompanyID, dbType: DbType.String) });
@@ -185,7 +185,7 @@ namespace SelreVik.ServiceInterface
             hdrInsert.AcCompanyID = AcCompanyID;
             hdrInsert.AccountNoDiscount = acCompanySystemSetting[0].AccountNoPurchaseDiscount;
             hdrInsert.AccountNoTax = acCompanySystemSetting[0].AccountNoPurchaseTax;
-            hdrInsert.AccountNoTrade = acCompanySystemSetting[0].AccountNoTradeDebtorControl;
+            hdrInsert.AccountNoTrade = acCompanySystemSetting[0].AccountNoTradeCreditorControl;
             // Currency and terms come from the supplier record, not from the request. The
             // outstanding-document listing used for knock-offs is filtered by this currency.
             hdrInsert.AcCurrencyID = acSupplier[0].AcCurrencyID;

@@ -162,7 +162,7 @@ namespace SelreVik.ServiceInterface
             // existence check above.
             sqlListAcCompanySystemSetting =
                 Db.SqlList<AcCompanySystemSetting>(
-                    @"SELECT AcCompanyID, AccountNoTradeDebtorControl, AccountNoPurchase, AccountNoPurchaseReturn, AccountNoPurchaseTax, AccountNoPurchaseDiscount, AccountNoTradeCreditorBadDebtControl, AccountNoGSTInputControl, AccountNoGSTOutputControl, AcAccountDepartmentID, AcAccountJobID, EInvoiceMYSConsolidateByDaysAfterMonth FROM AcCompanySystemSetting WHERE AcCompanyID = @AcCompanyID",
+                    @"SELECT AcCompanyID, AccountNoTradeCreditorControl, AccountNoPurchase, AccountNoPurchaseReturn, AccountNoPurchaseTax, AccountNoPurchaseDiscount, AccountNoTradeCreditorBadDebtControl, AccountNoGSTInputControl, AccountNoGSTOutputControl, AcAccountDepartmentID, AcAccountJobID, EInvoiceMYSConsolidateByDaysAfterMonth FROM AcCompanySystemSetting WHERE AcCompanyID = @AcCompanyID",
                     new[] {
                         dbCmdAcCompanySystemSetting
                     });
@@ -187,7 +187,7 @@ namespace SelreVik.ServiceInterface
             docHeaderNew.AcCompanyID = strAcCompanyID;
             docHeaderNew.AccountNoDiscount = sqlListAcCompanySystemSetting[0].AccountNoPurchaseDiscount;
             docHeaderNew.AccountNoTax = sqlListAcCompanySystemSetting[0].AccountNoPurchaseTax;
-            docHeaderNew.AccountNoTrade = sqlListAcCompanySystemSetting[0].AccountNoTradeDebtorControl;
+            docHeaderNew.AccountNoTrade = sqlListAcCompanySystemSetting[0].AccountNoTradeCreditorControl;
             docHeaderNew.AcSupCreditNoteMID = docHeader.AcSupCreditNoteMID;
             docHeaderNew.AcSupplierID = docHeader.AcSupplierID;
             docHeaderNew.AcLocationID = docHeader.AcLocationID;

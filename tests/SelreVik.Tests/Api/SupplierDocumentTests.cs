@@ -138,6 +138,7 @@ namespace SelreVik.Tests.Api
             {
                 Assert.Equal(40m, decimal.Parse(Scalar("SELECT ItemBalanceAmount FROM AcSupCreditNoteAs WHERE " + key + " = @no", no)));
                 Assert.Equal(90m, decimal.Parse(Scalar("SELECT EInvoiceTotalNetAmount FROM AcSupCreditNoteM WHERE " + key + " = @no", no)));
+                Assert.Equal("400-000", Scalar("SELECT AccountNoTrade FROM AcSupCreditNoteM WHERE " + key + " = @no", no));
                 // Not e-invoice validated: read back with no validation date.
                 Assert.False(header.ContainsKey("EInvoiceValidationDateTime"), header.ToJson());
             }
