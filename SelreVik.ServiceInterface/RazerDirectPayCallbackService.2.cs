@@ -136,9 +136,9 @@ namespace SelreVik.ServiceInterface
 
             // Invariant culture makes "10.50" parse as ten and a half whatever the server locale
             // is. A null or non-numeric amount throws.
-            float amountConvertToFloat = float.Parse(request.amount, System.Globalization.CultureInfo.InvariantCulture);
+            decimal amountConvertToDecimal = decimal.Parse(request.amount, System.Globalization.CultureInfo.InvariantCulture);
 
-            payment.amount = amountConvertToFloat;
+            payment.amount = amountConvertToDecimal;
 
             payment.orderid = request.orderid; // string
             payment.tranID = request.tranID; // string

@@ -120,8 +120,8 @@ namespace SelreVik.ServiceInterface
             // 1.0 Attach Basic
             callbackResult.nbcb = request.nbcb;
 
-            float fltNumberResult = float.Parse(request.amount, CultureInfo.InvariantCulture);
-            callbackResult.amount = fltNumberResult;
+            decimal decNumberResult = decimal.Parse(request.amount, CultureInfo.InvariantCulture);
+            callbackResult.amount = decNumberResult;
 
             callbackResult.orderid = request.orderid;
             callbackResult.tranID = request.tranID;

@@ -105,7 +105,7 @@ namespace SelreVik.ServiceInterface
         {
             AcRazerDirectPaymentLinkCallback recordPOCO = new AcRazerDirectPaymentLinkCallback();
             recordPOCO.nbcb = request.nbcb;
-            float amount = float.Parse(request.amount, System.Globalization.CultureInfo.InvariantCulture);
+            decimal amount = decimal.Parse(request.amount, System.Globalization.CultureInfo.InvariantCulture);
             recordPOCO.amount = amount;
             recordPOCO.orderid = request.orderid;
             recordPOCO.tranID = request.tranID;

@@ -24,11 +24,10 @@ namespace SelreVik.ServiceModel.Types
         public string nbcb { get; set; }
 
         /// <summary>
-        /// The amount is a float, not a decimal, so some two-decimal amounts are not stored
-        /// exactly. Compare it with a tolerance, or convert it to decimal before comparing.
+        /// The amount is a decimal, so a two-decimal amount is stored exactly.
         /// </summary>
         [DataMember]
-        public float amount { get; set; }
+        public decimal amount { get; set; }
 
         [DataMember]
         public string tranID { get; set; }

@@ -220,7 +220,7 @@ namespace SelreVik.Tests.Api
         /// <summary>Posts a gateway callback as the gateway does (form fields, no login), signed with the given secret.</summary>
         private (HttpStatusCode Status, string Text) Callback(string domain, string tranId, string secret)
         {
-            var f = new Dictionary<string, string> { { "nbcb", "1" }, { "amount", "12.50" }, { "orderid", "ORD-" + tranId }, { "tranID", tranId }, { "domain", domain }, { "status", "00" },
+            var f = new Dictionary<string, string> { { "nbcb", "1" }, { "amount", "123456.78" }, { "orderid", "ORD-" + tranId }, { "tranID", tranId }, { "domain", domain }, { "status", "00" },
                 { "appcode", "A1" }, { "error_code", "" }, { "error_desc", "" }, { "currency", "MYR" }, { "channel", "fpx" }, { "paydate", "2026-12-01 10:20:30" }, { "extraP", "" } };
             f["skey"] = Md5(f["paydate"] + domain + Md5(tranId + f["orderid"] + f["status"] + domain + f["amount"] + f["currency"]) + f["appcode"] + secret);
             var response = FProgram.Client(null).PostAsync("RazerDirectPaymentLinkCallback", new FormUrlEncodedContent(f)).Result;
@@ -237,6 +237,7 @@ namespace SelreVik.Tests.Api
             Assert.True(status == HttpStatusCode.OK, text);
             Assert.Equal("CBTOKEN:MPSTATOK", text);
             Assert.Equal("ORD-" + tranId, Scalar("SELECT orderid FROM AcRazerDirectPaymentLinkCallback WHERE tranID = @t", ("t", tranId)));
+            Assert.Equal(123456.78m, Convert.ToDecimal(Scalar("SELECT amount FROM AcRazerDirectPaymentLinkCallback WHERE tranID = @t", ("t", tranId))));
             Assert.Equal("CBTOKEN:MPSTATOK", Callback(domain, tranId, secret).Text);
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM AcRazerDirectPaymentLinkCallback WHERE tranID = @t", ("t", tranId))));
         }
