@@ -104,7 +104,7 @@ namespace SelreVik.ServiceInterface
 				&& (string.IsNullOrEmpty(request.DocumentDateTo) ? 1 == 1 : q.DocumentDate <= toDocumentDate)
 				&& (string.IsNullOrEmpty(request.EditDateFrom) ? 1 == 1 : q.EditDate >= fromEditDate)
 				&& (string.IsNullOrEmpty(request.EditDateTo) ? 1 == 1 : q.EditDate <= toEditDate)
-				);
+				).Skip(request.PageNumber.Value * request.RecordCount.Value).Take(request.RecordCount.Value).ToList();
 
 			// Details are loaded only for the headers found above and then grouped by document
 			// number.

@@ -138,6 +138,10 @@ namespace SelreVik.Tests.Api
             var today = DateTime.Today.ToString("yyyy-MM-dd");
             Assert.Contains(no, Send(HttpMethod.Get, "StockTransfers/simple/DocumentDate/" + today + "/" + today).Body);
             Assert.DoesNotContain(no, Send(HttpMethod.Get, "StockTransfers/simple/DocumentDate/2000-01-01/2000-01-31").Body);
+            Assert.Equal(HttpStatusCode.OK, Create("Transfer", NewNo("TL")).Status);
+            var dated = "StockTransfers/simple/DocumentDate/" + today + "/" + today + "?RecordCount=1&PageNumber=";
+            var first = Assert.Single(JsonObject.Parse(Send(HttpMethod.Get, dated + "0").Body).ArrayObjects("StockTransfers")).Object("DocumentHeader").Get("AcStockTransferMID");
+            Assert.NotEqual(first, Assert.Single(JsonObject.Parse(Send(HttpMethod.Get, dated + "1").Body).ArrayObjects("StockTransfers")).Object("DocumentHeader").Get("AcStockTransferMID"));
         }
 
         private (HttpStatusCode Status, JsonObject Body) CreateRfid(string no, string type, string location, string stock, params string[] serials)
