@@ -533,9 +533,8 @@ namespace SelreVik.ServiceInterface
                 if (string.IsNullOrEmpty(currentParentCategoryId))
                 {   
                     // Only the first row of a top-level category creates it.
-                    // categorySequenceCounter advances only on creation, so categories are
-                    // numbered in order of first appearance, and that includes parents
-                    // auto-created from a child row.
+                    // categorySequenceCounter advances on creation, and again when a parent
+                    // auto-created from a child row is fixed up by its own row below.
                     if(!categoriesDict.ContainsKey(currentCategoryId))
                     {
                         categoriesDict.Add(currentCategoryId, new VelriNixCategory
@@ -589,12 +588,12 @@ namespace SelreVik.ServiceInterface
                              * The child category is processed BEFORE its parent category record appears in the result.
                              * Auto-create the parent category.
                              * Display name defaults to the child's name (safest fallback — never blank).
+                             * availableStatus stays empty until the parent's own row fixes the placeholder up.
                              */
                             categoriesDict.Add(currentParentCategoryId, new VelriNixCategory
                             {
                                 id = currentParentCategoryId,
                                 name = currentCategoryAndItemSnapshot.AcVelriNixCategoryName,
-                                availableStatus = "AVAILABLE",
                                 sellingTimeID = currentCategoryAndItemSnapshot.AcVelriNixSellingTimePlanSchMID,
                                 sequence = categorySequenceCounter++,
                                 subCategories = new List<VelriNixSubCategory> { allSubCategories[currentCategoryId] } // Add the newly created SubCategory into its own list
@@ -763,6 +762,10 @@ namespace SelreVik.ServiceInterface
                 // a later pull succeeds.
                 SaveQuantitiesToSync(allItemBalances.Values.ToList());
             }
+
+            // A parent whose own row never came keeps its placeholder, available.
+            foreach (var category in categoriesDict.Values.Where(c => string.IsNullOrEmpty(c.availableStatus)))
+                category.availableStatus = "AVAILABLE";
 
             // Final Output
             return categoriesDict.Values.ToList<VelriNixCategory>();
