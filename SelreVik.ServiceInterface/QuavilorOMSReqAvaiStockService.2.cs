@@ -16,6 +16,8 @@ namespace SelreVik.ServiceInterface
     [Authenticate]
     public class QuavilorOMSReqAvaiStockService : Service
     {
+        private static readonly object oDocumentNumberLock = new object();
+
         public object Post(QuavilorOMSReqAvaiStock requestHead)
         {
 
@@ -121,6 +123,9 @@ namespace SelreVik.ServiceInterface
                     return new QuavilorOMSReqAvaiStockResponse() { available_res = objResponse };
                 }
 
+                // A number is read, saved and advanced by one request at a time.
+                lock (oDocumentNumberLock)
+                {
                 if(strConfirmFlag == "R")
                 {
 
@@ -331,6 +336,7 @@ namespace SelreVik.ServiceInterface
 
                     return new QuavilorOMSReqAvaiStockResponse() { available_res = objResponse,IsSuccess = true };
 
+                }
                 }
 
                 // With any flag other than "R", this is only an availability check. Nothing is
