@@ -41,7 +41,7 @@ namespace SelreVik.ServiceModel.Types
             RuleFor(f => f.DocumentHeader.ExtraRemark4.Length).LessThanOrEqualTo(100).Unless(x => x.DocumentHeader.ExtraRemark4 == null); 
             RuleFor(f => f.DocumentHeader.ShipToShipVia.Length).LessThanOrEqualTo(20).Unless(x => x.DocumentHeader.ShipToShipVia == null);
             RuleFor(f => f.DocumentHeader.ShipToRemark.Length).LessThanOrEqualTo(100).Unless(x => x.DocumentHeader.ShipToRemark == null);
-            RuleFor(f => f.DocumentHeader.ShipToAddress1.Length).LessThanOrEqualTo(100).Unless(x => x.DocumentHeader.ShipToAddress1 == null);
+            RuleFor(f => f.DocumentHeader.ShipToAddress1.Length).LessThanOrEqualTo(4086).Unless(x => x.DocumentHeader.ShipToAddress1 == null);
             RuleFor(f => f.DocumentHeader.ShipToAddress2.Length).LessThanOrEqualTo(100).Unless(x => x.DocumentHeader.ShipToAddress2 == null);
             RuleFor(f => f.DocumentHeader.ShipToAddress3.Length).LessThanOrEqualTo(100).Unless(x => x.DocumentHeader.ShipToAddress3 == null);
             RuleFor(f => f.DocumentHeader.ShipToAddress4.Length).LessThanOrEqualTo(100).Unless(x => x.DocumentHeader.ShipToAddress4 == null);

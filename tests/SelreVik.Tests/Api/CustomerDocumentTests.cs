@@ -236,6 +236,17 @@ namespace SelreVik.Tests.Api
             Assert.Equal(0, Count(headerTable, key, no));
         }
 
+        // A GST invoice takes a ship-to first address line longer than the other address lines, as the plain invoice does.
+        [Fact]
+        public void Gst_invoice_stores_a_long_first_ship_to_address_line()
+        {
+            var no = NewNo("A");
+            var body = Payload("CustomerInvoices/GST/SGP/simple", "CustomerInvoice", "AcCusInvoiceMID", no);
+            ((Dictionary<string, object>)((Dictionary<string, object>)body["CustomerInvoice"])["DocumentHeader"])["ShipToAddress1"] = new string('A', 150);
+            Stored(Send(HttpMethod.Post, "CustomerInvoices/GST/SGP/simple", body), "CustomerInvoice");
+            Assert.Equal(new string('A', 150), Scalar("SELECT ShipToAddress1 FROM AcCusInvoiceM WHERE AcCusInvoiceMID = @p0", no));
+        }
+
         // No service checks for an empty detail list: the header is stored with zero totals (a refund note then fails its payment tally).
         [Theory]
         [InlineData("CustomerInvoices/simple", "CustomerInvoice", "AcCusInvoiceMID", "AcCusInvoiceM", "200")]
